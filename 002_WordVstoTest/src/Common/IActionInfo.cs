@@ -1,0 +1,10 @@
+namespace WordVstoTest.Common
+{
+    /// <summary>
+    /// Interface is internal, so only this assembly can implement or consume it.
+    /// </summary>
+    interface IActionInfo
+    {
+        bool IsCompleted { get; set; }
+    }
+}

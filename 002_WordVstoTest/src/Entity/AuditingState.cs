@@ -1,0 +1,12 @@
+namespace WordVstoTest.Entity
+{
+    /// <summary>
+    /// NoRead is 0, so an unset AuditingState defaults to unread.
+    /// </summary>
+    public enum AuditingState
+    {
+        NoRead,
+        Read,
+        Warn
+    }
+}

@@ -1,0 +1,28 @@
+namespace CalveTor.UI.Controls
+{
+    partial class ComboxControlEx
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            try
+            {
+                base.Dispose(disposing);
+            }
+            catch
+            {
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        }
+    }
+}

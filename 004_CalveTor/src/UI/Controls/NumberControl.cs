@@ -1,0 +1,47 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace CalveTor.UI.Controls
+{
+    /// <summary>
+    /// Empty UserControl shell: it holds no child controls, only the designer container, which
+    /// Dispose releases before calling the base class.
+    /// </summary>
+    public class NumberControl : UserControl
+    {
+        /// <summary>  
+        /// Required designer variable.  
+        /// </summary>  
+        private System.ComponentModel.IContainer components = null;
+
+        public NumberControl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>  
+        /// Clean up any resources being used.  
+        /// </summary>  
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>  
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,463 @@
+namespace CalveTor.UI.Module.Analysis
+{
+    using EmAppBase.Core;
+    using EmCore.Utils;
+    using CalveTor.Data.DataCore;
+    using CalveTor.Data.DataCore.Analysis.Entity;
+    using CalveTor.Data.DataCore.Analysis.Entity.Kernel;
+    using CalveTor.Data.DataCore.Analysis.Kernel.Statistic;
+    using CalveTor.Data.DataCore.Analysis.Kernel.Table;
+    using CalveTor.Data.Define;
+    using CalveTor.Global;
+    using CalveTor.UI.Base;
+    using CalveTor.UI.Controls;
+    using CalveTor.UI.Module.Analysis.BlockBrowser;
+    using CalveTor.UI.Module.Analysis.Table;
+    using CalveTor.UI.Module.Analysis.TableNew;
+    using CalveTor.UI.Module.BackAnalysis;
+    using CalveTor.UI.Module.Command;
+    using CalveTor.UI.Module.FilterManager;
+    using CalveTor.UI.Module.FilterManager.FilterForm;
+    using EmHost;
+    using System;
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    public partial class BrowserTableContainer : ChartBase
+    {
+        /// <summary>
+        /// Removes every ranking column (RaRdExpress tag) whose expression references any column
+        /// number in delColNoList, and strips it from the rank filter, the indicator maps and the
+        /// stock filters. Returns an empty list when nothing matched or an exception was logged.
+        /// Otherwise it returns two lists: first the 1-based positions after the frozen columns,
+        /// then the column numbers.
+        /// </summary>
+        private List<List<int>> DeleteRaRdColumn(List<int> delColNoList, out List<CyviRa> delColList)
+        {
+            delColList = new List<CyviRa>();
+            List<List<int>> list = new List<List<int>>();
+            try
+            {
+                if (delColNoList.Count == 0)
+                {
+                    return list;
+                }
+                List<int> item = new List<int>();
+                List<int> list3 = new List<int>();
+                for (int i = this.frozenColumnCount; i < this.tableChart.ColumnList.Count; i++)
+                {
+                    CyviRa column2 = this.tableChart.ColumnList[i];
+                    if ((column2.Tag != null) && (column2.Tag is RaRdExpress))
+                    {
+                        RaRdExpress tag = column2.Tag as RaRdExpress;
+                        if (tag.ColNoIndDict != null)
+                        {
+                            foreach (int num2 in delColNoList)
+                            {
+                                // A column matches when its expression text holds "#" plus the
+                                // number. The first match ends the inner loop, so each column is
+                                // recorded at most once.
+                                if (!tag.ColumnNoExpress.Contains("#" + num2.ToString()))
+                                {
+                                    continue;
+                                }
+                                if (this.rankFilter.RaRdList != null)
+                                {
+                                    this.rankFilter.RaRdList.Remove(tag);
+                                }
+                                if (this.rankFilter.NullTypeDict != null)
+                                {
+                                    this.rankFilter.NullTypeDict.Remove("#" + num2.ToString());
+                                }
+                                list3.Add(column2.ColumnNumber);
+                                delColList.Add(column2);
+                                // Position is counted from the first unfrozen column and starts at
+                                // 1. With 2 frozen columns, index 4 gives 3.
+                                item.Add((i - this.frozenColumnCount) + 1);
+                                if (this.indicatorColNoDict.ContainsKey(column2.ColumnNumber))
+                                {
+                                    this.indicatorColNoDict.Remove(column2.ColumnNumber);
+                                }
+                                if (this.indIdColNoDict.ContainsKey(column2.ColumnNumber))
+                                {
+                                    this.indIdColNoDict.Remove(column2.ColumnNumber);
+                                }
+                                if (this.colNoRaRdDataDict.ContainsKey(column2.ColumnNumber))
+                                {
+                                    this.colNoRaRdDataDict.Remove(column2.ColumnNumber);
+                                }
+                                // This map is keyed by column index, not column number, so it
+                                // takes i rather than ColumnNumber.
+                                if (this.colIndexColNoRaRdDcit.ContainsKey(i))
+                                {
+                                    this.colIndexColNoRaRdDcit.Remove(i);
+                                }
+                                this.stockFilterHelper.RemoveFileterByColNo(column2.ColumnNumber);
+                                if (((this.rankFilter != null) && (this.rankFilter.RaRdList != null)) && this.rankFilter.RaRdList.Contains(tag))
+                                {
+                                    this.rankFilter.RaRdList.Remove(tag);
+                                }
+                                // Stop at the first referenced number; the column is already
+                                // scheduled for deletion.
+                                break;
+                            }
+                        }
+                    }
+                }
+                // Both lists are returned only when at least one column matched, so callers can
+                // treat an empty result as nothing to delete.
+                if (delColList.Count == 0)
+                {
+                    return list;
+                }
+                list.Add(item);
+                list.Add(list3);
+                return list;
+            }
+            catch (Exception exception)
+            {
+                LogUtility.LogTableMessage("数据中心：" + exception.Message + exception.StackTrace);
+                return list;
+            }
+        }
+
+        /// <summary>
+        /// Collects every unfrozen column whose indicator id is in customerIdList, with its index,
+        /// and deletes them in one call. A null or empty list does nothing.
+        /// </summary>
+        public void DeleteCalculateIndicaor(List<int> customerIdList)
+        {
+            if ((customerIdList != null) && (customerIdList.Count != 0))
+            {
+                List<CyviRa> delIndList = new List<CyviRa>();
+                List<int> delIndIndexList = new List<int>();
+                for (int i = this.frozenColumnCount; i < this.tableChart.ColumnList.Count; i++)
+                {
+                    CyviRa item = this.tableChart.ColumnList[i];
+                    if (customerIdList.Contains(item.IndicatorId))
+                    {
+                        delIndList.Add(item);
+                        delIndIndexList.Add(i);
+                    }
+                }
+                if ((delIndList.Count != 0) && (delIndIndexList.Count != 0))
+                {
+                    this.DeleteIndciator(delIndList, delIndIndexList, false);
+                }
+            }
+        }
+
+        public void ModifyIndicatorParamter()
+        {
+            this.tableRightMenu_MenuItemClick(CalveTor.UI.Module.Analysis.Table.TableContextMenu.MenuItemMode.ModifyParam, false);
+        }
+
+        /// <summary>
+        /// Exports the checked rows or the listed rows to Excel. Rows are the filtered codes when
+        /// any column filter is active, otherwise all listed codes. Export is refused with a
+        /// message for user types that IsExport rejects. Usage events are recorded in the finally
+        /// block, so they are logged even when the export fails or the user cancels.
+        /// </summary>
+        public void ExportExcel(bool isExportCheckedRowsData, bool isExportExcelFuntion)
+        {
+            if (!DataCore.CreateInstance().IsExport(this.browserMode))
+            {
+                MessageHelper.MessageShow("提示", "当前仅支持机构用户导出", CalveTor.UI.Controls.ButtonControlExChart.ButtonType.OK);
+            }
+            else
+            {
+                try
+                {
+                    List<string> codeList = new List<string>(0);
+                    if (isExportCheckedRowsData)
+                    {
+                        codeList = this.tableChart.SelectedCodeList;
+                    }
+                    else
+                    {
+                        codeList = (this.stockFilterHelper.DictFilter.Count > 0) ? this.filterStockCodeList : this.stockCodeList;
+                    }
+                    // values holds the display text per row in the same order as codeList, so the
+                    // two lists must stay parallel.
+                    List<string> values = new List<string>(codeList.Count);
+                    List<string> list3 = new List<string>(codeList.Count);
+                    if (this.browserMode == CalveTor.Global.BrowserType.Combination)
+                    {
+                        foreach (string str in codeList)
+                        {
+                            list3.Add(str);
+                            // Combination rows are keyed by guid. The code and name are read from
+                            // nodeDict before codeList is converted to real codes, because the
+                            // conversion loses the guid keys.
+                            values.Add(this.nodeDict[str].Code + "|" + this.nodeDict[str].Text);
+                        }
+                        codeList = this.GuidToCode(codeList, false);
+                    }
+                    else if (this.browserMode == CalveTor.Global.BrowserType.Block)
+                    {
+                        foreach (string str2 in codeList)
+                        {
+                            list3.Add(str2);
+                            // Block rows keep their keys in list3 so the exporter can look the
+                            // nodes up again.
+                            values.Add(this.nodeDict[str2].Text);
+                        }
+                    }
+                    else
+                    {
+                        foreach (string str3 in codeList)
+                        {
+                            // In other modes each code must exist in blockDict. A missing code
+                            // throws, the exception is logged, and nothing is exported.
+                            values.Add(this.blockDict[str3].StockName);
+                        }
+                    }
+                    List<int> list4 = new List<int>();
+                    List<DataType> list5 = new List<DataType>();
+                    List<int> list6 = new List<int>();
+                    List<string> list7 = new List<string>();
+                    List<IndicatorEntity> list8 = new List<IndicatorEntity>();
+                    // Columns before firstColIndex and after lastColIndex have not been
+                    // statistically computed yet. Ranking columns are skipped, and so are frozen
+                    // columns in the trailing range. They are computed here so the export holds
+                    // complete statistics.
+                    for (int i = this.frozenColumnCount; i < this.firstColIndex; i++)
+                    {
+                        CyviRa column = this.tableChart.ColumnList[i];
+                        if (!(column.Tag is RaRdExpress))
+                        {
+                            list6.Add(i);
+                            list4.Add(column.IndicatorId);
+                            list5.Add(column.DataType);
+                            list7.Add(column.FormatString);
+                            // Each of these columns must have an entry in indicatorColNoDict,
+                            // otherwise the lookup throws.
+                            list8.Add(this.indicatorColNoDict[column.ColumnNumber]);
+                        }
+                    }
+                    for (int j = this.lastColIndex + 1; j < this.tableChart.ColumnList.Count; j++)
+                    {
+                        CyviRa column2 = this.tableChart.ColumnList[j];
+                        if (!((column2.Tag is RaRdExpress) || column2.Frozen))
+                        {
+                            list6.Add(j);
+                            list4.Add(column2.IndicatorId);
+                            list5.Add(column2.DataType);
+                            list7.Add(column2.FormatString);
+                            list8.Add(this.indicatorColNoDict[column2.ColumnNumber]);
+                        }
+                    }
+                    if (list6.Count > 0)
+                    {
+                        this.Statical(list6, list4, list5, list7, list8, false);
+                    }
+                    // Formula export cannot carry real-time quote columns. When any exist, the
+                    // user must confirm, and cancelling returns without exporting. The events in
+                    // finally are still recorded.
+                    if (((isExportExcelFuntion && (this.quoteColNoList != null)) && ((this.quoteColNoList.Count > 0) && (MessageHelper.MessageShow("提示", "函数导出功能暂不支持实时行情指标，是否继续？", CalveTor.UI.Controls.ButtonControlExChart.ButtonType.OKANDCANCEL) != DialogResult.OK))) ? true : false)
+                    {
+                        return;
+                    }
+                    // The local debt browser uses a fixed sheet title. Every other mode uses the
+                    // current sheet title.
+                    FunctionHelper.ExportToExcel(this.browserMode, this.tableChart, isExportExcelFuntion, codeList, values, (this.browserMode == CalveTor.Global.BrowserType.LocalDebt) ? "地方债务数据浏览器" : this.CurrentSheetTitle, this.statisticsChart, this.colNoRaRdDataDict, this.nodeDict, this.selfDict, this.blockDict, list3);
+                }
+                catch (Exception exception)
+                {
+                    LogUtility.LogTableMessage("数据中心：" + exception.Message + exception.StackTrace);
+                }
+                finally
+                {
+                    ModuleStatical.Instance.BrowserPoint(this.browserMode, isExportExcelFuntion ? CalveTor.Global.ModuleEventType.FunctionExport : CalveTor.Global.ModuleEventType.WidgetQidian);
+                    if (this.indicatorColNoDict != null)
+                    {
+                        // One export event is recorded per indicator column, and one per category
+                        // block that has a non-empty code.
+                        foreach (int num in this.indicatorColNoDict.Keys)
+                        {
+                            ModuleStatical.Instance.BrowserPoint(this.browserMode, CalveTor.Global.ModuleEventType.Export, this.indicatorColNoDict[num]);
+                        }
+                    }
+                    foreach (string str4 in this.pCategoryCodeList)
+                    {
+                        BkDataCpy blockDataByInnerCode = DataCore.CreateInstance().GetBlockDataByInnerCode(str4);
+                        if (!string.IsNullOrEmpty(blockDataByInnerCode.code))
+                        {
+                            ModuleStatical.Instance.BrowserPoint(this.browserMode, CalveTor.Global.ModuleEventType.Export, blockDataByInnerCode);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the distinct codes of custom indicators in the table, in first-seen order.
+        /// </summary>
+        public List<string> GetCustomerIndiatorCodeList()
+        {
+            List<string> list = new List<string>();
+            foreach (IndicatorEntity entity in this.indicatorColNoDict.Values)
+            {
+                if (entity.CustomIndicator == null)
+                {
+                    continue;
+                }
+                if (!list.Contains(entity.IndicatorCode))
+                {
+                    list.Add(entity.IndicatorCode);
+                }
+            }
+            return list;
+        }
+
+        public void SetHideParamter(bool isHide)
+        {
+            this.tableChart.IsHideParamter = isHide;
+        }
+
+        public void SetShowParamName(bool isShow)
+        {
+            this.tableChart.IsShowParamterName = isShow;
+        }
+
+        /// <summary>
+        /// Bond mode saves every listed code. Other modes save only the selected codes. Nothing is
+        /// saved when the relevant list is null or empty. The codes are copied into a new list
+        /// before the call.
+        /// </summary>
+        public void SaveBlock()
+        {
+            if (this.browserMode == CalveTor.Global.BrowserType.BOND)
+            {
+                if ((this.tableChart.CodeList == null) || (this.tableChart.CodeList.Count == 0))
+                {
+                    return;
+                }
+                List<string> dataColl = new List<string>();
+                dataColl.AddRange(this.tableChart.CodeList);
+                FunctionHelper.SaveBlock(dataColl);
+            }
+            else
+            {
+                if ((this.tableChart.SelectedCodeList == null) || (this.tableChart.SelectedCodeList.Count == 0))
+                {
+                    return;
+                }
+                List<string> list2 = new List<string>();
+                list2.AddRange(this.tableChart.SelectedCodeList);
+                FunctionHelper.SaveBlock(list2);
+            }
+        }
+
+        /// <summary>
+        /// Closes pop-ups when the user clicks at location. The column filter menu is closed by
+        /// passing null. The map form is hidden through the parent control's Invoke only when the
+        /// click falls outside its bounds, where the edges count as inside. Errors are logged and
+        /// swallowed.
+        /// </summary>
+        public void CloseFileterMenu(Point location, bool isForceClose = false)
+        {
+            try
+            {
+                if ((this.tableChart != null) && this.tableChart.OtherControlShowing)
+                {
+                    this.tableChart.OtherControlShowing = false;
+                }
+                this.ShowColFilterMenu(null, location);
+                if (this.backAnalysisContainer != null)
+                {
+                    this.backAnalysisContainer.CloseControl(location, isForceClose);
+                }
+                if (this.mForms != null)
+                {
+                    this.mForms.CloseControl(location);
+                    if ((((location.X < this.mForms.Left) || (location.X > this.mForms.Right)) || (location.Y < this.mForms.Top)) || (location.Y > this.mForms.Bottom))
+                    {
+                        base.ParentControl.Invoke(new HideControl(this.HideMapForm));
+                    }
+                }
+                if (this.blockHistory != null)
+                {
+                    this.blockHistory.SetControlVisible(location);
+                }
+            }
+            catch (Exception exception)
+            {
+                LogUtility.LogTableMessage("数据中心：" + exception.Message + exception.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Commits the back-analysis filter first, closing its panel if it is open. If that commit
+        /// reports failure, an empty string is returned and nothing is saved. A null rankFilter is
+        /// replaced with an empty one so the saver always receives an instance.
+        /// </summary>
+        public string SaveTemplates()
+        {
+            if (this.backAnalysisContainer != null)
+            {
+                if (this.filterUiHeight > 0)
+                {
+                    this.backAnalysisContainer.CloseControl(new Point(0, 0), false);
+                }
+                bool flag;
+                this.backAnalysisContainer.SaveTemplateExcute(out flag);
+                if (!flag)
+                {
+                    return "";
+                }
+            }
+            if (this.rankFilter == null)
+            {
+                this.rankFilter = new RankFilter();
+            }
+            Dictionary<string, List<IndicatorEntity>> tabPageIdAndIndList = null;
+            if (this.browserMode == CalveTor.Global.BrowserType.Block)
+            {
+                // Per-tab indicator lists exist only in block mode. Other modes pass null.
+                tabPageIdAndIndList = this.blockHistory.GetTabPageIdAndIndList();
+            }
+            List<string> codeList = new List<string>();
+            List<string> bondCodeList = new List<string>();
+            foreach (string str in this.blockDict.Keys)
+            {
+                codeList.Add(str);
+                // Bond codes are added only for listed codes that have a mapping, so bondCodeList
+                // can be shorter than codeList.
+                if ((this.blockBondDict != null) && this.blockBondDict.ContainsKey(str))
+                {
+                    bondCodeList.Add(this.blockBondDict[str]);
+                }
+            }
+            return FunctionHelper.SaveTemplate(this.browserMode, this.CurrentSheetTitle, this.tableChart, this.stockFilterHelper, this.pCategoryCodeList, this.delStockCodeList, this.addStockCodeDict, this.combinaAndTypeDict, this.rankFilter, this.quoteColNoList, this.GroupStatisticUIVisible ? this.GroupStatisEntity : null, tabPageIdAndIndList, (this.blockHistory == null) ? null : this.blockHistory.HistoryDict, codeList, bondCodeList, (this.blockHistory == null) ? "" : this.blockHistory.CurTabPageId, this.IsIntersection, this.MarcoShapeInfo, this.BlockNameList);
+        }
+
+        /// <summary>
+        /// Same steps as SaveTemplates, but saves under the given plan name with paramString. It
+        /// passes no tab indicator lists and no code lists. An empty string means the back-analysis
+        /// commit failed.
+        /// </summary>
+        public string SavePlanTemplate(string templateName, string paramString)
+        {
+            if (this.backAnalysisContainer != null)
+            {
+                if (this.filterUiHeight > 0)
+                {
+                    this.backAnalysisContainer.CloseControl(new Point(0, 0), false);
+                }
+                bool flag;
+                this.backAnalysisContainer.SaveTemplateExcute(out flag);
+                if (!flag)
+                {
+                    return "";
+                }
+            }
+            if (this.rankFilter == null)
+            {
+                this.rankFilter = new RankFilter();
+            }
+            return FunctionHelper.SaveTemplateRorPlan(this.browserMode, templateName, this.tableChart, this.stockFilterHelper, this.pCategoryCodeList, this.delStockCodeList, this.addStockCodeDict, this.combinaAndTypeDict, this.rankFilter, this.quoteColNoList, this.GroupStatisticUIVisible ? this.GroupStatisEntity : null, null, (this.blockHistory == null) ? null : this.blockHistory.HistoryDict, (this.blockHistory == null) ? "" : this.blockHistory.CurTabPageId, this.IsIntersection, paramString);
+        }
+    }
+}
