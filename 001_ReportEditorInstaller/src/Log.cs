@@ -7,7 +7,7 @@ using log4net.Config;
 
 namespace ReportEditorInstaller
 {
-    enum LogScope
+    public enum LogScope
     {
         Debug,
         Release,

@@ -16,9 +16,9 @@ namespace ReportEditorInstaller
             {
                 if (string.IsNullOrEmpty(_binPath))
                 {
-                    // CodeBase is a file URI, and Substring(8) strips its eight-character scheme
-                    // prefix to leave a local path. The result is cached after the first read.
-                    var thisDLLDir = Assembly.GetExecutingAssembly().CodeBase.Substring(8);
+                    // CodeBase is a file URI, and LocalPath turns it into a local path. The result
+                    // is cached after the first read.
+                    var thisDLLDir = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
                     thisDLLDir = Path.GetDirectoryName(thisDLLDir);
                     _binPath = new DirectoryInfo(thisDLLDir).FullName; ;
                 }
