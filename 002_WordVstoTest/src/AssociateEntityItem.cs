@@ -1,6 +1,5 @@
 using log4net.Filter;
 using log4net.Repository.Hierarchy;
-using Spire.Xls.Core.Spreadsheet.AutoFilter;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,6 +8,7 @@ using System.Linq;
 using WordVstoTest.Entity;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.ViewModels;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest
 {
@@ -188,6 +188,25 @@ namespace WordVstoTest
             this.TitleBMarkName = titleMark.Name;
             BookmarkDataCore.GetInstance().AllAssociationViewModel.AssociationTitleBookmarkHelper.AddLink(this.ID, this.TitleBMarkName);
             this.TitleBMark = titleMark;
+        }
+        /// <summary>
+        /// Takes the title bookmark saved for this item when the document still holds it.
+        /// </summary>
+        public void InitIfHaveTitleBMark(Microsoft.Office.Interop.Word.Document doc, string titleBookmarkName)
+        {
+            if (string.IsNullOrEmpty(titleBookmarkName))
+            {
+                return;
+            }
+            foreach (Microsoft.Office.Interop.Word.Bookmark bookmark in doc.Bookmarks)
+            {
+                if (bookmark.Name == titleBookmarkName)
+                {
+                    this.TitleBMarkName = titleBookmarkName;
+                    this.TitleBMark = bookmark;
+                    return;
+                }
+            }
         }
 
 

@@ -12,7 +12,7 @@ namespace WordVstoTest
     /// Bookmark position, captured at copy time, plus the association it carries, so the bookmark
     /// and its association entry can be rebuilt in the target document on paste.
     /// </summary>
-    public class AssociationRangeInfo : RangeInfo
+    public partial class AssociationRangeInfo : RangeInfo
     {
 		private AssociateEntityItem _associateEntityItem;
 

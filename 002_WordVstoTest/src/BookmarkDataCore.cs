@@ -13,8 +13,7 @@ using Windows.Storage.Streams;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WordVsto.XmlDocHelper;
-using WordVstoTest.Wps;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 
 namespace WordVstoTest
 {

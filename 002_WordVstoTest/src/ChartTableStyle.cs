@@ -1,5 +1,6 @@
 using Microsoft.Office.Interop.Excel;
 using Word = Microsoft.Office.Interop.Word;
+using WordVstoTest.ViewModels;
 namespace WordVstoTest
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using WordVstoTest.ViewModels;
 namespace WordVstoTest
 {
     /// <summary>

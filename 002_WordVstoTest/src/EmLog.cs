@@ -7,6 +7,7 @@ using log4net.Repository;
 using System;
 using System.IO;
 using System.Xml;
+using ReportEditorInstaller;
 namespace WordVstoTest
 {
     internal class EmLog

@@ -10,7 +10,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using WordVstoTest.Common;
 using WordVstoTest.Unities;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 using WordVstoTest.Entity;
 using WordVstoTest.ViewModels;
 using Excel = Microsoft.Office.Interop.Excel;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using ReportEditorInstaller;
 using WordVstoTest.Unities;
 
 namespace WordVstoTest

@@ -7,12 +7,10 @@ using System.IO.Compression;
 using WordVstoTest.Common;
 using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 using Excel = Microsoft.Office.Interop.Excel;
 using Office = Microsoft.Office.Core;
 using WordVstoTest.Entity;
-using WordVstoTest.Common.Unities;
-using WordVstoTest.Common.Excel;
 using System.Windows.Controls;
 using Microsoft.Office.Interop.Word;
 using Exception = System.Exception;
@@ -106,7 +104,7 @@ namespace WordVstoTest
                     // The record's string form is the identifier written into the workbook and
                     // logged as its check code.
                     string excelNo = draftExcelMatchInfo.ToString();
-                global::Globals.Ribbons.RibbonDesigner.UrlUpGenerateDraft();
+                Globals.Ribbons.RibbonDesigner.UrlUpGenerateDraft();
                     Dictionary<string, string> associateLinkExcelLocDic;
                     spireGenerateHelper.Generate(outPutPath, AllAssociationViewModel, excelNo, strValues, wbInfo, (oleObjs) => { 
                         // The callback stores the generated OLE objects in the current document.

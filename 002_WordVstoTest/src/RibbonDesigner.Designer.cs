@@ -187,5 +187,12 @@ namespace WordVstoTest
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group5;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup group6;
         internal Microsoft.Office.Tools.Ribbon.RibbonBox box1;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnWLgoin;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnWrite;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnCLogin;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnCheck;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnHelpWrite;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnHelpCheck;
+        internal Microsoft.Office.Tools.Ribbon.RibbonToggleButton btnDocRecord;
     }
 }

@@ -429,6 +429,18 @@ namespace WordVstoTest
             var matchPx = GetScrolledPx(scrolled, TotalHeigh, HalfPageHeigh);
             ForcePxIds[matchPx] = associationId;
         }
+        /// <summary>
+        /// Removes the association with this ID from the list and its layout.
+        /// </summary>
+        public void RemoveAssociationById(string id)
+        {
+            var item = Datas.AllAssociation.FirstOrDefault(x => x.ID == id);
+            if (item != null)
+            {
+                Datas.RemoveItem(item);
+            }
+            BookMKLayoutDic.Remove(id);
+        }
         public bool GetMatchAssociation(int matchPx, out string associationId)
         {
             bool result = false;

@@ -1,4 +1,3 @@
-using EmAppBase;
 using Newtonsoft.Json;
 using log4net;
 using System;
@@ -9,6 +8,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using WordVstoTest.Entity;
+using WordVstoTest.Unities;
 using Excel = Microsoft.Office.Interop.Excel;
 
 namespace WordVstoTest
@@ -18,6 +19,8 @@ namespace WordVstoTest
 		private Label lblNoneFileRemaid;
 
 		public string SelectRowID { get; set; }
+
+		public ChoiceAssociationInfoEntity AssociationInfoEntity { get; set; }
 
 		private FileSourceType CurSelectType;
 
@@ -151,6 +154,7 @@ namespace WordVstoTest
 			tableLayoutPanelDraft.TabIndex = 0;
 
 			tableLayoutPanelDraft.Dock = DockStyle.Fill;
+			draftInfoCtrl = new DraftInfoCtrl();
 			tableLayoutPanelDraft.SetRow(draftInfoCtrl, 0);
 			tableLayoutPanelDraft.SetColumn(draftInfoCtrl, 1);
 			tableLayoutPanelDraft.Controls.Add(draftInfoCtrl);
@@ -225,22 +229,22 @@ namespace WordVstoTest
 
 		private void lblPdf_Click(object sender, EventArgs e)
 		{
-			SetSelect(FileSourceType.pdf);
+			SetSelect(FileSourceType.PDF);
 			SourceInfoEntity fileEntity = getFileEntity(OpenFileDialog, "PDF文件 (.pdf)|*.pdf");
 			if (fileEntity != null)
 			{
-				fileEntity.SourceType = SourceType.pdf;
+				fileEntity.SourceType = SourceType.Pdf;
 				AddFileInfoItemControl(fileEntity);
 			}
 		}
 
 		private void lblImage_Click(object sender, EventArgs e)
 		{
-			SetSelect(FileSourceType.image);
+			SetSelect(FileSourceType.IMAGE);
 			SourceInfoEntity fileEntity = getFileEntity(OpenFileDialog, "PDF文件 (.png)|*.png|.jpg|*.jpg|.jpeg|*.jpeg");
 			if (fileEntity != null)
 			{
-				fileEntity.SourceType = SourceType.img;
+				fileEntity.SourceType = SourceType.Image;
 				AddFileInfoItemControl(fileEntity);
 			}
 		}
@@ -281,7 +285,7 @@ namespace WordVstoTest
 
 		private void ReadControl_AddFileInfoHandle(SourceInfoEntity fileInfoEntity)
 		{
-			SetSelect(FileSourceType.fromClipBoard);
+			SetSelect(FileSourceType.CLIP);
 			AddFileInfoItemControl(fileInfoEntity);
 		}
 
@@ -296,7 +300,7 @@ namespace WordVstoTest
 			}
 			if (AssociationInfoEntity != null)
 			{
-				AssociationInfoEntity.Associate = AssociateState.associated;
+				AssociationInfoEntity.Associate = AssociateState.SUCCESS;
 			}
 			AssociationInfoEntity.Name = tbxName.Text;
 			// A box still in placeholder gray counts as empty, so the hint text is never stored as
@@ -305,12 +309,12 @@ namespace WordVstoTest
 			// The file list is rebuilt from the controls now shown, so entries added or deleted in
 			// the panel replace the saved list as a whole.
 			AssociationInfoEntity.AssociateFiles = getAllSourceEntity();
-			setImageState(AssociateState.associated);
+			setImageState(AssociateState.SUCCESS);
 		}
 
 		private void btnDel_Click(object sender, EventArgs e)
 		{
-			WordVstoTest.Unities.WordHelper.InsertThreeStyleTable(null, TableAlignType.LeftRight);
+			WordVstoTest.Unities.WordHelper.InsertThreeStyleTable(null, out _, TableAlignType.LeftRight);
 		}
 
 		private void btnSwitch_Click(object sender, EventArgs e)
@@ -406,7 +410,7 @@ namespace WordVstoTest
 						// and the source selection resets to the no-file state.
 						if (flowPanelFile.Controls.Count == 0)
 						{
-							SetSelect(FileSourceType.notSelect);
+							SetSelect(FileSourceType.NONE);
 							flowPanelFile.Controls.Add(lblNoneFileRemaid);
 						}
 					}
@@ -431,7 +435,7 @@ namespace WordVstoTest
 				return;
 			}
 			flowPanelFile.Controls.Clear();
-			SetSelect(FileSourceType.notSelect);
+			SetSelect(FileSourceType.NONE);
 			flowPanelFile.Controls.Add(lblNoneFileRemaid);
 		}
 
@@ -494,7 +498,7 @@ namespace WordVstoTest
 
 		private void setImageState(AssociateState associateState)
 		{
-			if(associateState != AssociateState.unassociated)
+			if(associateState != AssociateState.INIT)
 			{
 				return;
 			}
@@ -679,20 +683,20 @@ namespace WordVstoTest
 			CurSelectType = sourceType;
 			switch (sourceType)
 			{
-			case FileSourceType.fromClipBoard:
+			case FileSourceType.CLIP:
 				ReadControl.IsSelect = true;
 				break;
-			case FileSourceType.pdf:
+			case FileSourceType.PDF:
 				lblPdf.IsSelect = true;
 				lblPdf.ForeColor = Color.FromArgb(73, 145, 242);
 				lblPdf.Font = new Font(lblPdf.Font.FontFamily, lblPdf.Font.Size, FontStyle.Bold);
 				break;
-			case FileSourceType.image:
+			case FileSourceType.IMAGE:
 				lblImage.IsSelect = true;
 				lblImage.ForeColor = Color.FromArgb(73, 145, 242);
 				lblImage.Font = new Font(lblImage.Font.FontFamily, lblImage.Font.Size, FontStyle.Bold);
 				break;
-			case FileSourceType.notSelect:
+			case FileSourceType.NONE:
 				lblFile.IsSelect = true;
 				lblFile.ForeColor = Color.FromArgb(73, 145, 242);
 				lblFile.Font = new Font(lblImage.Font.FontFamily, lblImage.Font.Size, FontStyle.Bold);
@@ -718,10 +722,10 @@ namespace WordVstoTest
 			tbxName.ForeColor = Color.FromArgb(178, 178, 178);
 			tbxName.Text = choiceAssociationInfoEntity.Name;
 			AssociationInfoEntity = choiceAssociationInfoEntity;
-			setImageState(AssociateState.unassociated);
+			setImageState(AssociateState.INIT);
 			delFileInfoAll();
 			ReadControl.DoAdd();
-			SetSelect(FileSourceType.fromClipBoard);
+			SetSelect(FileSourceType.CLIP);
 		}
 
 		/// <summary>
@@ -743,9 +747,9 @@ namespace WordVstoTest
 			tbxName.Text = choiceAssociationInfoEntity.Name;
 			tbxSource.Text = "非必填";
 			AssociationInfoEntity = choiceAssociationInfoEntity;
-			setImageState(AssociateState.unassociated);
+			setImageState(AssociateState.INIT);
 			delFileInfoAll();
-			SetSelect(FileSourceType.notSelect);
+			SetSelect(FileSourceType.NONE);
 		}
 
 		/// <summary>
@@ -773,7 +777,7 @@ namespace WordVstoTest
 			{
 				AddFileInfoItemControl(associateFile);
 			}
-			SetSelect(FileSourceType.fromClipBoard);
+			SetSelect(FileSourceType.CLIP);
 			if (string.IsNullOrEmpty(tbxSource.Text))
 			{
 				tbxSource.Text = "非必填";

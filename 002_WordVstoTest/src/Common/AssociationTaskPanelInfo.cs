@@ -5,7 +5,6 @@ using WordVstoTest.TaskPanelControl;
 using WordVstoTest.TaskPanelControl.Controls.Panels;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.TaskPanelControl.WPFControls.Factorys;
-using WordVstoTest.Unity;
 using WordVstoTest.ViewModels;
 
 namespace WordVstoTest.Common

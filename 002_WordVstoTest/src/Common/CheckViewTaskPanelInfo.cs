@@ -2,18 +2,13 @@ using HtmlAgilityPack;
 using Microsoft.Office.Interop.Word;
  
 using Microsoft.Office.Tools;
-using Spire.Pdf.Bookmarks;
 using WordVstoTest.Common;
 using WordVstoTest.Entity;
-using WordVstoTest.Helper;
-using WordVstoTest.Response;
 using WordVstoTest.TaskPanelControl;
 using WordVstoTest.TaskPanelControl.Controls.Panels;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.TaskPanelControl.WPFControls.Factorys;
-using WordVstoTest.Unity;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WordVsto.EventHelper;
 namespace WordVstoTest.Common
 {
     /// <summary>

@@ -5,9 +5,8 @@ using Microsoft.Office.Tools;
 using WordVstoTest.TaskPanelControl;
 using WordVstoTest.TaskPanelControl.Controls.Panels;
 using WordVstoTest.TaskPanelControl.WPFControls;
-using WordVstoTest.Unity;
+using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WindowHelper;
 
 namespace WordVstoTest.Common
 {

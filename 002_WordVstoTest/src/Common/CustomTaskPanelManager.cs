@@ -9,11 +9,8 @@ using WordVstoTest.TaskPanelControl.Controls.Panels;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.TaskPanelControl.WPFControls.Factorys;
 using WordVstoTest.Unities;
-using WordVstoTest.Unity;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WindowHelper;
-using WordVstoTest.WordVsto.EventHelper;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 
 namespace WordVstoTest.Common
 {

@@ -4,9 +4,8 @@ using WordVstoTest.TaskPanelControl;
 using WordVstoTest.TaskPanelControl.Controls.Panels;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.Unities;
-using WordVstoTest.Unity;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 
 namespace WordVstoTest.Common
 {

@@ -9,10 +9,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
-using WordVstoTest.Unities.WordHelper;
+using static WordVstoTest.Unities.WordHelper;
 using WordVstoTest.ViewModels;
 using WordVstoTest.WordVsto;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 using Task = System.Threading.Tasks.Task;
 
 namespace WordVstoTest.Common
@@ -113,7 +113,7 @@ namespace WordVstoTest.Common
             {
                 var parts = CommonCustomXMLHelperBase.GetCustomXMLParts(doc);
 
-                var datas = CustomXMLHelper.LoadFromCustomXML(doc, parts);
+                var datas = XmlDocHelper.CustomXMLHelper.LoadFromCustomXML(doc, parts);
                 bool isHaveAdvice = false;
                 if (DocRecordViewModel == null)
                 {
@@ -233,13 +233,13 @@ namespace WordVstoTest.Common
                 // Temporary files are copied to the document copy path before the association list
                 // is serialized, so the saved entries point to copies that exist.
                 CommonHelper.CopyAllTempFiles(AllAssociationViewModel.AllAssociation, CommonHelper.DocCopyFilePath(ConfigInfoEntity, true));
-                CustomXMLHelper.SaveToCustomXML(doc, AllAssociationViewModel.AllAssociation.Select(x => x.ChoiceAssociation).ToList(), parts);
+                XmlDocHelper.CustomXMLHelper.SaveToCustomXML(doc, AllAssociationViewModel.AllAssociation.Select(x => x.ChoiceAssociation).ToList(), parts);
                 TitleBookmarkCustomXmlHelper.SaveToCustomXML(doc, AllAssociationViewModel.AssociationTitleBookmarkHelper);
                 // Image info from the association items is merged into CustomImageHelper before it
                 // is written. CustomImageHelper must already exist, which InitAssociate ensures.
                 CustomImageHelper.MergeImageInfoFromAssociateEntityItem(AllAssociationViewModel.AllAssociation);
                 CustomImageHelper.SaveToCustomXML(doc);
-                WordConfigerCustomXmlHelper.SaveToCustomXML(doc, ConfigInfoEntity, parts);
+                XmlDocHelper.WordConfigerCustomXmlHelper.SaveToCustomXML(doc, ConfigInfoEntity, parts);
                 CommonHelper.SaveDetailSetInfo(ConfigInfoEntity);
             }
             catch (System.Exception ex)
@@ -283,7 +283,7 @@ namespace WordVstoTest.Common
                     default:
                         break;
                 }
-                List<RecordModel> recordModels = WordRecordCustomXmlHelper.LoadFromCustomXML(doc);
+                List<RecordModel> recordModels = XmlDocHelper.WordRecordCustomXmlHelper.LoadFromCustomXML(doc);
                 if (recordModels == null)
                 {
                     recordModels = new List<RecordModel>();
@@ -305,7 +305,7 @@ namespace WordVstoTest.Common
 
                     recordModels.Add(recordModel);
                 }
-                WordRecordCustomXmlHelper.SaveToCustomXML(doc, recordModels);
+                XmlDocHelper.WordRecordCustomXmlHelper.SaveToCustomXML(doc, recordModels);
                 #region 显示核验记录控件
                 if (DocRecordViewModel == null)
                 {
@@ -394,7 +394,7 @@ namespace WordVstoTest.Common
             {
                 if (ConfigInfoEntity != null && !string.IsNullOrEmpty(ConfigInfoEntity.TempFilePath))
                 {
-                    DraftExcelMatchInfo draftExcelMatchInfo = DraftExceCustomXmlHelper.LoadFromCustomXML(doc);
+                    DraftExcelMatchInfo draftExcelMatchInfo = XmlDocHelper.DraftExceCustomXmlHelper.LoadFromCustomXML(doc);
                     // Removing the whole copy folder is considered only when the stored Excel path
                     // still matches its match info.
                     if (draftExcelMatchInfo != null && ExcelHelper.DraftExcelPathIsMatch(draftExcelMatchInfo.ExcelPath, draftExcelMatchInfo.ToString()))
@@ -533,7 +533,7 @@ namespace WordVstoTest.Common
 
         public static List<OleObj> GetOleObjs(Document doc)
         {
-            WorkbookInfo workbookInfo = CustomWorkBookXmlHelper.LoadFromCustomXML(doc);
+            WorkbookInfo workbookInfo = XmlDocHelper.CustomWorkBookXmlHelper.LoadFromCustomXML(doc);
             List<OleObj> excels = new List<OleObj>();
             if (workbookInfo != null)
             {
@@ -553,7 +553,7 @@ namespace WordVstoTest.Common
             var bytesTemp = Encoding.UTF8.GetBytes(json);
             var bytesReal = CommonHelper.GZipCompress(bytesTemp);
             var dataBase64 = Convert.ToBase64String(bytesReal);
-            CustomWorkBookXmlHelper.SaveToCustomXML(doc, new WorkbookInfo { Data = dataBase64 });
+            XmlDocHelper.CustomWorkBookXmlHelper.SaveToCustomXML(doc, new WorkbookInfo { Data = dataBase64 });
         }
 
         public bool IsCanGenerate(Document doc)

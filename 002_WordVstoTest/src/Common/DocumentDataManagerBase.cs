@@ -13,12 +13,10 @@ namespace WordVstoTest.Common
     using System.Threading.Tasks;
     using System.Windows.Forms;
     using WordVstoTest;
-    using WordVstoTest.Model;
-    using WordVstoTest.MyRisk;
     using WordVstoTest.Unities;
     using WordVstoTest.ViewModels;
     using WordVstoTest.WordVsto;
-    using WordVstoTest.WordVsto.XmlDocHelper;
+    using static WordVstoTest.WordVsto.XmlDocHelper;
     using Document = Microsoft.Office.Interop.Word.Document;
 
     public class WordWindow : IWin32Window
@@ -145,7 +143,7 @@ namespace WordVstoTest.Common
                 Current = tmp;
                 // The custom XML cache is filled before the history and config loads, which read
                 // from custom XML.
-                CustomXMLHelper.InitCache(Doc, CommonCustomXMLHelperBase.GetCustomXMLParts(Doc));
+                WordVsto.CustomXMLHelper.InitCache(Doc, CommonCustomXMLHelperBase.GetCustomXMLParts(Doc));
                 tmp.CustomTaskPanelManager = new CustomTaskPanelManager(tmp);
                 tmp.AllAssociationViewModel = new ViewModels.AllAssociationViewModel();
                 LogHelper.Info("初始化,AllAssociationViewModel结束!");
@@ -159,7 +157,7 @@ namespace WordVstoTest.Common
                     // If DocRecordViewModel is null at this point, no history is loaded.
                     if (tmp.DocRecordViewModel != null)
                     {
-                        var list = WordRecordCustomXmlHelper.LoadFromCustomXML(Doc, null);
+                        var list = XmlDocHelper.WordRecordCustomXmlHelper.LoadFromCustomXML(Doc, null);
                         if (list != null)
                         {
                             foreach (var item in list)
@@ -287,7 +285,7 @@ namespace WordVstoTest.Common
                 data.CustomTaskPanelManager.ResetLoginInfo();
             }
         }
-        public void CloaseAllPanel(Role role)
+        public void CloaseAllPanel(WordVstoTest.Role role)
         {
             foreach (var data in DocumentDatas.Values)
             {

@@ -5,8 +5,6 @@ using Microsoft.Office.Interop.Word;
 using WordVstoTest.Common;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
-using WordVstoTest.Unity;
-using WordVstoTest.WordVsto.EventHelper;
 
 namespace WordVstoTest.Common
 {

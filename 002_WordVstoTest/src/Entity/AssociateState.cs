@@ -7,6 +7,8 @@ namespace WordVstoTest.Entity
         /// </summary>
         WORN,
         ///<summary> 成功 </summary>
-        SUCCESS
+        SUCCESS,
+        ///<summary> 未确认 </summary>
+        INIT
     }
 }

@@ -8,6 +8,8 @@ namespace WordVstoTest.Entity
         Img,
         Table,
         File,
-        Txt
+        Txt,
+        Image = Img,
+        Other = Txt
     }
 }

@@ -7,6 +7,11 @@ namespace WordVstoTest.Entity
     {
         NoRead,
         Read,
-        Warn
+        Warn,
+        Unauditing = NoRead,
+        UnRead = NoRead,
+        None = NoRead,
+        Unread = 3,
+        unknown = 4
     }
 }

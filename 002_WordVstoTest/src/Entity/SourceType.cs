@@ -9,6 +9,7 @@ namespace WordVstoTest.Entity
         Excel,
         Image,
         Pdf,
-        Custom
+        Custom,
+        Clip = ClipBoard
     }
 }

@@ -1,10 +1,6 @@
 using WordVstoTest.Common;
 using WordVstoTest.Entity;
-using WordVstoTest.Forms;
-using WordVstoTest.Services;
-using WordVstoTest.Server;
 using WordVstoTest.Unities;
-using WordVstoTest.ViewModel.ViewModelBase;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Tools.Ribbon;
 using Newtonsoft.Json;

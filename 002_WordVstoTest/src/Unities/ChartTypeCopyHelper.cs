@@ -1,10 +1,5 @@
 using Spire.Xls;
-using Spire.Xls.Core;
-using Spire.Xls.Core.Interfaces;
-using Spire.Xls.Core.Spreadsheet;
 using Spire.Xls.Core.Spreadsheet.Charts;
-using Spire.Xls.Core.Spreadsheet.Collections;
-using Spire.Xls.Core.Spreadsheet.Shapes;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

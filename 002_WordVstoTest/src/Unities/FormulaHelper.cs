@@ -323,7 +323,7 @@ namespace WordVstoTest.Unities
                 // 对所有的项进行替换
                 FormulaInfos.ToList().AsParallel().ForAll(info =>
                 {
-                    helper.Add(info.CellToSheet(savesheet, startCell.Row, startCell.Column, WriteDic));
+                    helper.Add(info.CellToSheet(savesheet, startCell.Row, startCell.Column, WriteDic, savesheet.Name));
                 });
                 LogHelper.Info("公式重新替换结束 " + DateTime.Now.ToString("mm:ss fff"));
                 // A single-cell range returns a scalar Formula rather than an array, so it is

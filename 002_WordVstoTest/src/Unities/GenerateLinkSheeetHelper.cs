@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Spire.Xls;
-using WordHelper;
 
 namespace WordVstoTest.Unities;
 

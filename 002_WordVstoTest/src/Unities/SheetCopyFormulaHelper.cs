@@ -3,9 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using Microsoft.Office.Interop.Excel;
 using Excel = Microsoft.Office.Interop.Excel;
-using WordVstoTest.ExcelBasedOnMSO.MSExcelActions;
-using WordVstoTest.ExcelModule;
-using WordVstoTest.Unities.RegionFormula;
 
 namespace WordVstoTest.Unities
 {

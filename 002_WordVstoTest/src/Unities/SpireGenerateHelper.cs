@@ -6,8 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Spire.Xls;
-using Spire.Xls.Core;
-using Spire.Xls.Core.Spreadsheet.Collections;
 using WordVstoTest.Entity;
 using WordVstoTest.ViewModels;
 

@@ -15,10 +15,9 @@ using System.Windows.Threading;
 using Newtonsoft.Json;
 using WordVstoTest;
 using WordVstoTest.Common;
-using WordVstoTest.CommonType.WordExt;
 using WordVstoTest.Entity;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
 
 namespace WordVstoTest.Unities
 {
@@ -29,11 +28,9 @@ namespace WordVstoTest.Unities
     using Excel = Microsoft.Office.Interop.Excel;
 
     using WordVstoTest.Common;
-    using PririfenTest;
     using HtmlAgilityPack;
     using Spire.Pdf;
     using System.Drawing;
-    using WordVstoTest.ViewModels.ChildWindow;
 
     public static partial class WordHelper
     {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using WordVstoTest.Entity;
 using System.Collections.Specialized;
 using WordVstoTest.Common;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest.ViewModels
 {
@@ -41,7 +42,7 @@ namespace WordVstoTest.ViewModels
 
         public ObservableCollection<AssociateEntityItem> AllAssociation { get; set; }
 
-        public RangeHelper RangeHelper { get; set; }
+        public WordVsto.RangeHelper RangeHelper { get; set; }
 
         public ListCollectionView AllAssociationView { get; set; }
 
@@ -181,7 +182,7 @@ namespace WordVstoTest.ViewModels
             // CustomSort keeps the view in the order set by SortAssociationItem, not in insertion
             // order.
             AllAssociationView.CustomSort = new SortAssociationItem();
-            RangeHelper = new RangeHelper(this);
+            RangeHelper = new WordVsto.RangeHelper(this);
         }
 
         private void AllAssociation_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

@@ -6,6 +6,7 @@ using WordVstoTest.Entity;
 using WordVstoTest.Unities;
 using System.Diagnostics;
 using System.Windows;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest.ViewModels
 {

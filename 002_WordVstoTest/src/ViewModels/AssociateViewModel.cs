@@ -6,7 +6,7 @@ using System.Windows.Media;
 using Microsoft.Office.Interop.Word;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
-using WordVstoTest.Datas;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest.ViewModels
 {

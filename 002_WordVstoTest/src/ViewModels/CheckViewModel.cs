@@ -13,9 +13,8 @@ using System.Windows.Controls;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
-using WordVstoTest.ViewModels.PageChangePage;
-using WordVstoTest.WordVsto.Procedure;
-using WordVstoTest.WordVsto.XmlDocHelper;
+using static WordVstoTest.WordVsto.XmlDocHelper;
+using WordVstoTest.Commands;
 using Application = Microsoft.Office.Interop.Excel.Application;
 using Window = System.Windows.Window;
 

@@ -14,6 +14,7 @@ using Windows.ApplicationModel.DataTransfer;
 using Windows.Storage.Streams;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
+using WordVstoTest.Commands;
 using Task = System.Threading.Tasks.Task;
 
 namespace WordVstoTest.ViewModels

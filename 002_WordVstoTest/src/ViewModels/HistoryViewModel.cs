@@ -13,6 +13,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Windows.ApplicationModel.DataTransfer;
 using WordVstoTest.Unities;
+using WordVstoTest.Commands;
 using DataFormats = System.Windows.DataFormats;
 using Clipboard = Windows.ApplicationModel.DataTransfer.Clipboard;
 

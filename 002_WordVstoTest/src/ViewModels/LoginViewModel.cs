@@ -119,12 +119,12 @@ namespace WordVstoTest.ViewModels
         {
             switch (Globals.ThisAddIn.Role)
             {
-                case Common.Enum.Role.Analysis:
+                case Role.Analysis:
                     AnalyVisible = Visibility.Visible;
                     CheckVisible = Visibility.Collapsed;
                     OpenStr = OPEN_CUT;
                     break;
-                case Common.Enum.Role.Check:
+                case Role.Check:
                     AnalyVisible = Visibility.Collapsed;
                     CheckVisible = Visibility.Visible;
                     OpenStr = OPEN_CHCK;
@@ -137,16 +137,16 @@ namespace WordVstoTest.ViewModels
         /// Same switch as the overload above, for a role passed in before or without reading it
         /// from the add-in.
         /// </summary>
-        public void SetCurOpenStr(Common.Enum.Role role)
+        public void SetCurOpenStr(Role role)
         {
             switch (role)
             {
-                case Common.Enum.Role.Analysis:
+                case Role.Analysis:
                     AnalyVisible = Visibility.Visible;
                     CheckVisible = Visibility.Collapsed;
                     OpenStr = OPEN_CUT;
                     break;
-                case Common.Enum.Role.Check:
+                case Role.Check:
                     AnalyVisible = Visibility.Collapsed;
                     CheckVisible = Visibility.Visible;
                     OpenStr = OPEN_CHCK;

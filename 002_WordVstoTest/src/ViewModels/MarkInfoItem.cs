@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows.Input;
 using System.Diagnostics;
 using System.Threading.Tasks;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest.ViewModels
 {

@@ -1,13 +1,9 @@
-using ComBridgeBookMarkTest;
 using log4net.Plugin;
 using Microsoft.Office.Interop.Word;
 using Microsoft.Office.Tools.Word;
-using Microsoft.Office.Tools.Word.Extensions;
-using Microsoft.Xaml.Behaviors.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Spire.Pdf;
-using Spire.Pdf.Attachments;
 using Spire.Xls;
 using System;
 using System.Collections.Generic;
@@ -26,6 +22,7 @@ using WordVstoTest.Entity;
 using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
 using WordVstoTest.WordVsto;
+using WordVstoTest.Commands;
 
 namespace WordVstoTest.ViewModels
 {

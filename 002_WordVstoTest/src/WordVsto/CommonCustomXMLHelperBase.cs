@@ -22,7 +22,7 @@ namespace WordVstoTest.WordVsto
         /// 从自定义part中加载数据
         /// </summary>
         /// <returns></returns>
-        protected object LoadFromCustomXML(Microsoft.Office.Interop.Word.Document activedoument, CustomXMLParts parts = null)
+        protected dynamic LoadFromCustomXML(Microsoft.Office.Interop.Word.Document activedoument, CustomXMLParts parts = null)
         {
             // Any failure while loading is logged and gives null, the same as a missing part or a
             // missing root.

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 
 using System.Data;
 using System.Windows.Forms;
+using ParameterType = CalveTor.Entity2.ParameterType;
 
 namespace CalveTor.CommData
 {
@@ -434,13 +435,13 @@ namespace CalveTor.CommData
             //输入框
             else if (type == "INPUT" && paraType.SOURCETYPE == "NOTHING")
             {
-                ucParamType = new TextBoxParamFrm();
+                ucParamType = new TextBoxParamFrmNew();
                 ucParamType.IsReView = true;
                 ucParamType.InitializeData(null);
                 //输入框如果标题为空，就继续使用后台给予的默认值
                 if (!string.IsNullOrEmpty(paraType.TYPENAME))
                 {
-                    (ucParamType as TextBoxParamFrm).SetTitle(paraType.TYPENAME);
+                    (ucParamType as TextBoxParamFrmNew).SetTitle(paraType.TYPENAME);
                 }
 
             }
@@ -469,12 +470,12 @@ namespace CalveTor.CommData
                     //开始日期
                     case 101:
                     case 283:
-                        ucParamType = new StartTransactionDateParaFrm();
+                        ucParamType = new StartDateParaFrmNew();
                         // Type 283 is a start date that hides the first-trading-date choice; 101
                         // shows it.
                         if (paraType.TYPECODE == 283)
                         {
-                            (ucParamType as StartTransactionDateParaFrm).HideFirstTradingDate();
+                            (ucParamType as StartDateParaFrmNew).HideFirstTradingDate();
                         }
                         ucParamType.IsReView = true;
                         ucParamType.InitializeData(null);
@@ -782,11 +783,11 @@ namespace CalveTor.CommData
                 }
                 else if (frmType == "INPUT" && ptx.SOURCETYPE == "NOTHING")
                 {
-                    ucParamType = new TextBoxParamFrm();
+                    ucParamType = new TextBoxParamFrmNew();
                     ucParamType.InitializeData(parameterType);
                     if (!string.IsNullOrEmpty(ptx.TYPENAME))
                     {
-                        (ucParamType as TextBoxParamFrm).SetTitle(ptx.TYPENAME);
+                        (ucParamType as TextBoxParamFrmNew).SetTitle(ptx.TYPENAME);
                     }
 
                 }
@@ -842,10 +843,10 @@ namespace CalveTor.CommData
                         case "101":
                         case "283":
 
-                            ucParamType = new StartTransactionDateParaFrm();
+                            ucParamType = new StartDateParaFrmNew();
                             if (parameterType.Type == "283")
                             {
-                                (ucParamType as StartTransactionDateParaFrm).HideFirstTradingDate();
+                                (ucParamType as StartDateParaFrmNew).HideFirstTradingDate();
                             }
                             ucParamType.InitializeData(parameterType);
                             break;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Reflection;
-using LanraVel;
+using EmCore;
 using CalveTor.Data.DataCore.Parameter.Util;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
@@ -48,9 +48,9 @@ namespace CalveTor.CommData
 
         public static CalveTor.ParameterForm.BaseUserControl GetUnitFrm(UnitCodeItem unitCodeItem)
         {
-            // The unit selector is always a DropDownParamFrmNew. Its items come from the unit
+            // The unit selector is always a DropDownParamFrm. Its items come from the unit
             // table rows that share unitCodeItem.UnitType.
-            CalveTor.ParameterForm.BaseUserControl baseUserControl = new CalveTor.ParameterForm.DropDownParamFrmNew();
+            CalveTor.ParameterForm.BaseUserControl baseUserControl = new CalveTor.ParameterForm.DropDownParamFrm();
 
             var data = GetUnits(unitCodeItem);
             // InitializeUnitData is used here instead of InitializeData, so the items carry their
@@ -316,7 +316,7 @@ namespace CalveTor.CommData
             }
             if (formType == "DROPDOWN" && paraType.SOURCETYPE == "CUSTOM")//下拉框普通
             {
-                ucBase = new ParameterForm.DropDownParamFrmNew();
+                ucBase = new ParameterForm.DropDownParamFrm();
                 ucBase.IsReView = true;
                 List<DropDownItem> reportType = GetXmlReportType(paraType);
                 // Every control in this method is initialized with a null parameter. It shows the
@@ -324,7 +324,7 @@ namespace CalveTor.CommData
                 ucBase.InitializeData(null, reportType);
                 if (!string.IsNullOrEmpty(paraType.TYPENAME))
                 {
-                    (ucBase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(paraType.TYPENAME);
+                    (ucBase as ParameterForm.DropDownParamFrm).SetDropDownTitle(paraType.TYPENAME);
                 }
             }
             else if (formType == "DROPDOWN" && paraType.SOURCETYPE == "MATH")
@@ -349,7 +349,7 @@ namespace CalveTor.CommData
             }
             else if (formType == "DROPDOWN" && paraType.SOURCETYPE == "MOTHOD")//下拉框动态的
             {
-                ucBase = new ParameterForm.DropDownParamFrmNew();
+                ucBase = new ParameterForm.DropDownParamFrm();
                 string valueType = paraType.CUSTOMVALUE;
                 // The MOTHOD branch shows a blocking message box every time this control is built,
                 // and it loads no items.
@@ -358,8 +358,8 @@ namespace CalveTor.CommData
                 // control is still returned.
                 try
                 {
-                    (ucBase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(paraType.TYPEDESCRIPTION);
-                    (ucBase as ParameterForm.DropDownParamFrmNew).SetEmptyDataType();//和以前的数据中心保持一致的
+                    (ucBase as ParameterForm.DropDownParamFrm).SetDropDownTitle(paraType.TYPEDESCRIPTION);
+                    (ucBase as ParameterForm.DropDownParamFrm).SetEmptyDataType();//和以前的数据中心保持一致的
                 }
                 catch (Exception ex)
                 {
@@ -369,12 +369,12 @@ namespace CalveTor.CommData
             }
             else if (formType == "INPUT" && paraType.SOURCETYPE == "NOTHING")
             {
-                ucBase = new ParameterForm.TextBoxParamFrm();
+                ucBase = new ParameterForm.TextBoxParamFrmNew();
                 ucBase.IsReView = true;
                 ucBase.InitializeData(null);
                 if (!string.IsNullOrEmpty(paraType.TYPENAME))
                 {
-                    (ucBase as ParameterForm.TextBoxParamFrm).SetTitle(paraType.TYPENAME);
+                    (ucBase as ParameterForm.TextBoxParamFrmNew).SetTitle(paraType.TYPENAME);
                 }
             }
             else
@@ -396,11 +396,11 @@ namespace CalveTor.CommData
                         return ucBase;
                     case 101:
                     case 283:
-                        ucBase = new ParameterForm.StartTransactionDateParaFrm();
+                        ucBase = new ParameterForm.StartDateParaFrmNew();
                         // 283 shares the control with 101 and hides the first-trading-date option.
                         if (paraType.TYPECODE == 283)
                         {
-                            (ucBase as ParameterForm.StartTransactionDateParaFrm).HideFirstTradingDate();
+                            (ucBase as ParameterForm.StartDateParaFrmNew).HideFirstTradingDate();
                         }
                         ucBase.IsReView = true;
                         ucBase.InitializeData(null);
@@ -414,7 +414,7 @@ namespace CalveTor.CommData
                     case 117://年度
                     case 103:
                     case 584:
-                        ucBase = new CalveTor.ParameterForm.DropDownParamFrmNew();
+                        ucBase = new CalveTor.ParameterForm.DropDownParamFrm();
                         List<CalveTor.Entity.DropDownItem> list = new List<CalveTor.Entity.DropDownItem>();
                         // 117 runs newest first from two years ahead down to 1990. 584 runs
                         // forward from the current year for 51 years; for example, 2024 gives
@@ -450,7 +450,7 @@ namespace CalveTor.CommData
                             }
                         }
                         ucBase.InitializeData(null, list);
-                        (ucBase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(paraType.TYPENAME);
+                        (ucBase as ParameterForm.DropDownParamFrm).SetDropDownTitle(paraType.TYPENAME);
                         break;
 
                     case 261:
@@ -548,7 +548,7 @@ namespace CalveTor.CommData
                 }
                 if (formType == "DROPDOWN" && para.SOURCETYPE == "CUSTOM")//下拉框普通
                 {
-                    ucbase = new CalveTor.ParameterForm.DropDownParamFrmNew();
+                    ucbase = new CalveTor.ParameterForm.DropDownParamFrm();
                     //特殊的下拉框，有控件
                     string paraTypeStr = parameterType.Type;
 
@@ -571,16 +571,16 @@ namespace CalveTor.CommData
                     // TYPENAME.
                     if (!String.IsNullOrEmpty(parameterType.Description))
                     {
-                        (ucbase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(parameterType.Description);
+                        (ucbase as ParameterForm.DropDownParamFrm).SetDropDownTitle(parameterType.Description);
                     }
                     else
                     {
-                        (ucbase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(!string.IsNullOrEmpty(para.TYPEDESCRIPTION) ? para.TYPEDESCRIPTION : para.TYPENAME);
+                        (ucbase as ParameterForm.DropDownParamFrm).SetDropDownTitle(!string.IsNullOrEmpty(para.TYPEDESCRIPTION) ? para.TYPEDESCRIPTION : para.TYPENAME);
                     }
                 }
                 else if (formType == "DROPDOWN" && para.SOURCETYPE == "MATH")
                 {
-                    ucbase = new CalveTor.ParameterForm.MathMethodParamUCNew();
+                    ucbase = new CalveTor.ParameterForm.MathMethodParamUC();
                     List<DropDownItem> reportType = GetXmlReportType(para);
                     ucbase.InitializeData(null, reportType, para.TYPENAME);
                 }
@@ -603,7 +603,7 @@ namespace CalveTor.CommData
                     // reflection lookup below.
                     if (parameterType.Type == "585")
                     {
-                        ucbase = new CalveTor.ParameterForm.DropDownParamFrmNew();
+                        ucbase = new CalveTor.ParameterForm.DropDownParamFrm();
 
                         List<DropDownItem> profits = new List<DropDownItem>();
                         // GetBondProfit is called again for the count, for each key and for each
@@ -617,11 +617,11 @@ namespace CalveTor.CommData
                             }
                         }
                         ucbase.InitializeData(parameterType, profits);
-                        (ucbase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(para.TYPEDESCRIPTION);
+                        (ucbase as ParameterForm.DropDownParamFrm).SetDropDownTitle(para.TYPEDESCRIPTION);
                     }
                     else if (parameterType.Type != "217")
                     {
-                        ucbase = new CalveTor.ParameterForm.DropDownParamFrmNew();
+                        ucbase = new CalveTor.ParameterForm.DropDownParamFrm();
 
                         string valueType = para.CUSTOMVALUE;
                         try
@@ -671,7 +671,7 @@ namespace CalveTor.CommData
                                 }
                             }
                             ucbase.InitializeData(parameterType, units);
-                            (ucbase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(para.TYPEDESCRIPTION);
+                            (ucbase as ParameterForm.DropDownParamFrm).SetDropDownTitle(para.TYPEDESCRIPTION);
                         }
                         catch (Exception ex)
                         {
@@ -680,7 +680,7 @@ namespace CalveTor.CommData
                     }
                     else if (parameterType.Type == "217")
                     {
-                        ucbase = new ParameterForm.FundIndustryCategoryNew();
+                        ucbase = new ParameterForm.FundIndustryCategory();
                         ucbase.InitializeData(parameterType);
                     }
                 }
@@ -758,7 +758,7 @@ namespace CalveTor.CommData
                             return ucbase;
                         case "101":
                         case "283":
-                            ucbase = new ParameterForm.StartTransactionDateParaFrmNew();
+                            ucbase = new ParameterForm.StartDateParaFrmNew();
                             // The reference list is assigned before InitializeData and applied
                             // again after AddFrontTradeDate. The other trade-date cases below
                             // follow the same order.
@@ -768,22 +768,22 @@ namespace CalveTor.CommData
                             ucbase.SetReferenceParamInfoList(referenceParamInfoList);
                             // 283 hides the first-trading-date option. For 101 the release date is
                             // shown only when isShowReleaseDate is set.
-                            if (parameterType.Type == "283") { (ucbase as ParameterForm.StartTransactionDateParaFrmNew).HideFirstTradingDate(); }
+                            if (parameterType.Type == "283") { (ucbase as ParameterForm.StartDateParaFrmNew).HideFirstTradingDate(); }
                             else
                             {
                                 if (isShowReleaseDate)
-                                    (ucbase as ParameterForm.StartTransactionDateParaFrmNew).ShowReleaseDate();
+                                    (ucbase as ParameterForm.StartDateParaFrmNew).ShowReleaseDate();
                             }
                             return ucbase;
                         case "606":
-                            ucbase = new ParameterForm.StartTransactionDateParaFrmNew_N();
+                            ucbase = new ParameterForm.StartDateParaFrmNew();
                             ucbase.ReferenceInfoList = referenceParamInfoList;
                             ucbase.InitializeData(parameterType);
                             ucbase.AddFrontTradeDate();
                             ucbase.SetReferenceParamInfoList(referenceParamInfoList);
                             return ucbase;
                         case "102":
-                            ucbase = new ParameterForm.EndTransactionDateParaFrmNew();
+                            ucbase = new ParameterForm.EndTransactionDateParaFrm();
                             ucbase.ReferenceInfoList = referenceParamInfoList;
                             ucbase.InitializeData(parameterType);
                             ucbase.AddFrontTradeDate();
@@ -794,7 +794,7 @@ namespace CalveTor.CommData
                         case "116":
                         case "117":
                         case "584":
-                            ucbase = new CalveTor.ParameterForm.DropDownParamFrmNew();
+                            ucbase = new CalveTor.ParameterForm.DropDownParamFrm();
                             List<CalveTor.Entity.DropDownItem> list = new List<CalveTor.Entity.DropDownItem>();
                             if (parameterType.Type == "117")//报告年度
                             {
@@ -831,7 +831,7 @@ namespace CalveTor.CommData
                                 }
                             }
                             ucbase.InitializeData(parameterType, list);
-                            (ucbase as ParameterForm.DropDownParamFrmNew).SetDropDownTitle(para.TYPENAME);
+                            (ucbase as ParameterForm.DropDownParamFrm).SetDropDownTitle(para.TYPENAME);
                             return ucbase;
                         case "312":
                             {
@@ -888,7 +888,7 @@ namespace CalveTor.CommData
                             ucbase.SetReferenceParamInfoList(referenceParamInfoList);
                             return ucbase;
                         case "261"://单位
-                            ucbase = new ParameterForm.DropDownParamFrmNew();
+                            ucbase = new ParameterForm.DropDownParamFrm();
                             ucbase.IsReView = true;
                             // The unit default has the form "code:name[:display]". A missing or
                             // colon-free default is replaced by "101:元", and index is set to 3,
@@ -1034,7 +1034,7 @@ namespace CalveTor.CommData
                 return null;
             // CUSTOMVALUE holds the JSON array of name/value pairs. Each item is tagged with the
             // type's DATATYE.
-            List<CalveTor.Entity.NameValue> nvs = LanraVel.JSONHelper.DeserializeObject<List<CalveTor.Entity.NameValue>>(ptx.CUSTOMVALUE);
+            List<CalveTor.Entity.NameValue> nvs = EmCore.JSONHelper.DeserializeObject<List<CalveTor.Entity.NameValue>>(ptx.CUSTOMVALUE);
             List<DropDownItem> list = new List<DropDownItem>();
             if (nvs != null && nvs.Count > 0)
             {
@@ -1089,7 +1089,7 @@ namespace CalveTor.CommData
                 return null;
             // CUSTOMVALUE is a JSON array whose entries may carry nested NameValues. These nested
             // values become the child list of each top item.
-            List<CalveTor.Entity.NameValue> nvs = LanraVel.JSONHelper.DeserializeObject<List<CalveTor.Entity.NameValue>>(ptx.CUSTOMVALUE);
+            List<CalveTor.Entity.NameValue> nvs = EmCore.JSONHelper.DeserializeObject<List<CalveTor.Entity.NameValue>>(ptx.CUSTOMVALUE);
             Dictionary<DropDownItem, List<DropDownItem>> list = new Dictionary<DropDownItem, List<DropDownItem>>();
             if (nvs != null && nvs.Count > 0)
             {

@@ -7,17 +7,17 @@ using CalveTor.Data.ConnectManager;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.IndexMgr;
 using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Module.FilterManager;
-using LanraVel.Utils;
+using EmCore.Utils;
 using System.Windows.Forms;
 using LanveLio;
-using CyriTo;
+using EmAppBase;
 using CalveTor.Data.ThreadPool;
 using CalveTor.Data.WriteData;
 using CalveTor.Data.IndicatorEntityProcess;
@@ -111,7 +111,7 @@ namespace CalveTor.DataInterface
             {
                 List<IndicatorEntity> indicatorList = new List<IndicatorEntity>();
                 Dictionary<string, IndicatorEntity> quoteIndDict = new Dictionary<string, IndicatorEntity>();
-                CollectIndicator.IndicatorType type = isSys ? CollectIndicator.IndicatorType.SystemTemplate : CollectIndicator.IndicatorType.UserTemplate;
+                CollectIndicator.IndicatorType type = isSys ? CollectIndicator.IndicatorType.SystemTemplate : CollectIndicator.IndicatorType.Template;
 
                 Hashtable dataHt = browser_type == BrowserType.BLOCKSEQUENCE ? UserTemplate.Instance.GetTemplateDataForBlock(templateBean.DataFile)
                     : UserTemplate.Instance.GetTemplateData(templateBean.DataFile, templateBean.IsNew, type == CollectIndicator.IndicatorType.SystemTemplate,
@@ -546,7 +546,7 @@ namespace CalveTor.DataInterface
             string format = quoteIndFormatDict[indicator.CustomerId];
 
             Dictionary<int, string> formatDict = new Dictionary<int, string>();
-            Dictionary<int, double> dataDict = BribeLio.DataCenter.QuoteForDataCenterApi.GetQuoteDate(inncodeList, indicator.IndicatorCode);
+            Dictionary<int, double> dataDict = EmQDS.DataCenter.QuoteForDataCenterApi.GetQuoteDate(inncodeList, indicator.IndicatorCode);
             // A null quote result gives an empty dictionary, not null.
             if (dataDict == null) return formatDict;
 

@@ -1,7 +1,7 @@
-using CyriTo;
-using TorroVan.BlockDetails;
-using TorroVan.Comm;
-using LanraVel;
+using EmAppBase;
+using EmBlockMag.BlockDetails;
+using EmBlockMag.Comm;
+using EmCore;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.FilterManager.Util;
@@ -55,7 +55,7 @@ namespace CalveTor.DataInterface
             bool isEXist = false;
             try
             {
-                int total = DraviNix.CppDllimport.ExistConditionStock(templateId);
+                int total = EmHost.CppDllimport.ExistConditionStock(templateId);
                 isEXist = total>0;
             }
             catch (Exception ex)
@@ -106,7 +106,7 @@ namespace CalveTor.DataInterface
                 dataBrowserTempletDataClass.templetUrl = template.Url;
                 dataBrowserTempletDataClass.templetDesc = template.ModelDes;
 
-                DraviNix.PublicInterfaceForModel.UpdateConditionStock(dataBrowserTempletDataClass);
+                EmHost.PublicInterfaceForModel.UpdateConditionStock(dataBrowserTempletDataClass);
                 
                 hashTable = null;
             }
@@ -139,7 +139,7 @@ namespace CalveTor.DataInterface
                 dataBrowserTempletDataClass.templetId = template.Id;
 
                 // Only the template id is needed to delete the block.
-                DraviNix.PublicInterfaceForModel.DeleteConditionStock(dataBrowserTempletDataClass);
+                EmHost.PublicInterfaceForModel.DeleteConditionStock(dataBrowserTempletDataClass);
             }
             catch (Exception ex)
             {
@@ -218,7 +218,7 @@ namespace CalveTor.DataInterface
                     )
                 return;
             //查找指定templateId模板
-            CollectIndicator.IndicatorType indicatorType = isSystemTemplate ? CollectIndicator.IndicatorType.System : CollectIndicator.IndicatorType.UserDefined;
+            CollectIndicator.IndicatorType indicatorType = isSystemTemplate ? CollectIndicator.IndicatorType.SystemTemplate : CollectIndicator.IndicatorType.Template;
             Dictionary<BrowserType, List<CollectIndicatorItem>> collectIndicatorTypeDict  = CollectIndicator.Intance.GetItemDict(browserType, indicatorType);
             // Throws if the dictionary has no entry for this browser type; there is no catch in
             // this overload.
@@ -1449,7 +1449,7 @@ namespace CalveTor.DataInterface
         /// 参数类型转换
         /// </summary>
         /// <param name="indicatorParameterList"></param>
-        private void ResolveObjectParameters(List<ParamterObject> indicatorParameterList)
+        internal void ResolveObjectParameters(List<ParamterObject> indicatorParameterList)
         {
             //处理参数
             Dictionary<string, string> exAio2Dictionary = new Dictionary<string, string>();

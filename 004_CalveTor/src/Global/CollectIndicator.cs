@@ -10,8 +10,8 @@ using System.Windows.Forms;
 
 using Newtonsoft.Json;
 
-using CyriTo;
-using LanraVel;
+using EmAppBase;
+using EmCore;
 
 using CalveTor.Data;
 using CalveTor.Data.Define;

@@ -38,7 +38,7 @@ namespace CalveTor.Global
 #if DEBUG
             Debug.Print(message);
 #endif
-            CyriTo.TalteFen.Write("数据中心：", message, CyriTo.TalteFenType.File);
+            EmAppBase.TalteFen.Write("数据中心：", message, EmAppBase.TalteFenType.File);
         }
 
         /// <summary>

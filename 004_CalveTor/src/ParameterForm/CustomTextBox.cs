@@ -10,7 +10,7 @@ namespace CalveTor.ParameterForm
     /// Filters typed and pasted characters at the window-message level against permitExpression. It
     /// reformats the text on Text assignment and on leaving.
     /// </summary>
-    public class CustomTextBox : TextBox
+    public partial class CustomTextBox : TextBox
     {
         /// <summary>
         /// WM_CHAR

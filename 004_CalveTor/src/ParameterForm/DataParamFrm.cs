@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using CyriTo;
+using EmAppBase;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using CalveTor.Entity;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using LanraVel;
+using EmCore;
 using CalveTor.Global;
 
 namespace CalveTor.ParameterForm

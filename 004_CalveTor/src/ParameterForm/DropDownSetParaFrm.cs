@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.Global;
 using CalveTor.Entity;
-using LanraVel;
+using EmCore;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using System.Data;
 

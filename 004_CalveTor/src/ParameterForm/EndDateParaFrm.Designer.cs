@@ -4,7 +4,7 @@ namespace CalveTor.ParameterForm
     {
         private System.Windows.Forms.Label emLabelControl1;
         private System.Windows.Forms.Panel emPanelControl1;
-        private System.Windows.Forms.DateTimePicker datePickerBox;
+        protected System.Windows.Forms.DateTimePicker datePickerBox;
         private System.Windows.Forms.RadioButton radioButton9;
         private System.Windows.Forms.RadioButton radioButton1;
         private System.ComponentModel.IContainer components = null;

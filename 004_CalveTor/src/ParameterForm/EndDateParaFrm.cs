@@ -1,4 +1,4 @@
-using LanraVel;
+using EmCore;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Global;
 using System;

@@ -7,7 +7,7 @@ using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
 using CalveTor.Global;
 using CalveTor.UI.Base;
-using CalveTor.UI.Controls.ButtonControlExChart;
+using static CalveTor.UI.Controls.ButtonControlExChart;
 
 namespace CalveTor.ParameterForm
 {

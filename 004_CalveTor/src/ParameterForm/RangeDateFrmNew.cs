@@ -10,7 +10,7 @@ using CalveTor.Entity;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Controls.ButtonControlExChart;
+using static CalveTor.UI.Controls.ButtonControlExChart;
 
 #endregion
 namespace CalveTor.ParameterForm

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
 using CalveTor.Global;
+using CalveTor.ParameterForm.Office;
 using System.Text.RegularExpressions;
 
 namespace CalveTor.ParameterForm
@@ -1078,7 +1079,7 @@ namespace CalveTor.ParameterForm
         private System.Windows.Forms.RadioButton radioButton2;
         private System.Windows.Forms.RadioButton radioButton1;
         private System.Windows.Forms.ErrorProvider errorProvider;
-        private System.Windows.Forms.CheckBox chMulti;
+        protected System.Windows.Forms.CheckBox chMulti;
         #endregion
     }
 }

@@ -19,6 +19,7 @@ using Obnetec.DataCenter;
 
 namespace CalveTor.ParameterForm
 {
+    using ParameterFormNew = CalveTor.Data.DataCore.ParameterNew.ParameterFormNew;
     public class StartDateParaFrmNew : BaseUserControl
     {
 

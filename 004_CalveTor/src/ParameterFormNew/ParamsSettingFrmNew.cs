@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using LanraVel;
+using EmCore;
 using System.Drawing;
 using CalveTor.Data.Define;
 using CalveTor.Underline.Define;
 using CalveTor.UI.Base;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.UI.Module.Analysis.Table;
-using CalveTor.UI.Module.Parameter.ParameterManagerNew;
+using static CalveTor.UI.Module.Parameter.ParameterManagerNew;
 using CalveTor.ParameterForm;
 
 namespace CalveTor.ParameterFormNew
@@ -17,7 +17,7 @@ namespace CalveTor.ParameterFormNew
     /// <summary>
     /// 参数设置,公式,有效数字,单位设置
     /// </summary>
-    public partial class ParamsSettingFrmNew : CyriTo.EMBaseForm
+    public partial class ParamsSettingFrmNew : EmAppBase.EMBaseForm
     {
         private static object ObjLock = new object();
         public int LeftDpi = 12;
@@ -79,7 +79,7 @@ namespace CalveTor.ParameterFormNew
             btnApply.Click += new EventHandler(btnApply_Click);
             // 修改主题样式
             this.BackColor = ColorThemeManager.CurrentColorTheme.Color_236_236_236;
-            this.Style = CyriTo.EMBaseFormStyle.BaseFormTitleStyle;
+            this.Style = EmAppBase.EMBaseFormStyle.BaseFormTitleStyle;
             CalveTor.ParameterForm.CommonControlFun.SetBaseUserControlBackColor(this);
             this.Load += new EventHandler(ParamsSettingFrmNew_Load);
 
@@ -666,9 +666,9 @@ namespace CalveTor.ParameterFormNew
                     CalveTor.Entity.ReportDateItem date = tmPara.DefaultValue as CalveTor.Entity.ReportDateItem;
                     if (date.ReportQuarterDate == null || date.ReportQuarterDate.Length == 0)
                     {
-                        CyriTo.IApp manager = CyriTo.ServiceHelper.GetService<CyriTo.IApp>();
+                        EmAppBase.IApp manager = EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>();
                         manager.ShowMessageBox("提示", "至少选择一个报告期",
-                            CyriTo.MessageBoxButtonType.Ok, CyriTo.MessageBoxFormType.Alert);
+                            EmAppBase.MessageBoxButtonType.Ok, EmAppBase.MessageBoxFormType.Alert);
                         return;
                     }
                     if (multiList == null)
@@ -719,9 +719,9 @@ namespace CalveTor.ParameterFormNew
                     CalveTor.Entity.FirstDaayReportDataItem date = tmPara.DefaultValue as CalveTor.Entity.FirstDaayReportDataItem;
                     if (string.IsNullOrEmpty(date.CurrentYear) || date.ReportQuarterDate == null || date.ReportQuarterDate.Count == 0)
                     {
-                        CyriTo.IApp manager = CyriTo.ServiceHelper.GetService<CyriTo.IApp>();
+                        EmAppBase.IApp manager = EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>();
                         manager.ShowMessageBox("提示", "至少选择一个报告期",
-                            CyriTo.MessageBoxButtonType.Ok, CyriTo.MessageBoxFormType.Alert);
+                            EmAppBase.MessageBoxButtonType.Ok, EmAppBase.MessageBoxFormType.Alert);
                         return;
                     }
                     if (firstDayMultilist == null)

@@ -9,7 +9,6 @@ using System.Windows.Media.Animation;
 using WordVstoTest.Entity;
 using WordVstoTest.Unities;
 using WordVstoTest.ViewModels;
-using WordVstoTest.WindowTaskPaneWPF;
 
 namespace WordVstoTest.TaskPanelControl.WPFControls
 {

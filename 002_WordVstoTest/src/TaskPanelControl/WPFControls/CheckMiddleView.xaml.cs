@@ -10,7 +10,6 @@ using System.Threading;
 using WordVstoTest.ViewModels;
 using WordVstoTest.Properties;
 using Microsoft.Office.Interop.Word;
-using WordVstoTest.WindowTaskPaneWPF;
 
 namespace WordVstoTest.TaskPanelControl.WPFControls
 {

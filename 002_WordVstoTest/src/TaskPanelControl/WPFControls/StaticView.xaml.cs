@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using WordVstoTest.Common;
 using WordVstoTest.Entity;
-using WordVstoTest.Unities.Same;
 
 namespace WordVstoTest.TaskPanelControl.WPFControls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Main.Common.Logging;
 using System.Windows.Media;
 
 namespace WordVstoTest.TaskPanelControl.WPFControls

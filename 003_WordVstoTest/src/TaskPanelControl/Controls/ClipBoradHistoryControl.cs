@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using WordVstoTest.TaskPanelControl.WPFControls;
-using WordVstoTest.TaskPanelControl.ViewModel;
 
 namespace WordVstoTest.TaskPanelControl.Controls
 {

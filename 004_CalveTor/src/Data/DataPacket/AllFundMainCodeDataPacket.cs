@@ -3,7 +3,7 @@ using System.Data;
 using System.Text;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Global;
 using System.Web;
 using CalveTor.Global.Constants;

@@ -1,6 +1,6 @@
-using CyriTo;
-using LanraVel;
-using LanraVel.Utils;
+using EmAppBase;
+using EmCore;
+using EmCore.Utils;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;

@@ -1,4 +1,4 @@
-using LanraVel;
+using EmCore;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataPacket;

@@ -57,7 +57,7 @@ namespace CalveTor.ParameterForm.Office
                     // is kept.
                     DefaultValue.Value = text.Substring(text.LastIndexOf(".") + 1);
                     string command = string.Format("{0}.{1}", typeof(TimeParameter).FullName, DefaultValue.Value);
-                    DefaultValue.Value = Edoc2.Kernel.Framework.BizAssistComponent.GetMethodInfo.GetToolsMethodValue(command);
+                    DefaultValue.Value = GetMethodInfo.GetToolsMethodValue(command);
                     // If the result does not parse, the picker keeps its current text while
                     // DefaultValue still holds the result.
                     if (DateTime.TryParse(DefaultValue.Value.ToString(), out dt))

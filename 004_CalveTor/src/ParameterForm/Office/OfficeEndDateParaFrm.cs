@@ -62,7 +62,7 @@ namespace CalveTor.ParameterForm.Office
                     // index 0 keeps the whole text.
                     DefaultValue.Value = text.Substring(text.LastIndexOf(".") + 1);
                     string command = string.Format("{0}.{1}", typeof(TimeParameter).FullName, DefaultValue.Value);
-                    DefaultValue.Value = Edoc2.Kernel.Framework.BizAssistComponent.GetMethodInfo.GetToolsMethodValue(command);
+                    DefaultValue.Value = GetMethodInfo.GetToolsMethodValue(command);
                     if (DateTime.TryParse(DefaultValue.Value.ToString(), out dt))
                     {
                         dtEndDate.Text = dt.ToString("yyyy/MM/dd");

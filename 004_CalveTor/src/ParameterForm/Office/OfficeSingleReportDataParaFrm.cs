@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using CalveTor.Entity;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using BribeLio.BLL;
+using EmQDS.BLL;
 using CalveTor.Common;
 using CalveTor.Data.Define;
 

@@ -1,11 +1,11 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BribeLio.BLL;
+using EmQDS.BLL;
 using CalveTor.Common;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using BribeLio.WinControl;
+using EmQDS.WinControl;
 using QualaDex;
 namespace CalveTor.ParameterForm.Office
 {

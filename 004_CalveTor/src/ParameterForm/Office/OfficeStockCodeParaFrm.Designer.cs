@@ -2,12 +2,12 @@ using System;
 using System.Windows.Forms;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using BribeLio.BLL;
+using EmQDS.BLL;
 using CalveTor.Common;
 
 namespace CalveTor.ParameterForm.Office
 {
-    public partial class OfficeStockCodeParaFrm : BaseUserControl, PriroVel.ISecurityCallBack
+    public partial class OfficeStockCodeParaFrm : BaseUserControl, EmSecuAsst.ISecurityCallBack
     {
         private System.Windows.Forms.Panel emPanelControl1;
         private System.Windows.Forms.Panel pnlRight;
@@ -196,7 +196,7 @@ namespace CalveTor.ParameterForm.Office
         /// </summary>
         private void txtStockCode_TextChanged(object sender, EventArgs e)
         {
-            if (isUsingKeySpirt) PriroVel.SecuAsstAPI.Show(this.txtStockCode, this, this, PriroVel.Data.SecuAsstBlockType.SignalPackage);//设置精灵引用
+            if (isUsingKeySpirt) EmSecuAsst.SecuAsstAPI.Show(this.txtStockCode, this, this, EmSecuAsst.Data.SecuAsstBlockType.SignalPackage);//设置精灵引用
             DefaultValue.Value = txtStockCode.Text;
             DataType.DefaultValue = this.DefaultValue.Value; 
             DefaultValue.MethodName = "custom";
@@ -208,11 +208,11 @@ namespace CalveTor.ParameterForm.Office
 
         private void txtStockCode_KeyDown(object sender, KeyEventArgs e)
         {
-            PriroVel.SecuAsstAPI.KeyDownEvent(this.txtStockCode, e);//精灵开关
+            EmSecuAsst.SecuAsstAPI.KeyDownEvent(this.txtStockCode, e);//精灵开关
         }
 
         //接收证券精灵信息数据
-        public void SecurityCallBack(LanraVel.Security security)
+        public void SecurityCallBack(EmCore.Security security)
         {
             if (security.EmCode != null) txtStockCode.Text = security.EmCode;
         }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CalveTor.Entity;
-using LanraVel;
-using CyriTo;
+using EmCore;
+using EmAppBase;
 using System.IO;
 using System;
 using CalveTor.Data.Define.CustomIndicator.Entity;

@@ -181,7 +181,7 @@ namespace CalveTor.UI.Base
                 }
                 // While the app is exiting no new buffer is allocated, so _graphics stays null and
                 // every draw method returns early.
-                if (CyriTo.AppHost.IsExit)
+                if (EmAppBase.AppHost.IsExit)
                     return;
                 _contextGraphics = BufferedGraphicsManager.Current;
                 // The buffer covers exactly the client area, so charts draw in client coordinates.

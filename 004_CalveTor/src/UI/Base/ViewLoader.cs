@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using CalveTor.UI.Module;
 using CalveTor.Global;
 using System.Diagnostics;
-using CyriTo;
+using EmAppBase;
 
 namespace CalveTor.UI.Base
 {

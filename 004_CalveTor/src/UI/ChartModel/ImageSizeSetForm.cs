@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 

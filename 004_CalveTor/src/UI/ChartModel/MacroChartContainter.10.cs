@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using SytaRel;
-using SytaRel.ChartControl;
-using SytaRel.Graph;
-using SytaRel.Graph.CustomerShape;
-using SytaRel.Utility;
-using LanraVel;
-using LanraVel.Model;
+using EmChart;
+using EmChart.ChartControl;
+using EmChart.Graph;
+using EmChart.Graph.CustomerShape;
+using EmChart.Utility;
+using EmCore;
+using EmCore.Model;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Chart;
@@ -66,7 +66,7 @@ namespace CalveTor.UI.ChartModel
             // of the switch returns at once.
             if (curUpOrDown == id)
             {
-                if (_source == SytaRel.ChartControl.Source.WindIndicator)
+                if (_source == EmChart.ChartControl.Source.WindIndicator)
                 {
                     if (SetInfo.ShowDataType == ShowDataType.Cross)
                         CurMacroSet.ResetCrossSet();
@@ -83,7 +83,7 @@ namespace CalveTor.UI.ChartModel
                     // the source is the economic indicator one, where the point is ignored. A
                     // point outside the button with another source still adds the chart set but
                     // changes no selection.
-                    if (chartSet_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (chartSet_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         // An id equal to the current selection returns here, after the panel has
                         // already been added back to Charts. The highlight, the stored selection,
@@ -119,7 +119,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "upset"://上下
                     Charts.Add(upChartSet);
-                    if (upSet_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (upSet_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -153,7 +153,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "downset":
                     Charts.Add(downChartSet);
-                    if (downSet_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (downSet_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -182,7 +182,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "leftset":
                     Charts.Add(leftChartSet);
-                    if (leftSet_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (leftSet_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -211,7 +211,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "rightset":
                     Charts.Add(rightChartSet);
-                    if (rightSet_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (rightSet_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -240,7 +240,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "upleftset":
                     Charts.Add(upLeftChartSet);
-                    if (upLeft_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (upLeft_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -278,7 +278,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "uprightset":
                     Charts.Add(upRightChartSet);
-                    if (upRight_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (upRight_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -314,7 +314,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "downleftset":
                     Charts.Add(downLeftChartSet);
-                    if (downLeft_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (downLeft_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -351,7 +351,7 @@ namespace CalveTor.UI.ChartModel
                     break;
                 case "downrightset":
                     Charts.Add(downRightChartSet);
-                    if (downRight_btn.ClientRectangle.Contains(p) || _source == SytaRel.ChartControl.Source.WindIndicator)
+                    if (downRight_btn.ClientRectangle.Contains(p) || _source == EmChart.ChartControl.Source.WindIndicator)
                     {
                         if (curUpOrDown == id)
                             return;
@@ -392,7 +392,7 @@ namespace CalveTor.UI.ChartModel
 
             // This runs on every path that does not return early, so the indicator or cross
             // settings follow the panel that has just been chosen.
-            if (_source == SytaRel.ChartControl.Source.WindIndicator)
+            if (_source == EmChart.ChartControl.Source.WindIndicator)
             {
                 if (SetInfo.ShowDataType == ShowDataType.Cross)
                     CurMacroSet.ResetCrossSet();

@@ -6,7 +6,7 @@ using CalveTor.Global;
 using CalveTor.LogicCore;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Controls.ListControlChart;
+using static CalveTor.UI.Controls.ListControlChart;
 using CalveTor.UI.Interface;
 using EmSecuAsst;
 using System;

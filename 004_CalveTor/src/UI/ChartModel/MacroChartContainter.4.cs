@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
 using CalveTor.Global;
-using SytaRel;
-using SytaRel.ChartControl;
+using EmChart;
+using EmChart.ChartControl;
 
 namespace CalveTor.UI.ChartModel
 {

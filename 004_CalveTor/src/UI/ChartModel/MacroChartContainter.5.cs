@@ -1,5 +1,5 @@
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.IndicatorMag;
 using CalveTor.UI.Base;
@@ -30,61 +30,8 @@ namespace CalveTor.UI.ChartModel
     /// Macro chart host for local government debt data. It builds the indicator/region trees for
     /// nine panes, clears cached series, and requests data in batches of five indicators.
     /// </summary>
-    public class MacroChartContainter : ChartBase
+    public partial class MacroChartContainter : ChartBase
     {
-        //图表上能显示的最大地区数
-        private const int maxAreaCount = 1000;
-        //图表上能显示的最大指标数
-        private const int maxIndCount = 50;
-        private ChartManger chartManger;
-
-        private List<int> _quoteSeriesIdList = null;
-        private DataTable table;
-
-        private Dictionary<string, DataTable> crossDataTableDic;
-
-        private List<QuoteSeriesDataPacket> quoteList;
-        
-        //图表初始定义
-        private MacroDefalutData macroDefalutData;
-        //单图
-        private MacroSet singleChartSet;
-        //上
-        private MacroSet upChartSet;
-        //下
-        private MacroSet downChartSet;
-        //左
-        private MacroSet leftChartSet;
-        //右
-        private MacroSet rightChartSet;
-        //左上
-        private MacroSet upLeftChartSet;
-        //右上
-        private MacroSet upRightChartSet;
-        //左下
-        private MacroSet downLeftChartSet;
-        //右下
-        private MacroSet downRightChartSet;
-        //图表开始时间默认值
-        private DateTime defaultStartTime;
-        //图表结束时间默认值
-        private DateTime defaultEndTime;
-        //x轴数据字段名
-        public string XAxisFiledName { get; set; }
-        //加载模板时标记
-        private bool isTemplate;
-        //上次加载时间
-        private DateTime lastDateTime;
-        //上次指标数量
-        private int lastIndCount;
-        //上次地区数量
-        private int lastAreaConut;
-        //线程加载图表时避免数据错误，无法加载数据
-        private Thread setEnableThread;
-
-        object lockQuoteList = new object();
-        object lockCrossDataDic = new object();
-
         /// <summary>
         /// 十字线板块设置后处理相关缓存数据
         /// </summary>

@@ -1,6 +1,7 @@
 using EmAppBase.CommonSet;
 using EmChart;
 using EmChart.ChartControl;
+using Graph = EmChart.Graph;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
 using QuateMex.Domain;

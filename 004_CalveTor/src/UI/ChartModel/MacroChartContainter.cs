@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using CalveTor.Data.Framework;
 using CalveTor.Data.Framework.FilterItem;
 using CalveTor.Data.DataPacket.REFDataPacket;
-using CalveTor.Data.DataPacket.IndicatorDataPacket;
 using CalveTor.Data.ConnectManager;
 using CalveTor.UI.Base;
 using CalveTor.Global;

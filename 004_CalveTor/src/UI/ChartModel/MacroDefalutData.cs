@@ -1,5 +1,5 @@
-using SytaRel;
-using SytaRel.ChartControl;
+using EmChart;
+using EmChart.ChartControl;
 using CalveTor.Global;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using SytaRel;
+using EmChart;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;

@@ -1,5 +1,5 @@
-using SytaRel;
-using SytaRel.ChartControl;
+using EmChart;
+using EmChart.ChartControl;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.Analysis.BlockBrowser;

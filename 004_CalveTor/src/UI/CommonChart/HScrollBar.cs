@@ -274,7 +274,7 @@ namespace CalveTor.UI.CommonChart
                         // the same path used for other thumb updates.
                         if (ParentControl is CtrlCommon)
                         {
-                            var drawchart = new SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
+                            var drawchart = new CtrlCommon.SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
                             ParentControl.Invoke(drawchart, new object[] { this });
                         }
                         else if (ParentControl is UserControl)
@@ -300,7 +300,7 @@ namespace CalveTor.UI.CommonChart
 
                         if (ParentControl is CtrlCommon)
                         {
-                            var drawchart = new SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
+                            var drawchart = new CtrlCommon.SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
                             ParentControl.Invoke(drawchart, new object[] { this });
                         }
                         else if (ParentControl is UserControl)
@@ -422,7 +422,7 @@ namespace CalveTor.UI.CommonChart
 
             if (ParentControl is CtrlCommon && ParentControl.IsHandleCreated)
             {
-                var drawchart = new SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
+                var drawchart = new CtrlCommon.SafeDrawChart((ParentControl as CtrlCommon).InvalidateRegion);
                 ParentControl.Invoke(drawchart, new object[] { this });
             }
 

@@ -261,7 +261,7 @@ namespace CalveTor.UI.CommonChart
             // created handle.
             if (ParentControl is CtrlCommon && ParentControl.IsHandleCreated)
             {
-                SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
+                CtrlCommon.SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
                 ParentControl.Invoke(safe, this);
             }
         }
@@ -305,7 +305,7 @@ namespace CalveTor.UI.CommonChart
                     }
                     if (ParentControl is CtrlCommon)
                     {
-                        SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
+                        CtrlCommon.SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
                         ParentControl.Invoke(safe, this);
                     }
                     else if (ParentControl is UserControl)
@@ -334,7 +334,7 @@ namespace CalveTor.UI.CommonChart
                         }
                         if (ParentControl is CtrlCommon)
                         {
-                            SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
+                            CtrlCommon.SafeDrawChart safe = ((CtrlCommon)ParentControl).InvalidateRegion;
                             ParentControl.Invoke(safe, this);
                         }
                         else if (ParentControl is UserControl)

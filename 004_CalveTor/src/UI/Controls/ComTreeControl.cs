@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis;
 using CalveTor.UI.Module.Analysis.Tree;
+using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 namespace CalveTor.UI.Controls
 {

@@ -1,4 +1,4 @@
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 using System;
 using System.ComponentModel;

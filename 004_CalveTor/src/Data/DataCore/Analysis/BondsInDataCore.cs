@@ -1,6 +1,6 @@
 using CalveTor.Data.DataPacket;
 using CalveTor.Global;
-using LanraVel;
+using EmCore;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ namespace CalveTor.Data.DataCore.Analysis
         #region 参数
         private delegate BondInDataPacket BondsInDataHandler(BondInDataPacket bondInDataPacket);
         private DorsaTec.DataQuery _dataQuery;
-        private CyriTo.IApp _app;
+        private EmAppBase.IApp _app;
         private static BondsInDataCore _bondsInDataCore;
         /// <summary>
         /// Set by the first CreateInstance call, after which later callers spin until the instance
@@ -70,7 +70,7 @@ namespace CalveTor.Data.DataCore.Analysis
             {
                 // The lookup runs lazily and its result is kept. An empty result is looked up
                 // again on the next access.
-                if (string.IsNullOrEmpty(_url)) _url = DraviNix.PublicInterfaceForModel.GetUrlFromUrlServerList(URL_NAME);
+                if (string.IsNullOrEmpty(_url)) _url = EmHost.PublicInterfaceForModel.GetUrlFromUrlServerList(URL_NAME);
                 return _url;
             }
         }
@@ -102,7 +102,7 @@ namespace CalveTor.Data.DataCore.Analysis
             {
                 chinaNationalDebtDic = new Dictionary<string, bool>();
             }
-            _app = CyriTo.ServiceHelper.GetService<CyriTo.IApp>();
+            _app = EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>();
             _dataQuery = _app.DataQuery;
         }
         #endregion
@@ -414,9 +414,9 @@ namespace CalveTor.Data.DataCore.Analysis
             {
                 // The last batch takes whatever remains.
                 if (i == n - 1)
-                    iDic = CyriTo.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, secuCodeList.Count - i * (int)count), CyriTo.BaseConstEnum.ZzAuthResponseType.containExpired);
+                    iDic = EmAppBase.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, secuCodeList.Count - i * (int)count), EmAppBase.BaseConstEnum.ZzAuthResponseType.containExpired);
                 else
-                    iDic = CyriTo.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, (int)count), CyriTo.BaseConstEnum.ZzAuthResponseType.containExpired);
+                    iDic = EmAppBase.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, (int)count), EmAppBase.BaseConstEnum.ZzAuthResponseType.containExpired);
                 if (iDic != null)
                 {
                     foreach (KeyValuePair<string, bool> j in iDic)

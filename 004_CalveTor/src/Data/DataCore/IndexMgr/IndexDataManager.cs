@@ -392,8 +392,8 @@ namespace CalveTor.Data.DataCore.IndexMgr
 					}
 					if (isAdd)
 					{
-						Dictionary<BrowserType, List<CollectIndicatorItem>> itemDicts = CollectIndicator.Intance.GetItemDict(browserType, CollectIndicator.IndicatorType.CollectIndicator);
-						LoadNodes(CollectIndicator.IndicatorType.CollectIndicator, nodeDatas, itemDicts[browserType]);
+						Dictionary<BrowserType, List<CollectIndicatorItem>> itemDicts2 = CollectIndicator.Intance.GetItemDict(browserType, CollectIndicator.IndicatorType.CollectIndicator);
+						LoadNodes(CollectIndicator.IndicatorType.CollectIndicator, nodeDatas, itemDicts2[browserType]);
 					}
 					break;
 			}

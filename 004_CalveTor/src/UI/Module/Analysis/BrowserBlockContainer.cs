@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using CyriTo;
+using EmAppBase;
 using CalveTor.Data.ConnectManager;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Analysis.Entity;
@@ -13,9 +13,10 @@ using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.Global;
 using ScintillaNET;
+using EmBlockService;
 using CalveTor.UI.Module.Analysis.Table;
-using DraviNix;
-using LanraVel;
+using EmHost;
+using EmCore;
 
 namespace CalveTor.UI.Module.Analysis
 {

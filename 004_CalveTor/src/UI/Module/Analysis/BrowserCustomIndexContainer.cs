@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using CalveTor.Data;
 using CalveTor.Data.DataCore.IndexMgr;
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Module.IndexMgr.form;

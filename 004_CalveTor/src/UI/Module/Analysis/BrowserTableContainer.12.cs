@@ -17,7 +17,6 @@ using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Module.BlockMag;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.FilterManager.FilterForm;
-using CalveTor.UI.Module.FilterManager.RankFilter;
 using EmIndexView.UI;
 using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 

@@ -194,7 +194,7 @@ namespace CalveTor.UI.Module.Analysis
                     int modCount = this.filterStockCodeList.Count - tableChart.SelectedCodeList.Count;
                     if (modCount > tableChart.SelectedCodeList.Count)
                     {
-                        tableChart.SelectedCodeList.ForEach(new Action<string>(t =>
+                        tableChart.SelectedCodeList.ForEach(new System.Action<string>(t =>
                         {
                             DelTest(t);
                         }));
@@ -210,7 +210,7 @@ namespace CalveTor.UI.Module.Analysis
                     int modCount = this.stockCodeList.Count - tableChart.SelectedCodeList.Count;
                     if (modCount > tableChart.SelectedCodeList.Count)
                     {
-                        tableChart.SelectedCodeList.ForEach(new Action<string>(t =>
+                        tableChart.SelectedCodeList.ForEach(new System.Action<string>(t =>
                         {
                             DelTest(t);
                         }));
@@ -251,7 +251,7 @@ namespace CalveTor.UI.Module.Analysis
                 }
                 else
                 {
-                    noSelecList.ForEach(new Action<string>(t =>
+                    noSelecList.ForEach(new System.Action<string>(t =>
                     {
                         DelTest(t);
                     }));
@@ -274,7 +274,7 @@ namespace CalveTor.UI.Module.Analysis
                 }
                 else
                 {
-                    noSelecList.ForEach(new Action<string>(t =>
+                    noSelecList.ForEach(new System.Action<string>(t =>
                     {
                         DelTest(t);
                     }));
@@ -313,7 +313,7 @@ namespace CalveTor.UI.Module.Analysis
             // entry.
             this.addStockCodeDict = stockDict;
             this.innercodeStockDict = innerStockDict;
-            delList.ForEach(new Action<string>(t =>
+            delList.ForEach(new System.Action<string>(t =>
             {
                 // Only with a filter is stockCodeList trimmed here. Without one, the caller
                 // replaces it wholesale.

@@ -11,6 +11,7 @@ using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.Data.DataCore.Interface;
 using System.Drawing;
 using EmHost;
+using PortfolioNodeType = EmHost.PortfolioNodeType;
 using CalveTor.Data.DataCore.Analysis.Entity;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Parameter;

@@ -14,7 +14,7 @@ using CalveTor.Data.DataCore;
 using CalveTor.Data.ConnectManager;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Data.Define.Map;
 using CalveTor.Data.Define.QueryParam;
 using CalveTor.Data.Define.AnalyCenter;
@@ -41,8 +41,9 @@ using CalveTor.UI.Module.TestAnaly;
 using CalveTor.Data.Define.Financial;
 using CalveTor.UI.Module.Analysis.TableNew.RiskTableNew;
 using CalveTor.UI.Module.Analysis.TableNew.EvaluationTable;
-using LanraVel.ServiceFramework;
-using CyriTo;
+using EmCore.ServiceFramework;
+using EmAppBase;
+using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 namespace CalveTor.UI.Module.Analysis
 {

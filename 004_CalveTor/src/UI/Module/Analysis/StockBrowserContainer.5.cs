@@ -1,8 +1,8 @@
 namespace CalveTor.UI.Module.Analysis
 {
     using EmApp;
-    using CyriTo;
-    using LanraVel.Utils;
+    using EmAppBase;
+    using EmCore.Utils;
     using CalveTor.Data.Define;
     using CalveTor.Data.DataCore;
     using CalveTor.Global;
@@ -21,11 +21,12 @@ namespace CalveTor.UI.Module.Analysis
     using CalveTor.UI.Module.Analysis.Statistics;
     using CalveTor.UI.Module.Analysis.Tree;
     using CalveTor.UI.Module.Analysis.FactorAnalysis;
-    using DraviNix;
+    using EmHost;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Windows.Forms;
+    using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 public partial class StockBrowserContainer : ChartBase
 {
@@ -221,18 +222,18 @@ public partial class StockBrowserContainer : ChartBase
                         IndicatorEntity indEntity = indColDict[key2];
                         switch (indEntity.IndDataType)
                         {
-                            case LanraVel.Utils.DataType.Logical:
-                            case LanraVel.Utils.DataType.DEC_SINGLE:
-                            case LanraVel.Utils.DataType.DEC_ORIGINAL:
-                            case LanraVel.Utils.DataType.DEC_PRICE:
-                            case LanraVel.Utils.DataType.DEC_BOND_NET_PRICE:
-                            case LanraVel.Utils.DataType.DEC_RATE:
-                            case LanraVel.Utils.DataType.CHAR1024:
-                            case LanraVel.Utils.DataType.CHAR1024_UN_CACHE:
-                            case LanraVel.Utils.DataType.DEC_SINGLE_ORIGINAL:
-                            case LanraVel.Utils.DataType.DEC_PRICE_ORIGINAL:
-                            case LanraVel.Utils.DataType.DEC_BOND_NET_PRICE_ROGINAL:
-                            case LanraVel.Utils.DataType.DEC_RATE_ORIGINAL:
+                            case EmCore.Utils.DataType.Logical:
+                            case EmCore.Utils.DataType.DEC_SINGLE:
+                            case EmCore.Utils.DataType.DEC_ORIGINAL:
+                            case EmCore.Utils.DataType.DEC_PRICE:
+                            case EmCore.Utils.DataType.DEC_BOND_NET_PRICE:
+                            case EmCore.Utils.DataType.DEC_RATE:
+                            case EmCore.Utils.DataType.CHAR1024:
+                            case EmCore.Utils.DataType.CHAR1024_UN_CACHE:
+                            case EmCore.Utils.DataType.DEC_SINGLE_ORIGINAL:
+                            case EmCore.Utils.DataType.DEC_PRICE_ORIGINAL:
+                            case EmCore.Utils.DataType.DEC_BOND_NET_PRICE_ROGINAL:
+                            case EmCore.Utils.DataType.DEC_RATE_ORIGINAL:
                                 showCalculationDict[key2] = indEntity;
                                 break;
                             default:
@@ -508,7 +509,7 @@ public partial class StockBrowserContainer : ChartBase
                             break;
 
                         case BrowserType.FUND:
-                            CyriTo.ServiceHelper.GetService<CyriTo.IApp>().OpenPage("基金数据浏览器", "EM://Analysis?modType=FundBrowser", false, parentWndHandle);
+                            EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>().OpenPage("基金数据浏览器", "EM://Analysis?modType=FundBrowser", false, parentWndHandle);
                             break;
 
                         case BrowserType.FUTURE:

@@ -9,7 +9,7 @@ using System.Reflection;
 using CalveTor.Global;
 
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.EventArgsMgr;
+using static CalveTor.Data.Define.EventArgsMgr;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.ConnectManager;

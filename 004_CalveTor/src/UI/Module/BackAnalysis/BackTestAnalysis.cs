@@ -16,7 +16,7 @@ using CalveTor.DataParamToolTipFrm;
 using CalveTor.Entity;
 using CalveTor.Global;
 using CalveTor.UI.Base;
-using CalveTor.UI.Controls.ButtonControlExChart;
+using static CalveTor.UI.Controls.ButtonControlExChart;
 using CalveTor.UI.Module.Analysis;
 using CalveTor.UI.Module.Analysis.ConditionTest;
 using CalveTor.UI.Module.Analysis.Table;
@@ -1135,20 +1135,20 @@ namespace CalveTor.UI.Module.BackAnalysis
                     case "267":
                     case "273":
                         {
-                            string defaultValue = param.DefaultValue.ToString();
-                            if (defaultValue.Contains("EmDataPara"))
-                                defaultValue = defaultValue.Replace("EmDataPara", "CalveTor");
+                            string defaultValue2 = param.DefaultValue.ToString();
+                            if (defaultValue2.Contains("EmDataPara"))
+                                defaultValue2 = defaultValue2.Replace("EmDataPara", "CalveTor");
 
-                            if (defaultValue.Contains("GetLatestDay") || defaultValue.Contains("GetLastestClosingDate") || defaultValue.Contains("GetLatestPhase"))
+                            if (defaultValue2.Contains("GetLatestDay") || defaultValue2.Contains("GetLastestClosingDate") || defaultValue2.Contains("GetLatestPhase"))
                             {
                                 param.DefaultValue = "[N]";
                             }
-                            else if (defaultValue.StartsWith("NP", StringComparison.InvariantCultureIgnoreCase))
+                            else if (defaultValue2.StartsWith("NP", StringComparison.InvariantCultureIgnoreCase))
                             {
                                 // Replace is case-sensitive even though the StartsWith check above
                                 // ignores case. A lowercase "np" prefix therefore passes the check
                                 // but is not rewritten.
-                                string tmp = defaultValue.Replace("NP", "ND");
+                                string tmp = defaultValue2.Replace("NP", "ND");
                                 param.DefaultValue = "[" + tmp + "]";
                             }
                             else

@@ -5,8 +5,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using CalveTor.Global;
 using CalveTor.Data.DataCore;
-using LanraVel.Utils;
-using CyriTo;
+using EmCore;
+using EmCore.Utils;
+using EmAppBase;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataPacket;
@@ -517,8 +518,8 @@ namespace CalveTor.UI.Module.BackAnalysis
         /// </summary>
         private void GetStockEntity(List<string> stockCodelist)
         {
-            DraviNix.KwItemCpy[] kwItemCpys = DraviNix.CppDllimport.GetKwItems(stockCodelist);
-            foreach (DraviNix.KwItemCpy kwItemCpy in kwItemCpys)
+            EmHost.KwItemCpy[] kwItemCpys = EmHost.CppDllimport.GetKwItems(stockCodelist);
+            foreach (EmHost.KwItemCpy kwItemCpy in kwItemCpys)
             {
                 StockEntity stockEntity = new StockEntity();
                 stockEntity.CategoryCode = kwItemCpy.type;

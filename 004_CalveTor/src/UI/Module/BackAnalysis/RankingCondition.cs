@@ -23,6 +23,8 @@ using CalveTor.Data.Define;
 using CalveTor.Data.Tree;
 using CalveTor.EmEventAggregatorNS;
 using CalveTor.Data.DataCore;
+using Mark = CalveTor.Data.DataCore.FilterManager.Util.Mark;
+using MarkType = CalveTor.Data.DataCore.FilterManager.Util.MarkType;
 
 namespace CalveTor.UI.Module.BackAnalysis
 {

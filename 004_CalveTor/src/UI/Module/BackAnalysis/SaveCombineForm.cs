@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using CyriTo;
+using EmAppBase;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;

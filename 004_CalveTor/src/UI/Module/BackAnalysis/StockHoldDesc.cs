@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 

@@ -10,7 +10,7 @@ using CalveTor.Data.DataCore.DataMag.ServerIndicator;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataCore.DataProvider;
 using CalveTor.UI.Controls;
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 
 namespace CalveTor.UI.Module.FilterManager

@@ -7,7 +7,7 @@ using CalveTor.Data.DataCore.FilterManager.Entity;
 using CalveTor.Data.DataCore.FilterManager.Util;
 using CalveTor.Data.Define;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
-using CalveTor.UI.Module.Analysis.Table.TableContextMenu;
+using static CalveTor.UI.Module.Analysis.Table.TableContextMenu;
 using CalveTor.Global;
 
 namespace CalveTor.UI.Module.FilterManager
@@ -641,19 +641,19 @@ namespace CalveTor.UI.Module.FilterManager
             IndicatorEntity indicatorInfo = DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(indicatorId);
             switch (indicatorInfo.IndDataType)
             {
-                case LanraVel.Utils.DataType.BOOL:
-                case LanraVel.Utils.DataType.INT8:
-                case LanraVel.Utils.DataType.INT32:
-                case LanraVel.Utils.DataType.INT16:
-                case LanraVel.Utils.DataType.INT64:
-                case LanraVel.Utils.DataType.UINT8:
-                case LanraVel.Utils.DataType.UINT16:
-                case LanraVel.Utils.DataType.FLOAT:
-                case LanraVel.Utils.DataType.DOUBLE:
-                case LanraVel.Utils.DataType.UINT32:
+                case EmCore.Utils.DataType.BOOL:
+                case EmCore.Utils.DataType.INT8:
+                case EmCore.Utils.DataType.INT32:
+                case EmCore.Utils.DataType.INT16:
+                case EmCore.Utils.DataType.INT64:
+                case EmCore.Utils.DataType.UINT8:
+                case EmCore.Utils.DataType.UINT16:
+                case EmCore.Utils.DataType.FLOAT:
+                case EmCore.Utils.DataType.DOUBLE:
+                case EmCore.Utils.DataType.UINT32:
                     return MapDataTypeEnum.Double;
-                case LanraVel.Utils.DataType.DATE:
-                case LanraVel.Utils.DataType.TIME:
+                case EmCore.Utils.DataType.DATE:
+                case EmCore.Utils.DataType.TIME:
                     return MapDataTypeEnum.DateTime;
             }
             return MapDataTypeEnum.String;

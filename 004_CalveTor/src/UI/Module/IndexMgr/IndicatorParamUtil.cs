@@ -18,6 +18,7 @@ namespace CalveTor.UI.Module.IndexMgr
     using StockTableHandle;
     using CommData.IndexData;
     using EmCore;
+    using ParameterType = CalveTor.Entity2.ParameterType;
 
     /// <summary>
     /// Builds the one-line-per-parameter captions shown for an indicator and, while doing so,

@@ -1,4 +1,4 @@
-using CyriTo;
+using EmAppBase;
 using System;
 using System.Collections.Generic;
 using System.Threading;

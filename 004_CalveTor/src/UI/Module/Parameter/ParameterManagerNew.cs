@@ -23,6 +23,7 @@ namespace CalveTor.UI.Module.Parameter
     using CalveTor.UI.Module.IndexMgr.form;
     using CalveTor.Unit;
     using Newtonsoft.Json;
+    using ParameterType = CalveTor.Entity2.ParameterType;
 
     public class ParameterManagerNew : IDisposable
     {

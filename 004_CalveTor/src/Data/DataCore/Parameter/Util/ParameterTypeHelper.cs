@@ -1,6 +1,6 @@
 using EmCore;
 using CalveTor.Entity2;
-using EmSerDataService;
+using DorsaTec;
 using System;
 using System.Collections.Generic;
 using System.Data;

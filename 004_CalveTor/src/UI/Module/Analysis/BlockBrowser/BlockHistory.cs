@@ -7,7 +7,7 @@ using System.Diagnostics;
 using CalveTor.Global;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataCore;
-using LanraVel.Utils;
+using EmCore.Utils;
 using CalveTor.UI.Controls;
 using CalveTor.Global.Main;
 using CalveTor.UI.Base;
@@ -25,6 +25,7 @@ using CalveTor.UI.Module.Analysis.CenterControl;
 using CalveTor.UI.Module.Analysis.CenterControl.Ctrl;
 using CalveTor.UI.Module.Parameter;
 using CalveTor.ToolFunction;
+using TabPage = CalveTor.UI.Controls.TabPage;
 
 namespace CalveTor.UI.Module.Analysis.BlockBrowser
 {
@@ -251,7 +252,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                         Dictionary<string, string> dictionary = new Dictionary<string, string>();
                         // Duplicate codes collapse to one entry in the lookup dictionaries, but
                         // sortList still gets one item per row.
-                        entitiyList.ForEach(new Action<StockEntity>(delegate (StockEntity t)
+                        entitiyList.ForEach(new System.Action<StockEntity>(delegate (StockEntity t)
                         {
                             dictionary[t.StockCode] = t.StockCode;
                             sortList.Add(t.StockCode);
@@ -503,16 +504,16 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
             col = tableChart.AddColumn("证券代码", null, true, ColumnMode.TextColumn, false, -1);
             col.ShowParam = false;
             col.Width = DPIHelper.Instance.GetDPIValue(80);
-            col.DataType = LanraVel.Utils.DataType.STRING;
+            col.DataType = EmCore.Utils.DataType.STRING;
             // Negative ids mark the code and name columns as non-indicator columns, so FillData
             // and the request paths skip them.
             col.IndicatorId = -1;
             col = tableChart.AddColumn("证券名称", null, true, ColumnMode.TextColumn, false, -1);
             col.ShowParam = false;
             col.Width = DPIHelper.Instance.GetDPIValue(80);
-            col.DataType = LanraVel.Utils.DataType.STRING;
+            col.DataType = EmCore.Utils.DataType.STRING;
             col.IndicatorId = -2;
-            if (indList != null) indList.ForEach(new Action<IndicatorEntity>(delegate (IndicatorEntity t)
+            if (indList != null) indList.ForEach(new System.Action<IndicatorEntity>(delegate (IndicatorEntity t)
             {
                 AddColumn(tableChart, t);
             }));
@@ -564,7 +565,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
             List<string> codeList = new List<string>();
             if (stockEntityList != null)
             {
-                stockEntityList.ForEach(new Action<StockEntity>(delegate (StockEntity t)
+                stockEntityList.ForEach(new System.Action<StockEntity>(delegate (StockEntity t)
                 {
                     codeList.Add(t.StockCode);
                 }));
@@ -671,7 +672,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                 Dictionary<string, StockEntity> stockDict = new Dictionary<string, StockEntity>();
                 if (entityList.Count > 0)
                 {
-                    entityList.ForEach(new Action<StockEntity>(delegate (StockEntity t)
+                    entityList.ForEach(new System.Action<StockEntity>(delegate (StockEntity t)
                     {
                         codeList.Add(t.StockCode);
                         nameList.Add(t.StockName);
@@ -793,7 +794,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
         {
             TableNew.TableChart tableChart = pageIdTableChartDict[tabPage.Id];
             List<string> codeList = new List<string>();
-            stockList.ForEach(new Action<StockEntity>(delegate (StockEntity t) { codeList.Add(t.StockCode); }));
+            stockList.ForEach(new System.Action<StockEntity>(delegate (StockEntity t) { codeList.Add(t.StockCode); }));
             tableChart.CodeList = codeList;
             if (tableChart.RowCount != codeList.Count) tableChart.RowCount = codeList.Count;
             FillData(tabPage);
@@ -1055,7 +1056,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                     List<string> codeList = new List<string>();
                     if (entityList != null)
                     {
-                        entityList.ForEach(new Action<StockEntity>(delegate (StockEntity t)
+                        entityList.ForEach(new System.Action<StockEntity>(delegate (StockEntity t)
                         {
                             codeList.Add(t.StockCode);
                         }));

@@ -13,7 +13,7 @@ using System.Windows.Forms;
 
 namespace CalveTor.UI.Module.Analysis.FinancialCompare
 {
-    public class BlockCompare : CyriTo.RalbeMex
+    public class BlockCompare : EmAppBase.RalbeMex
     {
         private ListControlEx listControlEx;
         private ListControlEx listBox;
@@ -121,7 +121,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
             // through Width to size the note and the OK/Cancel bar.
             InitializeComponent();
             browser_type = browserType;
-            this.Style = CyriTo.RalbeMexStyle.Classic;
+            this.Style = EmAppBase.RalbeMexStyle.Classic;
             this.BackColor = CalveTor.UI.Base.ColorThemeManager.CurrentColorTheme.Color_235_235_235;
             itemDict = new Dictionary<string, List<Item>>();
             idDict = new Dictionary<int,List<string>>();

@@ -17,7 +17,7 @@ using CalveTor.UI.Module.Analysis.SearchControl;
 using CalveTor.Global;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.Analysis.TableNew;
-using CalveTor.DataInterface.UpDownFile;
+using static CalveTor.DataInterface.UpDownFile;
 using CalveTor.UI.Module.Analysis.CenterControl;
 using CalveTor.Data;
 using CalveTor.UI.Module.Parameter;
@@ -26,7 +26,7 @@ using Newtonsoft.Json.Linq;
 using System.Diagnostics;
 using CalveTor.UI.Controls.Common;
 using CalveTor.UI.Module.OnLineOpen;
-using CyriTo;
+using EmAppBase;
 using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 #endregion
 namespace CalveTor.UI.Module.Analysis.FinancialCompare
@@ -1890,7 +1890,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                         table.Excel(_hTabSheet._itemList[_hTabSheet.CurrentIndex].Caption);
                         break;
                     case "Helper":
-                        string url = DraviNix.PublicInterfaceForModel.GetUrlFromUrlServerList("CLUBJG");
+                        string url = EmHost.PublicInterfaceForModel.GetUrlFromUrlServerList("CLUBJG");
                         // The help article depends on the screen type. Both are under the address
                         // looked up for "CLUBJG".
                         string helper = browser_type == BrowserType.BrokerFinancialCompare ? url + "/?/article/3024" : url + "/?/article/2873";

@@ -4148,8 +4148,8 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 Clipboard.Clear();
                 System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-                string header = CalveTor.UI.Module.Analysis.TableNew.FunctionHelper.TableHeaderToHtml(table) + "\t";
-                sb.AppendLine(header);
+                string header0 = CalveTor.UI.Module.Analysis.TableNew.FunctionHelper.TableHeaderToHtml(table) + "\t";
+                sb.AppendLine(header0);
                 int pos = CalveTor.UI.Module.Analysis.TableNew.FunctionHelper.FirstVisibleCellIndex(firstColIndex, lastColIndex, frozenColumnCount);
 
 

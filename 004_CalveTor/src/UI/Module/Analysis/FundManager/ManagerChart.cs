@@ -1163,8 +1163,8 @@ namespace CalveTor.UI.Module.Analysis.FundManager
                         {
                             try
                             {
-                                Image image = emChart.GetImage();
-                                image.Save(saveFileDialog.FileName);
+                                Image image2 = emChart.GetImage();
+                                image2.Save(saveFileDialog.FileName);
                                 // The file name is started as a process, so the shell opens the
                                 // saved image with its associated program.
                                 System.Diagnostics.Process p = new System.Diagnostics.Process();

@@ -9,10 +9,11 @@ using CalveTor.UI.Base;
 using CalveTor.Data.Define;
 using CalveTor.Global;
 using System.Collections;
-using BribeLio.DataCenter;
+using EmQDS.DataCenter;
 using CalveTor.Data.DataCore.Analysis.Model;
 using CalveTor.UI.Module.Analysis.OptionCalc;
 using CalveTor.Data.DataCore.Analysis;
+using TabPage = CalveTor.UI.Controls.TabPage;
 
 namespace CalveTor.UI.Module.Analysis.OptionCalc
 {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 

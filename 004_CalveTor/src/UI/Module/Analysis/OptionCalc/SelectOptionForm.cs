@@ -10,7 +10,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
     /// <summary>
     /// Dialog that hosts the option list; OK from the list closes it with DialogResult.OK.
     /// </summary>
-    public class SelectOptionForm : CyriTo.EMBaseForm
+    public class SelectOptionForm : EmAppBase.EMBaseForm
     {
         UserSelected userControl;
 
@@ -24,7 +24,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
         public SelectOptionForm()
         {
             InitializeComponent();
-            this.Style = CyriTo.EMBaseFormStyle.FIVEPX;
+            this.Style = EmAppBase.EMBaseFormStyle.FIVEPX;
             this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
             userControl = new CalveTor.UI.Module.Analysis.OptionCalc.UserSelected();//期权数据列表
             userControl.Size = this.ClientSize;

@@ -10,7 +10,7 @@ using System.Text;
 using CalveTor.Data.DataCore.Analysis.Entity;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.Table;
-using LanraVel.Utils;
+using EmCore.Utils;
 using CalveTor.UI.Controls.BC;
 using CalveTor.Global;
 using CalveTor.Data.DataCore.Security;

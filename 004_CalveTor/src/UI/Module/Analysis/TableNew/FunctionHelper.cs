@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Data.DataCore;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.FilterManager.FilterForm;
@@ -41,6 +41,7 @@ using System.Web;
 using EmAppBase;
 using EmCore.Utils;
 using CalveTor.Data.DataCore.Analysis.Entity;
+using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 namespace CalveTor.UI.Module.Analysis.TableNew
 {

@@ -12,7 +12,7 @@ using EmChart.ChartControl;
 using CalveTor.UI.Controls.BC;
 using CalveTor.Data.DataPacket;
 using CalveTor.UI.Module.Analysis.Table;
-using CalveTor.Data.Define.CommonEnumerators;
+using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Global;
 
 using CalveTor.Data.Define;

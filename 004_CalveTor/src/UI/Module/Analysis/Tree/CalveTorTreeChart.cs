@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using CalveTor.Global;
-using CalveTor.Global.CollectIndicator;
+using IndicatorType = CalveTor.Global.CollectIndicator.IndicatorType;
 using CalveTor.UI.Base;
 using CalveTor.UI.CommonChart;
 using VScrollBar = CalveTor.UI.CommonChart.VScrollBar;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using CalveTor.Global;
-using PriroVel.Entities;
+using EmSecuAsst.Entities;
 using CalveTor.Data.Model;
 
 

@@ -2,7 +2,7 @@ using CalveTor.UI.Module.Analysis.BlockBrowser;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using LanraVel.Utils;
+using EmCore.Utils;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.FilterManager.Entity;
 using CalveTor.Data.Define;

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.UI.Controls;
-using CyriTo;
+using EmAppBase;
 using CalveTor.UI.Base;
 using CalveTor.Global;
 

@@ -17,7 +17,7 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
         {
             InitializeComponent();
 
-            this.Style = CyriTo.EMBaseFormStyle.NoChangeStyleAndBorder;
+            this.Style = EmAppBase.EMBaseFormStyle.NoChangeStyleAndBorder;
             this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
 
 

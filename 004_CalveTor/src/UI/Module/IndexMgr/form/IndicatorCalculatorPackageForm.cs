@@ -25,6 +25,7 @@ using System.Drawing;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using System;
+using ParameterType = CalveTor.Entity2.ParameterType;
 
 namespace CalveTor.UI.Module.IndexMgr.form
 {

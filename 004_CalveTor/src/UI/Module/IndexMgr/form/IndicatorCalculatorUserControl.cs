@@ -194,20 +194,20 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     _table1.Table.Property.HeadMinHeight = DPIHelper.Instance.GetDPIValue(21);//随着表的大小缩小而减少高度的最小值;
                     _table1.DoubleClickEvent += new CalveTor.UI.Controls.TableNewControl.DoubleClickHandler(Table1DoubleClickEvent);
                     var column1 = this._table1.AddColumn("序号", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column1.DataType = LanraVel.Utils.DataType.STRING;
+                    column1.DataType = EmCore.Utils.DataType.STRING;
                     column1.Width = DPIHelper.Instance.GetDPIValue(44);
                     column1 = this._table1.AddColumn("", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column1.DataType = LanraVel.Utils.DataType.STRING;
+                    column1.DataType = EmCore.Utils.DataType.STRING;
                     // A zero-width column that holds the indicator id behind each row.
                     column1.Width = 0;
                     column1 = this._table1.AddColumn("指标名称", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column1.DataType = LanraVel.Utils.DataType.STRING;
+                    column1.DataType = EmCore.Utils.DataType.STRING;
                     column1.Width = DPIHelper.Instance.GetDPIValue(150);
                     column1 = this._table1.AddColumn("参数", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column1.DataType = LanraVel.Utils.DataType.STRING;
+                    column1.DataType = EmCore.Utils.DataType.STRING;
                     column1.Width = DPIHelper.Instance.GetDPIValue(161);
                     column1 = this._table1.AddColumn("单位", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column1.DataType = LanraVel.Utils.DataType.STRING;
+                    column1.DataType = EmCore.Utils.DataType.STRING;
                     column1.Width = DPIHelper.Instance.GetDPIValue(72);
 
                     _table1.FillDataChanged += new CalveTor.UI.Controls.TableNewControl.FillDataChangedHandler(_table1_FillDataChanged);
@@ -221,16 +221,16 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     _table2.Table.Property.HeadHeight = DPIHelper.Instance.GetDPIValue(28);//表头高度
                     _table2.Table.Property.HeadMinHeight = DPIHelper.Instance.GetDPIValue(21);//随着表的大小缩小而减少高度的最小值;
                     CalveTor.UI.Module.Analysis.Table.CyviRa column2 = this._table2.AddColumn("序号", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column2.DataType = LanraVel.Utils.DataType.STRING;
+                    column2.DataType = EmCore.Utils.DataType.STRING;
                     column2.Width = DPIHelper.Instance.GetDPIValue(47);
                     column2 = this._table2.AddColumn("", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column2.DataType = LanraVel.Utils.DataType.STRING;
+                    column2.DataType = EmCore.Utils.DataType.STRING;
                     column2.Width = 0;
                     column2 = this._table2.AddColumn("名称", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column2.DataType = LanraVel.Utils.DataType.STRING;
+                    column2.DataType = EmCore.Utils.DataType.STRING;
                     column2.Width = DPIHelper.Instance.GetDPIValue(310);
                     column2 = this._table2.AddColumn("表达式", null, true, CalveTor.UI.Module.Analysis.Table.ColumnMode.TextColumn);
-                    column2.DataType = LanraVel.Utils.DataType.STRING;
+                    column2.DataType = EmCore.Utils.DataType.STRING;
                     column2.Width = DPIHelper.Instance.GetDPIValue(420);
                     // The last column draws the edit and delete buttons that
                     // _table2_TableMouseDown hit-tests.
@@ -1039,10 +1039,10 @@ namespace CalveTor.UI.Module.IndexMgr.form
         /// </summary>
         /// <param name="indicatorEntities"></param>
         /// <returns></returns>
-        private LanraVel.Utils.DataType GetIndicatorDataType(List<CalveTor.Data.Define.IndicatorEntity> indicatorEntities)
+        private EmCore.Utils.DataType GetIndicatorDataType(List<CalveTor.Data.Define.IndicatorEntity> indicatorEntities)
         {
             // Starts from TIME; if the list is null, that value is returned as is.
-            LanraVel.Utils.DataType dataType = LanraVel.Utils.DataType.TIME;
+            EmCore.Utils.DataType dataType = EmCore.Utils.DataType.TIME;
             if (indicatorEntities == null)
                 return dataType;
             //是否有非数值型指标
@@ -1055,18 +1055,18 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 {
                     switch (indicator.CustomIndicator.DataType)
                     {
-                        case LanraVel.Utils.DataType.INT:
-                        case LanraVel.Utils.DataType.DOUBLE:
+                        case EmCore.Utils.DataType.INT:
+                        case EmCore.Utils.DataType.DOUBLE:
                             numerical = true;
                             dataType = indicator.IndDataType;
                             break;
-                        case LanraVel.Utils.DataType.STR8:
-                        case LanraVel.Utils.DataType.STR10:
-                        case LanraVel.Utils.DataType.STR20:
-                        case LanraVel.Utils.DataType.DATE:
-                        case LanraVel.Utils.DataType.TIME:
+                        case EmCore.Utils.DataType.STR8:
+                        case EmCore.Utils.DataType.STR10:
+                        case EmCore.Utils.DataType.STR20:
+                        case EmCore.Utils.DataType.DATE:
+                        case EmCore.Utils.DataType.TIME:
                             noNumerical = true;
-                            dataType = LanraVel.Utils.DataType.STR10;
+                            dataType = EmCore.Utils.DataType.STR10;
                             break;
                         default:
                             dataType = indicator.IndDataType;
@@ -1077,18 +1077,18 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 {
                     switch (indicator.IndDataType)
                     {
-                        case LanraVel.Utils.DataType.INT:
-                        case LanraVel.Utils.DataType.DOUBLE:
+                        case EmCore.Utils.DataType.INT:
+                        case EmCore.Utils.DataType.DOUBLE:
                             numerical = true;
                             dataType = indicator.IndDataType;
                             break;
-                        case LanraVel.Utils.DataType.STR8:
-                        case LanraVel.Utils.DataType.STR10:
-                        case LanraVel.Utils.DataType.STR20:
-                        case LanraVel.Utils.DataType.DATE:
-                        case LanraVel.Utils.DataType.TIME:
+                        case EmCore.Utils.DataType.STR8:
+                        case EmCore.Utils.DataType.STR10:
+                        case EmCore.Utils.DataType.STR20:
+                        case EmCore.Utils.DataType.DATE:
+                        case EmCore.Utils.DataType.TIME:
                             noNumerical = true;
-                            dataType = LanraVel.Utils.DataType.STR10;
+                            dataType = EmCore.Utils.DataType.STR10;
                             break;
                         default:
                             dataType = indicator.IndDataType;
@@ -1099,9 +1099,9 @@ namespace CalveTor.UI.Module.IndexMgr.form
             if (numerical)
             {
                 if (noNumerical)
-                    dataType = LanraVel.Utils.DataType.DOUBLE;
+                    dataType = EmCore.Utils.DataType.DOUBLE;
                 else if (indicatorEntities.Count > 0)
-                    dataType = LanraVel.Utils.DataType.STR10;
+                    dataType = EmCore.Utils.DataType.STR10;
             }
             return dataType;
 

@@ -175,7 +175,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                             this.Charts.Add(goalChart);
                             break;
                         case "community":
-                            string communityUrl = DraviNix.PublicInterfaceForModel.GetUrlFromUrlServerList("CLUBJG");
+                            string communityUrl = EmHost.PublicInterfaceForModel.GetUrlFromUrlServerList("CLUBJG");
                             goalChart = new WebBrowserChart(ParentControl, communityUrl + "/?/explore/category-25");
                             this.Charts.Add(goalChart);
                             break;

@@ -20,7 +20,7 @@ using CalveTor.Data.DataCore.Parameter.DataService;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.Data.Define.EventArgsMgr;
+using static CalveTor.Data.Define.EventArgsMgr;
 using CalveTor.DataInterface;
 using CalveTor.Global;
 using CalveTor.UI.Base;

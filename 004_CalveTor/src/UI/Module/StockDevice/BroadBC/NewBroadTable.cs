@@ -9,6 +9,7 @@ using CalveTor.Global.Language;
 using CalveTor.UI.Base;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Module.Analysis.Table;
+using VScrollBar = CalveTor.UI.CommonChart.VScrollBar;
 namespace CalveTor.UI.Module.StockDevice.BroadBC
 {
     /// <summary>

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using VScrollBar = CalveTor.UI.CommonChart.VScrollBar;
 
 namespace CalveTor.UI.Module.StockDevice.BroadForm
 {

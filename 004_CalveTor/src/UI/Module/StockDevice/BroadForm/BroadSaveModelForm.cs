@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using CyriTo;
+using EmAppBase;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataCore;
 using CalveTor.DataInterface;
@@ -14,7 +14,7 @@ using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.StockDevice.NewTemplate;
-using DraviNix;
+using EmHost;
 
 namespace CalveTor.UI.Module.StockDevice.BroadForm
 {

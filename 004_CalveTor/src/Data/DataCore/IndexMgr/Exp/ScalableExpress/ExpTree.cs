@@ -1228,10 +1228,10 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                                                 {
                                                     if (marks[j].type == MarkType.NUM)
                                                     {
-                                                        ExpTreeNode node = new ExpTreeNode();
-                                                        node.value = marks[j];
+                                                        ExpTreeNode node2 = new ExpTreeNode();
+                                                        node2.value = marks[j];
 
-                                                        opnode.childs[1] = node;
+                                                        opnode.childs[1] = node2;
                                                         lastTop.childs[1] = opnode;
                                                         stacks.Push(lastTop);
                                                         i = j;

@@ -97,6 +97,24 @@ namespace CalveTor.UI.Controls.SolveZa.CommonControls.Curve
         /// 左下角一个坐标轴
         /// </summary>
         OneLeftDown = 9,
+
+        TwoMore = 10,
+
+        OneDownUp = 11,
+
+        OneRightAll = 12,
+
+        OneRightLeft = 13,
+
+        OneRightOne = 14,
+
+        LeftUp = 15,
+
+        LeftDown = 16,
+
+        RightUp = 17,
+
+        RightDown = 18,
     }
 
     /// <summary>

@@ -1,0 +1,525 @@
+using CalveTor.Data.DataCore.Analysis;
+using CalveTor.Data.DataCore.Analysis.Entity;
+using CalveTor.Data.Define;
+using CalveTor.Global;
+using CalveTor.UI.Module.Analysis.Tree;
+using EmHost;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+using System.Threading;
+
+namespace CalveTor.Data.DataCore
+{
+    /// <summary>
+    /// Blocks, portfolios and securities: block trees and members come from the data service's
+    /// reports (RPT_BLOCK_TREE, RPT_BLOCK_ELEMENT, RPT_SECURITY_INFO) and are kept here; the user's
+    /// portfolios come from the terminal.
+    /// </summary>
+    public partial class DataCore
+    {
+        /// <summary>
+        /// Members of each block received: block code, then security code to entity.
+        /// </summary>
+        public Dictionary<string, Dictionary<string, StockEntity>> BlockCodeStockDict = new Dictionary<string, Dictionary<string, StockEntity>>();
+
+        // Every block tree node received, by id, and the ids under the user's own blocks (".U").
+        private readonly Dictionary<string, NodeData> _blockNodeDict = new Dictionary<string, NodeData>();
+        private readonly HashSet<string> _selfBlockIdSet = new HashSet<string>();
+
+        public event EventHandler<BlockElementsEventArgs> BlockElementsDataReceived;
+        public event EventHandler<BlockElementsEventArgs> FilterBlockElementsCompleted;
+        public event Action<TemplateBlockElementsEventArgs> TemlpateBlockElementsReceived;
+
+        #region 数据服务
+        private static DorsaTec.DataQuery DataQuery
+        {
+            get { return CyriTo.ServiceHelper.GetService<CyriTo.IApp>().DataQuery; }
+        }
+
+        /// <summary>
+        /// A report of the data service, by name, columns and filter; null when there is none.
+        /// </summary>
+        private static DataTable QueryReport(string reportName, string columns, string filter)
+        {
+            string request = string.Format("reportName={0}&columns={1}&quoteColumns=&filter={2}&pageNumber=&pageSize=&sortTypes=&sortColumns=&source=choice&client=SW",
+                reportName, columns, filter);
+            DataSet ds = DataQuery.QueryDataSet(request);
+            if (ds == null || ds.Tables.Count == 0)
+                return null;
+            return ds.Tables[0];
+        }
+
+        /// <summary>
+        /// A filter "(FIELD in ("a","b"))".
+        /// </summary>
+        private static string InFilter(string field, IEnumerable<string> values)
+        {
+            return "(" + field + " in (" + string.Join(",", values.Select(v => "\"" + v + "\"").ToArray()) + "))";
+        }
+
+        private static string Cell(DataRow row, string column)
+        {
+            if (!row.Table.Columns.Contains(column) || row[column] == DBNull.Value)
+                return string.Empty;
+            return row[column].ToString();
+        }
+
+        private static void RunAsync(string name, Action action)
+        {
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    LogUtility.LogTableMessage("数据中心：" + name + " " + ex.Message + ex.StackTrace);
+                }
+            });
+        }
+        #endregion
+
+        #region 证券
+        private const string SecurityColumns = "SECUCODE,SECURITY_NAME_ABBR,CATEGORY_CODE,PUBLISH_CODE,INNER_CODE";
+
+        private static StockEntity ToStockEntity(DataRow row)
+        {
+            StockEntity entity = new StockEntity();
+            entity.StockCode = Cell(row, "SECUCODE");
+            entity.StockName = Cell(row, "SECURITY_NAME_ABBR");
+            int number;
+            if (int.TryParse(Cell(row, "CATEGORY_CODE"), out number))
+                entity.CategoryCode = number;
+            if (int.TryParse(Cell(row, "PUBLISH_CODE"), out number))
+                entity.PublishCode = number;
+            entity.InnerCode = Cell(row, "INNER_CODE");
+            return entity;
+        }
+
+        /// <summary>
+        /// The securities named by the codes (separated by ',').
+        /// </summary>
+        public List<StockEntity> GetStockEntityList(string codes)
+        {
+            List<StockEntity> list = new List<StockEntity>();
+            if (string.IsNullOrEmpty(codes))
+                return list;
+            string[] codeArray = codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            DataTable table = QueryReport("RPT_SECURITY_INFO", SecurityColumns, InFilter("SECUCODE", codeArray));
+            if (table == null)
+                return list;
+            foreach (DataRow row in table.Rows)
+                list.Add(ToStockEntity(row));
+            return list;
+        }
+
+        /// <summary>
+        /// Completes the entities of the dictionary (name, category, publish and inner codes) from
+        /// the security information.
+        /// </summary>
+        public void GetStockEntityByCode(Dictionary<string, StockEntity> stockDict)
+        {
+            if (stockDict == null || stockDict.Count == 0)
+                return;
+            List<StockEntity> list = GetStockEntityList(string.Join(",", stockDict.Keys.ToArray()));
+            foreach (StockEntity found in list)
+            {
+                StockEntity entity;
+                if (!stockDict.TryGetValue(found.StockCode, out entity) || entity == null)
+                {
+                    stockDict[found.StockCode] = found;
+                    continue;
+                }
+                if (string.IsNullOrEmpty(entity.StockName)) entity.StockName = found.StockName;
+                if (entity.CategoryCode == 0) entity.CategoryCode = found.CategoryCode;
+                if (entity.PublishCode == 0) entity.PublishCode = found.PublishCode;
+                if (string.IsNullOrEmpty(entity.InnerCode)) entity.InnerCode = found.InnerCode;
+            }
+        }
+
+        /// <summary>
+        /// Main fund codes and names, as the fund main code packet brought them.
+        /// </summary>
+        public Dictionary<string, string> GetAllFundMainCode()
+        {
+            return IndicatorTableDataCore.AllFundMainStockCode;
+        }
+
+        public Dictionary<string, string> GetBondProfit()
+        {
+            return IndicatorDataCore.GetBondProfit();
+        }
+        #endregion
+
+        #region 板块树
+        private const string BlockTreeColumns = "BOARD_NAME,BOARD_CODE,PARENT_CODE,IS_LEAFTYPE,SECUCODE,TYPE_CODE,CATEGORY";
+
+        /// <summary>
+        /// Block tree nodes of the report rows, recorded for IsSelf and the code look-ups.
+        /// </summary>
+        private List<NodeData> ToBlockNodes(DataTable table)
+        {
+            List<NodeData> list = new List<NodeData>();
+            if (table == null)
+                return list;
+            lock (_blockNodeDict)
+            {
+                foreach (DataRow row in table.Rows)
+                {
+                    NodeData node = new NodeData();
+                    node.Id = Cell(row, "BOARD_CODE");
+                    node.Name = Cell(row, "BOARD_NAME");
+                    node.ParentId = Cell(row, "PARENT_CODE");
+                    node.InnerCode = Cell(row, "SECUCODE");
+                    if (string.IsNullOrEmpty(node.InnerCode))
+                        node.InnerCode = node.Id;
+                    node.HasLeaf = Cell(row, "IS_LEAFTYPE") == "1";
+                    node.IsCatalog = node.HasLeaf;
+                    int category;
+                    if (int.TryParse(Cell(row, "TYPE_CODE"), out category))
+                        node.Category = category;
+                    node.Info = node.InnerCode;
+                    list.Add(node);
+                    _blockNodeDict[node.Id] = node;
+                    if (node.Id.EndsWith(".U") || node.ParentId.EndsWith(".U") || _selfBlockIdSet.Contains(node.ParentId))
+                        _selfBlockIdSet.Add(node.Id);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The block trees of the categories asked ("0.D", "-100.U", "-10.C", "15"...), or the
+        /// children of ChildCategoryCode; the callback gets the nodes on a pool thread.
+        /// </summary>
+        public void GetBlockTreeListAsync(BlockCatRequestEntity request, Action<List<NodeData>> callback)
+        {
+            if (request == null)
+                return;
+            RunAsync("板块树", delegate
+            {
+                string filter = !string.IsNullOrEmpty(request.ChildCategoryCode)
+                    ? InFilter("PARENT_CODE", new string[] { request.ChildCategoryCode })
+                    : InFilter("CATEGORY", request.CategoryList ?? new List<string>());
+                List<NodeData> list = ToBlockNodes(QueryReport("RPT_BLOCK_TREE", BlockTreeColumns, filter));
+                if (callback != null)
+                    callback(list);
+            });
+        }
+
+        public void GetBlockTreeListAsyncNew(BlockCatRequestEntity request, Action<List<NodeData>> callback)
+        {
+            if (request != null)
+            {
+                List<NodeData> cached = request.CategoryList == null ? null : IndicatorDataCore.GetBlockCategoryValue(request.Browser);
+                if (cached != null && cached.Count > 0 && string.IsNullOrEmpty(request.ChildCategoryCode))
+                {
+                    if (callback != null)
+                        RunAsync("板块树", delegate { callback(cached); });
+                    return;
+                }
+            }
+            GetBlockTreeListAsync(request, delegate(List<NodeData> list)
+            {
+                if (request != null && string.IsNullOrEmpty(request.ChildCategoryCode))
+                    IndicatorDataCore.SetBlockCategoryValue(request.Browser, list);
+                if (callback != null)
+                    callback(list);
+            });
+        }
+
+        /// <summary>
+        /// The nodes under the block id.
+        /// </summary>
+        public void GetBlockCategoryByBlockId(string blockId, Action<List<NodeData>> callback)
+        {
+            BlockCatRequestEntity request = new BlockCatRequestEntity();
+            request.ChildCategoryCode = blockId;
+            GetBlockTreeListAsync(request, callback);
+        }
+
+        /// <summary>
+        /// The children of a catalogue node, kept as its leaves.
+        /// </summary>
+        public void GetBlockCatalogLeaf(string innerCode, Action<List<NodeData>> callback)
+        {
+            BlockCatRequestEntity request = new BlockCatRequestEntity();
+            request.ChildCategoryCode = innerCode;
+            GetBlockTreeListAsync(request, delegate(List<NodeData> list)
+            {
+                IndicatorDataCore.SetBlockTreeLeafValue(innerCode, list);
+                if (callback != null)
+                    callback(list);
+            });
+        }
+
+        /// <summary>
+        /// The block tree the block tree packet brought for the browser type.
+        /// </summary>
+        public List<NodeData> GetBlockTreeCategory(BrowserType browserType)
+        {
+            List<NodeData> list = IndicatorDataCore.GetBlockCategoryValue(browserType);
+            if (list != null)
+                lock (_blockNodeDict)
+                    foreach (NodeData node in list)
+                        _blockNodeDict[node.Id] = node;
+            return list;
+        }
+
+        /// <summary>
+        /// The leaves the block leaf packet brought for the node.
+        /// </summary>
+        public List<NodeData> GetBlockTreeLeafData(string id)
+        {
+            return IndicatorDataCore.GetBlockTreeLeafValue(id);
+        }
+
+        /// <summary>
+        /// True for the user's own blocks: the ".U" category and every node received under it.
+        /// </summary>
+        public bool IsSelf(string id)
+        {
+            if (string.IsNullOrEmpty(id))
+                return false;
+            if (id.EndsWith(".U"))
+                return true;
+            lock (_blockNodeDict)
+                return _selfBlockIdSet.Contains(id);
+        }
+
+        private NodeData FindBlockNode(Func<NodeData, bool> match)
+        {
+            lock (_blockNodeDict)
+                return _blockNodeDict.Values.FirstOrDefault(match);
+        }
+
+        /// <summary>
+        /// The block of the inner code, as the terminal's block record.
+        /// </summary>
+        public BkDataCpy GetBlockDataByInnerCode(string innerCode)
+        {
+            BkDataCpy data = new BkDataCpy();
+            NodeData node = FindBlockNode(n => n.InnerCode == innerCode || n.Id == innerCode);
+            data.code = node == null ? string.Empty : node.Id;
+            data.name = node == null ? string.Empty : node.Name;
+            return data;
+        }
+
+        /// <summary>
+        /// Inner code of the block code; empty when the block is unknown.
+        /// </summary>
+        public string GetBlockInnerCodeByCode(string code)
+        {
+            NodeData node = FindBlockNode(n => n.Id == code);
+            return node == null ? string.Empty : node.InnerCode;
+        }
+
+        /// <summary>
+        /// Publish code (block code) of the inner code; empty when the block is unknown.
+        /// </summary>
+        public string GetBlockPublishCodeByInnerCode(string innerCode)
+        {
+            NodeData node = FindBlockNode(n => n.InnerCode == innerCode || n.Id == innerCode);
+            return node == null ? string.Empty : node.Id;
+        }
+
+        /// <summary>
+        /// The description of the block, from the block service (BlockDesc JSON); empty when none.
+        /// </summary>
+        public string GetBlockDesc(string blockId)
+        {
+            if (string.IsNullOrEmpty(blockId))
+                return string.Empty;
+            byte[] bytes = DataQuery.QueryBytes(string.Format("1001◎UniqueId◎BlockService◎[PreVersion]◎[NowVersion]◎desc,{0}", blockId));
+            if (bytes == null || bytes.Length == 0)
+                return string.Empty;
+            BlockDesc desc = Newtonsoft.Json.JsonConvert.DeserializeObject<BlockDesc>(Encoding.UTF8.GetString(bytes));
+            if (desc == null || !desc.Status || desc.Data == null || desc.Data.Count == 0)
+                return string.Empty;
+            return desc.Data[0].Explain;
+        }
+
+        /// <summary>
+        /// Records a block request in the terminal's usage log.
+        /// </summary>
+        public void BlockSearchBuriedInformation(BrowserType browserType, string blockCode)
+        {
+            LogUtility.LogTableMessage("数据中心：板块请求 " + browserType + " " + blockCode);
+        }
+        #endregion
+
+        #region 板块成分
+        private const string ElementColumns = "BOARD_CODE,SECUCODE,SECURITY_NAME_ABBR,CATEGORY_CODE,PUBLISH_CODE,INNER_CODE";
+
+        /// <summary>
+        /// Members of the blocks, by block code, kept in BlockCodeStockDict.
+        /// </summary>
+        private Dictionary<string, List<StockEntity>> QueryBlockElements(List<string> blockCodes)
+        {
+            Dictionary<string, List<StockEntity>> result = new Dictionary<string, List<StockEntity>>();
+            if (blockCodes == null || blockCodes.Count == 0)
+                return result;
+            foreach (string code in blockCodes)
+                result[code] = new List<StockEntity>();
+            DataTable table = QueryReport("RPT_BLOCK_ELEMENT", ElementColumns, InFilter("BOARD_CODE", blockCodes));
+            if (table != null)
+            {
+                foreach (DataRow row in table.Rows)
+                {
+                    string block = Cell(row, "BOARD_CODE");
+                    if (!result.ContainsKey(block))
+                        result[block] = new List<StockEntity>();
+                    result[block].Add(ToStockEntity(row));
+                }
+            }
+            lock (BlockCodeStockDict)
+            {
+                foreach (var kv in result)
+                {
+                    Dictionary<string, StockEntity> dict = new Dictionary<string, StockEntity>();
+                    foreach (StockEntity entity in kv.Value)
+                        dict[entity.StockCode] = entity;
+                    BlockCodeStockDict[kv.Key] = dict;
+                }
+            }
+            return result;
+        }
+
+        private void RaiseBlockElements(EventHandler<BlockElementsEventArgs> handler, string id, string blockCode, uint chartId, List<StockEntity> list, List<string> pcategoryList)
+        {
+            if (handler == null)
+                return;
+            handler(this, new BlockElementsEventArgs { Id = id, BlockCode = blockCode, ChartId = chartId, StockList = list, PcategoryList = pcategoryList });
+        }
+
+        /// <summary>
+        /// Members of the blocks; BlockElementsDataReceived is raised once per block.
+        /// </summary>
+        public void GetBlockElementsAsync(List<string> blockCodes, uint chartId)
+        {
+            GetBlockElementsAsync(blockCodes, chartId, Guid.NewGuid().ToString());
+        }
+
+        public void GetBlockElementsAsync(List<string> blockCodes, uint chartId, string id)
+        {
+            if (blockCodes == null || blockCodes.Count == 0)
+                return;
+            List<string> codes = new List<string>(blockCodes);
+            RunAsync("板块成分", delegate
+            {
+                foreach (var kv in QueryBlockElements(codes))
+                    RaiseBlockElements(BlockElementsDataReceived, id, kv.Key, chartId, kv.Value, codes);
+            });
+        }
+
+        /// <summary>
+        /// Members of the user's own blocks, as GetBlockElementsAsync.
+        /// </summary>
+        public void GetBlockElementSelfsAsync(List<string> blockCodes, uint chartId, string id, BrowserType browserType)
+        {
+            GetBlockElementsAsync(blockCodes, chartId, id);
+        }
+
+        /// <summary>
+        /// Members of the blocks of a template, kept in BlockCodeStockDict; then
+        /// TemlpateBlockElementsReceived gets the block codes (ModuleDataType.StockCategoryCode).
+        /// </summary>
+        public void GetBlockElemnetDicByInnerCodeList(List<string> blockCodes, uint chartId, string id)
+        {
+            if (blockCodes == null || blockCodes.Count == 0)
+                return;
+            List<string> codes = new List<string>(blockCodes);
+            RunAsync("模板板块成分", delegate
+            {
+                QueryBlockElements(codes);
+                Hashtable ht = new Hashtable();
+                ht[ModuleDataType.StockCategoryCode] = codes;
+                ht["ishasinnercode"] = true;
+                Action<TemplateBlockElementsEventArgs> handler = TemlpateBlockElementsReceived;
+                if (handler != null)
+                    handler(new TemplateBlockElementsEventArgs(chartId, ht));
+            });
+        }
+
+        /// <summary>
+        /// Members of all the blocks together; FilterBlockElementsCompleted gets them under the id.
+        /// </summary>
+        public void FilterBlockElemenstAsync(string id, List<string> blockCodes)
+        {
+            List<string> codes = blockCodes == null ? new List<string>() : new List<string>(blockCodes);
+            RunAsync("板块筛选", delegate
+            {
+                List<StockEntity> all = new List<StockEntity>();
+                foreach (var kv in QueryBlockElements(codes))
+                    all.AddRange(kv.Value);
+                RaiseBlockElements(FilterBlockElementsCompleted, id, string.Join(",", codes.ToArray()), 0, all, codes);
+            });
+        }
+
+        /// <summary>
+        /// Members of the block on the date; the callback gets the table (block code, security
+        /// code, name, publish code, category code) and the block code.
+        /// </summary>
+        public void QueryBlockHistoryAsync(string blockCode, DateTime date, DelegateMgr.BlockHistoryReceiveHandler callback)
+        {
+            RunAsync("板块历史成分", delegate
+            {
+                string filter = InFilter("BOARD_CODE", new string[] { blockCode }) + "(TRADE_DATE='" + date.ToString("yyyy-MM-dd") + "')";
+                DataTable table = QueryReport("RPT_BLOCK_ELEMENT_HISTORY", "BOARD_CODE,SECUCODE,SECURITY_NAME_ABBR,PUBLISH_CODE,CATEGORY_CODE", filter);
+                if (callback != null)
+                    callback(table, blockCode);
+            });
+        }
+
+        /// <summary>
+        /// Codes of the members of the user's blocks, by block.
+        /// </summary>
+        public Dictionary<string, List<string>> GetSelfStockCodeDict(List<string> blockCodes)
+        {
+            Dictionary<string, List<string>> dict = new Dictionary<string, List<string>>();
+            foreach (var kv in QueryBlockElements(blockCodes))
+                dict[kv.Key] = kv.Value.Select(s => s.StockCode).ToList();
+            return dict;
+        }
+
+        public List<string> GetSelfStockCodeList(List<string> blockCodes)
+        {
+            return GetSelfStockCodeDict(blockCodes).Values.SelectMany(l => l).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Members of the user's blocks by publish code; the callback gets each block's members as
+        /// the quote service's block element result.
+        /// </summary>
+        public void GetSeltElementsCdsByPublishCodes(List<string> publishCodes, Action<string, object> callback)
+        {
+            if (publishCodes == null || publishCodes.Count == 0)
+                return;
+            List<string> codes = new List<string>(publishCodes);
+            RunAsync("自选板块成分", delegate
+            {
+                foreach (var kv in QueryBlockElements(codes))
+                {
+                    var elements = new Dictionary<string, List<EmCore.Data.Entity.BlockElementInfo>>();
+                    elements[kv.Key] = kv.Value.Select(s => new EmCore.Data.Entity.BlockElementInfo
+                    {
+                        PublishCode = s.PublishCode,
+                        CategoryType = s.CategoryCode,
+                        SecurityCode = s.StockCode,
+                        SecurityChineseName = s.StockName
+                    }).ToList();
+                    var result = new EmCore.Data.Entity.QuotoBlockElemenetResultData();
+                    result.DicBlockElementsMarshal = elements;
+                    if (callback != null)
+                        callback(kv.Key, result);
+                }
+            });
+        }
+        #endregion
+    }
+}

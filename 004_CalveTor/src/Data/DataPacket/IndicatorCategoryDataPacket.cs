@@ -1,0 +1,87 @@
+using CalveTor.Data.DataCore.Analysis;
+using CalveTor.Global;
+using CalveTor.UI.Module.Analysis.Tree;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace CalveTor.Data.DataPacket
+{
+    /// <summary>
+    /// Asks the indicator service for the indicator catalogue of a browser type, from the root
+    /// node given. The reply (IndicatorCategoryCollection list, JSON) is kept in IndicatorDataCore.
+    /// </summary>
+    public class IndicatorCategoryDataPacket : DataPacketBase
+    {
+        private BrowserType _browserType;
+        private string _rootParentId;
+
+        public IndicatorCategoryDataPacket(BrowserType browserType, string rootParentId)
+        {
+            RequestId = RequestType.IndicatorCategory;
+            Browser_Type = browserType;
+            _browserType = browserType;
+            _rootParentId = rootParentId;
+        }
+
+        public BrowserType BrowserType
+        {
+            get { return _browserType; }
+        }
+
+        public override string Coding()
+        {
+            // Command 5: the catalogue of one browser type under the root node, e.g. "5,STOCK@0".
+            return string.Format("1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎5,{0}@{1}", _browserType, _rootParentId);
+        }
+
+        public override bool Decoding(byte[] bytes)
+        {
+            if (bytes == null || bytes.Length == 0 || bytes[0] == 48)
+                return false;
+            try
+            {
+                List<IndicatorCategoryCollection> collections = JsonConvert.DeserializeObject<List<IndicatorCategoryCollection>>(Encoding.UTF8.GetString(bytes));
+                IndicatorDataCore.SetCategoryList(_browserType, ToNodeList(collections));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogUtility.LogTreeMessage("数据中心：指标分类解包失败," + ex.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The tree nodes of the collections, visible entries only, in their order.
+        /// </summary>
+        internal static List<NodeData> ToNodeList(List<IndicatorCategoryCollection> collections)
+        {
+            List<NodeData> list = new List<NodeData>();
+            if (collections == null)
+                return list;
+            foreach (IndicatorCategoryCollection collection in collections)
+            {
+                if (collection == null || collection.Children == null)
+                    continue;
+                foreach (IndicatorCategoryInfo info in collection.Children)
+                {
+                    if (info.ISVISIBLE == "0")
+                        continue;
+                    NodeData node = new NodeData();
+                    node.Id = info.CATEGORYCODE;
+                    node.ParentId = string.IsNullOrEmpty(info.PCATEGORYCODE) ? collection.PCATEGORYCODE : info.PCATEGORYCODE;
+                    node.Name = info.CATEGORYNAME;
+                    node.SortIndex = info.ORDERNUM;
+                    node.HasLeaf = info.ISPCODE == 1;
+                    node.IsCatalog = node.HasLeaf;
+                    node.InnerCode = info.INDICATORCODE;
+                    node.Info = info.INDDATATYPE;
+                    list.Add(node);
+                }
+            }
+            return list;
+        }
+    }
+}

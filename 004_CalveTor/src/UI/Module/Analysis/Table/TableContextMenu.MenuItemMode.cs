@@ -1,0 +1,71 @@
+namespace CalveTor.UI.Module.Analysis.Table
+{
+    public partial class TableContextMenu
+    {
+        /// <summary>
+        /// 右键菜单及筛选菜单项对应的操作
+        /// </summary>
+        public enum MenuItemMode
+        {
+            None,
+            All,
+            AllSelected,
+            AllNoSelected,
+            Clear,
+            Equal,
+            NotEqual,
+            More,
+            MoreOrEqual,
+            Less,
+            LessOrEqual,
+            Between,
+            Start,
+            End,
+            Contains,
+            NotContains,
+            Null,
+            TenMax,
+            TenMin,
+            AboveAverage,
+            BelowAverage,
+            GeIndicator,
+            GtIndicator,
+            LtIndicator,
+            RA,
+            RD,
+            Before,
+            After,
+            Week,
+            Month,
+            Quarter,
+            Year,
+            YearToNow,
+            LastWeek,
+            LastMonth,
+            LastQuarter,
+            LastYear,
+            NextWeek,
+            NextMonth,
+            NextQuarter,
+            NextYear,
+            CheckSelectedRows,
+            CheckNoSelectedRows,
+            DeleteSelectedRow,
+            DeleteNoSelectedRow,
+            UpEliminate,
+            DownEliminate,
+            SaveBlock,
+            AddSelf,
+            AddFocus,
+            ExcelExport,
+            CollectIndicator,
+            DeleteIndicator,
+            RepeatInsertIndicator,
+            ModifyParam,
+            IndicatorSort,
+            IndicatorHelper,
+            MarketTrend,
+            DepthData
+        }
+    }
+}

@@ -1,0 +1,92 @@
+// Stand-in for the terminal's EmSecuAsst library (the security assistant that pops up under a
+// code box). No security list is here: the assistant hands the code typed in the box to the
+// caller's ISecurityCallBack when Enter is pressed.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace EmSecuAsst
+{
+    public interface ISecurityCallBack
+    {
+        void SecurityCallBack(EmCore.Security security);
+    }
+
+    public static class SecuAsstAPI
+    {
+        private static readonly Dictionary<TextBox, ISecurityCallBack> boxes = new Dictionary<TextBox, ISecurityCallBack>();
+
+        /// <summary>Ties the box to its callback, for the block types given.</summary>
+        public static void Show(TextBox box, Control owner, ISecurityCallBack callBack, Data.SecuAsstBlockType blockType)
+        {
+            if (box == null || callBack == null) return;
+            boxes[box] = callBack;
+            box.Disposed -= Box_Disposed;
+            box.Disposed += Box_Disposed;
+        }
+
+        /// <summary>Enter in a box that Show tied picks the code typed.</summary>
+        public static void KeyDownEvent(TextBox box, KeyEventArgs e)
+        {
+            ISecurityCallBack callBack;
+            if (box == null || e.KeyCode != Keys.Enter || !boxes.TryGetValue(box, out callBack)) return;
+            string code = box.Text.Trim();
+            if (code.Length == 0) return;
+            callBack.SecurityCallBack(new EmCore.Security { EmCode = code.ToUpperInvariant() });
+        }
+
+        private static void Box_Disposed(object sender, EventArgs e)
+        {
+            boxes.Remove((TextBox)sender);
+        }
+    }
+}
+
+namespace EmSecuAsst.Data
+{
+    [Flags]
+    public enum SecuAsstBlockType : long
+    {
+        None = 0,
+        A = 1L << 0,
+        B = 1L << 1,
+        BABS = 1L << 2,
+        ST = 1L << 3,
+        BreakTreatyShare = 1L << 4,
+        FinancialCompare = 1L << 5,
+        Hsgt = 1L << 6,
+        MainNew = 1L << 7,
+        RecentNew = 1L << 8,
+        Index = 1L << 9,
+        Close = 1L << 10,
+        LOF = 1L << 11,
+        Texistopics = 1L << 12,
+        Bond = 1L << 13,
+        Convertible = 1L << 14,
+        Option = 1L << 15,
+        MainSymbol = 1L << 16,
+        NextMainSymbol = 1L << 17,
+        BankFinancial = 1L << 18,
+        BrokerageFinancial = 1L << 19,
+        InsuranceFinancial = 1L << 20,
+        TrustFinancial = 1L << 21,
+        SunshinePrivate = 1L << 22,
+        Issuer = 1L << 23,
+        SignalPackage = 1L << 24,
+        All = ~0L
+    }
+
+    /// <summary>The kinds of product the assistant searches, as the codes the search takes.</summary>
+    public static class SecuAsstSearchType
+    {
+        public const string JJ = "JJ";
+        public const string LC = "LC";
+        public const string QQJJ = "QQJJ";
+        public const string YHLC = "YHLC";
+        public const string QSZG = "QSZG";
+        public const string BXLC = "BXLC";
+        public const string YGSM = "YGSM";
+        public const string XTLC = "XTLC";
+        public const string QS = "QS";
+    }
+}

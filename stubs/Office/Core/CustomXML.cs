@@ -1,0 +1,139 @@
+// Stand-in for Office's custom XML parts (Microsoft.Office.Core: CustomXMLParts, CustomXMLPart,
+// CustomXMLNode, CustomXMLNodes): XML documents kept inside a Word document, each with an id,
+// loaded from a string and searched by XPath.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml;
+
+namespace Microsoft.Office.Core
+{
+    /// <summary>The parts of one document; the add-in's part ids are generated GUIDs.</summary>
+    public class CustomXMLParts : _CustomXMLParts, IEnumerable
+    {
+        readonly List<CustomXMLPart> _parts = new List<CustomXMLPart>();
+
+        public int Count => _parts.Count;
+
+        public CustomXMLPart this[object Index]
+        {
+            get
+            {
+                if (Index is string id) return SelectByID(id);
+                return _parts[Convert.ToInt32(Index) - 1];
+            }
+        }
+
+        /// <summary>Adds a part; an empty string gives a part to be filled by LoadXML.</summary>
+        public CustomXMLPart Add(string XML = "", object SchemaCollection = null)
+        {
+            var part = new CustomXMLPart(this, "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}");
+            if (!string.IsNullOrEmpty(XML) && !part.LoadXML(XML))
+                throw new System.Runtime.InteropServices.COMException("The XML is not well formed.");
+            _parts.Add(part);
+            return part;
+        }
+
+        CustomXMLPart _CustomXMLParts.Add(string XML, object SchemaCollection) => Add(XML, SchemaCollection);
+
+        public CustomXMLPart SelectByID(string Id) => _parts.FirstOrDefault(p => p.Id == Id);
+
+        internal void Remove(CustomXMLPart part) => _parts.Remove(part);
+
+        public IEnumerator GetEnumerator() => _parts.ToList().GetEnumerator();
+    }
+
+    public class CustomXMLPart
+    {
+        readonly CustomXMLParts _owner;
+        XmlDocument _xml;
+
+        internal CustomXMLPart(CustomXMLParts owner, string id)
+        {
+            _owner = owner;
+            Id = id;
+        }
+
+        public string Id { get; }
+
+        public bool BuiltIn => false;
+
+        /// <summary>The part's XML text; empty until loaded.</summary>
+        public string XML => _xml == null ? "" : _xml.OuterXml;
+
+        public string NamespaceURI => _xml?.DocumentElement?.NamespaceURI ?? "";
+
+        public CustomXMLNode DocumentElement => _xml?.DocumentElement == null ? null : new CustomXMLNode(_xml.DocumentElement);
+
+        /// <summary>Loads the part from a string; false when it is not well-formed XML or the part already holds XML.</summary>
+        public bool LoadXML(string XML)
+        {
+            if (_xml != null && _xml.DocumentElement != null) return false;
+            try
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(XML);
+                _xml = doc;
+                return true;
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+        }
+
+        public CustomXMLNodes SelectNodes(string XPath) => _xml == null ? new CustomXMLNodes(new List<XmlNode>()) : new CustomXMLNodes(_xml.SelectNodes(XPath).Cast<XmlNode>().ToList());
+
+        public CustomXMLNode SelectSingleNode(string XPath)
+        {
+            var n = _xml?.SelectSingleNode(XPath);
+            return n == null ? null : new CustomXMLNode(n);
+        }
+
+        public void Delete() => _owner.Remove(this);
+    }
+
+    public class CustomXMLNode
+    {
+        readonly XmlNode _node;
+        internal CustomXMLNode(XmlNode node) { _node = node; }
+
+        public string BaseName => _node.LocalName;
+        public string NamespaceURI => _node.NamespaceURI;
+        public string XML => _node.OuterXml;
+        public string XPath => _node.ParentNode == null || _node.ParentNode is XmlDocument ? "/" + _node.Name : new CustomXMLNode(_node.ParentNode).XPath + "/" + _node.Name;
+
+        public string Text
+        {
+            get => _node.InnerText;
+            set => _node.InnerText = value;
+        }
+
+        public string NodeValue
+        {
+            get => _node.Value;
+            set => _node.Value = value;
+        }
+
+        public CustomXMLNodes ChildNodes => new CustomXMLNodes(_node.ChildNodes.Cast<XmlNode>().ToList());
+        public CustomXMLNodes Attributes => new CustomXMLNodes(_node.Attributes == null ? new List<XmlNode>() : _node.Attributes.Cast<XmlNode>().ToList());
+        public CustomXMLNode ParentNode => _node.ParentNode is XmlElement p ? new CustomXMLNode(p) : null;
+        public CustomXMLNodes SelectNodes(string XPath) => new CustomXMLNodes(_node.SelectNodes(XPath).Cast<XmlNode>().ToList());
+
+        public CustomXMLNode SelectSingleNode(string XPath)
+        {
+            var n = _node.SelectSingleNode(XPath);
+            return n == null ? null : new CustomXMLNode(n);
+        }
+    }
+
+    public class CustomXMLNodes : IEnumerable
+    {
+        readonly List<XmlNode> _nodes;
+        internal CustomXMLNodes(List<XmlNode> nodes) { _nodes = nodes; }
+        public int Count => _nodes.Count;
+        public CustomXMLNode this[int Index] => new CustomXMLNode(_nodes[Index - 1]);
+        public IEnumerator GetEnumerator() => _nodes.Select(n => new CustomXMLNode(n)).ToList().GetEnumerator();
+    }
+}

@@ -1,0 +1,294 @@
+// Stand-in for Microsoft Word's documents (Microsoft.Office.Interop.Word: Document, Documents,
+// _Document): an in-memory document whose text is one string. Bookmarks, tables, fields, inline
+// shapes and the selection all hold "live" ranges into that text, which move as the text is edited.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using Microsoft.Office.Core;
+
+namespace Microsoft.Office.Interop.Word
+{
+    /// <summary>The document interface the VSTO factory takes.</summary>
+    public interface _Document
+    {
+        string Name { get; }
+        string FullName { get; }
+    }
+
+    public class Document : _Document
+    {
+        static int _nextId;
+        internal readonly StringBuilder Body = new StringBuilder();
+        readonly List<WeakReference<Range>> _live = new List<WeakReference<Range>>();
+        internal readonly List<Table> TableList = new List<Table>();
+        internal readonly List<Field> FieldList = new List<Field>();
+        internal readonly List<InlineShape> ShapeList = new List<InlineShape>();
+        internal readonly Stack<string> UndoStack = new Stack<string>();
+        internal object VstoObject;
+
+        internal Document(Application application, string fullName)
+        {
+            Application = application;
+            DocID = ++_nextId;
+            FullName = fullName;
+            Bookmarks = new Bookmarks(this);
+            CustomXMLParts = new CustomXMLParts();
+            PageSetup = new PageSetup();
+            TablesOfContents = new TablesOfContents();
+            TablesOfFigures = new TablesOfFigures();
+            Body.Append('\r');
+        }
+
+        public Application Application { get; }
+        public int DocID { get; }
+        public string FullName { get; private set; }
+        public string Name => System.IO.Path.GetFileName(FullName);
+        public string Path => System.IO.Path.GetDirectoryName(FullName) ?? "";
+        public bool ReadOnly { get; set; }
+        public bool Saved { get; set; } = true;
+        public Bookmarks Bookmarks { get; }
+        public CustomXMLParts CustomXMLParts { get; }
+        public PageSetup PageSetup { get; }
+        public TablesOfContents TablesOfContents { get; }
+        public TablesOfFigures TablesOfFigures { get; }
+        public Tables Tables => new Tables(this, TableList);
+        public Fields Fields => new Fields(this, FieldList);
+        public InlineShapes InlineShapes => new InlineShapes(this, ShapeList);
+        public Range Content => Range(0, Body.Length);
+        public Paragraphs Paragraphs => Content.Paragraphs;
+
+        /// <summary>The windows showing this document.</summary>
+        public Windows Windows => new Windows(Application, this);
+
+        /// <summary>The styles of the document: the built-in ones and those applied to it.</summary>
+        public Styles Styles { get; } = new Styles();
+
+        /// <summary>The window showing this document (the first one opened for it).</summary>
+        public Window ActiveWindow => Application.WindowList.FirstOrDefault(w => w.Document == this);
+
+        public Range Range(object Start = null, object End = null)
+        {
+            int s = Start == null || Start == Type.Missing ? 0 : Convert.ToInt32(Start);
+            int e = End == null || End == Type.Missing ? Body.Length : Convert.ToInt32(End);
+            return new Range(this, s, e);
+        }
+
+        public void Activate()
+        {
+            var w = ActiveWindow;
+            if (w != null) Application.ActivateWindow(w);
+        }
+
+        public int ComputeStatistics(WdStatistic Statistic, object IncludeFootnotesAndEndnotes = null)
+        {
+            return Content.ComputeStatistics(Statistic);
+        }
+
+        /// <summary>Takes back the last edit (the text as it was before it).</summary>
+        public bool Undo(ref object Times)
+        {
+            int times = Times == null || Times == Type.Missing ? 1 : Convert.ToInt32(Times);
+            bool any = false;
+            for (int i = 0; i < times && UndoStack.Count > 0; i++)
+            {
+                string before = UndoStack.Pop();
+                Body.Clear().Append(before);
+                foreach (var r in LiveRanges()) r.Clamp();
+                any = true;
+            }
+            return any;
+        }
+
+        /// <summary>
+        /// Saves to FullName as a small XML file holding the text, bookmarks, tables, fields and
+        /// custom XML parts, so Documents.Open gives the same document back.
+        /// </summary>
+        public void Save()
+        {
+            var args = new DocumentBeforeSaveArgs();
+            Application.RaiseBeforeSave(this, args);
+            if (args.Cancel) return;
+            var root = new XElement("document", new XElement("text", Convert.ToBase64String(Encoding.UTF8.GetBytes(Body.ToString()))));
+            foreach (Bookmark b in Bookmarks)
+                root.Add(new XElement("bookmark", new XAttribute("name", b.Name), new XAttribute("start", b.Start), new XAttribute("end", b.End)));
+            foreach (var t in TableList)
+                root.Add(new XElement("table", t.RowList.Select(r => new XElement("row", r.CellList.Select(c =>
+                    new XElement("cell", new XAttribute("start", c.Content.Start), new XAttribute("end", c.Content.End)))))));
+            foreach (var f in FieldList)
+                root.Add(new XElement("field", new XAttribute("type", (int)f.Type), new XAttribute("code", f.Code.Text.Trim()),
+                    new XAttribute("start", f.Result.Start), new XAttribute("end", f.Result.End)));
+            foreach (CustomXMLPart part in CustomXMLParts)
+                root.Add(new XElement("part", part.XML));
+            root.Save(FullName);
+            Saved = true;
+        }
+
+        public void SaveAs2(object FileName)
+        {
+            FullName = System.IO.Path.GetFullPath(Convert.ToString(FileName));
+            Save();
+        }
+
+        public void Close(object SaveChanges = null, object OriginalFormat = null, object RouteDocument = null)
+        {
+            Application.CloseDocument(this);
+        }
+
+        /// <summary>Reads a file written by Save; any other file is read as plain text, one paragraph a line.</summary>
+        internal void Load(string path)
+        {
+            string all = File.ReadAllText(path, Encoding.UTF8);
+            if (!all.TrimStart().StartsWith("<document") && !all.TrimStart().StartsWith("<?xml"))
+            {
+                Body.Clear().Append(all.TrimEnd('\n', '\r').Replace("\r\n", "\n").Replace('\n', '\r')).Append('\r');
+                return;
+            }
+            var root = XElement.Parse(all);
+            Body.Clear().Append(Encoding.UTF8.GetString(Convert.FromBase64String((string)root.Element("text"))));
+            foreach (var b in root.Elements("bookmark"))
+                Bookmarks.Add((string)b.Attribute("name"), new Range(this, (int)b.Attribute("start"), (int)b.Attribute("end")));
+            foreach (var t in root.Elements("table"))
+            {
+                var table = new Table(this);
+                foreach (var r in t.Elements("row"))
+                {
+                    var row = new Row(table, this);
+                    foreach (var c in r.Elements("cell"))
+                        row.CellList.Add(new Cell(row, new Range(this, (int)c.Attribute("start"), (int)c.Attribute("end")) { Sticky = true }));
+                    table.RowList.Add(row);
+                }
+                TableList.Add(table);
+            }
+            foreach (var f in root.Elements("field"))
+                FieldList.Add(new Field(this, (WdFieldType)(int)f.Attribute("type"), (string)f.Attribute("code"), new Range(this, (int)f.Attribute("start"), (int)f.Attribute("end"))));
+            foreach (var part in root.Elements("part"))
+                CustomXMLParts.Add((string)part);
+        }
+
+        // ---- the text model ----
+
+        internal void Track(Range r)
+        {
+            if (_live.Count > 256) _live.RemoveAll(w => !w.TryGetTarget(out _));
+            _live.Add(new WeakReference<Range>(r));
+        }
+
+        internal IEnumerable<Range> LiveRanges()
+        {
+            foreach (var w in _live.ToArray())
+                if (w.TryGetTarget(out var r)) yield return r;
+        }
+
+        /// <summary>
+        /// Replaces [start,end) by text and moves every live range: ranges after the edit shift,
+        /// ranges holding it grow or shrink, and "sticky" ranges (cell contents) also take text
+        /// typed at their ends.
+        /// </summary>
+        internal void Replace(int start, int end, string text, Range editor, bool structural = false)
+        {
+            start = Math.Max(0, Math.Min(start, Body.Length));
+            end = Math.Max(start, Math.Min(end, Body.Length));
+            text = text ?? "";
+            UndoStack.Push(Body.ToString());
+            Body.Remove(start, end - start).Insert(start, text);
+            int n = text.Length, delta = n - (end - start);
+            foreach (var r in LiveRanges())
+            {
+                if (ReferenceEquals(r, editor)) continue;
+                int s = r.start, e = r.end;
+                if (start == end)
+                {
+                    if (r.Sticky && s <= start && start <= e && !(structural && s == start)) r.end = e + n;
+                    else if (start <= s) { r.start = s + n; r.end = e + n; }
+                    else if (start < e) r.end = e + n;
+                    continue;
+                }
+                if (e <= start) continue;
+                if (s >= end) { r.start = s + delta; r.end = e + delta; continue; }
+                r.start = s <= start ? s : start;
+                r.end = e >= end ? e + delta : start + n;
+            }
+            if (editor != null) { editor.start = start; editor.end = start + n; }
+            Saved = false;
+            TableList.RemoveAll(t => t.IsGone);
+            FieldList.RemoveAll(f => f.IsGone);
+            ShapeList.RemoveAll(s => s.IsGone);
+        }
+
+        internal string TextOf(int start, int end)
+        {
+            start = Math.Max(0, Math.Min(start, Body.Length));
+            end = Math.Max(start, Math.Min(end, Body.Length));
+            return Body.ToString(start, end - start);
+        }
+
+        /// <summary>Page of a position: a page holds this many paragraphs.</summary>
+        internal const int LinesPerPage = 40;
+
+        internal int LineOf(int pos)
+        {
+            int line = 0;
+            for (int i = 0; i < pos && i < Body.Length; i++) if (Body[i] == '\r' || Body[i] == '\v') line++;
+            return line;
+        }
+    }
+
+    /// <summary>The open documents of the application.</summary>
+    public class Documents : IEnumerable
+    {
+        readonly Application _app;
+        internal Documents(Application app) { _app = app; }
+
+        public int Count => _app.DocumentList.Count;
+        public Document this[object Index]
+        {
+            get
+            {
+                if (Index is string name) return _app.DocumentList.First(d => d.Name == name || d.FullName == name);
+                return _app.DocumentList[Convert.ToInt32(Index) - 1];
+            }
+        }
+
+        /// <summary>A new empty document, shown in a new window.</summary>
+        public Document Add(object Template = null, object NewTemplate = null, object DocumentType = null, object Visible = null)
+        {
+            var doc = new Document(_app, System.IO.Path.Combine(Directory.GetCurrentDirectory(), "Document" + (_app.DocumentList.Count + 1) + ".docx"));
+            _app.OpenDocument(doc, true);
+            return doc;
+        }
+
+        /// <summary>Opens a text file (or one saved by Document.Save) as a document.</summary>
+        public Document Open(object FileName, object ConfirmConversions = null, object ReadOnly = null, object AddToRecentFiles = null,
+            object PasswordDocument = null, object PasswordTemplate = null, object Revert = null, object WritePasswordDocument = null,
+            object WritePasswordTemplate = null, object Format = null, object Encoding = null, object Visible = null)
+        {
+            string path = System.IO.Path.GetFullPath(Convert.ToString(FileName));
+            var open = _app.DocumentList.FirstOrDefault(d => string.Equals(d.FullName, path, StringComparison.OrdinalIgnoreCase));
+            if (open != null) return open;
+            var doc = new Document(_app, path);
+            if (File.Exists(path)) doc.Load(path);
+            doc.ReadOnly = ReadOnly is bool ro && ro;
+            doc.Saved = true;
+            doc.UndoStack.Clear();
+            _app.OpenDocument(doc, false);
+            return doc;
+        }
+
+        public IEnumerator GetEnumerator() => _app.DocumentList.ToList().GetEnumerator();
+    }
+
+    /// <summary>Page layout values the add-in reads to size tables (A4 in points).</summary>
+    public class PageSetup
+    {
+        public float PageWidth { get; set; } = 595.3f;
+        public float PageHeight { get; set; } = 841.9f;
+        public float LeftMargin { get; set; } = 90f;
+        public float RightMargin { get; set; } = 90f;
+        public float TopMargin { get; set; } = 72f;
+        public float BottomMargin { get; set; } = 72f;
+    }
+}
