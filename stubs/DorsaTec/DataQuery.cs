@@ -88,7 +88,7 @@ namespace DorsaTec
     /// <summary>
     /// Users' files as the server keeps them: one folder per user and file type, a file's content
     /// (base64 text) under its id, its name beside it. The root is the setting EmUserFileStore,
-    /// else a folder "userfiles" under the program's folder.
+    /// else "userfiles" in the terminal folder (EmTerminalHome, else "terminal" beside the program).
     /// </summary>
     public static class UserFileStore
     {
@@ -101,7 +101,10 @@ namespace DorsaTec
             get
             {
                 string root = Environment.GetEnvironmentVariable("EmUserFileStore");
-                return string.IsNullOrEmpty(root) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "userfiles") : root;
+                if (!string.IsNullOrEmpty(root)) return root;
+                string home = Environment.GetEnvironmentVariable("EmTerminalHome");
+                if (string.IsNullOrEmpty(home)) home = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal");
+                return Path.Combine(home, "userfiles");
             }
         }
 

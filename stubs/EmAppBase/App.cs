@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace EmAppBase
 {
-    public enum MessageBoxButtonType { OK, Ok = OK, OKCancel, YesNo, YesNoCancel }
+    public enum MessageBoxButtonType { OK, Ok = OK }
 
     public enum MessageBoxFormType { MessageBox, Alert, InformationInfo, SingleInformation, WarningOk }
 
@@ -106,16 +106,9 @@ namespace EmAppBase
 
         public DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons, MessageBoxFormType formType)
         {
-            MessageBoxButtons b = MessageBoxButtons.OK;
-            switch (buttons)
-            {
-                case MessageBoxButtonType.OKCancel: b = MessageBoxButtons.OKCancel; break;
-                case MessageBoxButtonType.YesNo: b = MessageBoxButtons.YesNo; break;
-                case MessageBoxButtonType.YesNoCancel: b = MessageBoxButtons.YesNoCancel; break;
-            }
             MessageBoxIcon icon = formType == MessageBoxFormType.Alert || formType == MessageBoxFormType.WarningOk
                 ? MessageBoxIcon.Warning : MessageBoxIcon.Information;
-            return MessageBox.Show(text, title, b, icon);
+            return MessageBox.Show(text, title, MessageBoxButtons.OK, icon);
         }
     }
 
@@ -126,14 +119,14 @@ namespace EmAppBase
         public static bool IsExit { get; set; }
     }
 
-    /// <summary>The host's skin: forms added here take the host's colours.</summary>
+    /// <summary>
+    /// The host's skin: forms added here take the host's colours. The stand-in host has no skin
+    /// of its own, so forms keep the colours they set.
+    /// </summary>
     public static class AppRender
     {
-        private static readonly List<WeakReference> rendered = new List<WeakReference>();
-
         public static void AddToRender(Control control, bool withChildren)
         {
-            lock (rendered) rendered.Add(new WeakReference(control));
         }
     }
 
@@ -145,7 +138,7 @@ namespace EmAppBase
         }
     }
 
-    public enum TalteFenType { File, Debug }
+    public enum TalteFenType { File }
 
     /// <summary>The host's log: lines go to a file in the log folder of this machine.</summary>
     public static class TalteFen
@@ -155,11 +148,6 @@ namespace EmAppBase
         public static void Write(string title, string message, TalteFenType type)
         {
             string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + title + message;
-            if (type == TalteFenType.Debug)
-            {
-                System.Diagnostics.Debug.WriteLine(line);
-                return;
-            }
             lock (sync)
             {
                 try { File.AppendAllText(Path.Combine(AppSettings.Folder("log"), DateTime.Now.ToString("yyyyMMdd") + ".log"), line + Environment.NewLine); }

@@ -29,7 +29,7 @@ namespace EmAppBase
 
     public static class BaseConstEnum
     {
-        public enum ZzAuthResponseType { containExpired, onlyValid }
+        public enum ZzAuthResponseType { containExpired }
     }
 
     public static class AuthenticationV2

@@ -11,7 +11,7 @@ namespace EmAppBase
 
     public static class BaseConstCmn
     {
-        public enum TypeToSort { Default, JJJL }
+        public enum TypeToSort { JJJL }
     }
 
     public delegate void SearchIndicatorCallBack(string label, string name, string path, string pathCode, string topicIndicator, string typeName, string url);

@@ -9,9 +9,9 @@ using System.Text;
 
 namespace EmAppBase
 {
-    public enum ModuleType { OptionCalculate, DataCenter, Indicator, Template }
+    public enum ModuleType { OptionCalculate }
 
-    public enum FileType { Json, Xml, Binary }
+    public enum FileType { Json }
 
     public class TemplateList
     {

@@ -13,6 +13,9 @@ namespace EmChart.ChartControl
 {
     internal static class ChartDrawer
     {
+        /// <summary>The tag of the objects a drawing adds (data labels, shaded ranges), removed by the next drawing.</summary>
+        private const string DrawnTag = "EmChart.Drawn";
+
         internal static readonly Color[] Palette =
         {
             Color.FromArgb(51, 102, 204), Color.FromArgb(220, 57, 18), Color.FromArgb(255, 153, 0),
@@ -108,6 +111,7 @@ namespace EmChart.ChartControl
             IList<SeriesInfo> series, IList<Color> palette, bool horizontalBars)
         {
             pane.CurveList.Clear();
+            pane.GraphObjList.RemoveAll(obj => DrawnTag.Equals(obj.Tag));
             if (table == null || series == null) return;
             double[] xs = XValues(pane, table, xField, xType);
             int position = 0;
@@ -179,9 +183,10 @@ namespace EmChart.ChartControl
             int start = Math.Max(0, Math.Min(info.AreaShadowsStartIndex, xs.Length - 1));
             int end = Math.Max(start, Math.Min(info.AreaShadowsEndIndex, xs.Length - 1));
             Color color = info.AreaShadowBrush is SolidBrush ? ((SolidBrush)info.AreaShadowBrush).Color : Color.FromArgb(40, Color.Gray);
-            var box = new ZedGraph.BoxObj(xs[start], 1, xs[end] - xs[start], 1, Color.Empty, color);
+            var box = new ZedGraph.BoxObj(xs[start], 0, xs[end] - xs[start], 1, Color.Empty, color);
             box.Location.CoordinateFrame = ZedGraph.CoordType.XScaleYChartFraction;
             box.ZOrder = ZedGraph.ZOrder.F_BehindGrid;
+            box.Tag = DrawnTag;
             pane.GraphObjList.Add(box);
         }
 
@@ -197,6 +202,7 @@ namespace EmChart.ChartControl
                 var text = new ZedGraph.TextObj(p.Y.ToString("0.##"), p.X, p.Y,
                     y2 ? ZedGraph.CoordType.AxisXY2Scale : ZedGraph.CoordType.AxisXYScale, ZedGraph.AlignH.Center, ZedGraph.AlignV.Bottom);
                 text.FontSpec = info.DataTagFontSpec.Clone();
+                text.Tag = DrawnTag;
                 pane.GraphObjList.Add(text);
             }
         }
@@ -260,7 +266,7 @@ namespace EmChart.ChartControl
         }
 
         public ZedGraphControl Chart { get { return chart; } }
-        public GraphPane Pane { get { return (GraphPane)chart.GraphPane; } }
+        private GraphPane Pane { get { return (GraphPane)chart.GraphPane; } }
 
         public DataTable DataTable { get; set; }
         public List<SeriesInfo> SeriesInfoList { get; set; }
@@ -342,7 +348,7 @@ namespace EmChart.ChartControl
         public ChartManger(Control host, Source source)
         {
             this.host = host;
-            Source = source;
+            this.source = source;
             chart = new ZedGraphControl();
             chart.IsShowPointValues = true;
             chart.MasterPane.PaneList.Clear();
@@ -383,8 +389,8 @@ namespace EmChart.ChartControl
             if (host != null) host.Controls.Add(chart);
         }
 
-        public Source Source { get; private set; }
-        public ZedGraphControl Chart { get { return chart; } }
+        /// <summary>Where the chart's data come from.</summary>
+        private readonly Source source;
 
         public GraphPane MainPane { get { return panes[PanelLoc.Main]; } }
         public GraphPane UpGraphPane { get { return panes[PanelLoc.Up]; } }
@@ -468,7 +474,8 @@ namespace EmChart.ChartControl
         {
             chart.MasterPane.PaneList.Clear();
             foreach (PanelLoc loc in ShownPanes()) chart.MasterPane.Add(panes[loc]);
-            using (Graphics g = chart.CreateGraphics())
+            using (var bitmap = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(bitmap))
             {
                 if (layout == ZedGraphControl.GraphPanePostion.left) chart.MasterPane.SetLayout(g, ZedGraph.PaneLayout.SingleRow);
                 else if (layout == ZedGraphControl.GraphPanePostion.up) chart.MasterPane.SetLayout(g, ZedGraph.PaneLayout.SingleColumn);

@@ -52,7 +52,9 @@ namespace EmChart.ChartControl
         multipShortAirForPeriod, multipShortAirForPeriodForceSketg, multipShortDifForPeriod, multipShortForPeriod,
         novaK120ForWorkDay, novaK80ForWorkDay, timeSharingForPeriod,
         折线图, 面积图, 堆积面积图, 点图, 堆积条形图, 堆积柱状图, 堆积瀑布图, 百分比堆积条形图, 百分比堆积柱状图,
-        饼图, 环形图, 玫瑰图, 旭日图, 水波图, 能量土星图
+        饼图, 环形图, 玫瑰图, 旭日图, 水波图, 能量土星图,
+        折线图1, 折线图2, 平滑折线图1, 平滑折线图2, 柱状图1, 柱状图2, 柱状图3, 条形图1, 条形图2, 条形图3,
+        散点图1, 面积图1, 面积图2, 饼状图1, 饼状图2, 季节性表格1, 季节性表格2
     }
 
     public enum PanelLoc

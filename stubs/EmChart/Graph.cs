@@ -23,8 +23,11 @@ namespace EmChart
         public BoxObj(double x, double y, double width, double height)
         {
             box = new ZedGraph.BoxObj(x, y, width, height);
+            textBuider = new StringBuilder();
         }
 
+        /// <summary>The text written in the box.</summary>
+        public StringBuilder textBuider { get; set; }
         public ZedGraph.Border Border { get { return box.Border; } }
         public ZedGraph.Fill Fill { get { return box.Fill; } }
         public override ZedGraph.GraphObj Zed { get { return box; } }

@@ -25,9 +25,7 @@ namespace EmChart
         public static explicit operator Axis(ZedGraph.Y2Axis axis) { return new Axis(axis); }
 
         public ZedGraph.MajorGrid MajorGrid { get { return axis.MajorGrid; } }
-        public ZedGraph.MinorGrid MinorGrid { get { return axis.MinorGrid; } }
         public ZedGraph.Scale Scale { get { return axis.Scale; } }
-        public Color Color { get { return axis.Color; } set { axis.Color = value; } }
     }
 }
 
@@ -115,11 +113,18 @@ namespace EmChart.ChartControl
             return count;
         }
 
-        /// <summary>Hands the drawn objects to ZedGraph.</summary>
+        private readonly List<ZedGraph.GraphObj> synced = new List<ZedGraph.GraphObj>();
+
+        /// <summary>Hands the user's drawn objects to ZedGraph, in place of those handed before.</summary>
         public void SyncGraphObjs()
         {
-            base.GraphObjList.Clear();
-            foreach (GraphObj obj in GraphObjList) base.GraphObjList.Add(obj.Zed);
+            foreach (ZedGraph.GraphObj obj in synced) base.GraphObjList.Remove(obj);
+            synced.Clear();
+            foreach (GraphObj obj in GraphObjList)
+            {
+                base.GraphObjList.Add(obj.Zed);
+                synced.Add(obj.Zed);
+            }
         }
     }
 

@@ -31,20 +31,27 @@ namespace EmCore.Utils
         STOCK_CODE_SETCODE, STR, String, StringType, Symbol, TIMESTAMP, TIMETZ, TINYINT, TP_INT64, TimeSpan,
         UINT, UINT64, Unknown, Year, date, number, text, UInt, ULong, UshortDate, Indicator_MixType, BP, PPM, PPB,
         整数, 小数, 百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期, 日期格式YYYYMM, 是否, 未分类,
-        字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型
+        字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型, Number, NumberList
     }
 
     /// <summary>Whether a column's values run over time (its IsTemporalSeq code), and by which calendar.</summary>
     public static class TemporalSequence
     {
         public const int None = 0;
-        public const int Market = 1;
-        public const int Finance = 2;
     }
 }
 
 namespace EmCore
 {
+    public static class CloneHelper
+    {
+        /// <summary>A copy of the object made by its Clone, as T; default for null.</summary>
+        public static T Copy<T>(this ICloneable source)
+        {
+            return source == null ? default(T) : (T)source.Clone();
+        }
+    }
+
     public static class JSONHelper
     {
         public static string SerializeObject(object value)
@@ -62,7 +69,6 @@ namespace EmCore
     public class Security
     {
         public string EmCode { get; set; }
-        public string Name { get; set; }
     }
 
     /// <summary>The user's custom indicators as older terminals kept them: one JSON list per asset kind.</summary>

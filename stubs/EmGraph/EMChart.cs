@@ -18,8 +18,53 @@ namespace EmGraph.EMChart
         public ChartType ChartType { get; set; }
     }
 
+    /// <summary>The font of a chart's title: IgnoreScale keeps the font size when the chart is resized.</summary>
+    public class TitleFontSpec
+    {
+        private readonly ZedGraph.GraphPane pane;
+
+        internal TitleFontSpec(ZedGraph.GraphPane pane)
+        {
+            this.pane = pane;
+        }
+
+        public bool IgnoreScale
+        {
+            get { return !pane.IsFontsScaled; }
+            set { pane.IsFontsScaled = !value; }
+        }
+    }
+
+    /// <summary>The title above a chart.</summary>
+    public class ChartTitle
+    {
+        private readonly ZedGraph.GraphPane pane;
+
+        internal ChartTitle(ZedGraph.GraphPane pane)
+        {
+            this.pane = pane;
+            FontSpec = new TitleFontSpec(pane);
+        }
+
+        public bool IsVisible
+        {
+            get { return pane.Title.IsVisible; }
+            set { pane.Title.IsVisible = value; }
+        }
+
+        public string Text
+        {
+            get { return pane.Title.Text; }
+            set { pane.Title.Text = value; }
+        }
+
+        public TitleFontSpec FontSpec { get; private set; }
+    }
+
     public class EMChart : ZedGraph.ZedGraphControl
     {
+        private ChartTitle chartTitle;
+
         private static readonly Color[] palette =
         {
             Color.FromArgb(51, 102, 204), Color.FromArgb(220, 57, 18), Color.FromArgb(255, 153, 0),
@@ -35,7 +80,7 @@ namespace EmGraph.EMChart
         public List<SeriesInfo> SeriesInfos { get; set; }
         public DataTable DataTable { get; set; }
         public ChartType ChartType { get; set; }
-        public ZedGraph.Label ChartTitle { get { return GraphPane.Title; } }
+        public ChartTitle ChartTitle { get { return chartTitle ?? (chartTitle = new ChartTitle(GraphPane)); } }
         public bool ifShowSourceFrom { get; set; }
         public bool IsHorizontalBarVisible { get; set; }
 

@@ -47,7 +47,6 @@ namespace EmSecuAsst.Data
     [Flags]
     public enum SecuAsstBlockType : long
     {
-        None = 0,
         A = 1L << 0,
         B = 1L << 1,
         BABS = 1L << 2,

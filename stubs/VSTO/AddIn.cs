@@ -50,6 +50,19 @@ namespace Microsoft.Office.Tools
             FinishInitialization();
         }
 
+        /// <summary>The add-in's ribbons: one of each ribbon class in its assembly, as Office creates them.</summary>
+        protected virtual Ribbon.RibbonBase[] CreateRibbonObjects()
+        {
+            Type[] types;
+            try { types = GetType().Assembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+            return types.Where(t => typeof(Ribbon.RibbonBase).IsAssignableFrom(t) && !t.IsAbstract)
+                .Select(t => _factory.GetRibbonFactory().GetRibbon(t)).ToArray();
+        }
+
+        /// <summary>What the host does after loading the add-in: asks for its ribbons to show them.</summary>
+        public Ribbon.RibbonBase[] GetRibbons() => CreateRibbonObjects();
+
         /// <summary>What the host does when it unloads the add-in.</summary>
         public void ShutdownAddIn() => OnShutdown();
     }
@@ -151,7 +164,7 @@ namespace Microsoft.Office.Tools.Word
         public Document GetVstoObject(Microsoft.Office.Interop.Word._Document document)
         {
             var doc = (Microsoft.Office.Interop.Word.Document)document;
-            if (!(doc.VstoObject is Document vsto)) doc.VstoObject = vsto = new Document(doc);
+            if (!(doc.VstoObject is Document vsto)) doc.VstoObject = vsto = new Document();
             return vsto;
         }
 
@@ -176,12 +189,8 @@ namespace Microsoft.Office.Tools.Word
     /// <summary>The VSTO view of a Word document: raises BeforeSave, BeforeClose and Shutdown as Word saves and closes it.</summary>
     public class Document
     {
-        internal Document(Microsoft.Office.Interop.Word.Document inner)
-        {
-            InnerObject = inner;
-        }
+        internal Document() { }
 
-        public Microsoft.Office.Interop.Word.Document InnerObject { get; }
         public event EventHandler Shutdown;
         public event CancelEventHandler BeforeClose;
         public event SaveEventHandler BeforeSave;

@@ -28,11 +28,21 @@ namespace Microsoft.Office.Tools.Ribbon
 
     public class RibbonFactory
     {
+        readonly Dictionary<Type, RibbonBase> _ribbons = new Dictionary<Type, RibbonBase>();
+
         internal RibbonFactory() { }
+
+        /// <summary>The one ribbon of the given class, created on first call.</summary>
+        internal RibbonBase GetRibbon(Type type)
+        {
+            if (!_ribbons.TryGetValue(type, out var r))
+                _ribbons[type] = r = (RibbonBase)Activator.CreateInstance(type, true);
+            return r;
+        }
+
         public RibbonTab CreateRibbonTab() => new RibbonTab();
         public RibbonGroup CreateRibbonGroup() => new RibbonGroup();
         public RibbonBox CreateRibbonBox() => new RibbonBox();
-        public RibbonButton CreateRibbonButton() => new RibbonButton();
         public RibbonToggleButton CreateRibbonToggleButton() => new RibbonToggleButton();
     }
 
@@ -40,7 +50,6 @@ namespace Microsoft.Office.Tools.Ribbon
     public abstract class RibbonComponent : Component
     {
         public string Name { get; set; }
-        public object Tag { get; set; }
         public void SuspendLayout() { }
         public void ResumeLayout(bool performLayout = true) { }
         public void PerformLayout() { }
@@ -92,8 +101,6 @@ namespace Microsoft.Office.Tools.Ribbon
     /// <summary>Keeps one instance of each ribbon the add-in asks for.</summary>
     public abstract class RibbonCollectionBase
     {
-        readonly Dictionary<Type, RibbonBase> _ribbons = new Dictionary<Type, RibbonBase>();
-
         protected RibbonCollectionBase(RibbonFactory factory)
         {
             Factory = factory;
@@ -101,12 +108,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
         internal RibbonFactory Factory { get; }
 
-        protected T GetRibbon<T>() where T : RibbonBase
-        {
-            if (!_ribbons.TryGetValue(typeof(T), out var r))
-                _ribbons[typeof(T)] = r = (T)Activator.CreateInstance(typeof(T), true);
-            return (T)r;
-        }
+        protected T GetRibbon<T>() where T : RibbonBase => (T)Factory.GetRibbon(typeof(T));
     }
 
     public class RibbonTab : RibbonComponent
@@ -130,20 +132,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public IList<RibbonControl> Items { get; } = new List<RibbonControl>();
     }
 
-    public class RibbonButton : RibbonControl
-    {
-        internal RibbonButton() { }
-        public string Label { get; set; }
-        public System.Drawing.Image Image { get; set; }
-        public bool ShowImage { get; set; }
-        public bool ShowLabel { get; set; } = true;
-        public RibbonControlSize ControlSize { get; set; }
-        public event RibbonControlEventHandler Click;
-
-        /// <summary>What Office does when the user clicks the button.</summary>
-        public void PerformClick() => Click?.Invoke(this, new RibbonControlEventArgs(this));
-    }
-
     /// <summary>A button that stays pressed: a click flips Checked, then raises Click.</summary>
     public class RibbonToggleButton : RibbonControl
     {
@@ -151,7 +139,6 @@ namespace Microsoft.Office.Tools.Ribbon
         public string Label { get; set; }
         public System.Drawing.Image Image { get; set; }
         public bool ShowImage { get; set; }
-        public bool ShowLabel { get; set; } = true;
         public bool Checked { get; set; }
         public RibbonControlSize ControlSize { get; set; }
         public event RibbonControlEventHandler Click;

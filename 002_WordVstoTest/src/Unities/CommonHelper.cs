@@ -404,7 +404,7 @@ namespace WordVstoTest.Unities
             {
                 if (string.IsNullOrEmpty(_dirPath))
                 {
-                    var dirInfo = new DirectoryInfo(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Substring(8)));
+                    var dirInfo = new DirectoryInfo(Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath));
                     _dirPath = dirInfo.Parent.FullName;
                 }
                 return _dirPath;

@@ -1,6 +1,5 @@
 using CalveTor.Data.DataCore.Parameter.Util;
 using System.Collections.Generic;
-using ParameterType = CalveTor.Entity2.ParameterType;
 
 namespace CalveTor.Entity
 {
@@ -12,10 +11,10 @@ namespace CalveTor.Entity
         /// <summary>
         /// The parameter types by type code.
         /// </summary>
-        public static Dictionary<long, ParameterType> GetParamType()
+        public static Dictionary<long, Entity2.ParameterType> GetParamType()
         {
-            Dictionary<long, ParameterType> dict = new Dictionary<long, ParameterType>();
-            foreach (ParameterType type in new ParameterTypeHelper().GetParameterTypeXml())
+            Dictionary<long, Entity2.ParameterType> dict = new Dictionary<long, Entity2.ParameterType>();
+            foreach (Entity2.ParameterType type in new ParameterTypeHelper().GetParameterTypeXml())
                 dict[type.TYPECODE] = type;
             return dict;
         }
@@ -40,7 +39,7 @@ namespace CalveTor.Entity
         {
             if (string.IsNullOrEmpty(type))
                 return string.Empty;
-            ParameterType parameterType = new ParameterTypeHelper().GetParameterTypeXmlByTpye(type);
+            Entity2.ParameterType parameterType = new ParameterTypeHelper().GetParameterTypeXmlByTpye(type);
             return parameterType == null || parameterType.FORMTYPE == null ? string.Empty : parameterType.FORMTYPE.Trim();
         }
     }

@@ -2,8 +2,8 @@ namespace CalveTor.Global
 {
 
     /// <summary>
-    /// Every member has an explicit value, 1 through 38 with no gaps and no zero, so
-    /// default(ModuleEventType) matches no member. Add new codes after 38 rather than renumbering
+    /// Every member has an explicit value, 1 through 40 with no gaps and no zero, so
+    /// default(ModuleEventType) matches no member. Add new codes after 40 rather than renumbering
     /// existing ones.
     /// </summary>
     public enum ModuleEventType
@@ -98,8 +98,18 @@ namespace CalveTor.Global
         ExportInTempalte = 37,
 
         /// <summary>
-        /// This is the last code; the next new member takes 39.
+        /// The last code before FunctionExport and WidgetQidian.
         /// </summary>
-        ToMarcoShape = 38
+        ToMarcoShape = 38,
+
+        /// <summary>
+        /// 功能导出
+        /// </summary>
+        FunctionExport = 39,
+
+        /// <summary>
+        /// 组件起点
+        /// </summary>
+        WidgetQidian = 40
     }
 }

@@ -11,6 +11,7 @@ using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.UI.Module.Analysis.Table;
 using static CalveTor.UI.Module.Parameter.ParameterManagerNew;
 using CalveTor.ParameterForm;
+using CalveTor.UI.Module.Parameter;
 
 namespace CalveTor.ParameterFormNew
 {

@@ -57,12 +57,8 @@ namespace Microsoft.Office.Core
 
         public string Id { get; }
 
-        public bool BuiltIn => false;
-
         /// <summary>The part's XML text; empty until loaded.</summary>
         public string XML => _xml == null ? "" : _xml.OuterXml;
-
-        public string NamespaceURI => _xml?.DocumentElement?.NamespaceURI ?? "";
 
         public CustomXMLNode DocumentElement => _xml?.DocumentElement == null ? null : new CustomXMLNode(_xml.DocumentElement);
 
@@ -100,9 +96,7 @@ namespace Microsoft.Office.Core
         internal CustomXMLNode(XmlNode node) { _node = node; }
 
         public string BaseName => _node.LocalName;
-        public string NamespaceURI => _node.NamespaceURI;
         public string XML => _node.OuterXml;
-        public string XPath => _node.ParentNode == null || _node.ParentNode is XmlDocument ? "/" + _node.Name : new CustomXMLNode(_node.ParentNode).XPath + "/" + _node.Name;
 
         public string Text
         {
@@ -110,15 +104,6 @@ namespace Microsoft.Office.Core
             set => _node.InnerText = value;
         }
 
-        public string NodeValue
-        {
-            get => _node.Value;
-            set => _node.Value = value;
-        }
-
-        public CustomXMLNodes ChildNodes => new CustomXMLNodes(_node.ChildNodes.Cast<XmlNode>().ToList());
-        public CustomXMLNodes Attributes => new CustomXMLNodes(_node.Attributes == null ? new List<XmlNode>() : _node.Attributes.Cast<XmlNode>().ToList());
-        public CustomXMLNode ParentNode => _node.ParentNode is XmlElement p ? new CustomXMLNode(p) : null;
         public CustomXMLNodes SelectNodes(string XPath) => new CustomXMLNodes(_node.SelectNodes(XPath).Cast<XmlNode>().ToList());
 
         public CustomXMLNode SelectSingleNode(string XPath)

@@ -96,15 +96,10 @@ namespace Microsoft.Office.Interop.Excel
 
         Range CellRange(int r, int c) => new Range(Worksheet, new List<Area> { new Area(r, c, r, c) });
 
-        public Range Areas => this;
-
         public RangeOffset Offset => new RangeOffset(this, false);
         public RangeOffset Resize => new RangeOffset(this, true);
         public RangeAddress Address => new RangeAddress(this);
         public RangeAddress AddressLocal => new RangeAddress(this);
-
-        public string get_Address(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null)
-            => FormatAddress(RowAbsolute, ColumnAbsolute, ReferenceStyle, External);
 
         public string get_AddressLocal(object RowAbsolute = null, object ColumnAbsolute = null, XlReferenceStyle ReferenceStyle = XlReferenceStyle.xlA1, object External = null, object RelativeTo = null)
             => FormatAddress(RowAbsolute, ColumnAbsolute, ReferenceStyle, External);
@@ -178,12 +173,6 @@ namespace Microsoft.Office.Interop.Excel
             });
         }
 
-        public dynamic FormulaLocal
-        {
-            get => Formula;
-            set => Formula = value;
-        }
-
         public dynamic FormulaR1C1
         {
             get => Grid((r, c) => { var d = Worksheet.Peek(r, c); return d?.Formula != null ? Formulas.ToR1C1(d.Formula, r, c) : Formulas.Text(d?.Value); });
@@ -202,25 +191,13 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        public dynamic HasFormula => Grid((r, c) => Worksheet.Peek(r, c)?.Formula != null);
-
-        /// <summary>The shown text of the first cell; setting it stores a constant.</summary>
-        public dynamic Text
-        {
-            get => Formulas.Text(Formulas.ValueOf(Worksheet, Row, Column, 0));
-            set => SetGrid((object)value, (cell, v) => { cell.Formula = null; cell.Value = Convert.ToString(v); });
-        }
+        /// <summary>The shown text of the first cell.</summary>
+        public dynamic Text => Formulas.Text(Formulas.ValueOf(Worksheet, Row, Column, 0));
 
         public dynamic NumberFormatLocal
         {
             get => Worksheet.Peek(Row, Column)?.NumberFormat ?? "G/通用格式";
             set => SetGrid((object)value, (cell, v) => cell.NumberFormat = Convert.ToString(v));
-        }
-
-        public dynamic NumberFormat
-        {
-            get => NumberFormatLocal;
-            set => NumberFormatLocal = value;
         }
 
         public Comment AddComment(object Text = null)
@@ -373,9 +350,8 @@ namespace Microsoft.Office.Interop.Excel
 
     public class Comment
     {
-        internal Comment(string text) { Text_ = text; }
-        internal string Text_;
-        public string Text(object Text = null, object Start = null, object Overwrite = null) => Text_;
+        internal Comment(string text) { Text = text; }
+        internal string Text;
     }
 
     /// <summary>Computes formula values and moves formula references.</summary>

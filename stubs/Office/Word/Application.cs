@@ -11,11 +11,9 @@ namespace Microsoft.Office.Interop.Word
 {
     public delegate void ApplicationEvents4_DocumentOpenEventHandler(Document Doc);
     public delegate void ApplicationEvents4_NewDocumentEventHandler(Document Doc);
-    public delegate void ApplicationEvents4_DocumentChangeEventHandler();
     public delegate void ApplicationEvents4_DocumentBeforeSaveEventHandler(Document Doc, ref bool SaveAsUI, ref bool Cancel);
     public delegate void ApplicationEvents4_DocumentBeforeCloseEventHandler(Document Doc, ref bool Cancel);
     public delegate void ApplicationEvents4_WindowActivateEventHandler(Document Doc, Window Wn);
-    public delegate void ApplicationEvents4_WindowDeactivateEventHandler(Document Doc, Window Wn);
 
     internal class DocumentBeforeSaveArgs { public bool SaveAsUI; public bool Cancel; }
 
@@ -42,18 +40,11 @@ namespace Microsoft.Office.Interop.Word
 
         public event ApplicationEvents4_DocumentOpenEventHandler DocumentOpen;
         public event ApplicationEvents4_NewDocumentEventHandler NewDocument;
-        public event ApplicationEvents4_DocumentChangeEventHandler DocumentChange;
         public event ApplicationEvents4_DocumentBeforeSaveEventHandler DocumentBeforeSave;
         public event ApplicationEvents4_DocumentBeforeCloseEventHandler DocumentBeforeClose;
         public event ApplicationEvents4_WindowActivateEventHandler WindowActivate;
-        public event ApplicationEvents4_WindowDeactivateEventHandler WindowDeactivate;
 
         public string Name => "Microsoft Word";
-        public string Version => "16.0";
-        public string Caption { get; set; } = "Word";
-        public bool Visible { get; set; } = true;
-        public bool ScreenUpdating { get; set; } = true;
-        public WdAlertLevel DisplayAlerts { get; set; } = WdAlertLevel.wdAlertsAll;
         public Documents Documents { get; }
         public Windows Windows { get; }
         public Dialogs Dialogs { get; }
@@ -94,10 +85,7 @@ namespace Microsoft.Office.Interop.Word
         internal void ActivateWindow(Window w)
         {
             if (_active == w) return;
-            var old = _active;
             _active = w;
-            if (old != null && WindowList.Contains(old)) WindowDeactivate?.Invoke(old.Document, old);
-            DocumentChange?.Invoke();
             WindowActivate?.Invoke(w.Document, w);
         }
 
@@ -122,12 +110,9 @@ namespace Microsoft.Office.Interop.Word
                 _active = null;
                 var next = WindowList.LastOrDefault();
                 if (next != null) ActivateWindow(next);
-                else DocumentChange?.Invoke();
             }
         }
     }
-
-    public enum WdAlertLevel { wdAlertsNone = 0, wdAlertsMessageBox = -2, wdAlertsAll = -1 }
 
     /// <summary>A document window; owns the selection shown in it.</summary>
     public class Window
@@ -146,17 +131,12 @@ namespace Microsoft.Office.Interop.Word
         public int Hwnd { get; }
         public Selection Selection { get; }
         public Pane ActivePane { get; }
-        public string Caption => Document.Name;
-        public bool Visible { get; set; } = true;
         public int Height { get; set; } = 800;
-        public int Width { get; set; } = 1200;
         public int UsableHeight => Height - 120;
-        public int UsableWidth => Width - 40;
         public int VerticalPercentScrolled { get; set; }
         public WdWindowState WindowState { get; set; } = WdWindowState.wdWindowStateMaximize;
         public void Activate() => _app.ActivateWindow(this);
         public void SetFocus() => _app.ActivateWindow(this);
-        public void Close(object SaveChanges = null, object RouteDocument = null) => Document.Close();
     }
 
     public class Windows : IEnumerable
@@ -219,9 +199,9 @@ namespace Microsoft.Office.Interop.Word
     /// <summary>Groups edits into one undo step; here it only keeps whether a record is open.</summary>
     public class UndoRecord
     {
-        public bool IsRecordingCustomRecord { get; private set; }
-        public string CustomRecordName { get; private set; }
-        public void StartCustomRecord(string Name = "") { IsRecordingCustomRecord = true; CustomRecordName = Name; }
+        internal bool IsRecordingCustomRecord { get; private set; }
+        internal int RecordNumber { get; private set; }
+        public void StartCustomRecord(string Name = "") { IsRecordingCustomRecord = true; RecordNumber++; }
         public void EndCustomRecord() { IsRecordingCustomRecord = false; }
     }
 }

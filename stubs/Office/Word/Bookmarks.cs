@@ -31,8 +31,6 @@ namespace Microsoft.Office.Interop.Word
 
         public int Count => Visible.Count();
 
-        public bool ShowHidden { get; set; }
-
         public Bookmark this[object Index]
         {
             get
@@ -45,12 +43,14 @@ namespace Microsoft.Office.Interop.Word
 
         public bool Exists(string Name) => Find(Name) != null;
 
+        internal List<Bookmark> All => _all;
+
         internal Bookmark Find(string name) => _all.FirstOrDefault(b => string.Equals(b.Name, name, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>Adds (or moves) a bookmark over the given range, or over the range of this collection.</summary>
         public Bookmark Add(string Name, object Range = null)
         {
-            if (string.IsNullOrEmpty(Name) || Name.Length > 40 || !char.IsLetter(Name[0]) || Name.Any(c => !char.IsLetterOrDigit(c) && c != '_'))
+            if (string.IsNullOrEmpty(Name) || !char.IsLetter(Name[0]) || Name.Any(c => !char.IsLetterOrDigit(c) && c != '_'))
                 throw new System.Runtime.InteropServices.COMException("Bad bookmark name.");
             var r = Range as Range;
             int s = r != null ? r.Start : Math.Max(_start, 0);
@@ -82,10 +82,7 @@ namespace Microsoft.Office.Interop.Word
         public Range Range => new Range(_live.Document, _live.start, _live.end);
         public int Start { get => _live.Start; set => _live.Start = value; }
         public int End { get => _live.End; set => _live.End = value; }
-        public bool Empty => _live.start == _live.end;
-        public int StoryType => 1;
         public void Delete() => _owner.Remove(this);
         public void Select() => Range.Select();
-        public Bookmark Copy(string Name) => Range.Document.Bookmarks.Add(Name, Range);
     }
 }

@@ -27,8 +27,9 @@ namespace Microsoft.Office.Interop.Word
         internal readonly List<Table> TableList = new List<Table>();
         internal readonly List<Field> FieldList = new List<Field>();
         internal readonly List<InlineShape> ShapeList = new List<InlineShape>();
-        internal readonly Stack<string> UndoStack = new Stack<string>();
+        internal readonly Stack<Snapshot> UndoStack = new Stack<Snapshot>();
         internal object VstoObject;
+        int _lastRecord = -1;
 
         internal Document(Application application, string fullName)
         {
@@ -49,7 +50,6 @@ namespace Microsoft.Office.Interop.Word
         public string Name => System.IO.Path.GetFileName(FullName);
         public string Path => System.IO.Path.GetDirectoryName(FullName) ?? "";
         public bool ReadOnly { get; set; }
-        public bool Saved { get; set; } = true;
         public Bookmarks Bookmarks { get; }
         public CustomXMLParts CustomXMLParts { get; }
         public PageSetup PageSetup { get; }
@@ -88,19 +88,54 @@ namespace Microsoft.Office.Interop.Word
             return Content.ComputeStatistics(Statistic);
         }
 
-        /// <summary>Takes back the last edit (the text as it was before it).</summary>
+        /// <summary>
+        /// Takes back the last edit, or the last group of edits made between
+        /// UndoRecord.StartCustomRecord and EndCustomRecord: text, ranges, bookmarks, tables,
+        /// fields and shapes return to how they were.
+        /// </summary>
         public bool Undo(ref object Times)
         {
             int times = Times == null || Times == Type.Missing ? 1 : Convert.ToInt32(Times);
             bool any = false;
             for (int i = 0; i < times && UndoStack.Count > 0; i++)
             {
-                string before = UndoStack.Pop();
-                Body.Clear().Append(before);
-                foreach (var r in LiveRanges()) r.Clamp();
+                UndoStack.Pop().Restore(this);
                 any = true;
             }
             return any;
+        }
+
+        /// <summary>The state of the document before an edit.</summary>
+        internal class Snapshot
+        {
+            string _body;
+            List<Tuple<WeakReference<Range>, int, int>> _ranges;
+            List<Table> _tables;
+            List<Field> _fields;
+            List<InlineShape> _shapes;
+            List<Bookmark> _marks;
+
+            internal static Snapshot Take(Document doc) => new Snapshot
+            {
+                _body = doc.Body.ToString(),
+                _ranges = doc.LiveRanges().Select(r => Tuple.Create(new WeakReference<Range>(r), r.start, r.end)).ToList(),
+                _tables = doc.TableList.ToList(),
+                _fields = doc.FieldList.ToList(),
+                _shapes = doc.ShapeList.ToList(),
+                _marks = doc.Bookmarks.All.ToList()
+            };
+
+            internal void Restore(Document doc)
+            {
+                doc.Body.Clear().Append(_body);
+                foreach (var t in _ranges)
+                    if (t.Item1.TryGetTarget(out var r)) { r.start = t.Item2; r.end = t.Item3; }
+                foreach (var r in doc.LiveRanges()) r.Clamp();
+                doc.TableList.Clear(); doc.TableList.AddRange(_tables);
+                doc.FieldList.Clear(); doc.FieldList.AddRange(_fields);
+                doc.ShapeList.Clear(); doc.ShapeList.AddRange(_shapes);
+                doc.Bookmarks.All.Clear(); doc.Bookmarks.All.AddRange(_marks);
+            }
         }
 
         /// <summary>
@@ -120,11 +155,10 @@ namespace Microsoft.Office.Interop.Word
                     new XElement("cell", new XAttribute("start", c.Content.Start), new XAttribute("end", c.Content.End)))))));
             foreach (var f in FieldList)
                 root.Add(new XElement("field", new XAttribute("type", (int)f.Type), new XAttribute("code", f.Code.Text.Trim()),
-                    new XAttribute("start", f.Result.Start), new XAttribute("end", f.Result.End)));
+                    new XAttribute("start", f.Live.start), new XAttribute("end", f.Live.end)));
             foreach (CustomXMLPart part in CustomXMLParts)
                 root.Add(new XElement("part", part.XML));
             root.Save(FullName);
-            Saved = true;
         }
 
         public void SaveAs2(object FileName)
@@ -193,7 +227,11 @@ namespace Microsoft.Office.Interop.Word
             start = Math.Max(0, Math.Min(start, Body.Length));
             end = Math.Max(start, Math.Min(end, Body.Length));
             text = text ?? "";
-            UndoStack.Push(Body.ToString());
+            var record = Application.UndoRecord;
+            if (!record.IsRecordingCustomRecord || _lastRecord != record.RecordNumber) UndoStack.Push(Snapshot.Take(this));
+            _lastRecord = record.IsRecordingCustomRecord ? record.RecordNumber : -1;
+            // As in Word, a bookmark whose whole text is deleted or replaced goes with it.
+            if (end > start) Bookmarks.All.RemoveAll(b => b.Start >= start && b.End <= end && b.Start < b.End);
             Body.Remove(start, end - start).Insert(start, text);
             int n = text.Length, delta = n - (end - start);
             foreach (var r in LiveRanges())
@@ -213,7 +251,6 @@ namespace Microsoft.Office.Interop.Word
                 r.end = e >= end ? e + delta : start + n;
             }
             if (editor != null) { editor.start = start; editor.end = start + n; }
-            Saved = false;
             TableList.RemoveAll(t => t.IsGone);
             FieldList.RemoveAll(f => f.IsGone);
             ShapeList.RemoveAll(s => s.IsGone);
@@ -272,7 +309,6 @@ namespace Microsoft.Office.Interop.Word
             var doc = new Document(_app, path);
             if (File.Exists(path)) doc.Load(path);
             doc.ReadOnly = ReadOnly is bool ro && ro;
-            doc.Saved = true;
             doc.UndoStack.Clear();
             _app.OpenDocument(doc, false);
             return doc;
@@ -285,10 +321,8 @@ namespace Microsoft.Office.Interop.Word
     public class PageSetup
     {
         public float PageWidth { get; set; } = 595.3f;
-        public float PageHeight { get; set; } = 841.9f;
         public float LeftMargin { get; set; } = 90f;
         public float RightMargin { get; set; } = 90f;
-        public float TopMargin { get; set; } = 72f;
-        public float BottomMargin { get; set; } = 72f;
+        internal float TopMargin = 72f;
     }
 }

@@ -19,9 +19,6 @@ namespace Microsoft.Office.Interop.Word
     public enum WdRecoveryType { wdFormatOriginalFormatting = 16, wdFormatPlainText = 22, wdTableInsertAsRows = 11 }
     public enum WdStatistic { wdStatisticWords = 0, wdStatisticLines = 1, wdStatisticPages = 2, wdStatisticCharacters = 3, wdStatisticParagraphs = 4 }
     public enum WdPasteDataType { wdPasteText = 2, wdPasteHTML = 10 }
-    public enum WdCollapseDirection { wdCollapseEnd = 0, wdCollapseStart = 1 }
-    public enum WdMovementType { wdMove = 0, wdExtend = 1 }
-    public enum WdSelectionType { wdNoSelection = 0, wdSelectionIP = 1, wdSelectionNormal = 2 }
     public enum WdInformation
     {
         wdActiveEndAdjustedPageNumber = 1,

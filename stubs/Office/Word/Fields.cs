@@ -22,7 +22,7 @@ namespace Microsoft.Office.Interop.Word
             _owner = owner;
         }
 
-        List<Field> Ordered => _list.OrderBy(f => f.Result.Start).ToList();
+        List<Field> Ordered => _list.OrderBy(f => f.Live.start).ToList();
         public int Count => _list.Count;
         public Field this[int Index] => Ordered[Index - 1];
 
@@ -37,7 +37,7 @@ namespace Microsoft.Office.Interop.Word
             var field = new Field(_doc, type, code.Trim(), result);
             _doc.FieldList.Add(field);
             field.Update();
-            foreach (var f in Ordered.Where(f => f != field && f.Result.Start > at)) f.Update();
+            foreach (var f in Ordered.Where(f => f != field && f.Live.start > at)) f.Update();
             return field;
         }
 
@@ -75,39 +75,38 @@ namespace Microsoft.Office.Interop.Word
             var codeDoc = new Document(doc.Application, "");
             codeDoc.Body.Clear().Append(" " + code + " ");
             Code = new Range(codeDoc, 0, codeDoc.Body.Length);
-            Result = result;
+            Live = result;
         }
 
+        internal readonly Range Live;
         public WdFieldType Type { get; }
         public Range Code { get; }
-        public Range Result { get; }
-        public bool Locked { get; set; }
-        internal bool IsGone => false;
+        public Range Result => new Range(Live.Document, Live.start, Live.end);
+        internal bool IsGone => Live.start == Live.end;
 
         /// <summary>Computes the result from the code and the document: SEQ counts same-named SEQ fields before it.</summary>
         public bool Update()
         {
-            if (Locked) return false;
             string[] parts = Code.Text.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             string value;
             switch (Type)
             {
                 case WdFieldType.wdFieldSequence:
                     string id = parts.Length > 1 ? parts[1] : "";
-                    int n = _doc.FieldList.Count(f => f != this && f.Type == WdFieldType.wdFieldSequence && f.SeqId == id && f.Result.Start < Result.Start);
+                    int n = _doc.FieldList.Count(f => f != this && f.Type == WdFieldType.wdFieldSequence && f.SeqId == id && f.Live.start < Live.start);
                     value = (n + 1).ToString();
                     break;
                 case WdFieldType.wdFieldPage:
-                    value = Convert.ToString(Result.Info(WdInformation.wdActiveEndPageNumber));
+                    value = Convert.ToString(Live.Info(WdInformation.wdActiveEndPageNumber));
                     break;
                 case WdFieldType.wdFieldNumPages:
-                    value = Convert.ToString(Result.Info(WdInformation.wdNumberOfPagesInDocument));
+                    value = Convert.ToString(Live.Info(WdInformation.wdNumberOfPagesInDocument));
                     break;
                 default:
-                    value = Result.Text;
+                    value = Live.Text;
                     break;
             }
-            if (Result.Text != value) Result.Text = value;
+            if (Live.Text != value) Live.Text = value;
             return true;
         }
 
@@ -120,12 +119,12 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        public void Select() => Result.Select();
+        public void Select() => Live.Select();
 
         public void Delete()
         {
             _doc.FieldList.Remove(this);
-            Result.Text = "";
+            Live.Text = "";
         }
     }
 
@@ -139,7 +138,7 @@ namespace Microsoft.Office.Interop.Word
             _list = list;
         }
 
-        List<InlineShape> Ordered => _list.OrderBy(s => s.Range.Start).ToList();
+        List<InlineShape> Ordered => _list.OrderBy(s => s.Start).ToList();
         public int Count => _list.Count;
         public InlineShape this[int Index] => Ordered[Index - 1];
 
@@ -148,7 +147,7 @@ namespace Microsoft.Office.Interop.Word
         {
             var r = Range as Range ?? _doc.Application.Selection.Range;
             r.Text = "\u0001";
-            var shape = new InlineShape(new Range(_doc, r.Start, r.Start + 1), WdInlineShapeType.wdInlineShapePicture) { SourceFullName = FileName };
+            var shape = new InlineShape(new Range(_doc, r.Start, r.Start + 1), WdInlineShapeType.wdInlineShapePicture);
             try
             {
                 using (var img = System.Drawing.Image.FromFile(FileName))
@@ -175,13 +174,11 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Range Range => new Range(_live.Document, _live.Start, _live.End);
+        internal int Start => _live.start;
         public WdInlineShapeType Type { get; }
         public float Width { get; set; } = 400f;
         public float Height { get; set; } = 250f;
-        public string SourceFullName { get; internal set; }
-        public bool HasChart => Type == WdInlineShapeType.wdInlineShapeChart;
         public Chart Chart { get; internal set; }
-        public string AlternativeText { get; set; }
         internal bool IsGone => _live.Start == _live.End;
         public void Select() => Range.Select();
         public void Delete() { _live.Document.ShapeList.Remove(this); _live.Text = ""; }
@@ -210,7 +207,6 @@ namespace Microsoft.Office.Interop.Word
     {
         public Range Range { get; internal set; }
         public void Update() { }
-        public void UpdatePageNumbers() { }
     }
 
     public class TablesOfFigures : IEnumerable

@@ -11,11 +11,9 @@ namespace Microsoft.Office.Interop.Word
     public class Font
     {
         public int Bold { get; set; }
-        public int Italic { get; set; }
         public float Size { get; set; } = 10.5f;
         public string Name { get; set; } = "宋体";
         public WdColor Color { get; set; } = WdColor.wdColorAutomatic;
-        public WdColorIndex ColorIndex { get; set; } = WdColorIndex.wdAuto;
     }
 
     public class ParagraphFormat
@@ -27,7 +25,6 @@ namespace Microsoft.Office.Interop.Word
     {
         public WdLineStyle OutsideLineStyle { get; set; } = WdLineStyle.wdLineStyleNone;
         public WdLineStyle InsideLineStyle { get; set; } = WdLineStyle.wdLineStyleNone;
-        public bool Enable { get; set; }
     }
 
     public class Styles : IEnumerable
@@ -87,7 +84,6 @@ namespace Microsoft.Office.Interop.Word
 
         public int Count => All().Count;
         public Paragraph First => All().FirstOrDefault();
-        public Paragraph Last => All().LastOrDefault();
         public Paragraph this[int Index] => All()[Index - 1];
 
         public dynamic Style => _style ?? new Range(_doc, _start, _end).get_Style();

@@ -1,7 +1,7 @@
 // Stand-in for Word's Range and Selection (Microsoft.Office.Interop.Word): a start/end pair into a
 // document's text that follows edits, with the text, the bookmarks, tables, fields and inline
 // shapes inside it, position information (page, line, table cell), character formatting kept as
-// values, and copy/paste through the stand-in's own clipboard.
+// values, and copy/paste through the system clipboard (the Windows clipboard stand-in).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public class Range : IEnumerable
+    public class Range
     {
         internal int start, end;
         /// <summary>Cell contents take text inserted at their ends.</summary>
@@ -67,17 +67,13 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
-        public void SetRange(int Start, int End) { this.Start = Start; this.End = End; }
-
-        public Range Duplicate => new Range(Document, start, end);
-
         public Bookmarks Bookmarks => new Bookmarks(Document, start, end);
 
         public Tables Tables => new Tables(Document, Document.TableList.Where(t => t.Intersects(start, end)).ToList());
 
-        public Fields Fields => new Fields(Document, Document.FieldList.Where(f => f.Result.start >= start && f.Result.end <= end).ToList(), this);
+        public Fields Fields => new Fields(Document, Document.FieldList.Where(f => f.Live.start >= start && f.Live.end <= end).ToList(), this);
 
-        public InlineShapes InlineShapes => new InlineShapes(Document, Document.ShapeList.Where(s => s.Range.start >= start && s.Range.end <= end).ToList());
+        public InlineShapes InlineShapes => new InlineShapes(Document, Document.ShapeList.Where(s => s.Start >= start && s.Start < end).ToList());
 
         public Paragraphs Paragraphs => new Paragraphs(Document, start, end);
 
@@ -114,8 +110,6 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>True when both ranges cover the same text of the same document.</summary>
         public bool IsEqual(Range Range) => Range != null && Range.Document == Document && Range.start == start && Range.end == end;
 
-        public int StoryLength => Document.Body.Length;
-
         public Style get_Style() => _style ?? Style.Normal;
 
         public void set_Style(object Style)
@@ -145,11 +139,11 @@ namespace Microsoft.Office.Interop.Word
                 case WdInformation.wdFirstCharacterLineNumber:
                     return Document.LineOf(start) % Document.LinesPerPage + 1;
                 case WdInformation.wdVerticalPositionRelativeToPage:
-                    return (float)(Document.PageSetup.TopMargin + (line % Document.LinesPerPage) * 15.6f);
+                    return (int)(Document.PageSetup.TopMargin + (line % Document.LinesPerPage) * 15.6f);
                 case WdInformation.wdHorizontalPositionRelativeToPage:
-                    return (float)Document.PageSetup.LeftMargin;
+                    return (int)Document.PageSetup.LeftMargin;
                 case WdInformation.wdWithInTable:
-                    return cell != null || Document.TableList.Any(t => t.Intersects(start, end));
+                    return Document.TableList.Any(t => t.Intersects(start, start));
                 case WdInformation.wdEndOfRangeRowNumber:
                     return cell == null ? -1 : cell.RowIndex;
                 case WdInformation.wdEndOfRangeColumnNumber:
@@ -203,20 +197,12 @@ namespace Microsoft.Office.Interop.Word
             start = s; end = e + (Text ?? "").Length;
         }
 
-        public void InsertParagraphAfter() => InsertAfter("\r");
-
         public int Delete(object Unit = null, object Count = null)
         {
             if (start == end) return 0;
             int n = end - start;
             Text = "";
             return n;
-        }
-
-        public void Collapse(object Direction = null)
-        {
-            if (Direction is WdCollapseDirection d && d == WdCollapseDirection.wdCollapseEnd) start = end;
-            else end = start;
         }
 
         /// <summary>Widens the range to the whole paragraph, table or character unit it is in.</summary>
@@ -247,22 +233,6 @@ namespace Microsoft.Office.Interop.Word
             int grown = (start - s) + (e - end);
             start = s; end = e;
             return grown;
-        }
-
-        public int MoveEnd(object Unit = null, object Count = null)
-        {
-            int c = Count == null || Count == Type.Missing ? 1 : Convert.ToInt32(Count);
-            int old = end;
-            End = end + c;
-            return end - old;
-        }
-
-        public int MoveStart(object Unit = null, object Count = null)
-        {
-            int c = Count == null || Count == Type.Missing ? 1 : Convert.ToInt32(Count);
-            int old = start;
-            Start = start + c;
-            return start - old;
         }
 
         /// <summary>Makes this range the selection of the document's window.</summary>
@@ -297,12 +267,6 @@ namespace Microsoft.Office.Interop.Word
             WordClipboard.PasteInto(this, DataType is WdPasteDataType t && t == WdPasteDataType.wdPasteText);
         }
 
-        /// <summary>The characters of the range, one range each.</summary>
-        public IEnumerator GetEnumerator()
-        {
-            for (int i = start; i < end; i++) yield return new Range(Document, i, i + 1);
-        }
-
         public override string ToString() => Text;
     }
 
@@ -317,7 +281,7 @@ namespace Microsoft.Office.Interop.Word
     /// <summary>The selection of a window: a range the user (or the add-in) moves.</summary>
     public class Selection : Range
     {
-        internal Selection(Document doc, Window window) : base(doc, doc.Body.Length - 1, doc.Body.Length - 1)
+        internal Selection(Document doc, Window window) : base(doc, 0, 0)
         {
             Window = window;
         }
@@ -326,33 +290,15 @@ namespace Microsoft.Office.Interop.Word
 
         public Range Range => new Range(Document, start, end);
 
-        public WdSelectionType Type => start == end ? WdSelectionType.wdSelectionIP : WdSelectionType.wdSelectionNormal;
-
-        public void TypeText(string Text)
-        {
-            Document.Replace(start, end, Text ?? "", null);
-            start = end = start + (Text ?? "").Length;
-        }
-
         /// <summary>Moves (or, with Extend, widens) the selection right by characters; returns the count moved.</summary>
         public int MoveRight(ref object Unit, ref object Count, ref object Extend)
         {
             int c = Count == null || Count == System.Type.Missing ? 1 : Convert.ToInt32(Count);
-            bool extend = Extend is WdMovementType m ? m == WdMovementType.wdExtend : Extend is int i && i == 1;
+            bool extend = Extend is int i && i == 1;
             int old = end;
             int to = Math.Max(0, Math.Min(Document.Body.Length - 1, end + c));
             if (extend) end = to; else start = end = to;
             return end - old;
-        }
-
-        public int MoveLeft(ref object Unit, ref object Count, ref object Extend)
-        {
-            int c = Count == null || Count == System.Type.Missing ? 1 : Convert.ToInt32(Count);
-            int old = start;
-            start = Math.Max(0, start - c);
-            bool extend = Extend is WdMovementType m && m == WdMovementType.wdExtend;
-            if (!extend) end = start;
-            return old - start;
         }
 
         public Range GoTo(ref object What, ref object Which, ref object Count, ref object Name) => GoTo(What, Which, Count, Name);

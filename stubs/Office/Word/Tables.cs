@@ -22,7 +22,6 @@ namespace Microsoft.Office.Interop.Word
         List<Table> Ordered => _list.OrderBy(t => t.Range.Start).ToList();
         public int Count => _list.Count;
         public Table this[int Index] => Ordered[Index - 1];
-        public int NestingLevel => 1;
 
         /// <summary>Puts a new empty table of the given size in place of the range's text.</summary>
         public Table Add(Range Range, int NumRows, int NumColumns, object DefaultTableBehavior = null, object AutoFitBehavior = null)
@@ -56,9 +55,6 @@ namespace Microsoft.Office.Interop.Word
         public float PreferredWidth { get; set; }
         public WdPreferredWidthType PreferredWidthType { get; set; } = WdPreferredWidthType.wdPreferredWidthAuto;
         public Borders Borders { get; set; }
-        public object Style { get; set; }
-        public string Title { get; set; }
-        public Application Application => _doc.Application;
 
         public Rows Rows => new Rows(this, RowList.ToList());
         public Columns Columns => new Columns(this);
@@ -66,8 +62,6 @@ namespace Microsoft.Office.Interop.Word
 
         /// <summary>Tables nested inside this table's cells.</summary>
         public Tables Tables => new Tables(_doc, _doc.TableList.Where(t => t != this && t.RowList.Count > 0 && t.RowList[0].StartPos >= Range.Start && t.RowList[t.RowList.Count - 1].EndPos <= Range.End).ToList());
-
-        public Cell Cell(int Row, int Column) => RowList[Row - 1].CellList[Column - 1];
 
         public void Select() => Range.Select();
 
@@ -123,22 +117,16 @@ namespace Microsoft.Office.Interop.Word
 
         public int Count => _rows.Count;
         public Row this[int Index] => _rows[Index - 1];
-        public Row First => _rows.FirstOrDefault();
-        public Row Last => _rows.LastOrDefault();
-
         public WdRowAlignment Alignment
         {
             get => _rows.Count == 0 ? WdRowAlignment.wdAlignRowLeft : _rows[0].Alignment;
             set { foreach (var r in _rows) r.Alignment = value; }
         }
 
-        public float LeftIndent
+        public void SetLeftIndent(float LeftIndent, WdRulerStyle RulerStyle)
         {
-            get => _rows.Count == 0 ? 0 : _rows[0].LeftIndent;
-            set { foreach (var r in _rows) r.LeftIndent = value; }
+            foreach (var r in _rows) r.LeftIndent = LeftIndent;
         }
-
-        public void SetLeftIndent(float LeftIndent, WdRulerStyle RulerStyle) => this.LeftIndent = LeftIndent;
 
         /// <summary>Adds an empty row before the given row, or at the end of the table.</summary>
         public Row Add(object BeforeRow = null)
@@ -172,10 +160,8 @@ namespace Microsoft.Office.Interop.Word
 
         public int Index => Parent.RowList.IndexOf(this) + 1;
         public WdRowAlignment Alignment { get; set; }
-        public float LeftIndent { get; set; }
+        internal float LeftIndent;
         public float Height { get; set; }
-        public bool IsFirst => Index == 1;
-        public bool IsLast => Index == Parent.RowList.Count;
         public Cells Cells => new Cells(CellList.ToList());
         public Range Range => new Range(_doc, StartPos, EndPos);
         public void Select() => Range.Select();

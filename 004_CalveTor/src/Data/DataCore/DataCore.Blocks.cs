@@ -15,9 +15,8 @@ using System.Threading;
 namespace CalveTor.Data.DataCore
 {
     /// <summary>
-    /// Blocks, portfolios and securities: block trees and members come from the data service's
-    /// reports (RPT_BLOCK_TREE, RPT_BLOCK_ELEMENT, RPT_SECURITY_INFO) and are kept here; the user's
-    /// portfolios come from the terminal.
+    /// Blocks and securities: block trees and members come from the data service's reports
+    /// (RPT_BLOCK_TREE, RPT_BLOCK_ELEMENT) and are kept here; securities from the terminal's table.
     /// </summary>
     public partial class DataCore
     {
@@ -37,7 +36,7 @@ namespace CalveTor.Data.DataCore
         #region 数据服务
         private static DorsaTec.DataQuery DataQuery
         {
-            get { return CyriTo.ServiceHelper.GetService<CyriTo.IApp>().DataQuery; }
+            get { return EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>().DataQuery; }
         }
 
         /// <summary>
@@ -102,25 +101,31 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// The securities named by the codes (separated by ',').
+        /// The securities named by the codes (separated by ','), from the terminal's security table.
         /// </summary>
         public List<StockEntity> GetStockEntityList(string codes)
         {
             List<StockEntity> list = new List<StockEntity>();
             if (string.IsNullOrEmpty(codes))
                 return list;
-            string[] codeArray = codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            DataTable table = QueryReport("RPT_SECURITY_INFO", SecurityColumns, InFilter("SECUCODE", codeArray));
-            if (table == null)
-                return list;
-            foreach (DataRow row in table.Rows)
-                list.Add(ToStockEntity(row));
+            List<string> codeList = new List<string>(codes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+            foreach (KwItemCpy item in CppDllimport.GetKwItems(codeList))
+            {
+                if (string.IsNullOrEmpty(item.code))
+                    continue;
+                StockEntity entity = new StockEntity();
+                entity.StockCode = item.code;
+                entity.StockName = item.name;
+                entity.PublishCode = item.id;
+                entity.CategoryCode = item.type;
+                list.Add(entity);
+            }
             return list;
         }
 
         /// <summary>
-        /// Completes the entities of the dictionary (name, category, publish and inner codes) from
-        /// the security information.
+        /// Completes the entities of the dictionary (name, category and publish code) from the
+        /// terminal's security table.
         /// </summary>
         public void GetStockEntityByCode(Dictionary<string, StockEntity> stockDict)
         {
@@ -138,7 +143,6 @@ namespace CalveTor.Data.DataCore
                 if (string.IsNullOrEmpty(entity.StockName)) entity.StockName = found.StockName;
                 if (entity.CategoryCode == 0) entity.CategoryCode = found.CategoryCode;
                 if (entity.PublishCode == 0) entity.PublishCode = found.PublishCode;
-                if (string.IsNullOrEmpty(entity.InnerCode)) entity.InnerCode = found.InnerCode;
             }
         }
 
@@ -299,14 +303,18 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// The block of the inner code, as the terminal's block record.
+        /// The block of the inner code, from the block trees received, else from the terminal's
+        /// block table.
         /// </summary>
         public BkDataCpy GetBlockDataByInnerCode(string innerCode)
         {
-            BkDataCpy data = new BkDataCpy();
             NodeData node = FindBlockNode(n => n.InnerCode == innerCode || n.Id == innerCode);
-            data.code = node == null ? string.Empty : node.Id;
-            data.name = node == null ? string.Empty : node.Name;
+            if (node == null)
+                return CppDllimport.GetBlock(innerCode);
+            BkDataCpy data = new BkDataCpy();
+            data.code = node.Id;
+            data.name = node.Name;
+            data.bkinnercode = node.InnerCode;
             return data;
         }
 
@@ -505,15 +513,15 @@ namespace CalveTor.Data.DataCore
             {
                 foreach (var kv in QueryBlockElements(codes))
                 {
-                    var elements = new Dictionary<string, List<EmCore.Data.Entity.BlockElementInfo>>();
-                    elements[kv.Key] = kv.Value.Select(s => new EmCore.Data.Entity.BlockElementInfo
+                    var elements = new Dictionary<string, List<EmSerDataService.BlockElementInfo>>();
+                    elements[kv.Key] = kv.Value.Select(s => new EmSerDataService.BlockElementInfo
                     {
                         PublishCode = s.PublishCode,
                         CategoryType = s.CategoryCode,
                         SecurityCode = s.StockCode,
                         SecurityChineseName = s.StockName
                     }).ToList();
-                    var result = new EmCore.Data.Entity.QuotoBlockElemenetResultData();
+                    var result = new EmSerDataService.QuotoBlockElemenetResultData();
                     result.DicBlockElementsMarshal = elements;
                     if (callback != null)
                         callback(kv.Key, result);

@@ -2,6 +2,7 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Module.Analysis.Tree;
 using EmHost;
+using PortfolioNodeType = CalveTor.UI.Module.Analysis.Tree.PortfolioNodeType;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -82,6 +83,7 @@ namespace CalveTor.Data.DataCore
                 node.InnerCode = node.Id;
                 node.IsCombina = true;
                 node.Info = entry.nodeType.ToString();
+                node.NodeType = (PortfolioNodeType)(int)entry.nodeType;
                 node.IsCatalog = portfolioList.Any(p => p != null && p.parentId == entry.id);
                 node.HasLeaf = node.IsCatalog;
                 list.Add(node);

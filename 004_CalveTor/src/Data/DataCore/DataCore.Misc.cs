@@ -161,7 +161,7 @@ namespace CalveTor.Data.DataCore
         {
             RunAsync("上传图片", delegate
             {
-                string folder = Path.Combine(CyriTo.Authentication.UserInfoDir, "Pictures");
+                string folder = Path.Combine(EmAppBase.Authentication.UserInfoDir, "Pictures");
                 Directory.CreateDirectory(folder);
                 string target = Path.Combine(folder, id + Path.GetExtension(filePath));
                 File.Copy(filePath, target, true);

@@ -24,7 +24,7 @@ namespace CalveTor.Data.DataCore
         /// </summary>
         public bool IsHasFlow(object parentControl)
         {
-            return !string.IsNullOrEmpty(CyriTo.Authentication.UserID);
+            return !string.IsNullOrEmpty(EmAppBase.Authentication.UserID);
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace CalveTor.Data.DataCore
                 List<string> words = new List<string>();
                 try
                 {
-                    string path = Path.Combine(CyriTo.ServiceHelper.GetService<CyriTo.IApp>().ConfigDir, "SensitiveWords.txt");
+                    string path = Path.Combine(EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>().ConfigDir, "SensitiveWords.txt");
                     if (File.Exists(path))
                         foreach (string line in File.ReadAllLines(path))
                             if (!string.IsNullOrEmpty(line.Trim()))

@@ -69,15 +69,29 @@ namespace CalveTor.Data.DataCore
         }
 
         #region 取值
+        /// <summary>
+        /// Numbers, by the project's mapping of data types (CommonEnumerators.GetMappingDataType).
+        /// </summary>
         private static bool IsNumberType(DataType dataType)
         {
-            return dataType == DataType.Decimal || dataType == DataType.Float || dataType == DataType.Double
-                || IsIntegerType(dataType);
+            Type type = CommonEnumerators.GetMappingDataType(dataType);
+            return type == typeof(double) || type == typeof(float) || IsIntegerType(dataType);
         }
 
         private static bool IsIntegerType(DataType dataType)
         {
-            return dataType == DataType.Int || dataType == DataType.Long;
+            Type type = CommonEnumerators.GetMappingDataType(dataType);
+            return type == typeof(int) || type == typeof(long);
+        }
+
+        private static bool IsDateType(DataType dataType)
+        {
+            return CommonEnumerators.GetMappingDataType(dataType) == typeof(DateTime);
+        }
+
+        private static bool IsBoolType(DataType dataType)
+        {
+            return CommonEnumerators.GetMappingDataType(dataType) == typeof(bool);
         }
 
         private static double ReadDouble(string key)
@@ -125,10 +139,13 @@ namespace CalveTor.Data.DataCore
             return ReadDouble(stockCode + indicator.CustomerId);
         }
 
-        public long GetIndicatorInt64Value(string stockCode, IndicatorEntity indicator)
+        /// <summary>
+        /// The value of an integer indicator, as a whole number; double.MinValue when missing.
+        /// </summary>
+        public double GetIndicatorInt64Value(string stockCode, IndicatorEntity indicator)
         {
             double value = GetIndicatorDoubleValueEx(stockCode, indicator);
-            return value == double.MinValue ? long.MinValue : (long)value;
+            return value == double.MinValue ? value : Math.Truncate(value);
         }
 
         /// <summary>
@@ -178,7 +195,7 @@ namespace CalveTor.Data.DataCore
                 return "#,##0";
             if (IsNumberType(indicator.IndDataType))
                 return IsUserFormatString ? userFormatString : FormatString;
-            if (indicator.IndDataType == DataType.DateTime)
+            if (IsDateType(indicator.IndDataType))
                 return "yyyy-MM-dd";
             return string.Empty;
         }
@@ -222,11 +239,11 @@ namespace CalveTor.Data.DataCore
                 double value = ReadDouble(key);
                 if (value == double.MinValue)
                     return DefaultString;
-                if (indicator.IndDataType == DataType.Bool)
+                if (IsBoolType(indicator.IndDataType))
                     return value == 1 ? "是" : "否";
                 return value.ToString();
             }
-            if (indicator.IndDataType == DataType.DateTime)
+            if (IsDateType(indicator.IndDataType))
             {
                 DateTime date;
                 if (DateTime.TryParse(text, out date))

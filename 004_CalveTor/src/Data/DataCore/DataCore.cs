@@ -4,6 +4,7 @@ using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Global;
 using CalveTor.Unit;
+using CalveTor.UI.Module.Analysis.Tree;
 using EmCore.Utils;
 using System;
 using System.Collections.Generic;
@@ -79,7 +80,8 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// Definitions held for the category codes, by code; codes not yet received are left out.
+        /// Definitions held for the category codes, by code; null unless all of them are held, so
+        /// the caller requests the list.
         /// </summary>
         public Dictionary<string, IndicatorEntity> GetIndicatorEntityListByCategoryCodes(List<string> categoryCodeList)
         {
@@ -88,14 +90,15 @@ namespace CalveTor.Data.DataCore
 
         public Dictionary<string, IndicatorEntity> GetIndicatorEntityListByCategoryCodes(List<string> categoryCodeList, bool isCopy)
         {
-            Dictionary<string, IndicatorEntity> dict = new Dictionary<string, IndicatorEntity>();
             if (categoryCodeList == null)
-                return dict;
+                return null;
+            Dictionary<string, IndicatorEntity> dict = new Dictionary<string, IndicatorEntity>();
             foreach (string code in categoryCodeList)
             {
                 IndicatorEntity entity = IndicatorDataCore.GetIndicatorEntityByCategoryCode(code, isCopy);
-                if (entity != null)
-                    dict[code] = entity;
+                if (entity == null)
+                    return null;
+                dict[code] = entity;
             }
             return dict;
         }
@@ -182,13 +185,25 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// Technical indicators are computed from the quote series: the category codes under "105".
+        /// Technical indicators: those the catalogue files under a "技术指标" node (the indicator's
+        /// category or one of its parents, among the catalogue nodes received).
         /// </summary>
         public bool IsTechIndicator(IndicatorEntity indicator)
         {
-            if (indicator == null || string.IsNullOrEmpty(indicator.CategoryCode))
+            if (indicator == null)
                 return false;
-            return indicator.CategoryCode.StartsWith("105");
+            string code = IndicatorDataCore.FindCategoryNode(indicator.CategoryCode) != null ? indicator.CategoryCode : indicator.PCategoryCode;
+            HashSet<string> seen = new HashSet<string>();
+            while (!string.IsNullOrEmpty(code) && seen.Add(code))
+            {
+                NodeData node = IndicatorDataCore.FindCategoryNode(code);
+                if (node == null)
+                    return false;
+                if (node.Name != null && node.Name.Contains("技术指标"))
+                    return true;
+                code = node.ParentId;
+            }
+            return false;
         }
 
         /// <summary>
@@ -201,7 +216,7 @@ namespace CalveTor.Data.DataCore
             if (string.IsNullOrEmpty(parameters))
                 return true;
             bool hasDate = false;
-            foreach (Match m in Regex.Matches(parameters, @"\d{4}-\d{2}-\d{2}"))
+            foreach (Match m in Regex.Matches(parameters, @"\d{4}[-/]\d{1,2}[-/]\d{1,2}"))
             {
                 DateTime date;
                 if (!DateTime.TryParse(m.Value, out date))

@@ -52,6 +52,11 @@ namespace CalveTor.Data.DataPacket
         public BrowserType Browser_Type { get; set; }
 
         /// <summary>
+        /// 权限数据（权限指标的请求带上账户的权限）
+        /// </summary>
+        public string Permission { get; set; }
+
+        /// <summary>
         /// 回包中的表，按表名
         /// </summary>
         public Dictionary<string, DataTable> TableDict { get; set; }

@@ -61,7 +61,7 @@ namespace CalveTor.ParameterForm.Office
             this.dtBeginDate.Name = "dtBeginDate";
             this.dtBeginDate.Size = new System.Drawing.Size(121, 21);
             this.dtBeginDate.TabIndex = 15;
-            this.dtBeginDate.ValueChanged += new System.EventHandler<CalveTor.Common.TextChangeEventArgs>(this.dtBeginDate_ValueChanged);
+            this.dtBeginDate.ValueChanged += new System.EventHandler<TextChangeEventArgs>(this.dtBeginDate_ValueChanged);
             // 
             // btnSelect
             // 

@@ -94,11 +94,13 @@ namespace CalveTor.UI.Base
         public int Width
         {
             get { return _clientRectangle.Width; }
+            set { ClientRectangle = new Rectangle(_clientRectangle.Left, _clientRectangle.Top, value, _clientRectangle.Height); }
         }
 
         public int Height
         {
             get { return _clientRectangle.Height; }
+            set { ClientRectangle = new Rectangle(_clientRectangle.Left, _clientRectangle.Top, _clientRectangle.Width, value); }
         }
 
         public Point Location

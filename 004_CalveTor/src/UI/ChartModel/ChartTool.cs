@@ -5,6 +5,7 @@ using System.Drawing;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Base;
 using EmChart;
+using ChartControl = EmChart.ChartControl;
 using System.Windows.Forms;
 using Shape = EmChart.Graph.CustomerShape.Shape;
 

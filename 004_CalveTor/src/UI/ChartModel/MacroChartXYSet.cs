@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using EmChart;
+using ChartControl = EmChart.ChartControl;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Controls.BC;
 using VScrollBar = CalveTor.UI.CommonChart.VScrollBar;

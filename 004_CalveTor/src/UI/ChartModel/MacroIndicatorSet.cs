@@ -1,4 +1,5 @@
 using EmChart;
+using ChartControl = EmChart.ChartControl;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;

@@ -3,6 +3,7 @@ using CalveTor.UI.Common;
 using CalveTor.UI.Controls;
 using EmChart.ChartControl;
 using EmChart;
+using ChartControl = EmChart.ChartControl;
 using CalveTor.Model;
 using CalveTor.UI.Controls.BC;
 

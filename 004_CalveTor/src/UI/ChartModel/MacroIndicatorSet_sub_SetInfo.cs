@@ -8,6 +8,7 @@ using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using EmChart.ChartControl;
 using EmChart;
+using ChartControl = EmChart.ChartControl;
 
 namespace CalveTor.UI.ChartModel
 {

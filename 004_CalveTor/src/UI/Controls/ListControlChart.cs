@@ -1652,7 +1652,10 @@ namespace CalveTor.UI.Controls
         {
             None,
             CheckBox,
-            RadioButton
+            RadioButton,
+            // 季节性图一次只选一个指标（单选），其他图可多选
+            kSeason = RadioButton,
+            kDay = CheckBox
         }
 
         public enum OperateType

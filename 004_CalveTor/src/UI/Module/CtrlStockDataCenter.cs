@@ -655,7 +655,7 @@ namespace CalveTor.UI.Module
                             // or createstock was "stock".
                             if (!string.IsNullOrEmpty(categoryId) || isCreateStock)
                                 type = NewBroadType.SelectedVevice;
-                            control = new NewBroadCenter(this, type, categoryId, templateId, isSystemplate);
+                            control = new StockDevice.BroadBC.NewBroadCenter(this, type, categoryId, templateId, isSystemplate);
                             if (!string.IsNullOrEmpty(templateId))
                             {
                                 tabName = "新三板中心";

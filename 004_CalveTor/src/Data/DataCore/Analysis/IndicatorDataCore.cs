@@ -4,6 +4,7 @@ using CalveTor.UI.Module.Analysis.Tree;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CalveTor.Data.DataCore.Analysis
 {
@@ -144,6 +145,27 @@ namespace CalveTor.Data.DataCore.Analysis
             lock (_lock)
                 _categoryLeafDict.TryGetValue(pCategoryCode ?? string.Empty, out list);
             return list ?? new List<NodeData>();
+        }
+
+        /// <summary>
+        /// The catalogue node of the code among those received (catalogues and their children).
+        /// </summary>
+        public static NodeData FindCategoryNode(string code)
+        {
+            if (string.IsNullOrEmpty(code))
+                return null;
+            lock (_lock)
+            {
+                foreach (List<NodeData> list in _categoryListDict.Values.Concat(_categoryLeafDict.Values))
+                {
+                    if (list == null)
+                        continue;
+                    NodeData node = list.Find(n => n != null && n.Id == code);
+                    if (node != null)
+                        return node;
+                }
+            }
+            return null;
         }
 
         public static void SetBlockCategoryValue(BrowserType browserType, List<NodeData> list)

@@ -13,7 +13,7 @@ using CalveTor.UI.CommonChart;
 using CalveTor.UI.CommonWindows;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
 using CalveTor.UI.Module.Analysis.CenterControl;
-using CalveTor.UI.Module.Analysis.CenterControl.ExpandMenu;
+using static CalveTor.UI.Module.Analysis.CenterControl.ExpandMenu;
 using CalveTor.UI.Module.Analysis.FundManager;
 using CalveTor.UI.Module.Analysis.Statistics;
 using CalveTor.UI.Module.Analysis.Table;

@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using EmSecuAsst.Utilities;
 using CalveTor.Global;
+using EmCore.Utils;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.UI.Module.Analysis.AnalysisHelper;
 using CalveTor.UI.Serialization;

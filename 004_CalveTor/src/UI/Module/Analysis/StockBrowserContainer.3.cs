@@ -204,7 +204,7 @@ namespace CalveTor.UI.Module.Analysis
 
                             Dictionary<int, object> filterInfos = _tableContainer.GetFilterInfo();
                             Dictionary<int, object> rankingInfos = _tableContainer.GetRankingInfo();
-                            GroupStatisEntity groupStatisEntity = _tableContainer.GroupStatisEntity;
+                            Data.DataCore.Analysis.Entity.GroupStatisEntity groupStatisEntity = _tableContainer.GroupStatisEntity;
 
                             currentSheetId = _hTabSheet.AddSheet(node.Text);
                             _hTabSheet._itemList[_hTabSheet.CurrentIndex].InnerCode = innerCode;

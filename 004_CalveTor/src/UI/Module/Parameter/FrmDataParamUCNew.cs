@@ -29,11 +29,27 @@ namespace CalveTor.UI.Module.Parameter
             emPanelControl1.Controls.Add(tlpCtls);
             Controls.Add(emPanelControl1);
             Size = new System.Drawing.Size(450, 168);
+            ListControl = new List<BaseUserControl>();
         }
 
         public List<ParamterObject> CurrentList { get; set; }
 
         public UnitCodeItem UnitCodeItem { get; set; }
+
+        /// <summary>
+        /// The control of each parameter of CurrentList, at the same index; null for a hidden
+        /// parameter or one without a control.
+        /// </summary>
+        public List<BaseUserControl> ListControl { get; private set; }
+
+        /// <summary>
+        /// Left margin of the rows, in pixels.
+        /// </summary>
+        public int NewLeftDpi
+        {
+            get { return tlpCtls.Left; }
+            set { tlpCtls.Left = value; }
+        }
 
         /// <summary>
         /// pos is where the indicator sits; the rows are the same as without it.
@@ -57,13 +73,13 @@ namespace CalveTor.UI.Module.Parameter
             tlpCtls.RowCount = 0;
 
             List<BaseUserControl> rows = new List<BaseUserControl>();
+            ListControl = new List<BaseUserControl>();
             if (CurrentList != null)
             {
                 foreach (ParamterObject po in CurrentList)
                 {
-                    if (po.IsHide)
-                        continue;
-                    BaseUserControl userCtl = ParameterFormSizeNew.GetFrmWithSize(po, isBatchEdit, referenceParamInfoList, isShowReleaseDate);
+                    BaseUserControl userCtl = po.IsHide ? null : ParameterFormSizeNew.GetFrmWithSize(po, isBatchEdit, referenceParamInfoList, isShowReleaseDate);
+                    ListControl.Add(userCtl);
                     if (userCtl != null)
                         rows.Add(userCtl);
                 }
@@ -88,7 +104,7 @@ namespace CalveTor.UI.Module.Parameter
                 tlpCtls.RowCount++;
             }
             tlpCtls.Size = new System.Drawing.Size(width, height);
-            Size = new System.Drawing.Size(width, height);
+            Size = new System.Drawing.Size(tlpCtls.Left + width, height);
 
             tlpCtls.ResumeLayout();
             ResumeLayout(false);

@@ -66,7 +66,7 @@ namespace CalveTor.Data.DataCore.Parameter.DataService
         {
             string request = string.Format("reportName={0}&columns={1}&quoteColumns=&filter={2}&pageNumber=&pageSize=&sortTypes=&sortColumns=&source=choice&client=SW",
                 reportName, columns, filter);
-            DataSet ds = CyriTo.ServiceHelper.GetService<CyriTo.IApp>().DataQuery.QueryDataSet(request);
+            DataSet ds = EmAppBase.ServiceHelper.GetService<EmAppBase.IApp>().DataQuery.QueryDataSet(request);
             return ds == null || ds.Tables.Count == 0 ? null : ds.Tables[0];
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using EmCore.Utils;
+using Newtonsoft.Json;
+using CalveTor.UI.Module.IndexMgr;
 
 namespace CalveTor.Data.Define.CustomIndicator.Entity
 {
@@ -86,5 +88,39 @@ namespace CalveTor.Data.Define.CustomIndicator.Entity
         /// 是否新建
         /// </summary>
         public bool IsNew { get; set; }
+
+        /// <summary>
+        /// 是否计算指标（由表格列计算）
+        /// </summary>
+        public bool IsCalculateIndicator { get; set; }
+
+        /// <summary>
+        /// SimpleExpOutId 中的指标（列号），如“#1”，按出现顺序
+        /// </summary>
+        [JsonIgnore]
+        public List<string> IndicatorNoList
+        {
+            get { return CalculateIndicatorManager.Instance.GetExpressNo(SimpleExpOutId); }
+        }
+
+        /// <summary>
+        /// 参数值表达式
+        /// </summary>
+        public string ParamExp { get; set; }
+
+        /// <summary>
+        /// 计算用的参数值表达式
+        /// </summary>
+        public string ParamExpForCalculate { get; set; }
+
+        /// <summary>
+        /// 参数名称表达式
+        /// </summary>
+        public string ParamNameExp { get; set; }
+
+        /// <summary>
+        /// 计算用的参数名称表达式
+        /// </summary>
+        public string ParamNameExpForCalculate { get; set; }
     }
 }

@@ -17,7 +17,7 @@ using CalveTor.UI.Module.Analysis.SearchControl;
 using CalveTor.Global;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.Analysis.TableNew;
-using static CalveTor.DataInterface.UpDownFile;
+using CalveTor.DataInterface;
 using CalveTor.UI.Module.Analysis.CenterControl;
 using CalveTor.Data;
 using CalveTor.UI.Module.Parameter;
@@ -1070,7 +1070,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
         /// 接收数据
         /// </summary>
         /// <param name="obj"></param>
-        private void FinacialCompareContainer_SearchIndicatorDataReceived(SearchIndicatorResultEntity obj)
+        private void FinacialCompareContainer_SearchIndicatorDataReceived(Data.DataCore.Analysis.Entity.SearchIndicatorResultEntity obj)
         {
             try
             {

@@ -519,7 +519,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                     // strike text and the column's side of the strike. That only works because the
                     // headers are these same month strings and the row codes come from the same
                     // double-to-string conversion of Price.
-                    string key = (month + info.Price + (info.GouGuType == GouGuType.GouQuan ? 1 : -1));
+                    string key = (month + info.Price + (info.GouGuType == GouGu.Gou ? 1 : -1));
                     allDataDict[key] = info;
                     // A strike is added to the row list and priceDict only once, however many
                     // months or sides share it.
@@ -542,7 +542,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                         continue;
                     double interest = info.InterestRateType == InterestRate.Customer ? info.InterestRateValue_Customer : info.InterestRateValue;
                     double volat = info.WaveRateType == WaveRate.Customer ? info.WaveRateValue_Customer : info.WaveRateValue;
-                    string step_str = info.ExerType == ExerciseType.American ? info.Step.ToString() : "";
+                    string step_str = info.ExerType == Exer.American ? info.Step.ToString() : "";
                     // This signature groups incoming entries that share contract terms, rate and
                     // volatility choices, effective values, and the step (American exercise only).
                     // Entries in the same group are merged into one line. Entries marked IsSum are
@@ -613,7 +613,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                     if (!tradeContractDict.ContainsKey(secuStr))
                         continue;
                     string month = info.Date.ToString("yyyy-MM");
-                    string key = (month + info.Price + (info.GouGuType == GouGuType.GouQuan ? 1 : -1));
+                    string key = (month + info.Price + (info.GouGuType == GouGu.Gou ? 1 : -1));
                     // A merge that nets to zero lots is shown as a buy of 0 rather than a sell.
                     if (info.ShouCount == 0 && info.BuySellType == BuySell.Sell)
                         info.BuySellType = BuySell.Buy;

@@ -16,6 +16,9 @@ namespace CalveTor.UI.Module.Analysis.Table
         MoreButtonColumn,
         MoreButtonBorderColumn,
         ComboxBorderColumn,
-        NumberBorerColumn
+        NumberBorerColumn,
+        ButtonImageTextColumn,
+        // 数据列（可排序）即文字列
+        DataColumn = TextColumn
     }
 }

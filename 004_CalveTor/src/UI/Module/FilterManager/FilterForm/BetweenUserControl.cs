@@ -33,7 +33,16 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm {
             /// <summary>
             /// 数值
             /// </summary>
-            NumericUp
+            NumericUp,
+
+            // 调用方所用的名称
+            BetweenDateTime = BeweenDateTime,
+            BetweenDatetime = BeweenDateTime,
+            SingleDateTime = DateTime,
+            BetweenNumeric = BeweenNumericUp,
+            BetweenNuber = BeweenNumericUp,
+            SingleNumeric = NumericUp,
+            SingleNumber = NumericUp
         }
 
         /// <summary>

@@ -154,7 +154,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
         /// <summary>
         /// 文本显示位置
         /// </summary>
-        public FontHelper.Anthor FontAnthor
+        public Analysis.Table.FontHelper.Anthor FontAnthor
         {
             get
             {

@@ -1,0 +1,152 @@
+// Stands in for WPF's PresentationCore at run time under Mono: elements keep their values and
+// raise nothing on their own (nothing is drawn); the clipboard is the clipboard stand-in of
+// stubs/Windows.
+namespace System.Windows
+{
+    public enum Visibility { Visible = 0, Hidden = 1, Collapsed = 2 }
+
+    public class RoutedEventArgs : EventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class Visual : DependencyObject { }
+
+    public class UIElement : Visual
+    {
+        public Visibility Visibility { get; set; }
+        public bool IsVisible => Visibility == Visibility.Visible;
+        public bool IsEnabled { get; set; } = true;
+        public Media.Transform RenderTransform { get; set; }
+        public event DependencyPropertyChangedEventHandler IsVisibleChanged;
+        public bool Focus() => true;
+    }
+
+    public static class DataFormats
+    {
+        public static readonly string Text = "Text";
+        public static readonly string Html = "HTML Format";
+        public static readonly string Bitmap = "Bitmap";
+    }
+
+    public static class Clipboard
+    {
+        public static void SetText(string text)
+        {
+            var package = new global::Windows.ApplicationModel.DataTransfer.DataPackage();
+            package.SetText(text);
+            global::Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
+        }
+    }
+}
+
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+        public static Color FromRgb(byte r, byte g, byte b) => new Color { A = 255, R = r, G = g, B = b };
+        public static Color FromArgb(byte a, byte r, byte g, byte b) => new Color { A = a, R = r, G = g, B = b };
+    }
+
+    public static class Colors
+    {
+        public static Color White => Color.FromRgb(255, 255, 255);
+        public static Color Black => Color.FromRgb(0, 0, 0);
+        public static Color Transparent => Color.FromArgb(0, 255, 255, 255);
+    }
+
+    public abstract class Brush : Freezable { }
+
+    public sealed class SolidColorBrush : Brush
+    {
+        public SolidColorBrush(Color color) { Color = color; }
+        public Color Color { get; set; }
+    }
+
+    public static class Brushes
+    {
+        public static SolidColorBrush Black => new SolidColorBrush(Colors.Black);
+        public static SolidColorBrush White => new SolidColorBrush(Colors.White);
+        public static SolidColorBrush Transparent => new SolidColorBrush(Colors.Transparent);
+    }
+
+    public abstract class Transform : Freezable { }
+
+    public sealed class RotateTransform : Transform
+    {
+        public double Angle { get; set; }
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+    }
+
+    public abstract class ImageSource : Freezable
+    {
+        public abstract double Width { get; }
+        public abstract double Height { get; }
+    }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    public enum BitmapCacheOption { Default = 0, OnDemand = 0, OnLoad = 1, None = 2 }
+
+    [Flags]
+    public enum BitmapCreateOptions { None = 0, PreservePixelFormat = 1, DelayCreation = 2, IgnoreColorProfile = 4, IgnoreImageCache = 8 }
+
+    /// <summary>A decoded picture: its encoded bytes and its size in pixels.</summary>
+    public abstract class BitmapSource : ImageSource
+    {
+        internal byte[] Encoded;
+        public int PixelWidth { get; protected set; }
+        public int PixelHeight { get; protected set; }
+        public double DpiX { get; protected set; } = 96;
+        public double DpiY { get; protected set; } = 96;
+        public override double Width => PixelWidth * 96 / DpiX;
+        public override double Height => PixelHeight * 96 / DpiY;
+
+        internal void Decode(IO.Stream stream)
+        {
+            using (var ms = new IO.MemoryStream())
+            {
+                stream.CopyTo(ms);
+                Encoded = ms.ToArray();
+            }
+            using (var image = Drawing.Image.FromStream(new IO.MemoryStream(Encoded)))
+            {
+                PixelWidth = image.Width;
+                PixelHeight = image.Height;
+                DpiX = image.HorizontalResolution > 0 ? image.HorizontalResolution : 96;
+                DpiY = image.VerticalResolution > 0 ? image.VerticalResolution : 96;
+            }
+        }
+    }
+
+    public sealed class BitmapImage : BitmapSource
+    {
+        public BitmapImage() { }
+
+        public BitmapImage(Uri uriSource)
+        {
+            UriSource = uriSource;
+            EndInit();
+        }
+
+        public Uri UriSource { get; set; }
+        public IO.Stream StreamSource { get; set; }
+        public BitmapCacheOption CacheOption { get; set; }
+        public BitmapCreateOptions CreateOptions { get; set; }
+        public void BeginInit() { }
+
+        public void EndInit()
+        {
+            if (StreamSource != null) Decode(StreamSource);
+            else using (var file = IO.File.OpenRead(UriSource.LocalPath)) Decode(file);
+        }
+    }
+}

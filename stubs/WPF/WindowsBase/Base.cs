@@ -1,0 +1,100 @@
+// Stands in for the WPF base types of WindowsBase (dependency objects and properties, points,
+// collection views' sort descriptions) at run time under Mono: values kept per object.
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace System.Windows
+{
+    public delegate void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e);
+    public delegate void DependencyPropertyChangedEventHandler(object sender, DependencyPropertyChangedEventArgs e);
+
+    public struct DependencyPropertyChangedEventArgs
+    {
+        public DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
+        {
+            Property = property; OldValue = oldValue; NewValue = newValue;
+        }
+        public DependencyProperty Property { get; }
+        public object OldValue { get; }
+        public object NewValue { get; }
+    }
+
+    public class PropertyMetadata
+    {
+        public PropertyMetadata(object defaultValue) : this(defaultValue, null) { }
+        public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback)
+        {
+            DefaultValue = defaultValue; PropertyChangedCallback = propertyChangedCallback;
+        }
+        public object DefaultValue { get; }
+        public PropertyChangedCallback PropertyChangedCallback { get; }
+    }
+
+    public sealed class DependencyProperty
+    {
+        DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
+        {
+            Name = name; PropertyType = propertyType; DefaultMetadata = metadata ?? new PropertyMetadata(null);
+        }
+        public string Name { get; }
+        public Type PropertyType { get; }
+        public PropertyMetadata DefaultMetadata { get; }
+
+        public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) => new DependencyProperty(name, propertyType, typeMetadata);
+        public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata) => new DependencyProperty(name, propertyType, defaultMetadata);
+    }
+
+    public class DependencyObject
+    {
+        readonly Dictionary<DependencyProperty, object> _values = new Dictionary<DependencyProperty, object>();
+
+        public object GetValue(DependencyProperty dp) => _values.TryGetValue(dp, out var v) ? v : dp.DefaultMetadata.DefaultValue;
+
+        public void SetValue(DependencyProperty dp, object value)
+        {
+            var old = GetValue(dp);
+            _values[dp] = value;
+            if (!Equals(old, value)) dp.DefaultMetadata.PropertyChangedCallback?.Invoke(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+        }
+    }
+
+    public abstract class Freezable : DependencyObject
+    {
+        public bool IsFrozen { get; private set; }
+        public void Freeze() => IsFrozen = true;
+    }
+
+    public struct Point
+    {
+        public Point(double x, double y) { X = x; Y = y; }
+        public double X { get; set; }
+        public double Y { get; set; }
+    }
+
+    public struct Int32Rect
+    {
+        public Int32Rect(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
+        public int X { get; set; }
+        public int Y { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+    }
+}
+
+namespace System.ComponentModel
+{
+    public struct SortDescription
+    {
+        public SortDescription(string propertyName, ListSortDirection direction) { PropertyName = propertyName; Direction = direction; }
+        public string PropertyName { get; }
+        public ListSortDirection Direction { get; }
+    }
+
+    public class SortDescriptionCollection : Collection<SortDescription> { }
+
+    public interface ICollectionView : Collections.IEnumerable
+    {
+        SortDescriptionCollection SortDescriptions { get; }
+        void Refresh();
+    }
+}

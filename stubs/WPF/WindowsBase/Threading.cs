@@ -1,0 +1,111 @@
+// Stands in for WPF's dispatcher (WindowsBase, System.Windows.Threading) at run time under Mono:
+// operations run one at a time; Invoke runs at once on the caller's thread, BeginInvoke queues
+// to the dispatcher's own thread, which runs the queue in priority order.
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+namespace System.Windows.Threading
+{
+    public enum DispatcherPriority
+    {
+        Invalid = -1, Inactive = 0, SystemIdle = 1, ApplicationIdle = 2, ContextIdle = 3, Background = 4,
+        Input = 5, Loaded = 6, Render = 7, DataBind = 8, Normal = 9, Send = 10
+    }
+
+    public enum DispatcherOperationStatus { Pending, Aborted, Completed, Executing }
+
+    public sealed class DispatcherOperation
+    {
+        readonly ManualResetEventSlim _done = new ManualResetEventSlim();
+        internal Delegate Method;
+        internal object[] Args;
+        internal DispatcherPriority Priority;
+
+        public DispatcherOperationStatus Status { get; internal set; }
+        public object Result { get; internal set; }
+
+        internal void Run()
+        {
+            Status = DispatcherOperationStatus.Executing;
+            try { Result = Method.DynamicInvoke(Args); }
+            finally { Status = DispatcherOperationStatus.Completed; _done.Set(); }
+        }
+
+        public DispatcherOperationStatus Wait()
+        {
+            _done.Wait();
+            return Status;
+        }
+    }
+
+    public sealed class Dispatcher
+    {
+        [ThreadStatic] static Dispatcher _current;
+        readonly object _gate = new object();
+        readonly List<DispatcherOperation> _queue = new List<DispatcherOperation>();
+        Thread _worker;
+
+        Dispatcher() { Thread = Thread.CurrentThread; }
+
+        public static Dispatcher CurrentDispatcher => _current ?? (_current = new Dispatcher());
+        public Thread Thread { get; }
+        public bool CheckAccess() => Thread == Thread.CurrentThread;
+
+        public void Invoke(Action callback)
+        {
+            lock (_gate) callback();
+        }
+
+        public TResult Invoke<TResult>(Func<TResult> callback)
+        {
+            lock (_gate) return callback();
+        }
+
+        public DispatcherOperation BeginInvoke(Delegate method, params object[] args) => BeginInvoke(method, DispatcherPriority.Normal, args);
+
+        public DispatcherOperation BeginInvoke(Delegate method, DispatcherPriority priority, params object[] args)
+        {
+            var op = new DispatcherOperation { Method = method, Args = args, Priority = priority };
+            lock (_queue)
+            {
+                int at = _queue.FindIndex(o => o.Priority < priority);
+                _queue.Insert(at < 0 ? _queue.Count : at, op);
+                Monitor.PulseAll(_queue);
+                if (_worker == null)
+                {
+                    _worker = new Thread(RunQueue) { IsBackground = true, Name = "Dispatcher" };
+                    _worker.Start();
+                }
+            }
+            return op;
+        }
+
+        void RunQueue()
+        {
+            while (true)
+            {
+                DispatcherOperation op;
+                lock (_queue)
+                {
+                    while (_queue.Count == 0) Monitor.Wait(_queue);
+                    op = _queue[0];
+                    _queue.RemoveAt(0);
+                }
+                try { lock (_gate) op.Run(); }
+                catch (Exception ex) { Console.Error.WriteLine("Dispatcher: " + ex.GetBaseException().Message); }
+            }
+        }
+    }
+
+    public sealed class DispatcherSynchronizationContext : SynchronizationContext
+    {
+        readonly Dispatcher _dispatcher;
+
+        public DispatcherSynchronizationContext(Dispatcher dispatcher) { _dispatcher = dispatcher; }
+
+        public override void Post(SendOrPostCallback d, object state) => _dispatcher.BeginInvoke(d, state);
+        public override void Send(SendOrPostCallback d, object state) => _dispatcher.Invoke(() => d(state));
+        public override SynchronizationContext CreateCopy() => new DispatcherSynchronizationContext(_dispatcher);
+    }
+}

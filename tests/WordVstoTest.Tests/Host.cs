@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Office.Tools.Ribbon;
+using WordVstoTest;
+using Word = Microsoft.Office.Interop.Word;
+
+/// <summary>Word's part for the tests: one Word stand-in with the add-in loaded; message boxes are answered with OK and kept.</summary>
+static class Host
+{
+    public static readonly List<string> Messages = new List<string>();
+    static readonly Lazy<ThisAddIn> _addIn = new Lazy<ThisAddIn>(Start);
+    public static Word.Application Word;
+    public static RibbonBase Ribbon;
+    public static ThisAddIn AddIn => _addIn.Value;
+
+    static ThisAddIn Start()
+    {
+        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
+        if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        new Thread(AnswerMessageBoxes) { IsBackground = true }.Start();
+        Word = new Word.Application();
+        Open("第一段正文。\n第二段正文，含数据 12.5。");
+        var addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(Word), null);
+        addIn.InitializeAddIn();
+        Ribbon = addIn.GetRibbons().Single();
+        Ribbon.PerformLoad();
+        return addIn;
+    }
+
+    public static Word.Document Open(string text)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+        File.WriteAllText(path, text);
+        return Word.Documents.Open(path);
+    }
+
+    public static RibbonToggleButton Button(string name) => (RibbonToggleButton)Ribbon.AllControls().First(c => c.Name == name);
+
+    public static bool WaitFor(Func<bool> done, int seconds = 30)
+    {
+        for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100)) if (done()) return true;
+        return done();
+    }
+
+    static void AnswerMessageBoxes()
+    {
+        while (true)
+        {
+            Thread.Sleep(200);
+            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+            {
+                if (!form.IsHandleCreated) continue;
+                var text = form.Controls.Cast<System.Windows.Forms.Control>().Select(c => c.Text).Concat(form.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)));
+                lock (Messages) Messages.Add(string.Join("|", text.Where(t => !string.IsNullOrEmpty(t))));
+                form.BeginInvoke(new Action(form.Close));
+            }
+        }
+    }
+
+    public static Process StartTerminal()
+    {
+        var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe");
+        var p = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false, RedirectStandardOutput = true });
+        p.StandardOutput.ReadLine();
+        return p;
+    }
+}
