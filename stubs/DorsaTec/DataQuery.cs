@@ -1,6 +1,6 @@
 // Stand-in for the terminal's DorsaTec library: DataQuery, the page's way to the terminal's data
 // server. The server is not here: each query is handed to the IDataServer set in
-// DataQuery.Server (the data service stand-in), and answers null while none is set. Users' own
+// DataQuery.Server, else to the data service stand-in (DataService.DataServer.Default). Users' own
 // files, which the server keeps per user, are kept by UserFileStore in a folder of this machine.
 using System;
 using System.Collections.Generic;
@@ -37,26 +37,26 @@ namespace DorsaTec
 
         public byte[] QueryBytes(string request)
         {
-            var server = Server;
-            return server == null ? null : server.QueryBytes(request);
+            var server = Server ?? DataService.DataServer.Default;
+            return server.QueryBytes(request);
         }
 
         public DataSet QueryDataSet(string request)
         {
-            var server = Server;
-            return server == null ? null : server.QueryDataSet(request);
+            var server = Server ?? DataService.DataServer.Default;
+            return server.QueryDataSet(request);
         }
 
         public DataSet Query(List<DataTransmission> tables)
         {
-            var server = Server;
-            return server == null ? null : server.Query(tables);
+            var server = Server ?? DataService.DataServer.Default;
+            return server.Query(tables);
         }
 
         public byte[] QueryHttp(string url, int timeoutMilliseconds)
         {
-            var server = Server;
-            return server == null ? null : server.QueryHttp(url);
+            var server = Server ?? DataService.DataServer.Default;
+            return server.QueryHttp(url);
         }
 
         /// <summary>

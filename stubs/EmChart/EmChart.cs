@@ -177,9 +177,23 @@ namespace EmChart.ChartControl
                 if (curve.IsY2Axis) pane.Y2Axis.IsVisible = true;
         }
 
-        private static void DrawShadow(ZedGraph.GraphPane pane, double[] xs, SeriesInfo info)
+        /// <summary>Whether the X axis places points by their order rather than by their value.</summary>
+        private static bool IsOrdinal(ZedGraph.GraphPane pane)
         {
-            if (xs.Length == 0) return;
+            ZedGraph.AxisType type = pane.XAxis.Type;
+            return type == ZedGraph.AxisType.DateAsOrdinal || type == ZedGraph.AxisType.LinearAsOrdinal
+                || type == ZedGraph.AxisType.Text || type == ZedGraph.AxisType.Ordinal;
+        }
+
+        private static void DrawShadow(ZedGraph.GraphPane pane, double[] values, SeriesInfo info)
+        {
+            if (values.Length == 0) return;
+            double[] xs = values;
+            if (IsOrdinal(pane))
+            {
+                xs = new double[values.Length];
+                for (int i = 0; i < xs.Length; i++) xs[i] = i + 1;
+            }
             int start = Math.Max(0, Math.Min(info.AreaShadowsStartIndex, xs.Length - 1));
             int end = Math.Max(start, Math.Min(info.AreaShadowsEndIndex, xs.Length - 1));
             Color color = info.AreaShadowBrush is SolidBrush ? ((SolidBrush)info.AreaShadowBrush).Color : Color.FromArgb(40, Color.Gray);
@@ -195,11 +209,13 @@ namespace EmChart.ChartControl
             double max = double.MinValue, min = double.MaxValue;
             foreach (ZedGraph.PointPair p in points)
                 if (!p.IsMissing) { max = Math.Max(max, p.Y); min = Math.Min(min, p.Y); }
-            foreach (ZedGraph.PointPair p in points)
+            bool ordinal = IsOrdinal(pane);
+            for (int i = 0; i < points.Count; i++)
             {
+                ZedGraph.PointPair p = points[i];
                 if (p.IsMissing) continue;
                 if (info.IsShowOnlyMaxMin && p.Y != max && p.Y != min) continue;
-                var text = new ZedGraph.TextObj(p.Y.ToString("0.##"), p.X, p.Y,
+                var text = new ZedGraph.TextObj(p.Y.ToString("0.##"), ordinal ? i + 1 : p.X, p.Y,
                     y2 ? ZedGraph.CoordType.AxisXY2Scale : ZedGraph.CoordType.AxisXYScale, ZedGraph.AlignH.Center, ZedGraph.AlignV.Bottom);
                 text.FontSpec = info.DataTagFontSpec.Clone();
                 text.Tag = DrawnTag;

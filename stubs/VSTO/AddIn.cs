@@ -56,7 +56,7 @@ namespace Microsoft.Office.Tools
             Type[] types;
             try { types = GetType().Assembly.GetTypes(); }
             catch (System.Reflection.ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
-            return types.Where(t => typeof(Ribbon.RibbonBase).IsAssignableFrom(t) && !t.IsAbstract)
+            return types.Where(t => t.IsSubclassOf(typeof(Ribbon.RibbonBase)) && !t.IsAbstract)
                 .Select(t => _factory.GetRibbonFactory().GetRibbon(t)).ToArray();
         }
 

@@ -34,6 +34,7 @@ static class Host
 
     public static Word.Document Open(string text)
     {
+        if (Word == null) _ = AddIn;
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
         File.WriteAllText(path, text);
         return Word.Documents.Open(path);
@@ -62,11 +63,18 @@ static class Host
         }
     }
 
+    public static void Copy(string text)
+    {
+        var package = new Windows.ApplicationModel.DataTransfer.DataPackage();
+        package.SetText(text);
+        Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
+    }
+
     public static Process StartTerminal()
     {
         var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe");
-        var p = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false, RedirectStandardOutput = true });
-        p.StandardOutput.ReadLine();
+        var p = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false });
+        Thread.Sleep(1500);
         return p;
     }
 }

@@ -8,7 +8,6 @@ using CalveTor.Global;
 using CalveTor.ParameterForm;
 using CalveTor.ParameterForm.Office;
 using CalveTor.Unit;
-using EmSocketClient.ClientService;
 using System;
 using System.Collections.Generic;
 

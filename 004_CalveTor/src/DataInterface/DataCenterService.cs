@@ -16,14 +16,7 @@ using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Module.FilterManager;
 using EmCore.Utils;
 using System.Windows.Forms;
-using LanveLio;
 using EmAppBase;
-using CalveTor.Data.ThreadPool;
-using CalveTor.Data.WriteData;
-using CalveTor.Data.IndicatorEntityProcess;
-using CalveTor.Data.DataProvider;
-using CalveTor.Data.DataProvider.IndicatorData;
-using CalveTor.Data.DataCore.XPath;
 using CalveTor.UI.Module.Parameter;
 using DataCore = CalveTor.Data.DataCore;
 
@@ -248,7 +241,7 @@ namespace CalveTor.DataInterface
         /// <param name="stockList">股票列表</param>
         /// <param name="indList">指标列表</param>
         /// <param name="filterIndList">筛选指标列表</param>
-        public void RequestData(uint requestId, List<StockEntity> stockList, List<IndicatorEntity> indList, List<IndicatorEntity> filterIndList)
+        public void RequestData(uint requestId, List<StockEntity> stockList, List<IndicatorEntity> indList, List<IndicatorEntity> filterIndList = null)
         {
             // stockList is dereferenced before any null check, so callers must pass a non-null
             // list; an empty stock or indicator list sends nothing.
@@ -685,7 +678,7 @@ namespace CalveTor.DataInterface
         /// <param name="columnNo"></param>
         /// <param name="indicator"></param>
         /// <param name="indColNo"></param>
-        public void ModifyIndicatorParameter(uint chartId, int columnNo, IndicatorEntity indicator, Dictionary<int, IndicatorEntity> indColNo)
+        public void ModifyIndicatorParameter(uint chartId, int columnNo, IndicatorEntity indicator, Dictionary<int, IndicatorEntity> indColNo = null)
         {
             // The chart id is recorded before the change is requested, so the generated-entity
             // callback can tell this instance's request apart from others.

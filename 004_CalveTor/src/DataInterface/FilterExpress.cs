@@ -153,7 +153,7 @@ namespace CalveTor.DataInterface
         /// <param name="browserType"></param>
         /// <param name="template"></param>
         /// <returns></returns>
-        public void GetTemplateData(BrowserType browserType, Template template, bool isSystemTemplate)
+        public void GetTemplateData(BrowserType browserType, Template template, bool isSystemTemplate = false)
         {
             try
             {

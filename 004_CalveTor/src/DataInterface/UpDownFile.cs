@@ -2,7 +2,6 @@ using CalveTor.Global;
 using CalveTor.UI.Module;
 using CalveTor.UI.Module.Analysis.CenterControl;
 using EmHost;
-using EmSocketClient;
 using System;
 using System.Collections;
 using System.Collections.Generic;

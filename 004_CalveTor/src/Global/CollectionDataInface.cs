@@ -7,7 +7,6 @@ using EmAppBase;
 
 using CalveTor.UI.Base;
 using CalveTor.Global;
-using CalveTor.Config;
 using System.Windows.Forms;
 
 namespace CalveTor.Global

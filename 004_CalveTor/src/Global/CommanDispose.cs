@@ -13,7 +13,6 @@ using CalveTor.UI.Module.Analysis.OptionCalc;
 using CalveTor.Data.DataCore.IndexMgr;
 using CalveTor.UI.Module.BackAnalysis;
 using CalveTor.Data.DataCore.Parameter.Util;
-using CalveTor.UI.Module.Main;
 using CalveTor.UI.Module.IndexMgr;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Parameter;

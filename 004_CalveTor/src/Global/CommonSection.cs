@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using CalveTor.Data.Define;
-using CalveTor.UI.Module.Analysis.BigBrowser;
 using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
-using CalveTor.UI.Utility;
-using CalveTor.UI.Module.Indicator;
 using CalveTor.UI.Module.Analysis.Tree;
 using EmSecuAsst;
 using EmAppBase;
-using EmIndicator;
-using CalveTor.UI.Module.Skin;
 using System.Windows.Forms;
-using CalveTor.Data.IndicatorOperation;
 
 
 namespace CalveTor.Global

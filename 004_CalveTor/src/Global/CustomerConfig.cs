@@ -1,4 +1,3 @@
-using CalveTor.Grid.Generic;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

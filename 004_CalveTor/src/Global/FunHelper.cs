@@ -1,9 +1,8 @@
-using CalveTor.Config;
 using System;
 using System.Web;
 using Newtonsoft.Json;
-
 using EmAppBase;
+
 using CalveTor.UI.Base;
 using System.Xml.Serialization;
 using CalveTor.Global;

@@ -1,23 +1,10 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Collections;
-using CalveTor.UI.Diagram;
 using CalveTor.Data.Define;
 using System.Windows.Forms;
-using CalveTor.UI.Module.Indicator;
-using CalveTor.UI.Module.Indicator.IndicatorCreate;
-using CalveTor.UI.Module.Analysis.CommonChart.Component;
-using CalveTor.UI.Module.Analysis.BigBrowser;
 using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
-using EmIndicator;
-using CalveTor.UI.Utility;
-using CalveTor.UI.Module.Analysis.ScreenTable;
-using CalveTor.UI.Controller;
-using CalveTor.UI.Module.Analysis.CommonComponent;
-using CalveTor.UI.Module.Analysis.StatisticsTable;
-using CalveTor.UI.Bowissouri.Control;
 using EmHost;
-using CalveTor.UI.Module.Analysis.CustomizableTable;
 
 
 namespace CalveTor.Global

@@ -1,17 +1,12 @@
 using System;
 using System.Windows.Forms;
 using EmAppBase;
-using EmBlockMag.Method;
-using CalveTor.Report;
 using System.IO;
 using EmHost;
-using EmHost.Authentication;
 using EmSerDataService;
-using EmSerDataService.AllInterfaces.SignInTickService;
 using System.Net;
 using System.Web;
 using System.Drawing;
-using EmAppBase.Http;
 
 namespace CalveTor.Global
 {

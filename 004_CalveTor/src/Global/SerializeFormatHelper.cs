@@ -4,7 +4,6 @@ using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.StockDevice.NewTemplate;
-using QuateMex.Domain;
 using QuateMex.Entity;
 using System;
 using System.Collections;

@@ -1,9 +1,6 @@
 using System;
 using System.Text;
-using CalveTor.UI.Module.Analysis.CustomizableTable;
 using CalveTor.Data.Define;
-using EmIndicator;
-using CalveTor.UI.Bowissouri.Control;
 
 
 namespace CalveTor.Global

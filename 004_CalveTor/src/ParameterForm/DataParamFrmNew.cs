@@ -4,7 +4,6 @@ using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
 using CalveTor.UI.Base;
-using CalveTor.UI.Math;
 using CalveTor.UI.Module;
 using CalveTor.UI.Module.Parameter;
 using System;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using CalveTor;
-using CalveTor.IndicatorResultTable;
-using CalveTor.IndicatorTableManage;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Global;
 using CalveTor.Entity;

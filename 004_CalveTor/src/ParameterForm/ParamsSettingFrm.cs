@@ -5,7 +5,6 @@ using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Parameter.Util;
 using CalveTor.Entity;
-using CalveTor.Util;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

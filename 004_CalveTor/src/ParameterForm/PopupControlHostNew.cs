@@ -125,6 +125,14 @@ namespace CalveTor.ParameterForm
            SWP_ASYNCWINDOWPOS = 0x4000
        }
 
+       /// <summary>
+       /// Window handles with a special meaning as the insert-after window of DeferWindowPos.
+       /// </summary>
+       public enum SpecialWindowHandles
+       {
+           HWND_TOPMOST = -1
+       }
+
 
        #endregion
 

@@ -10,6 +10,7 @@ using CalveTor.Data.DataCore.ParameterNew.ParameterFormNew.ctrl;
 using CalveTor.Entity;
 using CalveTor.Data.DataCore.ParameterNew;
 using CalveTor.UI.Base;
+using BC = CalveTor.UI.Controls.BC;
 namespace CalveTor.ParameterForm
 {
     public class SingleReportDataParaFrmNew : BaseUserControl

@@ -3,19 +3,13 @@ using CalveTor.Data.DataCore.ParameterNew;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Module.IndexAnalysis;
 using CalveTor.UI.Module.Parameter;
-using CalveTor.UI.Module.Parameter.XmlToControl;
-using CyraRio.BusinessEntity.TerminalBusiness;
-using CyraRio.BusinessEntity.TerminalBusiness.MarketPic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CalveTor.UI.Controls.IndexDateSetting;
 using CalveTor.Global;
-using Obnetec.DataCenter;
 
 namespace CalveTor.ParameterForm
 {

@@ -5,10 +5,7 @@ using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.Table;
 using System.Drawing;
 using EmAppBase;
-using CalveTor.UI.Module.SecurityAnalysis;
-using CalveTor.UI.Style.Dialog;
 using CalveTor.Global;
-using CalveTor.BlockCommon;
 using CalveTor.Data.Define;
 
 namespace CalveTor.ParameterForm

@@ -4,7 +4,6 @@ using System.Drawing;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Entity;
 using CalveTor.ParameterForm;
-using CalveTor.DataManager;
 using EmAppBase;
 using CalveTor.UI.Module.Parameter;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using EmCore;
 using System.Drawing;
 using CalveTor.Data.Define;
-using CalveTor.Underline.Define;
 using CalveTor.UI.Base;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.UI.Module.Analysis.Table;

@@ -53,6 +53,14 @@ namespace CalveTor.Unit
         }
 
         /// <summary>
+        /// Drops the units read, so they are read again on next use.
+        /// </summary>
+        public static void Dispose()
+        {
+            _unitItems = null;
+        }
+
+        /// <summary>
         /// The unit item of the value's code; null when the code is unknown.
         /// </summary>
         public static UnitItem GetUnitItem(string value)

@@ -12,9 +12,7 @@ namespace System.Windows
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
 
-    public class Visual : DependencyObject { }
-
-    public class UIElement : Visual
+    public class UIElement : Media.Visual
     {
         public Visibility Visibility { get; set; }
         public bool IsVisible => Visibility == Visibility.Visible;
@@ -44,6 +42,8 @@ namespace System.Windows
 
 namespace System.Windows.Media
 {
+    public class Visual : DependencyObject { }
+
     public struct Color
     {
         public byte A { get; set; }

@@ -77,6 +77,11 @@ namespace System.Windows
     }
 }
 
+namespace System.Windows.Media.Animation
+{
+    public class Storyboard { }
+}
+
 namespace System.Windows.Markup
 {
     public interface IStyleConnector
@@ -120,6 +125,11 @@ namespace System.Windows.Controls
     public class ItemsControl : Control
     {
         public Collections.IEnumerable ItemsSource { get; set; }
+    }
+
+    public class TabControl : ItemsControl
+    {
+        public int SelectedIndex { get; set; }
     }
 
     public class ListBox : ItemsControl

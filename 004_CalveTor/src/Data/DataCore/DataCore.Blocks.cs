@@ -455,17 +455,31 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// Members of all the blocks together; FilterBlockElementsCompleted gets them under the id.
+        /// The securities that belong to a block of every group (a group's blocks joined, the
+        /// groups crossed); FilterBlockElementsCompleted gets them under the id.
         /// </summary>
-        public void FilterBlockElemenstAsync(string id, List<string> blockCodes)
+        public void FilterBlockElemenstAsync(string id, List<List<string>> blockCodeGroups)
         {
-            List<string> codes = blockCodes == null ? new List<string>() : new List<string>(blockCodes);
+            List<List<string>> groups = blockCodeGroups == null ? new List<List<string>>() : blockCodeGroups.Where(g => g != null).Select(g => new List<string>(g)).ToList();
             RunAsync("板块筛选", delegate
             {
-                List<StockEntity> all = new List<StockEntity>();
-                foreach (var kv in QueryBlockElements(codes))
-                    all.AddRange(kv.Value);
-                RaiseBlockElements(FilterBlockElementsCompleted, id, string.Join(",", codes.ToArray()), 0, all, codes);
+                Dictionary<string, List<StockEntity>> elements = QueryBlockElements(groups.SelectMany(g => g).Distinct().ToList());
+                List<StockEntity> result = null;
+                foreach (List<string> group in groups)
+                {
+                    Dictionary<string, StockEntity> union = new Dictionary<string, StockEntity>();
+                    foreach (string block in group)
+                    {
+                        List<StockEntity> list;
+                        if (elements.TryGetValue(block, out list))
+                            foreach (StockEntity entity in list)
+                                if (!union.ContainsKey(entity.StockCode))
+                                    union[entity.StockCode] = entity;
+                    }
+                    result = result == null ? union.Values.ToList() : result.Where(e => union.ContainsKey(e.StockCode)).ToList();
+                }
+                List<string> codes = groups.SelectMany(g => g).ToList();
+                RaiseBlockElements(FilterBlockElementsCompleted, id, string.Join(",", codes.ToArray()), 0, result ?? new List<StockEntity>(), codes);
             });
         }
 

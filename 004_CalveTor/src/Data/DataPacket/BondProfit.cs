@@ -6,9 +6,6 @@ using CalveTor.Data.Define;
 using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Global;
 using System.Web;
-using CalveTor.Global.Constants;
-using CalveTor.Data.Define.Bond;
-using CalveTor.UI.Module.Analysis.FundPool.FundDiagnosis;
 using CalveTor.Data.DataCore;
 
 namespace CalveTor.Data.DataPacket

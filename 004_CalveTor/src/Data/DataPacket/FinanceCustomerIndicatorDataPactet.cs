@@ -9,7 +9,6 @@ using EmBlockMag;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.Data.Network;
 using CalveTor.Global;
 
 #endregion

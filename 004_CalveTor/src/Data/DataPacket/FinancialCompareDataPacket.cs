@@ -10,7 +10,6 @@ using EmBlockMag;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
-using CalveTor.Data.Network;
 using CalveTor.Global;
 
 #endregion

@@ -5,7 +5,6 @@ using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.Global;
-using CalveTor.Global.DataCodes;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,7 +4,6 @@ using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.Global;
-using CalveTor.Global.DataCodes;
 using System;
 using System.Text;
 

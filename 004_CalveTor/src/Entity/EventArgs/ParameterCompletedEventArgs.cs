@@ -1,5 +1,4 @@
 using System;
-using CalveTor.DataProvider;
 
 namespace CalveTor.Entity.EventArgs
 {

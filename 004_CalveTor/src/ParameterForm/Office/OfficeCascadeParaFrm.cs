@@ -1,5 +1,3 @@
-using CalveTor.ParameterForm.UserCtrl;
-using CalveTor.SelectFromDB;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

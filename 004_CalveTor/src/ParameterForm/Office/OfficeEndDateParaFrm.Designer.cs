@@ -1,5 +1,3 @@
-using CalveTor.ParameterForm.UserCtrl;
-using CalveTor.SelectFromDB;
 
 namespace CalveTor.ParameterForm.Office
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.DataEngine.Parameter;
 
 namespace CalveTor.ParameterForm.Office
 {

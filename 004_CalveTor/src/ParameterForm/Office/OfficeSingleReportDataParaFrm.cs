@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using CalveTor.Entity;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using EmQDS.BLL;
-using CalveTor.Common;
 using CalveTor.Data.Define;
 
 namespace CalveTor.ParameterForm.Office

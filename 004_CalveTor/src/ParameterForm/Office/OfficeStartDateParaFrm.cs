@@ -1,12 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using EmQDS.BLL;
-using CalveTor.Common;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using EmQDS.WinControl;
-using QualaDex;
 namespace CalveTor.ParameterForm.Office
 {
     public partial class OfficeStartDateParaFrm : BaseUserControl

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Data.Define.CustomIndicator;
-using EmQDS.BLL;
-using CalveTor.Common;
 
 namespace CalveTor.ParameterForm.Office
 {

@@ -2,25 +2,12 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Drawing.Text;
-
 using EmSecuAsst;
 
-using EmSecuAsst.Secu.DataManager;
-using EmSecuAsst.Base.Util;
+
 using System.Drawing.Drawing2D;
-using EmGraph.Chart.Output;
-using EmGraph.Chart.Output.Axis;
-using EmGraph.Chart.Output.Elements.PlotItems;
-using EmAgent.WebApi.SerDataService.Secu;
-using EmSecuAsst.Quotation;
-using EmAppBase.Base;
-using Common.Data;
-using EmCore.SecuData;
-using EmGraph.Chart.Output.PenAndBrush;
-using EmSocketClient;
 using System.Windows.Forms.VisualStyles;
 using System.Web;
-using Core;
 
 
 namespace CalveTor.UI.Base

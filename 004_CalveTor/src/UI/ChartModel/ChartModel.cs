@@ -2,14 +2,12 @@ using EmChart;
 using EmChart.ChartControl;
 using EmChart.Graph;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Utilitys;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using CalveTor.Global.Entity;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 

@@ -352,7 +352,7 @@ namespace CalveTor.UI.ChartModel
         /// Unlike the click path, this sets the selection directly without raising SelectedChanged
         /// or ButtonClick.
         /// </summary>
-        public void SetSelected(string id, int index)
+        public void SetSelected(string id, int index = 0)
         {
             // The id must follow the same joined-string format that painting expects for this
             // group.

@@ -7,20 +7,11 @@ using EmChart;
 using EmChart.ChartControl;
 using EmChart.Graph;
 using EmChart.Graph.CustomerShape;
-using EmChart.Utility;
 using EmCore;
-using EmCore.Model;
 using CalveTor.Global;
 using CalveTor.UI.Base;
-using CalveTor.UI.Chart;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Controls.Setup;
-using CalveTor.UI.Interface;
-using CalveTor.UI.LMas;
-using CalveTor.UI.Model;
-using CalveTor.UI.Section;
-using PieType = CalveTor.UI.Controls.BC.PieType;
 
 namespace CalveTor.UI.ChartModel
 {

@@ -1,13 +1,10 @@
 using EmBlockMag;
 using EmChart;
 using EmChart.ChartControl;
-using CalveTor.Core;
 using CalveTor.Global;
-using CalveTor.LogicCore;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
 using static CalveTor.UI.Controls.ListControlChart;
-using CalveTor.UI.Interface;
 using EmSecuAsst;
 using System;
 using System.Collections.Generic;

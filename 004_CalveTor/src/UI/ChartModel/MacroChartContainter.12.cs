@@ -3,7 +3,6 @@ using EmChart.ChartControl;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Data;
 using System;
 using System.Collections.Generic;
 using System.Data;

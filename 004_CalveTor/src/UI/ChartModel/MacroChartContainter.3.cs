@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
 using EmAppBase;
-using CalveTor.BLL;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Controls.MacroChart;
-using CalveTor.DAL;
-using CalveTor.Model;
-using CalveTor.UI.Business;
-using EmForm;
 
 
 using EmChart;

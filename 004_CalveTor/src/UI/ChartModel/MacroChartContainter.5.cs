@@ -1,12 +1,9 @@
 using CalveTor.Data.Define;
 using static CalveTor.Data.Define.CommonEnumerators;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.Data.Define.IndicatorMag;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
-using CalveTor.UI.Services.Infra;
-using CalveTor.UI.Settings;
 using QuateMex;
 using Newtonsoft.Json;
 using System;
@@ -21,8 +18,6 @@ using CalveTor.UI.Module.Analysis;
 using CalveTor.Data.DataPacket;
 using CalveTor.Global;
 using EmBlockMag;
-using CalveTor.Data.Define.CTPSimulationTrading.Entity;
-using CalveTor.Data.Control.CustomBlock;
 
 namespace CalveTor.UI.ChartModel
 {

@@ -1,37 +1,17 @@
 using EmChart;
 using EmChart.ChartControl;
-using EmChart.XmlConfig;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.FormAdvSetting;
-using CalveTor.UI.Panel.UpLeft;
-using EmQDS.Packet.BLL;
-using EmQDS.Packet.Common;
-using EmQDS.UI.Style;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using static CalveTor.CloundDisk.FileCache;
-using EmCore.Constants;
-using EmCore.Enums;
-using CalveTor.Services.WFApp;
-using EmCore.MsgEventArgs;
-using EmCore.DataModel;
 using EmCore;
-using EmCore.Auth;
-using CalveTor.UI.FrmOtherFunc;
 using QuateMex;
-using QuateMex.DataModel;
-using QuateMex.Helpers;
-using CalveTor.UI.FrmAssistant;
-using CalveTor.Services.Assistant;
-using CalveTor.LogBll;
-using EmCore.Entities.Log;
 
 namespace CalveTor.UI.ChartModel
 {

@@ -1,11 +1,8 @@
-using EmAppBase.CommonSet;
 using EmChart;
 using EmChart.ChartControl;
 using Graph = EmChart.Graph;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
-using QuateMex.Domain;
-using QuateMex.SetRegionView;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -5,33 +5,17 @@ using System.Windows.Forms;
 using System.Data;
 
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Controls.Fractional;
-using CalveTor.Util.Log;
-using CalveTor.CS.Setting;
-using CalveTor.CS.Algorithm;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module;
-using RSrp = CalveTor.Properties.Resources;
-using SRsp = CalveTor.CS.Properties.Resources;
-using CalveTor.CS.ReportSource.DataBlockAnalysis;
 using EmChart;
-using EmChart.Controls;
-using EmChart.DrawObject;
-using EmChart.Interface;
 using EmChart.ChartControl;
-using CRsp = EmChart.Properties.Resources;
-using CalveTor.CS.Data;
-using CalveTor.CS.Algorithm.SpecialDouble;
-using CalveTor.CS.Algorithm.SpecialDouble.Export;
 using CalveTor.UI.Controls;
 using CalveTor.Data.DataPacket;
 
-using CalveTor.Util;
 
-using S_DACLR = CalveTor.CS.Properties.Resources;
 using CalveTor.UI.Module.Analysis;
 using System.Drawing;
-using CalveTor.CS.ReportSource.ChartBrower;
+using BlockBrowser = CalveTor.UI.Module.Analysis.BlockBrowser;
 
 namespace CalveTor.UI.ChartModel
 {

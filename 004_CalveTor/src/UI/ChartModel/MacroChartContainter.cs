@@ -6,9 +6,6 @@ using System.Data;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using CalveTor.Data.Framework;
-using CalveTor.Data.Framework.FilterItem;
-using CalveTor.Data.DataPacket.REFDataPacket;
 using CalveTor.Data.ConnectManager;
 using CalveTor.UI.Base;
 using CalveTor.Global;
@@ -16,15 +13,10 @@ using CalveTor.UI.CommonChart;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using EmChart.ChartControl;
-using CalveTor.UI.UIConstant;
-using CalveTor.UI.AutoColumn;
 using CalveTor.UI.ChartModel;
 
 using EmChart;
-using CalveTor.UI.FloatWindow;
-using CalveTor.Data.Serialization;
 using CalveTor.UI.Controls;
-using QuateMex.IndicatorManager;
 
 namespace CalveTor.UI.ChartModel
 {

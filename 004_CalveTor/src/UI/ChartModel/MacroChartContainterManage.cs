@@ -8,18 +8,10 @@ using System.Drawing.Drawing2D;
 using EmChart;
 using EmChart.ChartControl;
 
-using CalveTor.Logic;
-using CalveTor.Logic.Model;
-using CalveTor.Properties;
-using CalveTor.Logic.Commond;
 
 using EmBlockMag;
-using CalveTor.UI.BlockModel;
 using CalveTor.UI.Base;
 
-using Em.Secu.Asst;
-using CalveTor.Logic.Model.DropListData;
-using CalveTor.Logic.Secu;
 using System.Drawing.Imaging;
 
 namespace CalveTor.UI.ChartModel

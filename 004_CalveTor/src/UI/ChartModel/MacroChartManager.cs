@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using EmChart;
-using CalveTor.UI.ChartModel.ChartContainter;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
 using System.Data;

@@ -3,21 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
-using CalveTor.UI.Global;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using CalveTor.UI.Module.Analysis;
-using EmLogManager;
 using CalveTor.Global;
 
-using CalveTor.Common;
-using EmQuantData;
-using EmWorkstaion.UI.Classes;
-using EmSecuReferCal;
-using CalveTor.UI.Module.Analysis.Macro;
 using EmChart;
 using EmChart.ChartControl;
-using EmIndicator;
+using BC = CalveTor.UI.Controls.BC;
 
 namespace CalveTor.UI.ChartModel
 {

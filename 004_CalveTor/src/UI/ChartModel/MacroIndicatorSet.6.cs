@@ -4,11 +4,8 @@ using System.Drawing;
 using CalveTor.UI.Controls;
 using EmChart.ChartControl;
 using EmQDS;
-using EmAppBase.Global.Const;
 using CalveTor.UI.Base;
-using CalveTor.Interface.CalcIndicator;
 using EmCore;
-using EmCore.Protocol;
 
 namespace CalveTor.UI.ChartModel
 {

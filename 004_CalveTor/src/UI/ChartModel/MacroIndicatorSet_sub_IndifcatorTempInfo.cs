@@ -1,10 +1,8 @@
 using CalveTor.UI.Base;
-using CalveTor.UI.Common;
 using CalveTor.UI.Controls;
 using EmChart.ChartControl;
 using EmChart;
 using ChartControl = EmChart.ChartControl;
-using CalveTor.Model;
 using CalveTor.UI.Controls.BC;
 
 namespace CalveTor.UI.ChartModel

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using CalveTor.UI.Base;
-using CalveTor.UI.Common;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using EmChart.ChartControl;

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CalveTor.UI.Base;
-using CalveTor.UI.Common;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using EmChart.ChartControl;
 using EmChart;
-using CalveTor.Model;
 
 namespace CalveTor.UI.ChartModel
 {

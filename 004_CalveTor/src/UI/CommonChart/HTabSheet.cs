@@ -1,5 +1,4 @@
 using CalveTor.Global;
-using CalveTor.UI.Advance;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;

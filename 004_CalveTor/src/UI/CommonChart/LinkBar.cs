@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using CalveTor.UI.Base;
 using System.Drawing;
-using CalveTor.UI.Services;
-using CalveTor.UI.DataPackageFormat;
 using CalveTor.UI.Controls;
 using CalveTor.Global;
 

@@ -27,15 +27,20 @@ namespace CalveTor.UI.Controls
         public string Text { get; set; }
 
         /// <summary>
-        /// Adds charts with their left, top, width and height (at 96 DPI) inside the frame.
+        /// Fill under the frame; none when null (the parent's background shows).
+        /// </summary>
+        public SolidBrush Background { get; set; }
+
+        /// <summary>
+        /// Adds charts with their left, top, width and height, in pixels from the frame's
+        /// top-left corner.
         /// </summary>
         public void AddChart(List<ChartBase> charts, List<int> lefts, List<int> tops, List<int> widths, List<int> heights)
         {
             for (int i = 0; i < charts.Count; i++)
             {
                 childCharts.Add(charts[i]);
-                childRects.Add(new Rectangle(DPIHelper.Instance.GetDPIValue(lefts[i]), DPIHelper.Instance.GetDPIValue(tops[i]),
-                    DPIHelper.Instance.GetDPIValue(widths[i]), DPIHelper.Instance.GetDPIValue(heights[i])));
+                childRects.Add(new Rectangle(lefts[i], tops[i], widths[i], heights[i]));
                 Charts.Add(charts[i]);
             }
             LayOut();
@@ -62,6 +67,8 @@ namespace CalveTor.UI.Controls
         public override void DrawBackground(Graphics graphics)
         {
             base.DrawBackground(graphics);
+            if (Background != null)
+                graphics.FillRectangle(Background, ClientRectangle);
             int top = Top + 1;
             int right = Right - 2;
             int bottom = Bottom - 2;
@@ -95,6 +102,7 @@ namespace CalveTor.UI.Controls
             base.Dispose();
             childCharts.Clear();
             childRects.Clear();
+            Background = null;
             ParentControl = null;
         }
     }

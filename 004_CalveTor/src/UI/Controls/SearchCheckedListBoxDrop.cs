@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.UI.Controls.BC;
 using CalveTor.ParameterForm;
-using CalveTor.UI.Module.Analysis.Indicator.FilterItemModule;
 
 namespace CalveTor.UI.Controls
 {

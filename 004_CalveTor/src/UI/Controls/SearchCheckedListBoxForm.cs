@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Base;
-using CalveTor.UI.Module.Analysis.Indicator.FilterItemModule;
 
 namespace CalveTor.UI.Controls
 {

@@ -6,7 +6,6 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.SearchControl;
-using CalveTor.UI.Module.Data;
 
 namespace CalveTor.UI.Controls
 {

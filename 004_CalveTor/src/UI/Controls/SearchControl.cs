@@ -5,8 +5,6 @@ using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Analysis;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
-using CalveTor.UI.Module.FundManagement;
-using CalveTor.UI.Module.IndicatorMag;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

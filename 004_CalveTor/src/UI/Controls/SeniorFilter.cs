@@ -1,21 +1,15 @@
-using EmCore.Entity;
-using EmCore.Global;
 using EmCore.Utils;
 using CalveTor.Global;
-using CalveTor.Msg;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Module.Analysis.Serialize;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
-using CalveTor.UI.Module.FundManagement;
 using CalveTor.UI.Module.FilterManager.FilterForm;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using EmCore.EMail;
 using DataTable = System.Data.DataTable;
 using DataColumn = System.Data.DataColumn;
 namespace CalveTor.UI.Controls

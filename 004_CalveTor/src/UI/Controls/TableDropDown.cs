@@ -6,9 +6,7 @@ using System.Drawing;
 using CalveTor.UI;
 using CalveTor.UI.Base;
 using CalveTor.Global;
-using CalveTor.UI.Module.Analysis.SparkLine;
 using CalveTor.UI.Module.Analysis.Table;
-using CalveTor.UI.Module.Analysis.Table.ExTable;
 
 namespace CalveTor.UI.Controls
 {

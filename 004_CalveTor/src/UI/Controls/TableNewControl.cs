@@ -7,10 +7,8 @@ using CalveTor.UI.Module.Analysis.Table;
 using System.Drawing;
 using CalveTor.Global;
 using CalveTor.UI.Controls.BC;
-using CalveTor.UI.Module.Analysis.Market;
 using System.Diagnostics;
 using CalveTor.UI.Module.Analysis.TableNew;
-using CalveTor.UI.Module.Watchlist;
 
 namespace CalveTor.UI.Controls
 {

@@ -1,4 +1,3 @@
-using CalveTor.DailyBasisControl;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.SearchControl;
 using CalveTor.UI.Module.Analysis.Table;

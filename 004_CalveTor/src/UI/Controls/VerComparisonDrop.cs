@@ -3,7 +3,6 @@ using CalveTor.Global;
 using CalveTor.ParameterForm;
 using System.Windows.Forms;
 using System.Drawing;
-using CalveTor.Parameter;
 namespace CalveTor.UI.Controls
 {
     /// <summary>

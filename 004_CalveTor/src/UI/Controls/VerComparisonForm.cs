@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.Global;
-using CalveTor.Parameter;
 using CalveTor.UI.Base;
 
 namespace CalveTor.UI.Controls

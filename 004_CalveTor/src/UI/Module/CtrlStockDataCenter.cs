@@ -5,14 +5,12 @@ using System.Drawing;
 using System.Windows.Forms;
 using EmAppBase;
 using CalveTor.Global;
-using CalveTor.TempSaveState;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Module.Analysis.FinancialCompare;
 using CalveTor.UI.Module.Analysis.OptionCalc;
 using EmHost;
-using CalveTor.UI.Component;
 using CalveTor.UI.Module.StockDevice;
 using CalveTor.DataInterface;
 

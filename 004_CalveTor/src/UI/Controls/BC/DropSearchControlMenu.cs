@@ -1,6 +1,5 @@
 using CalveTor.Global;
 using CalveTor.ParameterForm;
-using CalveTor.UI.Controls.BC.SearchControl.Excel;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using CalveTor.UI.CommonChart;
 using System.Drawing;
 using CalveTor.UI.Base;
-using CalveTor.UI.Keyboard;
 
 namespace CalveTor.UI.Controls.BC
 {

@@ -20,6 +20,7 @@ using EmCore;
 
 namespace CalveTor.UI.Module.Analysis
 {
+    using MenuMode = CalveTor.UI.CommonChart.MenuMode;
     /// <summary>
     /// Side panel that hosts one category tree for a single BrowserType, fixed at construction. It
     /// loads member (leaf) lists on demand and forwards double-click, right-click, description and

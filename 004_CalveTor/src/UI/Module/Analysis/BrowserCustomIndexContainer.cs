@@ -22,6 +22,7 @@ using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 #endregion
 namespace CalveTor.UI.Module.Analysis
 {
+    using MenuMode = CalveTor.UI.CommonChart.MenuMode;
     /// <summary>
     /// 自定义指标容器封装类
     /// </summary>

@@ -4,10 +4,7 @@ using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.UI.Base;
 using CalveTor.UI.CommonChart;
-using CalveTor.UI.EmTipControl;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.UI.Module.Market.BlockPool;
-using CalveTor.UI.Module.Market.CommonQuoteChart;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +16,7 @@ using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 namespace CalveTor.UI.Module.Analysis
 {
+    using MenuMode = CalveTor.UI.CommonChart.MenuMode;
     #region 类BrowserIndexContainer: 指标浏览器
     //-------------------------------------------------------
     /// <summary>
@@ -678,7 +676,7 @@ namespace CalveTor.UI.Module.Analysis
         /// </summary>
         public void SelectNode(String nodeId)
         {
-            TreeNode node = _IndexTree.FoucusNode(nodeId, true);
+            var node = _IndexTree.FoucusNode(nodeId, true);
         }
 
         #endregion

@@ -7,18 +7,11 @@ using System.Windows.Forms;
 using CalveTor.Data.DataCore;
 using CalveTor.Global;
 using CalveTor.UI.Base;
-using CalveTor.UI.Framework.ContextMenuUI;
-using CalveTor.UI.Interface;
 using CalveTor.UI.Module.Analysis;
-using CalveTor.UI.Module.Analysis.LeftHyperLinkTableContainer;
-using CalveTor.UI.Module.Analysis.Report;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.UI.Module.ConfigManager;
-using CalveTor.UI.Module.Custom;
 using CalveTor.UI.Module.FilterManager;
 using System.Threading;
-using CalveTor.UI.UserControls;
 
 namespace CalveTor.UI.Module.Analysis
 {

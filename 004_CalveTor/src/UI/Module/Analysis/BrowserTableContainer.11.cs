@@ -4,54 +4,22 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.Serialization.Json;
 
-using EmAppBase.Base;
-using CalveTor.Data.AppGlobal;
 using CalveTor.Data.DataCore;
 using CalveTor.Data.Define;
-using CalveTor.Data.Query;
-using CalveTor.Data.Query.SQLite;
-using CalveTor.Data.Utility;
 using CalveTor.Global;
-using CalveTor.Interface;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
-using CalveTor.UI.Module.Custom_Indicator.IndicatorEdit;
-using CalveTor.UI.Module.CustomColumn;
 using CalveTor.UI.Module.FilterManager;
-using CalveTor.UI.Module.Statistics;
-using CalveTor.UI.Module.Statistics.ShapeStatistics;
-using CalveTor.UI.Module.WatchList;
-using CalveTor.UI.Module.WatchList.BlockUI;
-using CalveTor.UI.Module.TotalForm.FormView;
 using EmCore;
-using EmCore.Data.Entity;
-using CalveTor.UI.Module.TimeShareTrend.TimeShare;
 
 using CalveTor.UI.Module.Analysis.Table;
-using CalveTor.UI.Module.Analysis.Table.Columns;
-using CalveTor.UI.Module.Analysis.Table.DataSource;
-using CalveTor.UI.Module.Analysis.Table.Draw;
-using CalveTor.UI.Module.Analysis.Table.Event;
-using CalveTor.UI.Module.Analysis.Table.Keyboard;
-using CalveTor.UI.Module.Analysis.Table.Layout;
-using CalveTor.UI.Module.Analysis.Table.Mouse;
-using CalveTor.UI.Module.Analysis.Table.RowRangeMark;
-using CalveTor.UI.Module.Analysis.Table.Rows;
-using CalveTor.UI.Module.Analysis.Table.Themes;
-using CalveTor.UI.Module.Analysis.Table.Utility;
 using System.Diagnostics;
-using CalveTor.Global.DBUtility;
-using CalveTor.UI.Module.Custom_Indicator.IndicatorSelect;
 using QuateMex;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.UI.Module.Custom_Indicator;
 using EmSerDataService;
 using EmQDS;
-using CalveTor.Data.Wrapper.Define;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.Data.Wrapper;
-using EmCore.ReqMethod;
 
 namespace CalveTor.UI.Module.Analysis
 {
@@ -487,7 +455,7 @@ namespace CalveTor.UI.Module.Analysis
             }
             
         }
-        public void AddBlock(CalveTor.UI.Module.Analysis.Tree.TreeNode treeNode, List<string> delCodeFormTemplateByBlock)
+        public void AddBlock(CalveTor.UI.Module.Analysis.Tree.TreeNode treeNode, List<string> delCodeFormTemplateByBlock = null)
         {
             try
             {

@@ -6,18 +6,12 @@ using System.Windows.Forms;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataCore.Analysis.Entity;
 using CalveTor.Data.Define;
-using CalveTor.Data.Define.AnalysisDefine.UserConfig;
 using CalveTor.Global;
-using CalveTor.Global.Business;
 using CalveTor.UI.Base;
-using CalveTor.UI.Container.StockBrowser.Analysis.Plan;
-using CalveTor.UI.Module.Analysis.Maps;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.UI.Module.BlockMag;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.FilterManager.FilterForm;
-using EmIndexView.UI;
 using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 
 namespace CalveTor.UI.Module.Analysis

@@ -3,24 +3,18 @@ namespace CalveTor.UI.Module.Analysis
   #region 引用
   using EmCore.Utils;
   using CalveTor.Data.DataCore;
-  using CalveTor.Data.DataInterface.Entity;
   using CalveTor.Data.Define;
   using CalveTor.DataInterface;
   using CalveTor.Global;
   using CalveTor.UI.Base;
   using CalveTor.UI.Controls;
   using CalveTor.UI.Module.Analysis.BlockBrowser;
-  using CalveTor.UI.Module.Analysis.CalculateIndicator;
-  using CalveTor.UI.Module.Analysis.FormulaWorkshop.Entity;
   using CalveTor.UI.Module.Analysis.Table;
-  using CalveTor.UI.Module.Analysis.TableFrame;
   using CalveTor.UI.Module.Analysis.TableNew;
-  using CalveTor.UI.Module.Analysis.TableProInfo;
   using CalveTor.UI.Module.BackAnalysis;
   using CalveTor.UI.Module.FilterManager;
   using CalveTor.UI.Module.FilterManager.FilterForm;
   using CalveTor.UI.Module.Parameter;
-  using CalveTor.UI.Module.TradingArea;
   using System;
   using System.Collections.Generic;
   using System.Diagnostics;
@@ -291,7 +285,7 @@ namespace CalveTor.UI.Module.Analysis
     /// 下拉菜单筛选有变动
     /// </summary>
     /// <param name="selelctedItem"></param>
-    private void menuMap_SelectedItemChanged(BC.Item selelctedItem, MenuMode mMode)
+    private void menuMap_SelectedItemChanged(Controls.BC.Item selelctedItem, MenuMode mMode)
     {
       try
       {

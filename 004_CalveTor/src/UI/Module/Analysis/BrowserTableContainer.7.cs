@@ -3,28 +3,20 @@ using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
-using CalveTor.Serialization;
-using EmSocketPoolLibrary;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using EmSecuAsst.Utilities;
 using CalveTor.Global;
 using EmCore.Utils;
 using CalveTor.Data.DataCore.Analysis;
-using CalveTor.UI.Module.Analysis.AnalysisHelper;
-using CalveTor.UI.Serialization;
-using CalveTor.UI.Base.Event;
 using CalveTor.UI.Base;
-using static CalveTor.Global.Enums;
-using CalveTor.UI.Base.Data;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
 using System.Web;
 using System.Diagnostics;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.DataCore;
+using DataCore = CalveTor.Data.DataCore;
 using CalveTor.UI.Module.FilterManager;
-using CalveTor.UI.Module.Analysis.BackTest;
 
 namespace CalveTor.UI.Module.Analysis
 {

@@ -1,12 +1,8 @@
 namespace CalveTor.UI.Module.Analysis
 {
-    using EmAppBase.Core;
     using EmCore.Utils;
     using CalveTor.Data.DataCore;
     using CalveTor.Data.DataCore.Analysis.Entity;
-    using CalveTor.Data.DataCore.Analysis.Entity.Kernel;
-    using CalveTor.Data.DataCore.Analysis.Kernel.Statistic;
-    using CalveTor.Data.DataCore.Analysis.Kernel.Table;
     using CalveTor.Data.Define;
     using CalveTor.Global;
     using CalveTor.UI.Base;
@@ -15,7 +11,6 @@ namespace CalveTor.UI.Module.Analysis
     using CalveTor.UI.Module.Analysis.Table;
     using CalveTor.UI.Module.Analysis.TableNew;
     using CalveTor.UI.Module.BackAnalysis;
-    using CalveTor.UI.Module.Command;
     using CalveTor.UI.Module.FilterManager;
     using CalveTor.UI.Module.FilterManager.FilterForm;
     using EmHost;

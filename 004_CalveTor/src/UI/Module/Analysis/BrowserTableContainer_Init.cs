@@ -3,22 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Forms;
-using EmCore.Data;
 using EmCore.Utils;
 using CalveTor.Data.DataCore.Analysis.Entity;
-using CalveTor.Data.DataCore.Analysis.TemplateHistory;
 using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Base;
-using CalveTor.UI.Module.Analysis.Interface;
 using CalveTor.UI.Module.BackAnalysis;
-using CalveTor.UI.Module.Block;
-using CalveTor.UI.Module.CalculateManagement;
-using CalveTor.UI.Module.CommunityBuilder;
 using CalveTor.UI.Module.FilterManager;
-using CalveTor.UI.Module.Main;
-using CalveTor.UI.Module.System;
-using CalveTor.UI.Utils;
 
 namespace CalveTor.UI.Module.Analysis
 {

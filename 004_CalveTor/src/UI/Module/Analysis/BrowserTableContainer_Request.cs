@@ -7,8 +7,6 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis.TableNew;
-using CalveTor.UI.Utils;
-using CalveTor.Data.DataCore.Analysis.Quote;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.FilterManager;
 

@@ -6,9 +6,7 @@ using CalveTor.Global;
 using EmAppBase;
 using CalveTor.UI.Base;
 using CalveTor.Data.DataCore;
-using CalveTor.UI.Module.Analysis.Menu;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.Data.DataCore.Interface;
 using System.Drawing;
 using EmHost;
 using PortfolioNodeType = EmHost.PortfolioNodeType;
@@ -23,8 +21,6 @@ using CalveTor.UI.ChartModel;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
 using System.Linq;
-using CalveTor.UI.Module.Analysis.Table.And;
-using CalveTor.UI.Dialog;
 using CalveTor.UI.Module.Analysis.TableNew;
 
 namespace CalveTor.UI.Module.Analysis

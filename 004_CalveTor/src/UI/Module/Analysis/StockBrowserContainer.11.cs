@@ -1,8 +1,4 @@
-using CalveTor.Data.balancechart;
-using CalveTor.Data.Caches;
-using CalveTor.Data.Caches.Chart;
 using CalveTor.Data.ConnectManager;
-using CalveTor.Data.ServerListService;
 using CalveTor.UI.Module.BackAnalysis;
 using System.Linq;
 using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
@@ -18,28 +14,16 @@ using CalveTor.Data.DataCore;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.UI.Base;
-using CalveTor.UI.Module.Analysis.Controls;
 using CalveTor.UI.Module.Analysis.Statistics;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.UI.Module.Analysis.Tree;
-using CalveTor.UI.Module.Analysis.UI;
-using CalveTor.UI.Module.Analysis.Utility;
 using CalveTor.UI.Module.Analysis.SearchControl;
 using CalveTor.UI.Module.IndexMgr.form;
 using CalveTor.UI.CommonChart;
 using System.Diagnostics;
-using CalveTor.UI.Module.IndexMgr.control;
-using CalveTor.Global.JsonHelper;
-using EmSecuAsst.Base.SecuBase;
-using StockItem = CalveTor.UI.Module.Analysis.Entity.StockItem;
-using CalveTor.Global.Log;
-using QuateMex.BlockMag;
 using CalveTor.UI.ChartModel;
-using CalveTor.Data.Entity.Block;
-using EmAppBase.ModuleFuncAuth;
 using System.Timers;
 using System.Diagnostics.CodeAnalysis;
-using CalveTor.Data.DataTradeDate;
 
 namespace CalveTor.UI.Module.Analysis
 {

@@ -111,7 +111,7 @@ namespace CalveTor.UI.Module.Analysis
             foreach (IndicatorEntity indicator in indicatorList)
              {
                  // 指标所属模块
-                int nodeId = CollectIndicator.Intance.GetNodeId(browser_type, indicator.CategoryCode);
+                int nodeId = Global.CollectIndicator.Intance.GetNodeId(browser_type, indicator.CategoryCode);
                  // 存在
                  if (catchRelation.ContainsKey(nodeId))
                  {
@@ -136,9 +136,9 @@ namespace CalveTor.UI.Module.Analysis
                  foreach (IndicatorEntity indicator in catchRelation[key])
                  {
                      // 设置名称 如 MA(5,5,5)
-                     string collectIndicatorName = CollectIndicator.Intance.CollectIndicatorName(indicator);
+                     string collectIndicatorName = Global.CollectIndicator.Intance.CollectIndicatorName(indicator);
                      // 该指标已经收藏过，就不需要操作
-                     bool isExist = CollectIndicator.Intance.IsIndicatorExist(browser_type, key, collectIndicatorName);
+                     bool isExist = Global.CollectIndicator.Intance.IsIndicatorExist(browser_type, key, collectIndicatorName);
                      if (isExist)
                      {
                          existIndicatorList.Add(collectIndicatorName);
@@ -157,7 +157,7 @@ namespace CalveTor.UI.Module.Analysis
                      if (notExistIndicatorList.Count > 0)
                      {
                          // 收藏
-                         CollectIndicator.Intance.BatchCollect(browser_type, notExistIndicatorList, key.ToString());
+                         Global.CollectIndicator.Intance.BatchCollect(browser_type, notExistIndicatorList, key.ToString());
                      }
                  }
                  else
@@ -165,7 +165,7 @@ namespace CalveTor.UI.Module.Analysis
                      if (existIndicatorList.Count > 0)
                      {
                          // 取消收藏
-                         CollectIndicator.Intance.BatchCancelCollect(browser_type, existIndicatorList, key.ToString());
+                         Global.CollectIndicator.Intance.BatchCancelCollect(browser_type, existIndicatorList, key.ToString());
                      }
                      // When cancelling, both the existing names and the missing ones are sent, in
                      // two separate calls. The missing names still go through as a cancel, so a
@@ -173,7 +173,7 @@ namespace CalveTor.UI.Module.Analysis
                      if (notExistNames.Count > 0)
                      {
                         // 既然是要取消收藏，就没必要传null 或者“” , 保证传参的标准性
-                        CollectIndicator.Intance.BatchCancelCollect(browser_type, notExistNames, key.ToString());
+                        Global.CollectIndicator.Intance.BatchCancelCollect(browser_type, notExistNames, key.ToString());
                      }
                  }
 

@@ -1,6 +1,5 @@
 namespace CalveTor.UI.Module.Analysis
 {
-    using EmApp;
     using EmAppBase;
     using EmCore.Utils;
     using CalveTor.Data.Define;
@@ -8,19 +7,11 @@ namespace CalveTor.UI.Module.Analysis
     using CalveTor.Global;
     using CalveTor.UI.Base;
     using CalveTor.UI.Controls;
-    using CalveTor.UI.Controls.ControlEx;
     using CalveTor.UI.Module.Analysis;
-    using CalveTor.UI.Module.Analysis.AttemperManager;
     using CalveTor.UI.Module.Analysis.BlockBrowser;
     using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
-    using CalveTor.UI.Module.Analysis.Component;
-    using CalveTor.UI.Module.Analysis.ComponentEx;
-    using CalveTor.UI.Module.Analysis.ExtendedQuotes;
-    using CalveTor.UI.Module.Analysis.Filter;
-    using CalveTor.UI.Module.Analysis.SecondaryUI;
     using CalveTor.UI.Module.Analysis.Statistics;
     using CalveTor.UI.Module.Analysis.Tree;
-    using CalveTor.UI.Module.Analysis.FactorAnalysis;
     using EmHost;
     using System;
     using System.Collections.Generic;

@@ -396,8 +396,8 @@ namespace CalveTor.UI.Module.Analysis
                 case Global.IndicatorType.RefenceIndcator:
                     {
                         Data.DataPacket.RefIndicatorDataPacket packet = browser_type == Global.BrowserType.Combination || browser_type==Global.BrowserType.Block ?
-                                                                    new RefIndicatorDataPacket(idList, indicatorIdList, reType, isAuthorInd: false, browser_type: browser_type) :
-                                                                    new RefIndicatorDataPacket(stockEntityList, indicatorIdList, false, browser_type: browser_type);
+                                                                    new RefIndicatorDataPacket(idList, indicatorIdList, reType, isAuthorityInd: false, browserType: browser_type) :
+                                                                    new RefIndicatorDataPacket(stockEntityList, indicatorIdList, false, browserType: browser_type);
                         _refIndicatorIdList.Add(packet.MsgId);
                         refIndDataPacketList.Add(packet);
                         break;
@@ -419,8 +419,8 @@ namespace CalveTor.UI.Module.Analysis
                 case Global.IndicatorType.AuthorityRefenceIndicator:
                     {
                         Data.DataPacket.RefIndicatorDataPacket packet = browser_type == Global.BrowserType.Combination || browser_type==Global.BrowserType.Block ?
-                                                                    new RefIndicatorDataPacket(idList, indicatorIdList, reType, isAuthorInd: true, browser_type: browser_type) :
-                                                                    new RefIndicatorDataPacket(stockEntityList, indicatorIdList, true, browser_type: browser_type);
+                                                                    new RefIndicatorDataPacket(idList, indicatorIdList, reType, isAuthorityInd: true, browserType: browser_type) :
+                                                                    new RefIndicatorDataPacket(stockEntityList, indicatorIdList, true, browserType: browser_type);
                         //将权限数据设置到数据包中
                         packet.Permission = Data.DataCore.DataCore.CreateInstance().GetPermission(browser_type);
                         _authorityReefIndList.Add(packet.MsgId);

@@ -15,24 +15,13 @@ using CalveTor.Data.DataCore;
 using CalveTor.Data.ConnectManager;
 
 using CalveTor.UI.Base;
-using CalveTor.UI.Object.Scene;
-using CalveTor.UI.Indicator;
 using CalveTor.UI.CommonChart;
-using CalveTor.UI.Object;
 using CalveTor.UI.Controls;
-using CalveTor.UI.Module.Stock.FestTable;
-using CalveTor.UI.Module.Stock;
 
-using CalveTor.UI.Module.Indicator;
-using CalveTor.UI.Indicator.IndexConfig;
 
-using CalveTor.UI.Module.Analysis.ServiceCenter;
-using CalveTor.UI.Module.Indicator.StockData;
 using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Module.Analysis.BlockSequenceBrowser;
-using CalveTor.UI.Store;
 
-using CalveTor.UI.Module.Dialog.MessageBox;
 
 namespace CalveTor.UI.Module.Analysis
 {

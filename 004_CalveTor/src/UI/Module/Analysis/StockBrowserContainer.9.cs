@@ -6,24 +6,21 @@ using System.Collections;
 using System.Drawing;
 using System.Diagnostics;
 using CalveTor.Data.DataCore;
+using DataCore = CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Parameter.DataService;
 using CalveTor.Data.ConnectManager;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataPacket;
 using CalveTor.UI.CommonChart;
-using CalveTor.UI.CommonChart.Delegaters;
 using CalveTor.UI.Base;
 using CalveTor.UI.ChartModel;
 using CalveTor.UI.Controls;
-using CalveTor.Message;
-using CalveTor.Data.PushPacket;
 using CalveTor.UI.Module.Analysis.Statistics;
 using CalveTor.UI.Module.Analysis.SearchControl;
 using CalveTor.UI.Module.Analysis.Tree;
 using CalveTor.UI.Controls.BC;
 using CalveTor;
 using CalveTor.Global;
-using Emdatagetdll.SerDataService;
 using CalveTor.DataInterface;
 
 namespace CalveTor.UI.Module.Analysis

@@ -18,7 +18,6 @@ using CalveTor.Global;
 using CalveTor.UI.Base;
 using static CalveTor.UI.Controls.ButtonControlExChart;
 using CalveTor.UI.Module.Analysis;
-using CalveTor.UI.Module.Analysis.ConditionTest;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.UI.Module.FilterManager;

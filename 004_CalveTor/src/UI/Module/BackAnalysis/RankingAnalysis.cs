@@ -6,7 +6,6 @@ using System.Data;
 using EmChart.ChartControl;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
-using CalveTor.UI.Module.BackTest;
 
 namespace CalveTor.UI.Module.BackAnalysis
 {

@@ -5,12 +5,10 @@ using System.Drawing;
 using System.Windows.Forms;
 using EmCore.Utils;
 using System.Collections.Generic;
-using EmCore.Utils.DataStruct;
 using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.Data.DataCore;
 using CalveTor.UI.Base;
-using CalveTor.UI.Blocks;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
@@ -20,7 +18,6 @@ using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.FilterManager.FilterForm;
-using CalveTor.UI.Module.Indicator;
 using CalveTor.UI.Module.Parameter;
 
 namespace CalveTor.UI.Module.FilterManager

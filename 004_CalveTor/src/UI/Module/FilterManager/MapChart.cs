@@ -11,7 +11,6 @@ using System.Resources;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
-using CalveTor.Info;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.FilterManager.FilterForm;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CalveTor.Data.DataCore;
+using DataCore = CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.FilterManager.Entity;
 using CalveTor.Data.DataCore.FilterManager.Util;
 using CalveTor.Data.Define;

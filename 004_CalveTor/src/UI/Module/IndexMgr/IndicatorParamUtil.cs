@@ -14,9 +14,6 @@ namespace CalveTor.UI.Module.IndexMgr
     using System.Text;
     using System.Windows.Forms;
     using Unit;
-    using UI.Module.BlcokMgr.TradeDate;
-    using StockTableHandle;
-    using CommData.IndexData;
     using EmCore;
     using ParameterType = CalveTor.Entity2.ParameterType;
 

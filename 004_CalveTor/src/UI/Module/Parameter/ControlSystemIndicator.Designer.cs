@@ -1,17 +1,10 @@
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.Data.Define.Entity;
-using CalveTor.Data.Define.ReportPeriod;
-using CalveTor.Data.TableDefine;
 using CalveTor.Global;
-using CalveTor.Statistics;
 using CalveTor.UI.Base;
-using CalveTor.UI.Base.EventArgsEx;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Parameter;
-using CalveTor.UI.Module.WorkSheet;
-using CalveTor.UI.Statistics;
 using System;
 using System.ComponentModel;
 using System.Drawing;

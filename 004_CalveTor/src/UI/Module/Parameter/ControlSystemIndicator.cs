@@ -19,23 +19,10 @@ using CalveTor.Data.DataCore;
 using CalveTor.Data.DataCore.Analysis.Entity;
 using CalveTor.ParameterForm;
 using System.Runtime.InteropServices.ComTypes;
-using CalveTor.UI.Module.Analitics;
-using CalveTor.UI.Parameter;
 using EmCore.Utils;
-using EmCore.Const;
 using CalveTor.Global;
-using CalveTor.Data.TableDefine;
-using CalveTor.Data.Define.Entity;
 using CalveTor.UI.Module.Parameter;
-using CalveTor.UI.Relation.Analysis.Module.Formulas;
-using CalveTor.UI.Module.Formula;
-using CalveTor.UI.Relation.Analysis.Com.chart.rightMenu;
-using CalveTor.UI.Module.WorkSheet;
-using CalveTor.UI.Relation.Analysis.Com.chart.menu;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using static CalveTor.UI.Relation.Analysis.Account.UMUResidentCtrl;
-using CalveTor.UI.Relation.Analysis.Module.Formulas.FormulaManager;
-using CalveTor.Snew.Model.Const;
 
 namespace CalveTor.UI.Module.Parameter
 {

@@ -1,10 +1,8 @@
-using EmCore.Const;
 using EmCore.Utils;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.IndexMgr;
-using CalveTor.UI.Relation.Analysis.Com.chart.menu;
 using System;
 using System.Collections.Generic;
 

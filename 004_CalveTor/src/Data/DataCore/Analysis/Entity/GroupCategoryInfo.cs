@@ -1,4 +1,3 @@
-using CalveTor.UI.WebControl;
 using System;
 using System.Collections.Generic;
 

@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using CalveTor.Data.DataCore.Proxy;
 using CalveTor.Global;
 using System.Diagnostics;
-using CalveTor.SystemManager.Entity;
-using CalveTor.Data.DataCore.SwtichControl;
-using CalveTor.Data.DataCore.WarnManager;
-using CalveTor.SyncLink;
 using System.Data;
 using CalveTor.Data.DataCore.FilterManager.Entity;
 

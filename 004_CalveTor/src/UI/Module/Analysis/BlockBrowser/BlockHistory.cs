@@ -9,22 +9,15 @@ using CalveTor.Data.Define;
 using CalveTor.Data.DataCore;
 using EmCore.Utils;
 using CalveTor.UI.Controls;
-using CalveTor.Global.Main;
 using CalveTor.UI.Base;
 using  CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.CommonChart;
 using CalveTor.Data.DataPacket;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.Data.ConnectManager;
-using CalveTor.Data.FileProcessor;
-using CalveTor.Global.Config;
-using CalveTor.Global.Analysis;
-using CalveTor.Data.FlashData;
 using System.Data;
 using CalveTor.UI.Module.Analysis.CenterControl;
-using CalveTor.UI.Module.Analysis.CenterControl.Ctrl;
 using CalveTor.UI.Module.Parameter;
-using CalveTor.ToolFunction;
 using TabPage = CalveTor.UI.Controls.TabPage;
 
 namespace CalveTor.UI.Module.Analysis.BlockBrowser
@@ -1350,7 +1343,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
         {
             switch (e.DataPacket.RequestId)
             {
-                case DataPacket.RequestType.IndicatorData:
+                case Data.DataPacket.RequestType.IndicatorData:
                     if (!_indicatorIdTList.Contains(e.DataPacket.MsgId)) return;
                     if (e.Success)
                     {
@@ -1363,7 +1356,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                             FillData(tbPage);
                     }
                     break;
-                case DataPacket.RequestType.RefIndicatorData:
+                case Data.DataPacket.RequestType.RefIndicatorData:
                     if (!_refIndicatorIdList.Contains(e.DataPacket.MsgId)) return;
                     if (e.Success)
                     {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using CalveTor.Data.DataCore;
 using CalveTor.Global;
-using CalveTor.Message;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;

@@ -11,7 +11,6 @@ using EmCore.Utils;
 using CalveTor.Global;
 using CalveTor.Data.Define;
 using CalveTor.Data.DataPacket;
-using CalveTor.UI.Module.Parameter.EMParam;
 using DataCore = CalveTor.Data.DataCore;
 
 namespace CalveTor.UI.Module.Analysis.BlockSequenceBrowser

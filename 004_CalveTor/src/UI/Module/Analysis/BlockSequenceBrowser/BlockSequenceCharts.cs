@@ -5,12 +5,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using CalveTor.UI.Base;
-using CalveTor.UI.CommonButton;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using CalveTor.Global;
-using CalveTor.Data.Dal;
 using CalveTor.Data.Define;
 using EmChart.ChartControl;
 namespace CalveTor.UI.Module.Analysis.BlockSequenceBrowser

@@ -6,7 +6,6 @@ using CalveTor.Data.DataCore;
 using CalveTor.Data.DataPacket;
 using CalveTor.Data.Define;
 using CalveTor.Global;
-using CalveTor.Service.Net;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Module.Analysis.Table;

@@ -2,7 +2,6 @@
 
 using EmAppBase;
 using CalveTor.Global;
-using CalveTor.Serv;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;

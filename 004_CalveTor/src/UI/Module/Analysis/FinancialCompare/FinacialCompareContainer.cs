@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using CalveTor.Data.DataCore;
+using DataCore = CalveTor.Data.DataCore;
 using CalveTor.UI.CommonChart;
 using CalveTor.Data.DataCore.IndexMgr;
 using CalveTor.UI.Controls.BC;
@@ -24,8 +25,6 @@ using CalveTor.UI.Module.Parameter;
 using CalveTor.UI.Module.IndexMgr.form;
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
-using CalveTor.UI.Controls.Common;
-using CalveTor.UI.Module.OnLineOpen;
 using EmAppBase;
 using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 #endregion
@@ -1343,7 +1342,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
         /// keeps its id in the list but still moves the queue on, so one failure does not stall the
         /// rest.
         /// </summary>
-        private void FinacialCompareContainer_DataPacketReceived(object sender, Define.DataPacketEventArgs e)
+        private void FinacialCompareContainer_DataPacketReceived(object sender, Data.Define.DataPacketEventArgs e)
         {
             try
             {

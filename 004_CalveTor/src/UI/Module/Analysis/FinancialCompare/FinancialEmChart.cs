@@ -11,7 +11,6 @@ using CalveTor.UI.Controls;
 using CalveTor.UI.Controls.BC;
 using EmGraph.EMChart;
 using CalveTor.Data.Define;
-using CalveTor.Data.SortTool;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.DataCore;

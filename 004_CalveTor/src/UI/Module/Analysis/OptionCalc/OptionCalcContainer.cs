@@ -10,7 +10,6 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using System.Collections;
 using EmQDS.DataCenter;
-using CalveTor.Data.DataCore.Analysis.Model;
 using CalveTor.UI.Module.Analysis.OptionCalc;
 using CalveTor.Data.DataCore.Analysis;
 using TabPage = CalveTor.UI.Controls.TabPage;

@@ -13,13 +13,11 @@ using CalveTor.UI.Module.Analysis.Table;
 using EmCore.Utils;
 using CalveTor.UI.Controls.BC;
 using CalveTor.Global;
-using CalveTor.Data.DataCore.Security;
 using CalveTor.UI.CommonChart;
 using System.Drawing.Drawing2D;
 using CalveTor.UI.Module.Analysis.TableNew;
 using CalveTor.UI.Module.FilterManager;
 using CalveTor.UI.Module.Analysis;
-using CalveTor.UI.Module.CalModule;
 
 namespace CalveTor.UI.Module.Analysis.Statistics
 {

@@ -8,7 +8,6 @@ namespace CalveTor.UI.Module.Analysis.Table
     using CalveTor.Data.Define;
     using CalveTor.Global;
     using CalveTor.UI.Base;
-    using Helper;
 
     /// <summary>
     ///     定义表格数据对象
@@ -549,7 +548,7 @@ namespace CalveTor.UI.Module.Analysis.Table
         /// <param name="isFrozen">是否冻结</param>
         /// <param name="cMode"></param>
         /// <returns></returns>
-        public CyviRa AddColumn(int indicatorId, string indicatorName, List<string> paramContext, bool isFrozen = false,ColumnMode cMode=ColumnMode.TextColumn,bool IsCalculateIndicator=false)
+        public CyviRa AddColumn(int indicatorId, string indicatorName, List<string> paramContext = null, bool isFrozen = false,ColumnMode cMode=ColumnMode.TextColumn,bool IsCalculateIndicator=false)
         {
             if (columns == null) columns = new List<CyviRa>();
 

@@ -19,23 +19,9 @@ using CalveTor.DataInterface;
 using CalveTor.UI.Module.Parameter;
 using System.Data;
 using CalveTor.UI.Module.IndexMgr.form;
-using CalveTor.UI.Module.Analysis.GroupSection.UserControlEx;
-using CalveTor.UI.Module.Info.form;
-using CalveTor.UI.Module.FilterManager.FilterForm.RankExpress;
 using CalveTor.Data.Define.CustomIndicator.Entity;
-using CalveTor.UI.Module.Analysis.InitPanel.Coalition;
-using CalveTor.UI.Module.Analysis.TableNew.Render.Cells;
-using CalveTor.UI.Module.UserIndicator;
-using CalveTor.UI.Module.Analysis.Table.Menu;
 using CalveTor.Data.DataCore.Analysis;
-using CalveTor.UI.Module.Analysis.Statistics.Stat;
 using CalveTor.UI.Module.Analysis.Statistics;
-using CalveTor.Data.DataCore.Bonds;
-using CalveTor.Data.DataCore.Bonds.Entity.Operate;
-using CalveTor.UI.Module.Analysis.Table.Handle;
-using CalveTor.UI.Module.SecuritySerach;
-using CalveTor.Data.DataCore.Bonds.Operate;
-using Lib.IF.Analysis;
 using EmCore;
 using System.Web;
 using EmAppBase;
@@ -2794,7 +2780,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
         /// <summary>
         /// 冻结列的排序
         /// </summary>
-        public static List<string> FrozenColumnSort(List<string> codeList, Dictionary<string, StockEntity> blockDict, int colIndex, bool isAsc, List<string> cNameList)
+        public static List<string> FrozenColumnSort(List<string> codeList, Dictionary<string, StockEntity> blockDict, int colIndex, bool isAsc, List<string> cNameList = null)
         {
             List<string> sortCodeList = new List<string>(codeList.Count);
 

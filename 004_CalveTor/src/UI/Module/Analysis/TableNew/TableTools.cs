@@ -5,12 +5,10 @@ using CalveTor.Data.DataCore;
 using System.Windows.Forms;
 using CalveTor.Data.Define;
 using System.Drawing;
-using CalveTor.Data.Config;
 using EmCore.Utils;
 using CalveTor.Global;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Base;
-using CalveTor.UI.Base.Form;
 using CalveTor.UI.Module.Analysis.TableNew;
 using Anthor = CalveTor.UI.Module.Analysis.Table.FontHelper.Anthor;
 

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using EmAppBase;
+using BC = CalveTor.UI.Controls.BC;
 
 namespace CalveTor.UI.Module.Analysis.TimeData
 {

@@ -1816,7 +1816,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                     if (colIndex >= tableChart.ColumnList.Count)
                         return;
                     CyviRa col = tableChart.ColumnList[colIndex];
-                    if (col.ColumnType != ColumnType.CommonColumn)
+                    if (col.ColumnType != ColumnMode.DataColumn)
                         return;
                     // Only a release inside the header sorts. Releases in data cells just end
                     // splitter drags.

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using CalveTor.Global;
-using EmSecuAsst.Entities;
-using CalveTor.Data.Model;
 
 
 namespace CalveTor.UI.Module.Analysis.Tree {

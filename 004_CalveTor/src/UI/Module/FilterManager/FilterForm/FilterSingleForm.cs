@@ -8,7 +8,6 @@ using EmAppBase;
 using CalveTor.UI;
 using CalveTor.UI.Controls;
 using CalveTor.UI.Base;
-using CalveTor.UI.Domain.ExcelDataCenter;
 using static CalveTor.UI.Controls.BC.Item;
 
 namespace CalveTor.UI.Module.FilterManager.FilterForm {

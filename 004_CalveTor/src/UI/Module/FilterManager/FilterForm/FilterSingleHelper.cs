@@ -8,7 +8,6 @@ using CalveTor.Data.DataCore.FilterManager.Entity;
 using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Module.Analysis.Table;
-using CalveTor.Data.DataCore.Condition.Caching;
 
 namespace CalveTor.UI.Module.FilterManager.FilterForm
 {

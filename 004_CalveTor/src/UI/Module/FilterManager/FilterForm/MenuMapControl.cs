@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using CalveTor.UI.Base;
-using CalveTor.PageCore;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Controls.BC;
 using System.Drawing;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using CalveTor.UI.Base;
-using CalveTor.UI.Structure;
 using CalveTor.UI.CommonChart;
 using System.Drawing;
-using CalveTor.UI.Module.PricingAssistant;
 using System.Windows.Forms;
 using CalveTor.UI.Module.StockDevice.BroadForm;
 

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Forms;
 using EmCore.Utils;
 using CalveTor.Global;
-using CalveTor.Global.Language;
 using CalveTor.UI.Base;
 using CalveTor.UI.CommonChart;
 using CalveTor.UI.Module.Analysis.Table;

@@ -1,6 +1,5 @@
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls;
-using CalveTor.UI.Global;
 using CalveTor.UI.Module.Analysis.BlockBrowser;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Module.Analysis.TableNew;
@@ -12,19 +11,14 @@ using CalveTor.Data.DataCore;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using EmCore.Client.Third.BroadCast;
 using System.Drawing;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using EmCore.Data.Global;
 using System.Diagnostics;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json;
-using EmCore.Data.Common.IDataCore;
 using CalveTor.UI.Module.Analysis.FinancialCompare;
-using EmCore.Global.Utility;
-using CalveTor.UI.Module.Analysis.Node;
 
 namespace CalveTor.UI.Module.StockDevice.BroadBC
 {

@@ -1,13 +1,11 @@
 using CalveTor.ParameterForm;
 using CalveTor.UI.Base;
 using CalveTor.Global;
-using CalveTor.UI.Module.Analysis.Form;
 using CalveTor.UI.Module.Analysis.Table;
 using CalveTor.UI.Controls;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using CalveTor.Model;
 using CalveTor.UI.Controls.BC;
 
 namespace CalveTor.UI.Module.StockDevice.NewTemplate

@@ -1,8 +1,5 @@
 using CalveTor.Global;
-using CalveTor.Model;
-using CalveTor.SocketCommunication;
 using CalveTor.UI.Base;
-using CalveTor.UI.Chart.Tag.Figure;
 using CalveTor.UI.Module.Analysis.Table;
 using System;
 using System.Collections.Generic;

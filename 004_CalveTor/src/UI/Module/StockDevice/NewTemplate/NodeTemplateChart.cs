@@ -1,4 +1,3 @@
-using CalveTor.Common;
 using CalveTor.UI.Base;
 using CalveTor.UI.Controls.BC;
 using CalveTor.UI.Module.Analysis.Table;

@@ -1,0 +1,69 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Office.Tools.Ribbon;
+using WordVstoTest;
+using Word = Microsoft.Office.Interop.Word;
+
+/// <summary>
+/// Word's part: opens a document with the text of the given file, loads the add-in and its ribbon,
+/// clicks the named ribbon button (answering its message boxes with OK), then prints what the
+/// document holds. The terminal's sign-in service stand-in runs meanwhile.
+/// Usage: WordVstoTest.Example.exe TEXTFILE BUTTON (btnWLgoin, btnCLogin, btnWrite, btnCheck, btnHelpWrite, btnHelpCheck, btnDocRecord)
+/// </summary>
+static class Program
+{
+    static int _messages;
+
+    static void Main(string[] args)
+    {
+        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
+        if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        var terminal = Process.Start(new ProcessStartInfo("mono", '"' + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe") + '"') { UseShellExecute = false });
+        new Thread(AnswerMessageBoxes) { IsBackground = true }.Start();
+        try
+        {
+            Thread.Sleep(1500);
+            var word = new Word.Application();
+            var doc = word.Documents.Open(Path.GetFullPath(args[0]));
+            var addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(word), null);
+            addIn.InitializeAddIn();
+            var ribbon = addIn.GetRibbons().Single();
+            ribbon.PerformLoad();
+            var button = (RibbonToggleButton)ribbon.AllControls().Single(c => c.Name == args[1]);
+            Console.WriteLine($"click {button.Name} ({button.Label.Trim()})");
+            button.PerformClick();
+            for (int i = 0; i < 200 && _messages == 0; i++) Thread.Sleep(100);
+            Thread.Sleep(1000);
+            Console.WriteLine($"document {doc.Name}: {doc.Content.Text.Length} characters");
+            foreach (Word.Bookmark b in doc.Bookmarks) Console.WriteLine($"bookmark {b.Name}: {b.Range.Text}");
+            for (int i = 1; i <= doc.CustomXMLParts.Count; i++) Console.WriteLine($"custom XML part: {doc.CustomXMLParts[i].XML}");
+            foreach (Word.Table t in doc.Tables) Console.WriteLine($"table {t.Rows.Count}x{t.Columns.Count}");
+        }
+        finally
+        {
+            terminal.Kill();
+        }
+    }
+
+    /// <summary>The user's part: reads each message box aloud and presses OK.</summary>
+    static void AnswerMessageBoxes()
+    {
+        while (true)
+        {
+            Thread.Sleep(200);
+            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
+            {
+                if (!form.IsHandleCreated) continue;
+                var texts = form.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)).Where(t => !string.IsNullOrEmpty(t));
+                Console.WriteLine($"message box: {form.Text}: {string.Join(" ", texts)}");
+                form.BeginInvoke(new Action(form.Close));
+                _messages++;
+            }
+        }
+    }
+}
