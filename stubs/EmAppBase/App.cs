@@ -24,7 +24,7 @@ namespace EmAppBase
         string ConfigDir { get; }
         DorsaTec.DataQuery DataQuery { get; }
         void OpenPage(string title, string url, bool newWindow, IntPtr parent = default(IntPtr));
-        DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons, MessageBoxFormType formType);
+        DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons = MessageBoxButtonType.OK, MessageBoxFormType formType = MessageBoxFormType.MessageBox);
     }
 
     /// <summary>The services the host offers, by interface.</summary>
@@ -104,7 +104,7 @@ namespace EmAppBase
             if (handler != null) handler(title, url);
         }
 
-        public DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons, MessageBoxFormType formType)
+        public DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons = MessageBoxButtonType.OK, MessageBoxFormType formType = MessageBoxFormType.MessageBox)
         {
             MessageBoxIcon icon = formType == MessageBoxFormType.Alert || formType == MessageBoxFormType.WarningOk
                 ? MessageBoxIcon.Warning : MessageBoxIcon.Information;

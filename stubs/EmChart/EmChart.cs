@@ -358,6 +358,7 @@ namespace EmChart.ChartControl
         private readonly Control host;
         private readonly ZedGraphControl chart;
         private readonly Dictionary<PanelLoc, GraphPane> panes = new Dictionary<PanelLoc, GraphPane>();
+        private readonly Dictionary<PanelLoc, Color[]> colors = new Dictionary<PanelLoc, Color[]>();
         private ZedGraphControl.GraphPanePostion layout = ZedGraphControl.GraphPanePostion.main;
         private DataTable table;
 
@@ -390,15 +391,9 @@ namespace EmChart.ChartControl
                 CrossPnelSeriesInfoDict[loc] = new List<SeriesInfo>();
                 LabelCountDic[loc] = 0;
             }
-            CustomerColors = new List<Color>(ChartDrawer.Palette);
-            CustomerUpColors = new List<Color>(ChartDrawer.Palette);
-            CustomerDownColors = new List<Color>(ChartDrawer.Palette);
-            CustomerLeftColors = new List<Color>(ChartDrawer.Palette);
-            CustomerRightColors = new List<Color>(ChartDrawer.Palette);
-            CustomerUpLeftColors = new List<Color>(ChartDrawer.Palette);
-            CustomerUpRightColors = new List<Color>(ChartDrawer.Palette);
-            CustomerDownLeftColors = new List<Color>(ChartDrawer.Palette);
-            CustomerDownRightColors = new List<Color>(ChartDrawer.Palette);
+            foreach (PanelLoc loc in new[] { PanelLoc.Main, PanelLoc.Up, PanelLoc.Down, PanelLoc.Left, PanelLoc.Right,
+                PanelLoc.UpLeft, PanelLoc.UpRight, PanelLoc.DownLeft, PanelLoc.DownRight })
+                colors[loc] = (Color[])ChartDrawer.Palette.Clone();
             CurPanelLoc = PanelLoc.Main;
             SmoothTension = 0.5f;
             Layout();
@@ -432,15 +427,16 @@ namespace EmChart.ChartControl
         public string XAxisFormat { get; set; }
         public float SmoothTension { get; set; }
 
-        public List<Color> CustomerColors { get; set; }
-        public List<Color> CustomerUpColors { get; set; }
-        public List<Color> CustomerDownColors { get; set; }
-        public List<Color> CustomerLeftColors { get; set; }
-        public List<Color> CustomerRightColors { get; set; }
-        public List<Color> CustomerUpLeftColors { get; set; }
-        public List<Color> CustomerUpRightColors { get; set; }
-        public List<Color> CustomerDownLeftColors { get; set; }
-        public List<Color> CustomerDownRightColors { get; set; }
+        /// <summary>The colours each pane gives its series in turn.</summary>
+        public Color[] CustomerColors { get { return colors[PanelLoc.Main]; } set { colors[PanelLoc.Main] = value; } }
+        public Color[] CustomerUpColors { get { return colors[PanelLoc.Up]; } set { colors[PanelLoc.Up] = value; } }
+        public Color[] CustomerDownColors { get { return colors[PanelLoc.Down]; } set { colors[PanelLoc.Down] = value; } }
+        public Color[] CustomerLeftColors { get { return colors[PanelLoc.Left]; } set { colors[PanelLoc.Left] = value; } }
+        public Color[] CustomerRightColors { get { return colors[PanelLoc.Right]; } set { colors[PanelLoc.Right] = value; } }
+        public Color[] CustomerUpLeftColors { get { return colors[PanelLoc.UpLeft]; } set { colors[PanelLoc.UpLeft] = value; } }
+        public Color[] CustomerUpRightColors { get { return colors[PanelLoc.UpRight]; } set { colors[PanelLoc.UpRight] = value; } }
+        public Color[] CustomerDownLeftColors { get { return colors[PanelLoc.DownLeft]; } set { colors[PanelLoc.DownLeft] = value; } }
+        public Color[] CustomerDownRightColors { get { return colors[PanelLoc.DownRight]; } set { colors[PanelLoc.DownRight] = value; } }
 
         /// <summary>The panel a series list belongs to, side panels counting as their pane.</summary>
         private static PanelLoc PaneOf(PanelLoc loc)
@@ -456,22 +452,6 @@ namespace EmChart.ChartControl
                 case PanelLoc.DownLeft: case PanelLoc.DOWNLEFT: case PanelLoc.DownLeftSide: case PanelLoc.LeftBottom: case PanelLoc.kDownLeft: return PanelLoc.DownLeft;
                 case PanelLoc.DownRight: case PanelLoc.DOWNRIGHT: case PanelLoc.DownRightSide: case PanelLoc.RightBottom: case PanelLoc.kDownRight: return PanelLoc.DownRight;
                 default: return PanelLoc.Main;
-            }
-        }
-
-        private List<Color> ColorsOf(PanelLoc pane)
-        {
-            switch (pane)
-            {
-                case PanelLoc.Up: return CustomerUpColors;
-                case PanelLoc.Down: return CustomerDownColors;
-                case PanelLoc.Left: return CustomerLeftColors;
-                case PanelLoc.Right: return CustomerRightColors;
-                case PanelLoc.UpLeft: return CustomerUpLeftColors;
-                case PanelLoc.UpRight: return CustomerUpRightColors;
-                case PanelLoc.DownLeft: return CustomerDownLeftColors;
-                case PanelLoc.DownRight: return CustomerDownRightColors;
-                default: return CustomerColors;
             }
         }
 
@@ -553,7 +533,7 @@ namespace EmChart.ChartControl
                 }
                 DataTable data = pane.CrossDataTable != null && (pane.ShowDataType == ShowDataType.Cross || pane.ShowDataType == ShowDataType.CrossData) ? pane.CrossDataTable : table;
                 bool horizontal = pane.BarSettings.Base == BarBase.Y;
-                ChartDrawer.Draw(pane, data, XAxisFileName, XAxisType, series, ColorsOf(loc), horizontal);
+                ChartDrawer.Draw(pane, data, XAxisFileName, XAxisType, series, colors[loc], horizontal);
                 foreach (ZedGraph.CurveItem curve in pane.CurveList)
                 {
                     var line = curve as ZedGraph.LineItem;
@@ -573,24 +553,21 @@ namespace EmChart.ChartControl
             chart.Invalidate();
         }
 
-        /// <summary>Empties a panel: its series, and its colours start again from the colour given.</summary>
-        public void ReSet(PanelLoc loc, Color firstColor)
+        /// <summary>Empties a panel: its series and drawn objects go, and it takes the colours given.</summary>
+        public void ReSet(PanelLoc loc, Color[] panelColors)
         {
             PanlSeriesInfoDict[loc].Clear();
             CrossPnelSeriesInfoDict[loc].Clear();
-            List<Color> colors = ColorsOf(PaneOf(loc));
-            colors.Clear();
-            colors.Add(firstColor);
-            colors.AddRange(ChartDrawer.Palette);
+            colors[PaneOf(loc)] = panelColors;
             GraphPane pane = panes[PaneOf(loc)];
             pane.CurveList.Clear();
             ClearGraphObjList(pane);
         }
 
-        public void SetCustomerColor(PanelLoc loc, Color color)
+        public void SetCustomerColor(PanelLoc loc, Color[] panelColors)
         {
-            List<Color> colors = ColorsOf(PaneOf(loc));
-            if (colors.Count > 0) colors[0] = color; else colors.Add(color);
+            colors[PaneOf(loc)] = panelColors;
+            DrawChart();
         }
 
         public void SetLegendText(PanelLoc loc, string id, string name)
@@ -628,7 +605,7 @@ namespace EmChart.ChartControl
                 {
                     double value;
                     if (!info.Visible || !row.Table.Columns.Contains(info.FiledName) || !double.TryParse(Convert.ToString(row[info.FiledName]), out value) || value <= 0) continue;
-                    pane.AddPieSlice(value, ChartDrawer.ColorOf(info, i++, ColorsOf(loc)), 0, info.LegendName);
+                    pane.AddPieSlice(value, ChartDrawer.ColorOf(info, i++, colors[loc]), 0, info.LegendName);
                 }
             }
             Refresh();

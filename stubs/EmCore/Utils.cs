@@ -7,10 +7,13 @@ using Newtonsoft.Json;
 
 namespace EmCore.Utils
 {
-    /// <summary>The type of an indicator's or a column's values, under each name the callers use.</summary>
+    /// <summary>
+    /// The type of an indicator's or a column's values, under each name the callers use. The
+    /// names start at 1: 0, the default, stands for a type not given.
+    /// </summary>
     public enum DataType
     {
-        STRING, Text, TEXT, DT_Text, STR8, STR10, STR20, CHAR1024, CHAR1024_UN_CACHE,
+        STRING = 1, Text, TEXT, DT_Text, STR8, STR10, STR20, CHAR1024, CHAR1024_UN_CACHE,
         INT, Int, Integer, IntNullable, INT8, INT16, INT32, INT64, UINT8, UINT16, UINT32, Short, DT_Short, DT_Int,
         Long, LongNullable, DT_Long,
         DOUBLE, Double, DoubleNullable, DoubleC3, DT_Double, FLOAT, DT_Float, float4, Real,

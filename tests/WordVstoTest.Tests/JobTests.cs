@@ -43,6 +43,29 @@ public class JobTests
     }
 
     [Fact]
+    public void WriterAssociatesAClipAndGeneratesTheWorkingPaper()
+    {
+        var doc = Host.Open("营业收入 12.5 亿元。\n净利润 3.2 亿元。");
+        var manager = Host.AddIn.DocumentDataManager;
+        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        var panes = manager.Current.CustomTaskPanelManager;
+        panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
+        panes.AssociationTaskPanelVisible = true;
+        Host.Copy("12.5");
+        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
+        doc.Range(5, 9).Select();
+        clip.AddInAssociateCommand.Execute(null);
+        Host.AddIn.AssociateViewModel.SureCommand.Execute(null);
+        Assert.Single(manager.Current.AllAssociationViewModel.AllAssociation);
+        var paper = panes.AssociationTaskPanelInfo.StaticViewModel;
+        paper.FilePath = Path.GetTempPath();
+        paper.FileName = "底稿" + doc.DocID + ".xlsx";
+        System.Console.WriteLine("GEN");
+        paper.GenerateFileCommand.Execute(null);
+        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName))));
+    }
+
+    [Fact]
     public void SavedDocumentKeepsTheAddInDataInCustomXmlParts()
     {
         var doc = Host.Open("保存正文。");
@@ -66,16 +89,21 @@ public class JobTests
     [Fact]
     public void WebSourceBecomesPdf()
     {
+        var doc = Host.Open("网页来源正文。");
+        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:18765/");
         listener.Start();
         Task.Run(() =>
         {
-            var ctx = listener.GetContext();
             var page = Encoding.UTF8.GetBytes("<html><head><title>研报来源</title></head><body><p>营业收入 12.5 亿元</p></body></html>");
-            ctx.Response.ContentType = "text/html; charset=utf-8";
-            ctx.Response.OutputStream.Write(page, 0, page.Length);
-            ctx.Response.Close();
+            while (listener.IsListening)
+            {
+                var ctx = listener.GetContext();
+                ctx.Response.ContentType = "text/html; charset=utf-8";
+                ctx.Response.OutputStream.Write(page, 0, page.Length);
+                ctx.Response.Close();
+            }
         });
         var pdf = WordHelper.GetWebrulHtml("来源 http://127.0.0.1:18765/page.html", out var url);
         listener.Stop();

@@ -172,9 +172,24 @@ namespace DorsaTec.DataService
             {
                 int pages;
                 DataTable table = new ReportQuery(Store, "reportName=" + t.DataTableName).Run(out pages);
-                if (table != null) set.Tables.Add(table);
+                if (table != null) set.Tables.Add(Typed(table));
             }
             return set;
+        }
+
+        /// <summary>A whole table with the columns holding only whole numbers typed as Int32.</summary>
+        private static DataTable Typed(DataTable table)
+        {
+            var typed = new DataTable(table.TableName);
+            int n;
+            foreach (DataColumn c in table.Columns)
+            {
+                bool whole = table.Rows.Count > 0 && table.Rows.Cast<DataRow>().All(r => r[c] != DBNull.Value && int.TryParse((string)r[c], out n));
+                typed.Columns.Add(c.ColumnName, whole ? typeof(int) : typeof(string));
+            }
+            foreach (DataRow r in table.Rows)
+                typed.Rows.Add(r.ItemArray.Select((v, i) => v == DBNull.Value || typed.Columns[i].DataType == typeof(string) ? v : int.Parse((string)v)).ToArray());
+            return typed;
         }
 
         public byte[] QueryHttp(string url)

@@ -333,14 +333,21 @@ namespace DorsaTec.DataService
             return s;
         }
 
-        /// <summary>Block members; TRADE_DATE selects the members on that date.</summary>
+        /// <summary>Block members, under the block's board code and under its inner code;
+        /// TRADE_DATE selects the members on that date.</summary>
         private Source BlockElements()
         {
             var s = new Source();
             s.Columns.AddRange(new[] { "BOARD_CODE", "SECUCODE", "SECURITY_NAME_ABBR", "CATEGORY_CODE", "PUBLISH_CODE", "INNER_CODE", "IN_DATE" });
             foreach (SecurityInfo sec in store.Securities)
                 foreach (var kv in sec.Blocks)
-                    s.Add(kv.Key, sec.Code, sec.Name, sec.Category, sec.PublishCode, sec.InnerCode, kv.Value == DateTime.MinValue ? "" : kv.Value.ToString("yyyy-MM-dd"));
+                {
+                    BlockNode block;
+                    var codes = new List<string> { kv.Key };
+                    if (store.BlockByCode.TryGetValue(kv.Key, out block) && !string.IsNullOrEmpty(block.SecuCode) && block.SecuCode != kv.Key) codes.Add(block.SecuCode);
+                    foreach (string code in codes)
+                        s.Add(code, sec.Code, sec.Name, sec.Category, sec.PublishCode, sec.InnerCode, kv.Value == DateTime.MinValue ? "" : kv.Value.ToString("yyyy-MM-dd"));
+                }
             int inDate = s.Index("IN_DATE");
             s.Special["TRADE_DATE"] = (row, op, values) => row[inDate].Length == 0 || Compare(row[inDate], values[0]) <= 0;
             return s;

@@ -367,7 +367,8 @@ namespace DorsaTec.DataService
                 case "LOW": return row.Low;
                 case "CLOSE": return row.Close;
                 case "VOLUME": return row.Volume;
-                case "EXTRA": return row.Extra;
+                case "YTM": return sec != null && sec.Kind == "BOND" ? row.Extra : double.NaN;
+                case "IV": return sec != null && sec.Kind == "Option" ? row.Extra : double.NaN;
                 case "PCT":
                     int i = rows.IndexOf(row);
                     return i > 0 ? (row.Close / rows[i - 1].Close - 1) * 100 : double.NaN;
@@ -430,7 +431,7 @@ namespace DorsaTec.DataService
                 case "LOW": return last.Low;
                 case "VOLUME": return last.Volume;
                 case "PCT": return rows.Count > 1 ? (last.Close / rows[rows.Count - 2].Close - 1) * 100 : double.NaN;
-                case "IV": return last.Extra;
+                case "IV": return sec != null && sec.Kind == "Option" ? last.Extra : double.NaN;
                 case "HV":
                     if (rows.Count < 21) return double.NaN;
                     var returns = Enumerable.Range(rows.Count - 20, 20).Select(i => Math.Log(rows[i].Close / rows[i - 1].Close)).ToList();

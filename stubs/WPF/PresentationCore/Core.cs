@@ -11,7 +11,15 @@ namespace System.Windows
     }
 
     public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+}
 
+namespace System.Windows.Input
+{
+    public class KeyEventArgs : RoutedEventArgs { }
+}
+
+namespace System.Windows
+{
     public class UIElement : Media.Visual
     {
         public Visibility Visibility { get; set; }
@@ -20,6 +28,13 @@ namespace System.Windows
         public Media.Transform RenderTransform { get; set; }
         public event DependencyPropertyChangedEventHandler IsVisibleChanged;
         public bool Focus() => true;
+    }
+
+    public struct Duration
+    {
+        public Duration(TimeSpan timeSpan) { TimeSpan = timeSpan; }
+        public TimeSpan TimeSpan { get; }
+        public static implicit operator Duration(TimeSpan timeSpan) => new Duration(timeSpan);
     }
 
     public static class DataFormats
@@ -76,7 +91,13 @@ namespace System.Windows.Media
         public static SolidColorBrush Transparent => new SolidColorBrush(Colors.Transparent);
     }
 
-    public abstract class Transform : Freezable { }
+    public abstract class Transform : Animation.Animatable { }
+
+    public sealed class TranslateTransform : Transform
+    {
+        public static readonly DependencyProperty XProperty = DependencyProperty.Register("X", typeof(double), typeof(TranslateTransform), new PropertyMetadata(0.0));
+        public double X { get => (double)GetValue(XProperty); set => SetValue(XProperty, value); }
+    }
 
     public sealed class RotateTransform : Transform
     {
@@ -89,6 +110,44 @@ namespace System.Windows.Media
     {
         public abstract double Width { get; }
         public abstract double Height { get; }
+    }
+}
+
+namespace System.Windows.Media.Animation
+{
+    public enum FillBehavior { HoldEnd = 0, Stop = 1 }
+
+    /// <summary>Nothing is drawn, so an animation takes no time: the property reaches its end value at once (or goes back to its base value with FillBehavior.Stop) and Completed is raised.</summary>
+    public abstract class Animatable : Freezable
+    {
+        public void BeginAnimation(DependencyProperty dp, AnimationTimeline animation)
+        {
+            if (animation == null) return;
+            var baseValue = GetValue(dp);
+            SetValue(dp, animation.EndValue(baseValue));
+            if (animation.FillBehavior == FillBehavior.Stop) SetValue(dp, baseValue);
+            animation.OnCompleted();
+        }
+    }
+
+    public abstract class Timeline : Animatable
+    {
+        public Duration Duration { get; set; }
+        public FillBehavior FillBehavior { get; set; }
+        public event EventHandler Completed;
+        internal void OnCompleted() => Completed?.Invoke(this, EventArgs.Empty);
+    }
+
+    public abstract class AnimationTimeline : Timeline
+    {
+        internal abstract object EndValue(object baseValue);
+    }
+
+    public class DoubleAnimation : AnimationTimeline
+    {
+        public double? From { get; set; }
+        public double? To { get; set; }
+        internal override object EndValue(object baseValue) => To ?? baseValue;
     }
 }
 

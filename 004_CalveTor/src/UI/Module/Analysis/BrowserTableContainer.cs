@@ -112,7 +112,7 @@ namespace CalveTor.UI.Module.Analysis
         /// <summary>
         /// This placeholder text is shown in a cell when there is no value for it.
         /// </summary>
-        private const string strNull = "--";//表格线下无对应的值为--
+        private string strNull = "--";//表格线下无对应的值为--
         private int firstColIndex;//第一列索引
         private int lastColIndex;//最后一列索引
         private int firstRowIndex;//第一行索引
