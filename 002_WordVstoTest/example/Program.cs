@@ -34,9 +34,9 @@ static class Program
             var ribbon = addIn.GetRibbons().Single();
             ribbon.PerformLoad();
             var button = (RibbonToggleButton)ribbon.AllControls().Single(c => c.Name == args[1]);
-            Console.WriteLine($"click {button.Name} ({button.Label.Trim()})");
+            Console.WriteLine($"click {button.Name} ({button.Label.Trim()})" + (button.Enabled ? "" : ": the button is disabled, Word ignores the click"));
             button.PerformClick();
-            for (int i = 0; i < 200 && _messages == 0; i++) Thread.Sleep(100);
+            for (int i = 0; i < 200 && _messages == 0 && button.Enabled; i++) Thread.Sleep(100);
             Thread.Sleep(1000);
             Console.WriteLine($"document {doc.Name}: {doc.Content.Text.Length} characters");
             foreach (Word.Bookmark b in doc.Bookmarks) Console.WriteLine($"bookmark {b.Name}: {b.Range.Text}");

@@ -84,7 +84,7 @@ namespace WordVstoTest
                 }
                 catch (Exception e)
                 {
-                    _localExcelApp = (Excel.Application)CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                    _localExcelApp = new Excel.Application();
                 }
             }
 
@@ -139,7 +139,7 @@ namespace WordVstoTest
                     _locker.EnterWriteLock();
                     try
                     {
-                        var excelApp = (Excel.Application)CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                        var excelApp = new Excel.Application();
                         // Hidden, with no alert or link-update prompts, so automated work never
                         // waits on a dialog.
                         excelApp.Visible = false;

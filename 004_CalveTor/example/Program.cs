@@ -15,6 +15,7 @@ static class Program
     {
         Host host = new Host();
         ServiceHelper.Register<IApp>(host);
+        Directory.CreateDirectory(Path.Combine(AppSettings.Home, "Log"));  // the terminal's log folder, where the page writes its logs
         Application.EnableVisualStyles();
         string address = args.Length > 0 ? args[0] : "EM://stockdatacenter?type=browser&modType=stock";
         Form page = host.Open("数据中心", address);

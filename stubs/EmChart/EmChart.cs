@@ -362,10 +362,10 @@ namespace EmChart.ChartControl
         private ZedGraphControl.GraphPanePostion layout = ZedGraphControl.GraphPanePostion.main;
         private DataTable table;
 
+        /// <summary>A chart on the host control; source names where its data come from, which draws no differently.</summary>
         public ChartManger(Control host, Source source)
         {
             this.host = host;
-            this.source = source;
             chart = new ZedGraphControl();
             chart.IsShowPointValues = true;
             chart.MasterPane.PaneList.Clear();
@@ -399,9 +399,6 @@ namespace EmChart.ChartControl
             Layout();
             if (host != null) host.Controls.Add(chart);
         }
-
-        /// <summary>Where the chart's data come from.</summary>
-        private readonly Source source;
 
         public GraphPane MainPane { get { return panes[PanelLoc.Main]; } }
         public GraphPane UpGraphPane { get { return panes[PanelLoc.Up]; } }

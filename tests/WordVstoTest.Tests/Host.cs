@@ -8,13 +8,24 @@ using Microsoft.Office.Tools.Ribbon;
 using WordVstoTest;
 using Word = Microsoft.Office.Interop.Word;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>Word's part for the tests: one Word stand-in with the add-in loaded; message boxes are answered with OK and kept.</summary>
 static class Host
 {
     public static readonly List<string> Messages = new List<string>();
-    static readonly Lazy<ThisAddIn> _addIn = new Lazy<ThisAddIn>(Start);
+    static readonly Lazy<ThisAddIn> _addIn = new Lazy<ThisAddIn>(() =>
+    {
+        // Started on a thread of its own, as Word's main thread, without the test runner's synchronization context.
+        ThisAddIn addIn = null;
+        var start = new Thread(() => addIn = Start());
+        start.Start();
+        start.Join();
+        return addIn;
+    });
     public static Word.Application Word;
     public static RibbonBase Ribbon;
+    static System.Windows.Threading.Dispatcher _ui;
     public static ThisAddIn AddIn => _addIn.Value;
 
     static ThisAddIn Start()
@@ -27,6 +38,7 @@ static class Host
         Open("第一段正文。\n第二段正文，含数据 12.5。");
         var addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(Word), null);
         addIn.InitializeAddIn();
+        _ui = System.Windows.Threading.Dispatcher.CurrentDispatcher;
         Ribbon = addIn.GetRibbons().Single();
         Ribbon.PerformLoad();
         return addIn;
@@ -38,6 +50,29 @@ static class Host
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
         File.WriteAllText(path, text);
         return Word.Documents.Open(path);
+    }
+
+    /// <summary>The writer's steps: opens the document in the add-in, copies a clip and links it to the chosen text.</summary>
+    public static WordVstoTest.Common.DocumentData Associate(Word.Document doc, int start, int end)
+    {
+        var manager = AddIn.DocumentDataManager;
+        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        var panes = manager.Current.CustomTaskPanelManager;
+        panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
+        panes.AssociationTaskPanelVisible = true;
+        Copy(doc.Range(start, end).Text);
+        AddIn.HistoryViewModel.AddClip(out var clip, false);
+        doc.Range(start, end).Select();
+        clip.AddInAssociateCommand.Execute(null);
+        AddIn.AssociateViewModel.SureCommand.Execute(null);
+        return manager.Current;
+    }
+
+    /// <summary>Runs a command on the add-in's UI thread, as a click in a pane does.</summary>
+    public static void OnUiThread(Action action)
+    {
+        _ = AddIn;
+        _ui.Invoke(action);
     }
 
     public static RibbonToggleButton Button(string name) => (RibbonToggleButton)Ribbon.AllControls().First(c => c.Name == name);

@@ -22,6 +22,11 @@ public class JobTests
         Assert.Same(first, history.CipHistoryView.Cast<object>().First());
         history.DeleteCommand.Execute(second);
         Assert.Equal(new[] { "第一条" }, history.clipHistoryItems.Select(c => c.Text));
+        var doc = Host.Open("正文：");
+        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        doc.Range(3, 3).Select();
+        Host.OnUiThread(() => first.PasteNoFormatCommand.Execute(null));
+        Assert.Contains("正文：第一条", doc.Content.Text);
         history.ClearCommand.Execute(null);
         Assert.Empty(history.clipHistoryItems);
     }
@@ -46,34 +51,59 @@ public class JobTests
     public void WriterAssociatesAClipAndGeneratesTheWorkingPaper()
     {
         var doc = Host.Open("营业收入 12.5 亿元。\n净利润 3.2 亿元。");
-        var manager = Host.AddIn.DocumentDataManager;
-        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
-        var panes = manager.Current.CustomTaskPanelManager;
-        panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
-        panes.AssociationTaskPanelVisible = true;
-        Host.Copy("12.5");
-        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
-        doc.Range(5, 9).Select();
-        clip.AddInAssociateCommand.Execute(null);
-        Host.AddIn.AssociateViewModel.SureCommand.Execute(null);
-        Assert.Single(manager.Current.AllAssociationViewModel.AllAssociation);
-        var paper = panes.AssociationTaskPanelInfo.StaticViewModel;
+        var data = Host.Associate(doc, 5, 9);
+        Assert.Single(data.AllAssociationViewModel.AllAssociation);
+        var paper = data.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
         paper.FilePath = Path.GetTempPath();
-        paper.FileName = "底稿" + doc.DocID + ".xlsx";
-        System.Console.WriteLine("GEN");
-        paper.GenerateFileCommand.Execute(null);
+        paper.FileName = System.Guid.NewGuid() + ".xlsx";
+        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
         Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName))));
     }
 
     [Fact]
-    public void SavedDocumentKeepsTheAddInDataInCustomXmlParts()
+    public void AssociationsSavedInTheDocumentAreReadBackWhenItOpensAgain()
     {
-        var doc = Host.Open("保存正文。");
-        var manager = Host.AddIn.DocumentDataManager;
-        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        var doc = Host.Open("毛利率 31.2%。");
+        Host.Associate(doc, 4, 9);
         doc.Save();
         var again = Host.Word.Documents.Open(doc.FullName);
-        Assert.True(again.CustomXMLParts.Count > 0);
+        Host.AddIn.DocumentDataManager.SetCurrentDoc(again, again.ActiveWindow, true);
+        var item = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single();
+        Assert.Equal("31.2%", item.BKRange.Text);
+    }
+
+    [Fact]
+    public void ReviewerCommentIsExportedToTheClipboard()
+    {
+        var doc = Host.Open("资产负债率 45.6%。");
+        var data = Host.Associate(doc, 6, 11);
+        var paper = data.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
+        paper.FilePath = Path.GetTempPath();
+        paper.FileName = System.Guid.NewGuid() + ".xlsx";
+        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
+        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName))));
+        var item = data.AllAssociationViewModel.AllAssociation.Single();
+        data.CustomTaskPanelManager.CreateCheckViewTaskPanelInfo(doc.ActiveWindow);
+        data.CustomTaskPanelManager.CheckViewTaskPanelVisible = true;
+        var check = data.CustomTaskPanelManager.CheckViewTaskPanelInfo.CheckViewModel;
+        check.LoadCommand.Execute(null);
+        item.AuditingDesc = "请核对数据来源";
+        check.ExportToClibCommand.Execute(null);
+        var text = Windows.ApplicationModel.DataTransfer.Clipboard.GetContent().GetTextAsync().GetResults();
+        Assert.Contains("45.6%：请核对数据来源", text);
+    }
+
+    [Fact]
+    public void GuidePaneOpensAndAMissingGuideIsReported()
+    {
+        var doc = Host.Open("指引正文。");
+        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        var panes = Host.AddIn.DocumentDataManager.Current.CustomTaskPanelManager;
+        panes.LoginPanelVisible = true;
+        panes.LoginTaskPanelInfo.LoginViewModel.SetCurOpenStr(WordVstoTest.Role.Analysis);
+        Assert.True(panes.LoginPanelVisible);
+        panes.LoginTaskPanelInfo.LoginViewModel.OpenCommand.Execute(null);
+        Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("指引文件缺失"))));
     }
 
     [Fact]

@@ -236,7 +236,7 @@ namespace CalveTor.ParameterForm
                 bool datesuccess = DateTime.TryParse(dateStr, out dateTime);
                 if (!datesuccess)
                 {
-                    if (dateStr.Contains("GetLastYear"))
+                    if (dateStr.EndsWith("GetLastYear"))
                     {
                         radioButton1.Checked = true;
                     }

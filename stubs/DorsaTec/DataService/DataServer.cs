@@ -249,12 +249,14 @@ namespace DorsaTec.DataService
         }
 
         /// <summary>The block of the board, inner or publish code, as a SecurityInfo (Code the board
-        /// code, InnerCode its publish code); null when unknown.</summary>
+        /// code, PublishCode its publish code, attribute SECUCODE its inner code); null when unknown.</summary>
         public SecurityInfo FindBlock(string code)
         {
             BlockNode b = Store.FindBlock(code);
             if (b == null) return null;
-            return new SecurityInfo { Code = b.Code, Name = b.Name, Kind = "Block", Category = 283, PublishCode = b.PublishCode, InnerCode = b.PublishCode };
+            var info = new SecurityInfo { Code = b.Code, Name = b.Name, Kind = "Block", Category = 283, PublishCode = b.PublishCode, InnerCode = b.PublishCode };
+            info.Attrs["SECUCODE"] = string.IsNullOrEmpty(b.SecuCode) ? b.Code : b.SecuCode;
+            return info;
         }
         #endregion
 
@@ -288,6 +290,7 @@ namespace DorsaTec.DataService
         /// "TableName_date".</summary>
         private byte[] ValueReply(IndicatorRequest req)
         {
+            if (NeedsRight(req)) return ReplyWriter.Write(new ReplyWriter.Table[0]);
             List<string> names = req.Names;
             List<KeyValuePair<string, string>> codes = Codes(req);
             var defs = new List<KeyValuePair<IndicatorDef, Dictionary<string, string>>>();
@@ -317,6 +320,14 @@ namespace DorsaTec.DataService
                 tables.Add(table);
             }
             return ReplyWriter.Write(tables);
+        }
+
+        /// <summary>Indicators behind a paid data right ($authorityType): the account the terminal
+        /// signs in with holds none, so they get no values.</summary>
+        private static bool NeedsRight(IndicatorRequest req)
+        {
+            int type;
+            return int.TryParse(req.Header("authorityType"), out type) && type > 0;
         }
 
         private bool Known(string code)
@@ -397,6 +408,7 @@ namespace DorsaTec.DataService
         /// table named by the id: code column and a column named by the id.</summary>
         private byte[] RefValues(IndicatorRequest req)
         {
+            if (NeedsRight(req)) return ReplyWriter.Write(new ReplyWriter.Table[0]);
             var tables = new List<ReplyWriter.Table>();
             List<string> secCodes = (req.Header("secuCode") ?? req.Header("secucode") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(c => c.Trim()).ToList();
             foreach (Dictionary<string, string> line in req.Lines)

@@ -1,7 +1,7 @@
 // Stand-in for the terminal's data server (part of DorsaTec.DataService): the indicator service
 // ("1001◎UniqueId◎IndicatorService◎...◎<command>") and the block service ("...◎BlockService◎...◎
 // desc,<block>"), answered in JSON from the catalogue and block tree of the data set.
-//   5,<browser>@<root>   the catalogues under the root of the browser's tree
+//   5,<browser>@<root>   the catalogues under the root of the browser's tree (root ids may be "a|b")
 //   6,<browser>@<node>   the children (catalogues and indicators) of a node
 //   7,<code>[@<parent>]  one indicator definition
 //   8,<code>[@<parent>],... the definitions, in the order asked
@@ -75,7 +75,7 @@ namespace DorsaTec.DataService
                     int at = rest.IndexOf('@');
                     string browser = Browser(at < 0 ? rest : rest.Substring(0, at));
                     string node = at < 0 ? string.Empty : rest.Substring(at + 1);
-                    if (verb == "5") reply = new List<object> { Children(browser, node, true, node) };
+                    if (verb == "5") reply = new List<object> { Children(browser, node, true, node.Split('|')[0]) };
                     else if (verb == "6") reply = new List<object> { Children(browser, node, false, node) };
                     else reply = Paths(browser, node);
                     break;
@@ -167,6 +167,7 @@ namespace DorsaTec.DataService
             if (!Indicators.TryGetValue(parts[0], out ind)) return null;
             string parent = parts.Length > 1 ? parts[1] : ind.Catalog;
             JToken catalog = Catalog(ind.Catalog);
+            JToken unit = ind.Params.FirstOrDefault(x => (string)x["Type"] == "261");
             return new Dictionary<string, object>
             {
                 { "CustomerId", 0 }, { "ID", long.Parse(ind.Code) }, { "IndicatorCode", ind.Code }, { "IndicatorName", ind.Name },
@@ -178,6 +179,7 @@ namespace DorsaTec.DataService
                 { "ShowFormat", ind.Format ?? string.Empty },
                 { "UnitName", ind.Unit ?? string.Empty }, { "UnitCOEfficient", "1" }, { "OriginalUnitCode", ind.Unit ?? string.Empty },
                 { "ShowUnitCode", ind.Unit ?? string.Empty },
+                { "UnitType", unit == null ? null : ((string)unit["DefaultValue"]).Split(':')[0] },
                 { "Parameters", ind.Params.Count == 0 ? null : ind.Params.ToString(Formatting.None) }
             };
         }

@@ -317,8 +317,9 @@ namespace DorsaTec.DataService
             return s;
         }
 
-        /// <summary>The block tree. Asked by CATEGORY, a catalogue marked to give its children on
-        /// asking (IS_LEAFTYPE 1) comes without them; asked by PARENT_CODE, the children come.</summary>
+        /// <summary>The block tree, its roots under PARENT_CODE "0". Asked by CATEGORY, a catalogue
+        /// marked to give its children on asking (IS_LEAFTYPE 1) comes without them; asked by
+        /// PARENT_CODE, the children come.</summary>
         private Source BlockTree()
         {
             var s = new Source();
@@ -327,7 +328,7 @@ namespace DorsaTec.DataService
             {
                 BlockNode parent;
                 bool underLazy = !string.IsNullOrEmpty(b.Parent) && store.BlockByCode.TryGetValue(b.Parent, out parent) && parent.Lazy;
-                s.Add(b.Name, b.Code, b.Parent, b.Lazy ? "1" : "0", b.SecuCode, b.TypeCode, b.Category, b.PublishCode == 0 ? "" : b.PublishCode.ToString(), b.Explain, underLazy ? "" : b.Category);
+                s.Add(b.Name, b.Code, string.IsNullOrEmpty(b.Parent) ? "0" : b.Parent, b.Lazy ? "1" : "0", b.SecuCode, b.TypeCode, b.Category, b.PublishCode == 0 ? "" : b.PublishCode.ToString(), b.Explain, underLazy ? "" : b.Category);
             }
             s.Aliases["CATEGORY"] = "CATEGORY_EAGER";
             return s;

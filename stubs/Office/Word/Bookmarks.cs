@@ -67,6 +67,8 @@ namespace Microsoft.Office.Interop.Word
         public IEnumerator GetEnumerator() => Visible.GetEnumerator();
     }
 
+    // Like the COM object it stands for, it shows serializers no members (it is written as {}).
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptIn)]
     public class Bookmark
     {
         readonly Bookmarks _owner;

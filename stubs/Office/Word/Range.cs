@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace Microsoft.Office.Interop.Word
 {
+    // Like the COM object it stands for, it shows serializers no members (it is written as {}).
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptIn)]
     public class Range
     {
         internal int start, end;

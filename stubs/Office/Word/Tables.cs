@@ -39,6 +39,8 @@ namespace Microsoft.Office.Interop.Word
         public IEnumerator GetEnumerator() => Ordered.GetEnumerator();
     }
 
+    // Like the COM object it stands for, it shows serializers no members (it is written as {}).
+    [Newtonsoft.Json.JsonObject(Newtonsoft.Json.MemberSerialization.OptIn)]
     public class Table
     {
         readonly Document _doc;

@@ -1,8 +1,8 @@
 // Stands in for WPF's dispatcher (WindowsBase, System.Windows.Threading) at run time under Mono:
-// operations run one at a time; Invoke runs at once on the caller's thread, BeginInvoke queues
-// to the dispatcher's own thread, which runs the queue in priority order.
+// each dispatcher runs its operations on a thread of its own (its UI thread), in priority order;
+// Invoke from another thread waits there for the operation and gets its result or exception.
 using System.Collections.Generic;
-using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace System.Windows.Threading
@@ -21,6 +21,7 @@ namespace System.Windows.Threading
         internal Delegate Method;
         internal object[] Args;
         internal DispatcherPriority Priority;
+        internal Exception Error;
 
         public DispatcherOperationStatus Status { get; internal set; }
         public object Result { get; internal set; }
@@ -29,7 +30,9 @@ namespace System.Windows.Threading
         {
             Status = DispatcherOperationStatus.Executing;
             try { Result = Method.DynamicInvoke(Args); }
-            finally { Status = DispatcherOperationStatus.Completed; _done.Set(); }
+            catch (Reflection.TargetInvocationException ex) { Error = ex.InnerException; }
+            Status = DispatcherOperationStatus.Completed;
+            _done.Set();
         }
 
         public DispatcherOperationStatus Wait()
@@ -42,24 +45,27 @@ namespace System.Windows.Threading
     public sealed class Dispatcher
     {
         [ThreadStatic] static Dispatcher _current;
-        readonly object _gate = new object();
         readonly List<DispatcherOperation> _queue = new List<DispatcherOperation>();
-        Thread _worker;
 
-        Dispatcher() { Thread = Thread.CurrentThread; }
+        Dispatcher()
+        {
+            Thread = new Thread(Run) { IsBackground = true, Name = "Dispatcher" };
+            Thread.Start();
+        }
 
         public static Dispatcher CurrentDispatcher => _current ?? (_current = new Dispatcher());
         public Thread Thread { get; }
         public bool CheckAccess() => Thread == Thread.CurrentThread;
 
-        public void Invoke(Action callback)
-        {
-            lock (_gate) callback();
-        }
+        public void Invoke(Action callback) => Invoke<object>(() => { callback(); return null; });
 
         public TResult Invoke<TResult>(Func<TResult> callback)
         {
-            lock (_gate) return callback();
+            if (CheckAccess()) return callback();
+            var op = BeginInvoke(callback, DispatcherPriority.Send);
+            op.Wait();
+            if (op.Error != null) ExceptionDispatchInfo.Capture(op.Error).Throw();
+            return (TResult)op.Result;
         }
 
         public DispatcherOperation BeginInvoke(Delegate method, params object[] args) => BeginInvoke(method, DispatcherPriority.Normal, args);
@@ -72,17 +78,14 @@ namespace System.Windows.Threading
                 int at = _queue.FindIndex(o => o.Priority < priority);
                 _queue.Insert(at < 0 ? _queue.Count : at, op);
                 Monitor.PulseAll(_queue);
-                if (_worker == null)
-                {
-                    _worker = new Thread(RunQueue) { IsBackground = true, Name = "Dispatcher" };
-                    _worker.Start();
-                }
             }
             return op;
         }
 
-        void RunQueue()
+        void Run()
         {
+            _current = this;
+            SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(this));
             while (true)
             {
                 DispatcherOperation op;
@@ -92,8 +95,8 @@ namespace System.Windows.Threading
                     op = _queue[0];
                     _queue.RemoveAt(0);
                 }
-                try { lock (_gate) op.Run(); }
-                catch (Exception ex) { Console.Error.WriteLine("Dispatcher: " + ex.GetBaseException().Message); }
+                op.Run();
+                if (op.Error != null && op.Priority != DispatcherPriority.Send) Console.Error.WriteLine("Dispatcher: " + op.Error);
             }
         }
     }

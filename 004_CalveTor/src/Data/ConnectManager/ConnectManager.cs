@@ -20,6 +20,7 @@ namespace CalveTor.Data.ConnectManager
 
         private readonly Queue<DataPacketBase> _sendQueue = new Queue<DataPacketBase>();
         private Thread _worker;
+        private SynchronizationContext _context;
         private bool _disposed;
         private string _communityUrl;
 
@@ -76,6 +77,9 @@ namespace CalveTor.Data.ConnectManager
                 return;
             lock (_sendQueue)
             {
+                // Replies are raised on the thread of the window that asked, when it has one.
+                if (_context == null)
+                    _context = SynchronizationContext.Current;
                 _sendQueue.Enqueue(dataPacket);
                 if (_worker == null)
                 {
@@ -153,9 +157,18 @@ namespace CalveTor.Data.ConnectManager
             EventHandler<DataPacketEventArgs> handler = DataPacketReceived;
             if (handler == null)
                 return;
+            DataPacketEventArgs args = new DataPacketEventArgs(packet, success);
+            if (_context != null && Thread.CurrentThread == _worker)
+                _context.Post(state => Raise(handler, args), null);
+            else
+                Raise(handler, args);
+        }
+
+        private void Raise(EventHandler<DataPacketEventArgs> handler, DataPacketEventArgs args)
+        {
             try
             {
-                handler(this, new DataPacketEventArgs(packet, success));
+                handler(this, args);
             }
             catch (Exception ex)
             {

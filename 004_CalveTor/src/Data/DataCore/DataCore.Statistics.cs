@@ -352,7 +352,7 @@ namespace CalveTor.Data.DataCore
             expressionTree = new ExpressionTree();
             try
             {
-                List<Mark> marks = expressionTree.GetMarksNotTolerant(expression ?? string.Empty, sb);
+                List<Mark> marks = expressionTree.GetMarksNotTolerant(WithOperations(expression ?? string.Empty, filterDict), sb);
                 if (marks == null)
                 {
                     sb.AppendLine("不是有效表达式");
@@ -365,6 +365,25 @@ namespace CalveTor.Data.DataCore
                 sb.AppendLine(ex.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The expression with each bare condition number whose operation travels on its filter
+        /// entry written out as "(#n op value)", the form the filter engine reads.
+        /// </summary>
+        private static string WithOperations(string expression, Dictionary<string, ExpressionFilterEntity> filterDict)
+        {
+            if (filterDict == null)
+                return expression;
+            return System.Text.RegularExpressions.Regex.Replace(expression, @"(?<![<>=]\s*)#\d+(?!\d|\s*(?:[<>=]|CONTAIN|NOTCONTAIN|包含|不包含))", m =>
+            {
+                ExpressionFilterEntity filter;
+                if (!filterDict.TryGetValue(m.Value, out filter) || string.IsNullOrEmpty(filter.Operation))
+                    return m.Value;
+                double number;
+                string value = double.TryParse(filter.OperationValue, out number) ? filter.OperationValue : "'" + filter.OperationValue + "'";
+                return "(" + m.Value + " " + filter.Operation + " " + value + ")";
+            });
         }
 
         /// <summary>

@@ -1,0 +1,139 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using CalveTor.Data.Define;
+using CalveTor.UI.Base;
+using Xunit;
+
+[CollectionDefinition("calculator windows", DisableParallelization = true)]
+public class CalculatorWindows { }
+
+/// <summary>Opens a data centre page as the terminal does and reaches into it.</summary>
+static class Page
+{
+    const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+
+    public static object Get(object o, string name)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, Any | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(o);
+        }
+        throw new MissingFieldException(o.GetType().Name, name);
+    }
+
+    public static object Call(object o, string name, params object[] args)
+    {
+        return o.GetType().GetMethod(name, Any).Invoke(o, args);
+    }
+
+    public static bool Pump(Func<bool> done, int seconds = 20)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!done() && DateTime.Now < end)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+        return done();
+    }
+
+    /// <summary>The page's container of the given id, from a window that shows EM://stockdatacenter?query.</summary>
+    public static object Open(string query, string containerId, out Form form)
+    {
+        var loader = new ViewLoader { Dock = DockStyle.Fill };
+        foreach (string pair in query.Split('&'))
+        {
+            int eq = pair.IndexOf('=');
+            loader.Parameters[pair.Substring(0, eq)] = pair.Substring(eq + 1);
+        }
+        form = new Form { Width = 1280, Height = 800 };
+        form.Controls.Add(loader);
+        form.Show();
+        loader.RaiseLoadIn();
+        object container = null;
+        Pump(() =>
+        {
+            foreach (object view in ((IDictionary)Get(loader, "_views")).Values)
+            {
+                var all = (IDictionary)Get(view, "_dicAllContainer");
+                if (all != null && all.Contains(containerId)) container = all[containerId];
+            }
+            return container != null;
+        });
+        return container;
+    }
+}
+
+[Collection("calculator windows")]
+public class OptionCalculatorTests
+{
+    static object OpenCalculator(out Form form, out OptionInfo leg)
+    {
+        object strategy = Page.Get(Page.Open("type=OptionCalc", "OptionCalc", out form), "optionCalc");
+        var legs = (Dictionary<string, OptionInfo>)Page.Get(strategy, "optionInfoDict");
+        Assert.True(Page.Pump(() => legs.Count > 1), "no contract leg");
+        leg = legs.Values.First(l => !l.IsSum);
+        return strategy;
+    }
+
+    static string Check(object strategy)
+    {
+        var args = new object[] { null };
+        return (bool)Page.Call(strategy, "ShowMsg", args) ? (string)args[0] : null;
+    }
+
+    [Fact]
+    public void CalculatorPricesTheFirstContractAndFindsItsBreakEven()
+    {
+        Form form;
+        OptionInfo leg;
+        object strategy = OpenCalculator(out form, out leg);
+        using (form)
+        {
+            Page.Call(strategy, "Calc");
+            object profit = null;
+            Assert.True(Page.Pump(() => (profit = Page.Get(Page.Get(Page.Get(strategy, "optionAnysis"), "profitAnaly"), "curProFit")) != null));
+            Assert.True(leg.Price > 0 && leg.Price_Single > 0, "leg not priced");
+            var breakEvens = (List<double>)profit.GetType().GetProperty("BalancePointList").GetValue(profit);
+            Assert.Equal(leg.Price + leg.Price_Single, Assert.Single(breakEvens), 6);
+        }
+    }
+
+    [Fact]
+    public void LegsAreCheckedColumnByColumnBeforeCalculating()
+    {
+        Form form;
+        OptionInfo leg;
+        object strategy = OpenCalculator(out form, out leg);
+        using (form)
+        {
+            Assert.Null(Check(strategy));
+            leg.Price = 0;
+            leg.Date = DateTime.Today.AddDays(-1);
+            leg.ShouCount = 0;
+            Assert.Equal("执行价格不能为0或负数", Check(strategy));
+            var errors = ((Dictionary<string, Dictionary<int, string>>)Page.Get(strategy, "errorDict"))[leg.Id];
+            Assert.Equal("到期日期要大于起始日期", errors[10]);
+            Assert.Equal("手数请填写正整数", errors[11]);
+
+            leg.Price = 2.5;
+            leg.Date = DateTime.Today.AddDays(30);
+            leg.ShouCount = 1;
+            leg.ExerType = Exer.American;
+            leg.Step = 50;
+            Assert.Equal("执行步数请填写100~1000的整数", Check(strategy));
+            leg.Step = 100;
+            leg.InterestRateType = InterestRate.Customer;
+            leg.InterestRateValue_Customer = 101;
+            Assert.Equal("利率不能为负数,不能大于100%", Check(strategy));
+            leg.InterestRateValue_Customer = 2.5;
+            Assert.Null(Check(strategy));
+        }
+    }
+}

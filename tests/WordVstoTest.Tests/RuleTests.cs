@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using WordVstoTest.Entity;
+using WordVstoTest.Unities;
+using Xunit;
+
+/// <summary>The rules and error paths the jobs rest on.</summary>
+public class RuleTests
+{
+    [Fact]
+    public void ClipboardHistoryAddsEachCopyOnceAndKeepsOnePinnedItem()
+    {
+        var history = Host.AddIn.HistoryViewModel;
+        history.ClearCommand.Execute(null);
+        Host.Copy("甲");
+        Assert.True(history.AddClip(out var first, false));
+        Assert.False(history.AddClip(out _, false));
+        Host.Copy("乙");
+        history.AddClip(out var second, false);
+        history.HoldItemCommand.Execute(first);
+        history.HoldItemCommand.Execute(second);
+        Assert.False(first.IsHolding);
+        Assert.True(second.IsHolding);
+        history.UnHoldItemCommand.Execute(second);
+        Assert.DoesNotContain(history.clipHistoryItems, c => c.IsHolding);
+    }
+
+    [Fact]
+    public void WorkingPaperNeedsAnExistingFolderAndAFileName()
+    {
+        var doc = Host.Open("校验正文。");
+        var manager = Host.AddIn.DocumentDataManager;
+        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        manager.Current.CustomTaskPanelManager.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
+        var paper = manager.Current.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
+        paper.FilePath = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
+        paper.FileName = "底稿.xlsx";
+        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
+        Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("底稿路径不存在")) && paper.GenerateIsEnable));
+        paper.FilePath = Path.GetTempPath();
+        paper.FileName = "";
+        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
+        Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("底稿文件名不能为空"))));
+    }
+
+    [Fact]
+    public void WebSourceTakesTheLastLinkOrWhatFollowsWww()
+    {
+        Assert.True(WordHelper.IsContainUrl("见 http://a.example/1 与 https://b.example/2", out var url));
+        Assert.Equal("https://b.example/2", url);
+        Assert.True(WordHelper.IsContainUrl("来源 www.example.com/x", out url));
+        Assert.Equal("www.example.com/x", url);
+        Assert.Equal("", WordHelper.GetWebrulHtml("没有链接", out url));
+    }
+
+    [Fact]
+    public void TerminalPackagesAreReadAcrossSplitAndJoinedReads()
+    {
+        var package = new ReqPackage { Header = new ReqHeader { PackageLength = 2, SerialId = 7, Business = 3 }, Body = new byte[] { 1, 2 } };
+        package.SetHead();
+        var bytes = package.Head.Concat(package.Body).ToArray();
+        var read = new ReqPackage();
+        var start = bytes.Take(5).ToArray();
+        Assert.False(read.ReadPackage(ref start));
+        var rest = bytes.Skip(5).Concat(bytes).ToArray();
+        Assert.True(read.ReadPackage(ref rest));
+        Assert.Equal(3, read.Header.Business);
+        Assert.Equal(bytes, rest);
+    }
+}
