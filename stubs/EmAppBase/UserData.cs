@@ -67,7 +67,10 @@ namespace EmAppBase
                 string id = Path.GetFileNameWithoutExtension(file);
                 lists.Add(new TemplateList { ListID = id, ListName = id, NewVersion = ReadVersion(Path.ChangeExtension(file, ".ver")) });
             }
-            UserDataCm_TemplateListInfoCallBackEvent(lists);
+            // The terminal answers later, through the asking window's message loop.
+            var context = System.Threading.SynchronizationContext.Current;
+            if (context != null) context.Post(state => UserDataCm_TemplateListInfoCallBackEvent(lists), null);
+            else UserDataCm_TemplateListInfoCallBackEvent(lists);
         }
 
         /// <summary>Copies each list from the cloud store to the local folder.</summary>

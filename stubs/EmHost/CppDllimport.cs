@@ -1,8 +1,9 @@
 // Stand-in for the terminal's EmHost native lookups (CppDllimport): securities and blocks by
 // code, and the condition-stock blocks. The terminal's native tables are not here: securities
-// and blocks come from the ISecurityDirectory set in CppDllimport.Directory (the data service
-// stand-in), condition-stock blocks from the user's folder.
+// and blocks come from the ISecurityDirectory set in CppDllimport.Directory (by default the data
+// service stand-in), condition-stock blocks from the user's folder.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace EmHost
 {
@@ -31,9 +32,25 @@ namespace EmHost
         BkDataCpy GetBlock(string publishCode);
     }
 
+    /// <summary>Securities and blocks as the data service stand-in's data set holds them.</summary>
+    public class DataServiceDirectory : ISecurityDirectory
+    {
+        public KwItemCpy[] GetKwItems(List<string> codes)
+        {
+            return DorsaTec.DataService.DataServer.Default.FindSecurities(codes)
+                .Select(s => new KwItemCpy { id = s.PublishCode, type = s.Category, code = s.Code, name = s.Name }).ToArray();
+        }
+
+        public BkDataCpy GetBlock(string publishCode)
+        {
+            var b = DorsaTec.DataService.DataServer.Default.FindBlock(publishCode);
+            return b == null ? new BkDataCpy() : new BkDataCpy { code = b.Code, name = b.Name, bkinnercode = b.Attr("SECUCODE") };
+        }
+    }
+
     public static class CppDllimport
     {
-        public static ISecurityDirectory Directory { get; set; }
+        public static ISecurityDirectory Directory { get; set; } = new DataServiceDirectory();
 
         public static KwItemCpy[] GetKwItems(List<string> codes)
         {

@@ -1,6 +1,6 @@
 // Stand-in for the terminal's EmQDS quote service (QuoteForDataCenterApi): live quote values of
 // securities (by inner code) for quote indicators (by code). The quote feed is not here: values
-// come from the IQuoteSource set in QuoteForDataCenterApi.Source (the data service stand-in), and
+// come from the IQuoteSource set in QuoteForDataCenterApi.Source (by default the data service stand-in), and
 // while requests are open the service says every few seconds that fresh data is there.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace EmQDS.DataCenter
     public class QuoteForDataCenterApi : IDisposable
     {
         /// <summary>Where quotes come from; none means no quote is known.</summary>
-        public static IQuoteSource Source { get; set; }
+        public static IQuoteSource Source { get; set; } = new DataServiceQuotes();
 
         /// <summary>How often open requests are told of fresh data, in milliseconds.</summary>
         public static int RefreshInterval = 3000;
@@ -27,6 +27,7 @@ namespace EmQDS.DataCenter
         private static int lastMsgId;
         private readonly Dictionary<int, KeyValuePair<List<int>, List<string>>> requests = new Dictionary<int, KeyValuePair<List<int>, List<string>>>();
         private Timer timer;
+        private SynchronizationContext context;
 
         public event CmReceiveDataHandler OnCmReceiveData;
 
@@ -36,6 +37,7 @@ namespace EmQDS.DataCenter
         {
             if (IsApiStart) return;
             IsApiStart = true;
+            context = SynchronizationContext.Current;
             timer = new Timer(Tick, null, RefreshInterval, RefreshInterval);
         }
 
@@ -84,7 +86,10 @@ namespace EmQDS.DataCenter
             bool open;
             lock (requests) open = requests.ContainsKey(msgId);
             var handler = OnCmReceiveData;
-            if (open && handler != null && Source != null) handler(msgId, 0);
+            if (!open || handler == null || Source == null) return;
+            // The terminal's quote service calls back on the thread of the window that started it.
+            if (context != null) context.Post(state => handler(msgId, 0), null);
+            else handler(msgId, 0);
         }
 
         private void Tick(object state)
@@ -98,6 +103,15 @@ namespace EmQDS.DataCenter
         {
             Quit();
             lock (requests) requests.Clear();
+        }
+    }
+
+    /// <summary>Quotes from the data service stand-in's data set.</summary>
+    class DataServiceQuotes : IQuoteSource
+    {
+        public Dictionary<int, List<KeyValuePair<string, double>>> GetQuotes(List<int> innerCodes, List<string> indicatorCodes)
+        {
+            return DorsaTec.DataService.DataServer.Default.GetQuotes(innerCodes, indicatorCodes);
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CalveTor.Data.Define;
+using CalveTor.Global;
 using CalveTor.UI.Base;
 using Xunit;
 
@@ -134,6 +135,29 @@ public class OptionCalculatorTests
             Assert.Equal("利率不能为负数,不能大于100%", Check(strategy));
             leg.InterestRateValue_Customer = 2.5;
             Assert.Null(Check(strategy));
+        }
+    }
+
+    [Fact]
+    public void StrategySavedAsTemplateIsListedWhenTheCalculatorOpensAgain()
+    {
+        string name = "策略" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        Form form;
+        OptionInfo leg;
+        object strategy = OpenCalculator(out form, out leg);
+        using (form)
+            Page.Call(strategy, "Save", false, name);
+
+        var saved = (Dictionary<string, OptionTemplate>)new UserDataManager().GetFile()["dict"];
+        OptionTemplate template = saved.Values.Single(t => t.Name == name);
+        Assert.Equal(leg.Price, Assert.Single(template.InfoList).Price);
+
+        object container = Page.Open("type=OptionCalc", "OptionCalc", out form);
+        using (form)
+        {
+            Func<bool> listed = () => ((IEnumerable)Page.Get(container, "itemList") ?? new object[0]).Cast<object>()
+                .Any(i => (string)i.GetType().GetProperty("ItemText").GetValue(i) == name);
+            Assert.True(Page.Pump(listed), "template not listed");
         }
     }
 }

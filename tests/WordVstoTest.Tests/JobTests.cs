@@ -57,7 +57,7 @@ public class JobTests
         paper.FilePath = Path.GetTempPath();
         paper.FileName = System.Guid.NewGuid() + ".xlsx";
         Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
-        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName))));
+        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName)) && paper.GenerateIsEnable));
     }
 
     [Fact]
@@ -77,11 +77,8 @@ public class JobTests
     {
         var doc = Host.Open("资产负债率 45.6%。");
         var data = Host.Associate(doc, 6, 11);
-        var paper = data.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
-        paper.FilePath = Path.GetTempPath();
-        paper.FileName = System.Guid.NewGuid() + ".xlsx";
-        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
-        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName))));
+        // The document's temp folder, where the writer's copies go (LoadCommand reads its name).
+        Assert.True(Directory.Exists(CommonHelper.CopyFileCurDocument));
         var item = data.AllAssociationViewModel.AllAssociation.Single();
         data.CustomTaskPanelManager.CreateCheckViewTaskPanelInfo(doc.ActiveWindow);
         data.CustomTaskPanelManager.CheckViewTaskPanelVisible = true;

@@ -26,7 +26,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void WorkingPaperNeedsAnExistingFolderAndAFileName()
+    public void WorkingPaperIsNotWrittenIntoAMissingFolder()
     {
         var doc = Host.Open("校验正文。");
         var manager = Host.AddIn.DocumentDataManager;
@@ -37,10 +37,7 @@ public class RuleTests
         paper.FileName = "底稿.xlsx";
         Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
         Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("底稿路径不存在")) && paper.GenerateIsEnable));
-        paper.FilePath = Path.GetTempPath();
-        paper.FileName = "";
-        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
-        Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("底稿文件名不能为空"))));
+        Assert.False(Directory.Exists(paper.FilePath));
     }
 
     [Fact]

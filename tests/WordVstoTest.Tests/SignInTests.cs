@@ -9,18 +9,23 @@ public class SignInTests
     {
         var addIn = Host.AddIn;
         var terminal = Host.StartTerminal();
-        Host.Button("btnWLgoin").PerformClick();
-        Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("没有研报编辑器权限")) && Host.Button("btnCLogin").Enabled));
-        Assert.False(UserManager.Instance.IsReportEditorEnabled);
-        Assert.Equal("writer01", UserManager.Instance.UserName);
-        addIn.SetClipboardListen();
-        Host.Copy("签入时复制");
-        Assert.True(Host.WaitFor(() => addIn.HistoryViewModel.clipHistoryItems.Any(c => c.Text == "签入时复制")));
-        terminal.Kill();
-        terminal.WaitForExit();
-        System.Threading.Thread.Sleep(2000);
-        Host.Copy("退出后复制");
-        Assert.DoesNotContain(addIn.HistoryViewModel.clipHistoryItems, c => c.Text == "退出后复制");
-        Assert.Equal("开始写作\r\n", Host.Button("btnWLgoin").Label);
+        try
+        {
+            Assert.True(Host.WaitFor(() => Host.Button("btnWLgoin").Enabled));
+            Host.Button("btnWLgoin").PerformClick();
+            Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("没有研报编辑器权限")) && Host.Button("btnCLogin").Enabled));
+            Assert.False(UserManager.Instance.IsReportEditorEnabled);
+            Assert.Equal("writer01", UserManager.Instance.UserName);
+            addIn.SetClipboardListen();
+            Host.Copy("签入时复制");
+            Assert.True(Host.WaitFor(() => addIn.HistoryViewModel.clipHistoryItems.Any(c => c.Text == "签入时复制")));
+            terminal.Kill();
+            terminal.WaitForExit();
+            System.Threading.Thread.Sleep(2000);
+            Host.Copy("退出后复制");
+            Assert.DoesNotContain(addIn.HistoryViewModel.clipHistoryItems, c => c.Text == "退出后复制");
+            Assert.Equal("开始写作\r\n", Host.Button("btnWLgoin").Label);
+        }
+        finally { if (!terminal.HasExited) terminal.Kill(); }
     }
 }

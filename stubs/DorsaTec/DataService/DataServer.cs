@@ -284,10 +284,10 @@ namespace DorsaTec.DataService
             return list;
         }
 
-        /// <summary>Values of the named indicators: one table per category, a column per indicator
-        /// named by its TableName; or, when the request names dates (startdate/enddate,
-        /// startmonth/endmonth, ReportDate), one table of the values on each date, the columns named
-        /// "TableName_date".</summary>
+        /// <summary>Values of the named indicators: a table per indicator, named by its TableName, the
+        /// code and a column named by the TableName; or, when the request names dates (startdate/
+        /// enddate, startmonth/endmonth, ReportDate), one table of the values on each date, the
+        /// columns named "TableName_date".</summary>
         private byte[] ValueReply(IndicatorRequest req)
         {
             if (NeedsRight(req)) return ReplyWriter.Write(new ReplyWriter.Table[0]);
@@ -305,18 +305,12 @@ namespace DorsaTec.DataService
                 return ReplyWriter.Write(new[] { SeriesTable(req, codes, defs, dates, dateFormat) });
 
             var tables = new List<ReplyWriter.Table>();
-            foreach (var group in codes.GroupBy(c => c.Key))
+            foreach (var d in defs)
             {
-                var table = new ReplyWriter.Table(group.Key, "SECUCODE");
-                foreach (var d in defs)
-                    table.Columns.Add(new KeyValuePair<string, byte>(d.Value["TableName"], d.Key.WireType));
-                foreach (var code in group)
-                {
-                    if (!Known(code.Value)) continue;
-                    var row = new List<object> { code.Value };
-                    foreach (var d in defs) row.Add(values.Evaluate(code.Value, d.Key, d.Value, null));
-                    table.Rows.Add(row.ToArray());
-                }
+                var table = new ReplyWriter.Table(d.Value["TableName"], "SECUCODE");
+                table.Columns.Add(new KeyValuePair<string, byte>(d.Value["TableName"], d.Key.WireType));
+                foreach (var code in codes.Where(c => Known(c.Value)))
+                    table.Rows.Add(new[] { code.Value, values.Evaluate(code.Value, d.Key, d.Value, null) });
                 tables.Add(table);
             }
             return ReplyWriter.Write(tables);

@@ -85,7 +85,7 @@ namespace System.Windows.Threading
         void Run()
         {
             _current = this;
-            SynchronizationContext.SetSynchronizationContext(new DispatcherSynchronizationContext(this));
+            var context = new DispatcherSynchronizationContext(this);
             while (true)
             {
                 DispatcherOperation op;
@@ -95,6 +95,9 @@ namespace System.Windows.Threading
                     op = _queue[0];
                     _queue.RemoveAt(0);
                 }
+                // As WPF does, each operation runs with the dispatcher's context (a message box shown
+                // by an earlier one may have put Windows Forms' context on this thread).
+                SynchronizationContext.SetSynchronizationContext(context);
                 op.Run();
                 if (op.Error != null && op.Priority != DispatcherPriority.Send) Console.Error.WriteLine("Dispatcher: " + op.Error);
             }

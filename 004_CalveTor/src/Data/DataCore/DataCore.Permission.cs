@@ -36,10 +36,14 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// Fund indicators that need the fund data right.
+        /// An indicator whose definition carries an authority type needs the fund data right; the
+        /// others need none.
         /// </summary>
         public bool IsHasFundPermission(string indicatorCode)
         {
+            IndicatorEntity entity = IndicatorDataCore.GetIndicatorEntityByCategoryCode(indicatorCode, false);
+            if (entity == null || !entity.AuthorityType.HasValue || entity.AuthorityType.Value <= 0)
+                return true;
             return EmAppBase.AuthenticationV2.HasAuthority("Fund");
         }
 

@@ -119,6 +119,7 @@ namespace CalveTor.Data.DataCore.Analysis
         #endregion
 
         #region 分类树
+        // The lists are kept and handed out as copies: a tree empties the list it is given.
         public static void SetCategoryList(BrowserType browserType, List<NodeData> list)
         {
             lock (_lock)
@@ -130,7 +131,7 @@ namespace CalveTor.Data.DataCore.Analysis
             List<NodeData> list;
             lock (_lock)
                 _categoryListDict.TryGetValue(browserType, out list);
-            return list;
+            return list == null ? null : new List<NodeData>(list);
         }
 
         public static void SetCategoryLeafList(string pCategoryCode, List<NodeData> list)
@@ -144,7 +145,7 @@ namespace CalveTor.Data.DataCore.Analysis
             List<NodeData> list;
             lock (_lock)
                 _categoryLeafDict.TryGetValue(pCategoryCode ?? string.Empty, out list);
-            return list ?? new List<NodeData>();
+            return list == null ? new List<NodeData>() : new List<NodeData>(list);
         }
 
         /// <summary>
@@ -171,7 +172,7 @@ namespace CalveTor.Data.DataCore.Analysis
         public static void SetBlockCategoryValue(BrowserType browserType, List<NodeData> list)
         {
             lock (_lock)
-                _blockCategoryDict[browserType] = list;
+                _blockCategoryDict[browserType] = list == null ? null : new List<NodeData>(list);
         }
 
         public static List<NodeData> GetBlockCategoryValue(BrowserType browserType)
@@ -179,13 +180,13 @@ namespace CalveTor.Data.DataCore.Analysis
             List<NodeData> list;
             lock (_lock)
                 _blockCategoryDict.TryGetValue(browserType, out list);
-            return list;
+            return list == null ? null : new List<NodeData>(list);
         }
 
         public static void SetBlockTreeLeafValue(string parentId, List<NodeData> list)
         {
             lock (_lock)
-                _blockTreeLeafDict[parentId ?? string.Empty] = list;
+                _blockTreeLeafDict[parentId ?? string.Empty] = list == null ? null : new List<NodeData>(list);
         }
 
         public static List<NodeData> GetBlockTreeLeafValue(string parentId)
@@ -193,7 +194,7 @@ namespace CalveTor.Data.DataCore.Analysis
             List<NodeData> list;
             lock (_lock)
                 _blockTreeLeafDict.TryGetValue(parentId ?? string.Empty, out list);
-            return list;
+            return list == null ? null : new List<NodeData>(list);
         }
 
         /// <summary>

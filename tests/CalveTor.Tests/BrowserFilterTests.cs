@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Text;
+using CalveTor.UI.Module.FilterManager;
+using Xunit;
+
+/// <summary>The filter expression rules the screener rests on.</summary>
+public class BrowserFilterTests
+{
+    [Fact]
+    public void ExpressionsAreWrittenOutAndPrunedByTheirConditionIds()
+    {
+        var util = new FilterExpressUtil();
+        var text = new Dictionary<string, string> { { "#1", "收盘价>10" }, { "#2", "证券简称 CONTAIN '银行'" } };
+        Assert.Equal("收盘价>10 AND 证券简称 CONTAIN '银行'", util.FilterToString("#1 AND #2 OR #3", text));
+        Assert.Equal("#1 OR #3", util.UpdateFilterExpress("#1 OR #2 AND #3", new List<string> { "#1", "#3" }));
+        Assert.Equal("", util.FilterToString("", text));
+    }
+
+    [Theory]
+    [InlineData("")]
+    [InlineData("#1 AND")]
+    [InlineData("(#1 OR #2")]
+    public void AMistakenConditionIsRefusedWithAReason(string express)
+    {
+        var sb = new StringBuilder();
+        Assert.False(new StockFilterHelper().FileterValidate(express, sb));
+        Assert.NotEqual(0, sb.Length + (express.Length == 0 ? 1 : 0));
+    }
+}

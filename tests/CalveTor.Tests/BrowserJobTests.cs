@@ -1,0 +1,247 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using CalveTor.Data.DataCore.FilterManager.Entity;
+using CalveTor.Global;
+using CalveTor.UI.Base;
+using CalveTor.UI.Module.Analysis;
+using CalveTor.UI.Module.Analysis.TableNew;
+using CalveTor.UI.Module.Analysis.Tree;
+using CalveTor.UI.Module.FilterManager;
+using Xunit;
+
+[CollectionDefinition("browser", DisableParallelization = true)]
+public class BrowserCollection { }
+
+/// <summary>The data browser as the terminal opens it: ViewLoader, then CtrlStockDataCenter, on the data service stand-in.</summary>
+[Collection("browser")]
+public class BrowserJobTests
+{
+    const string Name = "100000000041517", Close = "100000000000204", Open_ = "100000000000201", High = "100000000000202";
+
+    static void OnUi(Action body)
+    {
+        Exception error = null;
+        var thread = new Thread(() => { try { body(); } catch (Exception e) { error = e; } });
+        thread.SetApartmentState(ApartmentState.STA);
+        thread.Start();
+        thread.Join();
+        if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+    }
+
+    static bool Pump(Func<bool> done, int seconds = 10)
+    {
+        var end = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < end)
+        {
+            Application.DoEvents();
+            if (done()) return true;
+            Thread.Sleep(20);
+        }
+        return done();
+    }
+
+    internal static object Get(object o, string name)
+    {
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(o);
+        }
+        throw new MissingFieldException(o.GetType().Name, name);
+    }
+
+    internal static object Call(object o, string name, params object[] args)
+    {
+        for (var t = o.GetType(); t != null; t = t.BaseType)
+            foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+                if (m.Name == name && m.GetParameters().Length == args.Length) return m.Invoke(o, args);
+        throw new MissingMethodException(o.GetType().Name, name);
+    }
+
+    static int Count(object treeChart)
+    {
+        return ((IEnumerable)Get(treeChart, "_rootNodes")).Cast<object>().Count();
+    }
+
+    /// <summary>The page for the address's query, as the host opens it; its browser once both trees are filled.</summary>
+    static StockBrowserContainer Open(Form form, string query)
+    {
+        var fce = new List<string>();
+        AppDomain.CurrentDomain.FirstChanceException += (o, e) => { lock (fce) fce.Add(e.Exception.GetType().Name + ":" + e.Exception.Message + " @ " + (e.Exception.StackTrace ?? "").Replace("\n", " / ").Substring(0, Math.Min(600, (e.Exception.StackTrace ?? "").Length))); };
+        var loader = new ViewLoader { Dock = DockStyle.Fill };
+        foreach (var pair in query.Split('&'))
+            loader.Parameters[pair.Split('=')[0]] = pair.Split('=')[1];
+        form.Width = 1280;
+        form.Height = 800;
+        form.Controls.Add(loader);
+        form.Show();
+        loader.RaiseLoadIn();
+        var views = (IDictionary)Get(loader, "_views");
+        var browser = (StockBrowserContainer)((IDictionary)Get(views["stockdatacenter"], "_dicAllContainer"))["browser"];
+        Assert.True(Pump(() => Count(Get(Get(browser, "_mainIndexTree"), "_IndexTree")) > 0
+            && Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled " + string.Join(" ;; ", fce.Take(3)) + string.Join(",", (CalveTor.Data.DataCore.DataCore.CreateInstance().GetCategoryList(BrowserType.STOCK) ?? new List<CalveTor.UI.Module.Analysis.Tree.NodeData>()).Select(n => n.Id + "<" + n.ParentId)) + " " + Count(Get(Get(browser, "_mainIndexTree"), "_IndexTree")) + " " + Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")));
+        return browser;
+    }
+
+    /// <summary>Double-clicks the blocks (opening their catalogue first), adds the indicators, extracts the data.</summary>
+    static TableChart Fill(StockBrowserContainer browser, string catalogue, string[] blocks, string[] indicators, string[] categories)
+    {
+        var blockContainer = Get(browser, "_mainBlockTree");
+        var tree = (CalveTorTreeChart)Get(blockContainer, "_blockTree");
+        Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById(catalogue));
+        Assert.True(Pump(() => blocks.All(b => tree.FindNodeById(b) != null)), "blocks of " + catalogue);
+        var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+        var chart = (TableChart)Get(table, "tableChart");
+        foreach (var block in blocks)
+        {
+            int rows = chart.RowList.Count;
+            Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), BrowserType.STOCK);
+            Assert.True(Pump(() => chart.RowList.Count > rows), "members of " + block);
+            ((CalveTor.UI.Controls.CheckBoxExChart)Get(browser, "_cbAddCurrentPage")).IsChecked = true;
+        }
+        Call(browser, "AddIndicatorForTree", indicators.ToList(), categories.ToList(), false, true);
+        Assert.True(Pump(() => chart.ColumnList.Count(c => !c.Frozen) == indicators.Length), "indicator columns");
+        table.ExtractionDate(true);
+        Assert.True(Pump(() => chart.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--")), 20), "values drawn " + string.Join(" / ", chart.RowList.Select(r => string.Join("|", r.CellList.Select(c => c.CellValue)))));
+        return chart;
+    }
+
+
+    /// <summary>Runs the action while answering the dialogs it opens: a name form is accepted, a message box is
+    /// read and closed with Cancel; the messages shown come back.</summary>
+    static List<string> Answering(Action action)
+    {
+        var messages = new List<string>();
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += delegate
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (f is CalveTor.UI.Module.FilterManager.FilterForm.SaveModelForm)
+                    f.DialogResult = DialogResult.OK;
+                else if (f is CalveTor.UI.Controls.MessageBoxEx)
+                {
+                    messages.Add(string.Concat(Texts(f)));
+                    f.DialogResult = DialogResult.Cancel;
+                }
+            }
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Stop(); timer.Dispose(); }
+        return messages;
+    }
+
+    static IEnumerable<string> Texts(Control control)
+    {
+        var info = control.GetType().GetProperty("Info");
+        if (info != null) yield return Convert.ToString(info.GetValue(control));
+        foreach (Control child in control.Controls)
+            foreach (var text in Texts(child)) yield return text;
+    }
+
+    static string[] Codes(TableChart chart)
+    {
+        return chart.RowList.Select(r => r.CellList[1].CellValue).ToArray();
+    }
+
+    static Dictionary<string, string[]> Rows(TableChart chart)
+    {
+        return chart.RowList.ToDictionary(r => r.CellList[1].CellValue, r => r.CellList.Skip(2).Select(c => c.CellValue).ToArray());
+    }
+
+    [Fact]
+    public void StockBrowserShowsBlockMembersWithTheirIndicatorValues()
+    {
+        OnUi(() =>
+        {
+            {
+                var form = new Form(); // left open: closing the last page disposes the module's shared state
+                var browser = Open(form, "type=browser&modType=stock");
+                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+                var rows = Rows(chart);
+                Assert.Equal(new[] { "600010.SH", "300750.SZ" }, rows.Keys.ToArray());
+                Assert.Equal("东海钢铁", rows["600010.SH"][2]);
+                Assert.Equal(3.04, double.Parse(rows["600010.SH"][3]), 2);
+            }
+        });
+    }
+
+    [Fact]
+    public void ColumnFilterMenuKeepsOnlyTheRowsMeetingTheCondition()
+    {
+        OnUi(() =>
+        {
+            {
+                var form = new Form(); // left open: closing the last page disposes the module's shared state
+                var browser = Open(form, "type=browser&modType=stock");
+                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High }, new[] { "101001", "101002" });
+                var table = Get(browser, "_tableContainer");
+                var high = chart.ColumnList.Last();
+                chart.Property.SelectedColumn = high;
+                Call(table, "columnDrapDownMenu_ButtonClick", 10.0, null, false);
+                Assert.True(Pump(() => chart.RowList.Count == 1), "rows after the filter");
+                Assert.Equal("300750.SZ", chart.RowList[0].CellList[1].CellValue);
+            }
+        });
+    }
+
+    [Fact]
+    public void TableSortsDropsColumnsAndRefusesTheUnpaidExport()
+    {
+        OnUi(() =>
+        {
+            {
+                var form = new Form(); // left open: closing the last page disposes the module's shared state
+                var browser = Open(form, "type=browser&modType=stock");
+                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+                var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+                var close = chart.ColumnList.Last();
+                foreach (var asc in new[] { false, true })
+                {
+                    close.IsAsc = asc;
+                    table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, close);
+                    Call(table, "SortColumn", close, 0);
+                    Assert.True(Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
+                }
+                var messages = Answering(() => table.ExportExcel(false, false));
+                Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
+                chart.Property.SelectedColumn = close;
+                table.DeleteIndicator();
+                Assert.True(Pump(() => !chart.ColumnList.Contains(close)), "column removed");
+                Assert.Single(chart.ColumnList.Where(c => !c.Frozen));
+            }
+        });
+    }
+
+    [Fact]
+    public void SavedTemplateIsKeptOnDiskWithItsSheetUntilDeleted()
+    {
+        OnUi(() =>
+        {
+            {
+                var form = new Form(); // left open: closing the last page disposes the module's shared state
+                var browser = Open(form, "type=browser&modType=stock");
+                Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
+                var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+                table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
+                var shown = Answering(() => table.SaveTemplates());
+                Assert.Contains(shown, m => m.StartsWith("保存成功"));
+                var saved = SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>()
+                    .Single(t => t.Name == table.CurrentSheetTitle);
+                var data = UserTemplate.Instance.GetTemplateData(saved.DataFile, saved.IsNew, false, saved.IsFromStockFilter, saved.OldCodeFile);
+                Assert.Equal(new[] { Name, Open_ }, ((List<CalveTor.Data.Define.IndicatorEntity>)data[CalveTor.Global.ModuleDataType.IndicatorEntity]).Select(i => i.IndicatorCode));
+                Assert.Equal(new[] { "BK0001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
+                CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+                Assert.DoesNotContain(SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>(), t => t.Id == saved.Id);
+            }
+        });
+    }
+}
