@@ -7,7 +7,6 @@ using System.Runtime.ExceptionServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using CalveTor.Data.DataCore.FilterManager.Entity;
 using CalveTor.Global;
 using CalveTor.UI.Base;
 using CalveTor.UI.Module.Analysis;
@@ -27,12 +26,7 @@ public class BrowserJobTests
 
     static void OnUi(Action body)
     {
-        Exception error = null;
-        var thread = new Thread(() => { try { body(); } catch (Exception e) { error = e; } });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        thread.Join();
-        if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
+        body();
     }
 
     static bool Pump(Func<bool> done, int seconds = 10)
@@ -47,7 +41,7 @@ public class BrowserJobTests
         return done();
     }
 
-    internal static object Get(object o, string name)
+    static object Get(object o, string name)
     {
         for (var t = o.GetType(); t != null; t = t.BaseType)
         {
@@ -57,7 +51,7 @@ public class BrowserJobTests
         throw new MissingFieldException(o.GetType().Name, name);
     }
 
-    internal static object Call(object o, string name, params object[] args)
+    static object Call(object o, string name, params object[] args)
     {
         for (var t = o.GetType(); t != null; t = t.BaseType)
             foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
@@ -70,11 +64,11 @@ public class BrowserJobTests
         return ((IEnumerable)Get(treeChart, "_rootNodes")).Cast<object>().Count();
     }
 
-    /// <summary>The page for the address's query, as the host opens it; its browser once both trees are filled.</summary>
-    static StockBrowserContainer Open(Form form, string query)
+    /// <summary>The page for the address's query in a window, as the host opens it; its browser once both trees
+    /// are filled. The window stays open: closing the last page disposes the module's shared state.</summary>
+    static StockBrowserContainer Open(string query)
     {
-        var fce = new List<string>();
-        AppDomain.CurrentDomain.FirstChanceException += (o, e) => { lock (fce) fce.Add(e.Exception.GetType().Name + ":" + e.Exception.Message + " @ " + (e.Exception.StackTrace ?? "").Replace("\n", " / ").Substring(0, Math.Min(600, (e.Exception.StackTrace ?? "").Length))); };
+        var form = new Form();
         var loader = new ViewLoader { Dock = DockStyle.Fill };
         foreach (var pair in query.Split('&'))
             loader.Parameters[pair.Split('=')[0]] = pair.Split('=')[1];
@@ -86,7 +80,7 @@ public class BrowserJobTests
         var views = (IDictionary)Get(loader, "_views");
         var browser = (StockBrowserContainer)((IDictionary)Get(views["stockdatacenter"], "_dicAllContainer"))["browser"];
         Assert.True(Pump(() => Count(Get(Get(browser, "_mainIndexTree"), "_IndexTree")) > 0
-            && Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled " + string.Join(" ;; ", fce.Take(3)) + string.Join(",", (CalveTor.Data.DataCore.DataCore.CreateInstance().GetCategoryList(BrowserType.STOCK) ?? new List<CalveTor.UI.Module.Analysis.Tree.NodeData>()).Select(n => n.Id + "<" + n.ParentId)) + " " + Count(Get(Get(browser, "_mainIndexTree"), "_IndexTree")) + " " + Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")));
+            && Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled");
         return browser;
     }
 
@@ -109,10 +103,9 @@ public class BrowserJobTests
         Call(browser, "AddIndicatorForTree", indicators.ToList(), categories.ToList(), false, true);
         Assert.True(Pump(() => chart.ColumnList.Count(c => !c.Frozen) == indicators.Length), "indicator columns");
         table.ExtractionDate(true);
-        Assert.True(Pump(() => chart.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--")), 20), "values drawn " + string.Join(" / ", chart.RowList.Select(r => string.Join("|", r.CellList.Select(c => c.CellValue)))));
+        Assert.True(Pump(() => chart.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--")), 20), "values drawn");
         return chart;
     }
-
 
     /// <summary>Runs the action while answering the dialogs it opens: a name form is accepted, a message box is
     /// read and closed with Cancel; the messages shown come back.</summary>
@@ -147,11 +140,6 @@ public class BrowserJobTests
             foreach (var text in Texts(child)) yield return text;
     }
 
-    static string[] Codes(TableChart chart)
-    {
-        return chart.RowList.Select(r => r.CellList[1].CellValue).ToArray();
-    }
-
     static Dictionary<string, string[]> Rows(TableChart chart)
     {
         return chart.RowList.ToDictionary(r => r.CellList[1].CellValue, r => r.CellList.Skip(2).Select(c => c.CellValue).ToArray());
@@ -162,15 +150,12 @@ public class BrowserJobTests
     {
         OnUi(() =>
         {
-            {
-                var form = new Form(); // left open: closing the last page disposes the module's shared state
-                var browser = Open(form, "type=browser&modType=stock");
-                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-                var rows = Rows(chart);
-                Assert.Equal(new[] { "600010.SH", "300750.SZ" }, rows.Keys.ToArray());
-                Assert.Equal("东海钢铁", rows["600010.SH"][2]);
-                Assert.Equal(3.04, double.Parse(rows["600010.SH"][3]), 2);
-            }
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var rows = Rows(chart);
+            Assert.Equal(new[] { "600010.SH", "300750.SZ" }, rows.Keys.ToArray());
+            Assert.Equal("东海钢铁", rows["600010.SH"][2]);
+            Assert.Equal(3.04, double.Parse(rows["600010.SH"][3]), 2);
         });
     }
 
@@ -179,17 +164,14 @@ public class BrowserJobTests
     {
         OnUi(() =>
         {
-            {
-                var form = new Form(); // left open: closing the last page disposes the module's shared state
-                var browser = Open(form, "type=browser&modType=stock");
-                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High }, new[] { "101001", "101002" });
-                var table = Get(browser, "_tableContainer");
-                var high = chart.ColumnList.Last();
-                chart.Property.SelectedColumn = high;
-                Call(table, "columnDrapDownMenu_ButtonClick", 10.0, null, false);
-                Assert.True(Pump(() => chart.RowList.Count == 1), "rows after the filter");
-                Assert.Equal("300750.SZ", chart.RowList[0].CellList[1].CellValue);
-            }
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High }, new[] { "101001", "101002" });
+            var table = Get(browser, "_tableContainer");
+            var high = chart.ColumnList.Last();
+            chart.Property.SelectedColumn = high;
+            Call(table, "columnDrapDownMenu_ButtonClick", 10.0, null, false);
+            Assert.True(Pump(() => chart.RowList.Count == 1), "rows after the filter");
+            Assert.Equal("300750.SZ", chart.RowList[0].CellList[1].CellValue);
         });
     }
 
@@ -198,26 +180,23 @@ public class BrowserJobTests
     {
         OnUi(() =>
         {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            var close = chart.ColumnList.Last();
+            foreach (var asc in new[] { false, true })
             {
-                var form = new Form(); // left open: closing the last page disposes the module's shared state
-                var browser = Open(form, "type=browser&modType=stock");
-                var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-                var table = (BrowserTableContainer)Get(browser, "_tableContainer");
-                var close = chart.ColumnList.Last();
-                foreach (var asc in new[] { false, true })
-                {
-                    close.IsAsc = asc;
-                    table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, close);
-                    Call(table, "SortColumn", close, 0);
-                    Assert.True(Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
-                }
-                var messages = Answering(() => table.ExportExcel(false, false));
-                Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
-                chart.Property.SelectedColumn = close;
-                table.DeleteIndicator();
-                Assert.True(Pump(() => !chart.ColumnList.Contains(close)), "column removed");
-                Assert.Single(chart.ColumnList.Where(c => !c.Frozen));
+                close.IsAsc = asc;
+                table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, close);
+                Call(table, "SortColumn", close, 0);
+                Assert.True(Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
             }
+            var messages = Answering(() => table.ExportExcel(false, false));
+            Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
+            chart.Property.SelectedColumn = close;
+            table.DeleteIndicator();
+            Assert.True(Pump(() => !chart.ColumnList.Contains(close)), "column removed");
+            Assert.Single(chart.ColumnList.Where(c => !c.Frozen));
         });
     }
 
@@ -226,22 +205,19 @@ public class BrowserJobTests
     {
         OnUi(() =>
         {
-            {
-                var form = new Form(); // left open: closing the last page disposes the module's shared state
-                var browser = Open(form, "type=browser&modType=stock");
-                Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
-                var table = (BrowserTableContainer)Get(browser, "_tableContainer");
-                table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
-                var shown = Answering(() => table.SaveTemplates());
-                Assert.Contains(shown, m => m.StartsWith("保存成功"));
-                var saved = SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>()
-                    .Single(t => t.Name == table.CurrentSheetTitle);
-                var data = UserTemplate.Instance.GetTemplateData(saved.DataFile, saved.IsNew, false, saved.IsFromStockFilter, saved.OldCodeFile);
-                Assert.Equal(new[] { Name, Open_ }, ((List<CalveTor.Data.Define.IndicatorEntity>)data[CalveTor.Global.ModuleDataType.IndicatorEntity]).Select(i => i.IndicatorCode));
-                Assert.Equal(new[] { "BK0001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
-                CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
-                Assert.DoesNotContain(SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>(), t => t.Id == saved.Id);
-            }
+            var browser = Open("type=browser&modType=stock");
+            Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            var shown = Answering(() => table.SaveTemplates());
+            Assert.Contains(shown, m => m.StartsWith("保存成功"));
+            var saved = SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>()
+                .Single(t => t.Name == table.CurrentSheetTitle);
+            var data = UserTemplate.Instance.GetTemplateData(saved.DataFile, saved.IsNew, false, saved.IsFromStockFilter, saved.OldCodeFile);
+            Assert.Equal(new[] { Name, Open_ }, ((List<CalveTor.Data.Define.IndicatorEntity>)data[CalveTor.Global.ModuleDataType.IndicatorEntity]).Select(i => i.IndicatorCode));
+            Assert.Equal(new[] { "BK0001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
+            CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+            Assert.DoesNotContain(SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>(), t => t.Id == saved.Id);
         });
     }
 }

@@ -208,4 +208,40 @@ namespace System.Windows.Media.Imaging
             else using (var file = IO.File.OpenRead(UriSource.LocalPath)) Decode(file);
         }
     }
+
+    public sealed class BitmapFrame : BitmapSource
+    {
+        BitmapFrame() { }
+
+        public static BitmapFrame Create(IO.Stream bitmapStream, BitmapCreateOptions createOptions, BitmapCacheOption cacheOption)
+        {
+            var frame = new BitmapFrame();
+            frame.Decode(bitmapStream);
+            return frame;
+        }
+
+        public static BitmapFrame Create(BitmapSource source) => Create(new IO.MemoryStream(source.Encoded), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+    }
+
+    public sealed class WriteableBitmap : BitmapSource
+    {
+        public WriteableBitmap(BitmapSource source) => Decode(new IO.MemoryStream(source.Encoded));
+    }
+
+    /// <summary>Writes its first frame in the encoder's format.</summary>
+    public abstract class BitmapEncoder
+    {
+        internal abstract Drawing.Imaging.ImageFormat Format { get; }
+        public Collections.Generic.IList<BitmapFrame> Frames { get; } = new Collections.Generic.List<BitmapFrame>();
+
+        public void Save(IO.Stream stream)
+        {
+            using (var image = Drawing.Image.FromStream(new IO.MemoryStream(Frames[0].Encoded))) image.Save(stream, Format);
+        }
+    }
+
+    public sealed class BmpBitmapEncoder : BitmapEncoder
+    {
+        internal override Drawing.Imaging.ImageFormat Format => Drawing.Imaging.ImageFormat.Bmp;
+    }
 }

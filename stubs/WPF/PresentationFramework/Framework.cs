@@ -50,8 +50,13 @@ namespace System.Windows
 
     public class Application
     {
-        /// <summary>The compiled XAML is not read here: the element keeps the values its code sets.</summary>
-        public static void LoadComponent(object component, Uri resourceLocator) { }
+        /// <summary>The compiled XAML is not read here: a window's named elements are made empty, and the element keeps the values its code sets.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+            if (component is Window) foreach (var field in component.GetType().GetFields(Reflection.BindingFlags.Instance | Reflection.BindingFlags.NonPublic))
+                if (field.IsAssembly && field.GetValue(component) == null && typeof(FrameworkElement).IsAssignableFrom(field.FieldType) && field.FieldType.GetConstructor(Type.EmptyTypes) != null)
+                    field.SetValue(component, Activator.CreateInstance(field.FieldType));
+        }
     }
 
     public class Window : Controls.ContentControl

@@ -20,7 +20,7 @@ namespace CalveTor.Data.ConnectManager
 
         private readonly Queue<DataPacketBase> _sendQueue = new Queue<DataPacketBase>();
         private Thread _worker;
-        private SynchronizationContext _context;
+        private readonly Dictionary<DataPacketBase, SynchronizationContext> _contexts = new Dictionary<DataPacketBase, SynchronizationContext>();
         private bool _disposed;
         private string _communityUrl;
 
@@ -78,8 +78,7 @@ namespace CalveTor.Data.ConnectManager
             lock (_sendQueue)
             {
                 // Replies are raised on the thread of the window that asked, when it has one.
-                if (_context == null)
-                    _context = SynchronizationContext.Current;
+                _contexts[dataPacket] = SynchronizationContext.Current;
                 _sendQueue.Enqueue(dataPacket);
                 if (_worker == null)
                 {
@@ -158,8 +157,12 @@ namespace CalveTor.Data.ConnectManager
             if (handler == null)
                 return;
             DataPacketEventArgs args = new DataPacketEventArgs(packet, success);
-            if (_context != null && Thread.CurrentThread == _worker)
-                _context.Post(state => Raise(handler, args), null);
+            SynchronizationContext context;
+            lock (_sendQueue)
+                if (_contexts.TryGetValue(packet, out context))
+                    _contexts.Remove(packet);
+            if (context != null && Thread.CurrentThread == _worker)
+                context.Post(state => Raise(handler, args), null);
             else
                 Raise(handler, args);
         }
