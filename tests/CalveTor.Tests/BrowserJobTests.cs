@@ -24,9 +24,25 @@ public class BrowserJobTests
 {
     const string Name = "100000000041517", Close = "100000000000204", Open_ = "100000000000201", High = "100000000000202";
 
+    static readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+    static Thread ui;
+
+    /// <summary>Runs the body on the one UI thread all pages of this process live on, as in the terminal.</summary>
     static void OnUi(Action body)
     {
-        body();
+        lock (work)
+            if (ui == null)
+            {
+                ui = new Thread(() => { foreach (var action in work.GetConsumingEnumerable()) action(); });
+                ui.IsBackground = true;
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+            }
+        Exception error = null;
+        var done = new ManualResetEventSlim();
+        work.Add(() => { try { body(); } catch (Exception e) { error = e; } finally { done.Set(); } });
+        done.Wait();
+        if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
     }
 
     static bool Pump(Func<bool> done, int seconds = 10)

@@ -121,6 +121,19 @@ namespace DorsaTec.DataService
             };
         }
 
+        /// <summary>A definition's data type under the names the module's filter engine reads.</summary>
+        private static string EntityType(string type)
+        {
+            switch (type)
+            {
+                case "DT_Double": return "DOUBLE";
+                case "DT_Int": return "Long";
+                case "DT_Date": return "DATETIME";
+                case "DT_Text": return "STRING";
+                default: return type;
+            }
+        }
+
         private static string TypeName(string type)
         {
             switch (type)
@@ -172,7 +185,7 @@ namespace DorsaTec.DataService
             {
                 { "CustomerId", 0 }, { "ID", long.Parse(ind.Code) }, { "IndicatorCode", ind.Code }, { "IndicatorName", ind.Name },
                 { "CategoryName", ind.Name }, { "CategoryCode", ind.Code }, { "PCategoryCode", parent },
-                { "IndicatorType", ind.Quote ? 1 : 0 }, { "IndDataType", ind.Type },
+                { "IndicatorType", ind.Quote ? 1 : 0 }, { "IndDataType", EntityType(ind.Type) },
                 { "IndicatorDesc", ind.Desc + (catalog == null ? "" : "（" + (string)catalog["name"] + "）") },
                 { "FieldName", ind.Field }, { "EMFunction", ind.Code }, { "TraceBackType", ind.Seq == 2 ? "0002" : "0001" },
                 { "IsQuoteIndicator", ind.Quote }, { "IsTemporalSeq", ind.Seq },
