@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using CalveTor.Data.Define;
+using CalveTor.Data.Define.CustomIndicator.Entity;
+using CalveTor.Global;
+using CalveTor.UI.Module.IndexMgr;
+using EmCore.Utils;
+using Xunit;
+
+public class IndicatorManagerSaveTests
+{
+    [Fact]
+    public void CustomIndicatorSavedAsTheManagerDoesIsFoundAndThenDeleted()
+    {
+        string name = "自定义" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        var custom = new CustomIndicatorEntity
+        {
+            IndicatorCode = "C" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            IndicatorName = name,
+            DefaultValue = "{A}*2",
+            DataType = DataType.DT_Double,
+            IndicatorList = new List<IndicatorEntity> { new IndicatorEntity { NO = "{A}", IndDataType = DataType.DT_Double } }
+        };
+        StringBuilder sb;
+        Assert.True(CalculateIndicatorManager.Instance.CheckSyntax(custom, out sb), sb.ToString());
+
+        var indicator = new IndicatorEntity();
+        indicator.CopyFromDefine(custom);
+        indicator.CustomerIndicatorDesc = "两倍";
+        string dup;
+        Assert.False(CollectIndicator.Intance.IsCustomerIndicatorExist(BrowserType.STOCK, null, name, out dup));
+        CollectIndicator.Intance.AddCustomerIndicator(BrowserType.STOCK, CollectIndicatorConst.CustomerIndicator_Id.ToString(), name, indicator);
+
+        Assert.True(CollectIndicator.Intance.IsCustomerIndicatorExist(BrowserType.STOCK, null, name, out dup));
+        Assert.Equal(CollectIndicatorConst.CustomerIndicator_Id.ToString(), dup);
+        CollectIndicatorItem item = CollectIndicator.Intance.IsCustomerIndicatorExist(BrowserType.STOCK, CollectIndicator.IndicatorType.CustomerIndicator, name);
+        var saved = (IndicatorEntity)item.Dict[name];
+        Assert.Equal("{A}*2", saved.CustomIndicator.DefaultValue);
+        Assert.Equal(DataType.DT_Double, saved.IndDataType);
+
+        List<string> codes = CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, 1, CollectIndicatorConst.CustomerIndicator_Id.ToString(), name);
+        Assert.Equal(custom.IndicatorCode, Assert.Single(codes));
+        Assert.False(CollectIndicator.Intance.IsCustomerIndicatorExist(BrowserType.STOCK, null, name, out dup));
+    }
+}
