@@ -236,4 +236,102 @@ public class BrowserJobTests
             Assert.DoesNotContain(SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>(), t => t.Id == saved.Id);
         });
     }
+
+    [Fact]
+    public void StatisticsRowsSumUpTheCheckedRowsOfEachColumn()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var closes = Rows(chart).Values.Select(v => double.Parse(v[3])).ToArray();
+            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            Call(browser, "OpenUI", UIType.Statistic, null);
+            var rows = (IDictionary)Get(Get(table, "statisticsChart"), "dicRow");
+            Func<string, string> cell = mode => ((CalveTor.UI.Module.Analysis.Table.GarmeRia)rows[Enum.Parse(typeof(CalveTor.UI.Module.Analysis.Statistics.StatisticsChart.StatitcalRowMode), mode)])
+                .CellList.Select(c => c.CellValue).LastOrDefault(v => !string.IsNullOrEmpty(v) && v != "--");
+            Assert.True(Pump(() => cell("Count") != null), "statistics rows filled");
+            Assert.Equal(2, int.Parse(cell("Count")));
+            Assert.Equal(closes.Max(), double.Parse(cell("Max")), 0.006);
+            Assert.Equal(closes.Min(), double.Parse(cell("Min")), 0.006);
+            Assert.Equal(closes.Sum(), double.Parse(cell("Sum")), 0.006);
+            Assert.Equal(closes.Average(), double.Parse(cell("Average")), 0.006);
+            Assert.Equal(Math.Abs(closes[0] - closes[1]) / Math.Sqrt(2), double.Parse(cell("StandardDeviation")), 0.006);
+        });
+    }
+
+    [Fact]
+    public void GroupStatisticsGroupTheRowsByTheirText()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            Call(browser, "OpenGroupStatisticForm", null, false, CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text);
+            var groups = (System.Data.DataTable)Get(Get(table, "groupStatisticChart"), "groupDataTable");
+            var expected = Rows(chart).Values.ToDictionary(v => v[2], v => double.Parse(v[3]));
+            var got = groups.Rows.Cast<System.Data.DataRow>().ToDictionary(r => (string)r[0], r => Convert.ToDouble(r[groups.Columns.Count - 1]));
+            Assert.Equal(expected.OrderBy(p => p.Key), got.OrderBy(p => p.Key));
+            Assert.Equal(CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text, table.GroupStatisEntity.StatisticType);
+            // The form ran without being shown; disposed here rather than by the finalizer.
+            ((Form)Get(browser, "groupStatisticForm")).Dispose();
+        });
+    }
+
+    [Fact]
+    public void BlockSequenceShowsTheBlockIndicatorByDate()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=blocksequence");
+            var blockContainer = Get(browser, "_mainBlockTree");
+            var tree = (CalveTorTreeChart)Get(blockContainer, "_blockTree");
+            Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById("BKI1"));
+            Assert.True(Pump(() => tree.FindNodeById("BK0001") != null), "blocks of BKI1");
+            Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById("BK0001"), BrowserType.BLOCKSEQUENCE);
+            Call(browser, "AddIndicatorForTree", new List<string> { Close }, new List<string> { "101002" }, false, true);
+            var sequence = Get(browser, "_blockSequenceBrowser");
+            var table = (CalveTor.UI.Module.Analysis.Table.EMTable)Get(sequence, "table");
+            Assert.True(Pump(() => ((ICollection)Get(sequence, "indicatorList")).Count == 1), "indicator added");
+            Assert.Empty(Answering(() => Call(sequence, "RequestDate")));
+            Assert.True(Pump(() => table.Rows.Count > 0 && table.Rows.All(r => r.CellList.Skip(1).All(c => !string.IsNullOrEmpty(c.CellValue) && c.CellValue != "--")), 15), "sequence drawn");
+            Assert.Equal(new[] { "钢铁" }, table.Columns.Skip(1).Select(c => c.Header));
+            // The block's only member is 600010.SH: its index is 1000 times the close over the first close.
+            var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
+                .SkipWhile(l => l != "=600010.SH").Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
+                .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture));
+            var first = closes.Values.First();
+            foreach (var row in table.Rows)
+                Assert.Equal(1000 * closes[row.CellList[0].CellValue] / first,
+                    double.Parse(row.CellList[1].CellValue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture), 0.001);
+        });
+    }
+
+    [Fact]
+    public void TimeDataShowsTheClickedCellsSequence()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
+            Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
+            var timeData = Get(table, "timeDataChart");
+            var sequence = (TableChart)Get(timeData, "tableChart");
+            // The range the sequence reply sets on the title (one year back to today, daily), then the title's OK.
+            var title = Get(timeData, "timeDataTitle");
+            var from = DateTime.Today.AddYears(-1);
+            Call(title, "Marked", from, DateTime.Today, 1);
+            Assert.Empty(Answering(() => Call(title, "Excute")));
+            Assert.True(Pump(() => sequence.RowCount > 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
+            var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
+                .SkipWhile(l => l != "=600010.SH").Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
+                .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(closes.Keys.Where(d => string.CompareOrdinal(d, from.ToString("yyyy-MM-dd")) >= 0), sequence.CodeList);
+            foreach (var r in sequence.RowList)
+                Assert.Equal(closes[r.CellList[0].CellValue], double.Parse(r.CellList[2].CellValue, System.Globalization.CultureInfo.InvariantCulture), 4);
+        });
+    }
 }

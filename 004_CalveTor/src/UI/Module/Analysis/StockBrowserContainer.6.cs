@@ -61,7 +61,15 @@ namespace CalveTor.UI.Module.Analysis
             lockTable = new object();
             // The block sequence browser builds no table collection, so _tableCollection stays
             // unassigned for that type and table-based members must not be used there.
-            if (browser_type == Global.BrowserType.BLOCKSEQUENCE) return;
+            if (browser_type == Global.BrowserType.BLOCKSEQUENCE)
+            {
+                _blockSequenceBrowserDict = new Dictionary<string, BlockSequenceBrowserContainer>();
+                CreateBlockSequenceBrowser();
+                _currentSheetId = _hTabSheet.SheetCurrentId;
+                _blockSequenceBrowserDict[_currentSheetId] = _blockSequenceBrowser;
+                Charts.Add(_blockSequenceBrowser);
+                return;
+            }
             _tableCollection = new Dictionary<string, BrowserTableContainer>();
             //初始化表格。
             CreateBrowser();
