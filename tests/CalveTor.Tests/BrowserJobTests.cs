@@ -20,7 +20,7 @@ public class BrowserCollection { }
 
 /// <summary>The data browser as the terminal opens it: ViewLoader, then CtrlStockDataCenter, on the data service stand-in.</summary>
 [Collection("browser")]
-public class BrowserJobTests
+public partial class BrowserJobTests
 {
     const string Name = "100000000041517", Close = "100000000000204", Open_ = "100000000000201", High = "100000000000202";
 
