@@ -45,81 +45,42 @@ public partial class BrowserJobTests
         if (error != null) ExceptionDispatchInfo.Capture(error).Throw();
     }
 
-    static bool Pump(Func<bool> done, int seconds = 10)
-    {
-        var end = DateTime.Now.AddSeconds(seconds);
-        while (DateTime.Now < end)
-        {
-            Application.DoEvents();
-            if (done()) return true;
-            Thread.Sleep(20);
-        }
-        return done();
-    }
-
-    static object Get(object o, string name)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(o);
-        }
-        throw new MissingFieldException(o.GetType().Name, name);
-    }
-
-    static object Call(object o, string name, params object[] args)
-    {
-        for (var t = o.GetType(); t != null; t = t.BaseType)
-            foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
-                if (m.Name == name && m.GetParameters().Length == args.Length) return m.Invoke(o, args);
-        throw new MissingMethodException(o.GetType().Name, name);
-    }
-
     static int Count(object treeChart)
     {
-        return ((IEnumerable)Get(treeChart, "_rootNodes")).Cast<object>().Count();
+        return ((IEnumerable)Page.Get(treeChart, "_rootNodes")).Cast<object>().Count();
     }
 
     /// <summary>The page for the address's query in a window, as the host opens it; its browser once both trees
     /// are filled. The window stays open: closing the last page disposes the module's shared state.</summary>
     static StockBrowserContainer Open(string query)
     {
-        var form = new Form();
-        var loader = new ViewLoader { Dock = DockStyle.Fill };
-        foreach (var pair in query.Split('&'))
-            loader.Parameters[pair.Split('=')[0]] = pair.Split('=')[1];
-        form.Width = 1280;
-        form.Height = 800;
-        form.Controls.Add(loader);
-        form.Show();
-        loader.RaiseLoadIn();
-        var views = (IDictionary)Get(loader, "_views");
-        var browser = (StockBrowserContainer)((IDictionary)Get(views["stockdatacenter"], "_dicAllContainer"))["browser"];
-        Assert.True(Pump(() => Count(Get(Get(browser, "_mainIndexTree"), "_IndexTree")) > 0
-            && Count(Get(Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled");
+        Form form;
+        var browser = (StockBrowserContainer)Page.Open(query, "browser", out form);
+        Assert.True(Page.Pump(() => Count(Page.Get(Page.Get(browser, "_mainIndexTree"), "_IndexTree")) > 0
+            && Count(Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled");
         return browser;
     }
 
     /// <summary>Double-clicks the blocks (opening their catalogue first), adds the indicators, extracts the data.</summary>
     static TableChart Fill(StockBrowserContainer browser, string catalogue, string[] blocks, string[] indicators, string[] categories)
     {
-        var blockContainer = Get(browser, "_mainBlockTree");
-        var tree = (CalveTorTreeChart)Get(blockContainer, "_blockTree");
-        Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById(catalogue));
-        Assert.True(Pump(() => blocks.All(b => tree.FindNodeById(b) != null)), "blocks of " + catalogue);
-        var table = (BrowserTableContainer)Get(browser, "_tableContainer");
-        var chart = (TableChart)Get(table, "tableChart");
+        var blockContainer = Page.Get(browser, "_mainBlockTree");
+        var tree = (CalveTorTreeChart)Page.Get(blockContainer, "_blockTree");
+        Page.Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById(catalogue));
+        Assert.True(Page.Pump(() => blocks.All(b => tree.FindNodeById(b) != null)), "blocks of " + catalogue);
+        var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+        var chart = (TableChart)Page.Get(table, "tableChart");
         foreach (var block in blocks)
         {
             int rows = chart.RowList.Count;
-            Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), BrowserType.STOCK);
-            Assert.True(Pump(() => chart.RowList.Count > rows), "members of " + block);
-            ((CalveTor.UI.Controls.CheckBoxExChart)Get(browser, "_cbAddCurrentPage")).IsChecked = true;
+            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), BrowserType.STOCK);
+            Assert.True(Page.Pump(() => chart.RowList.Count > rows), "members of " + block);
+            ((CalveTor.UI.Controls.CheckBoxExChart)Page.Get(browser, "_cbAddCurrentPage")).IsChecked = true;
         }
-        Call(browser, "AddIndicatorForTree", indicators.ToList(), categories.ToList(), false, true);
-        Assert.True(Pump(() => chart.ColumnList.Count(c => !c.Frozen) == indicators.Length), "indicator columns");
+        Page.Call(browser, "AddIndicatorForTree", indicators.ToList(), categories.ToList(), false, true);
+        Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == indicators.Length), "indicator columns");
         table.ExtractionDate(true);
-        Assert.True(Pump(() => chart.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--")), 20), "values drawn");
+        Assert.True(Page.Pump(() => chart.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--")), 20), "values drawn");
         return chart;
     }
 
@@ -182,11 +143,11 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=stock");
             var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High }, new[] { "101001", "101002" });
-            var table = Get(browser, "_tableContainer");
+            var table = Page.Get(browser, "_tableContainer");
             var high = chart.ColumnList.Last();
             chart.Property.SelectedColumn = high;
-            Call(table, "columnDrapDownMenu_ButtonClick", 10.0, null, false);
-            Assert.True(Pump(() => chart.RowList.Count == 1), "rows after the filter");
+            Page.Call(table, "columnDrapDownMenu_ButtonClick", 10.0, null, false);
+            Assert.True(Page.Pump(() => chart.RowList.Count == 1), "rows after the filter");
             Assert.Equal("300750.SZ", chart.RowList[0].CellList[1].CellValue);
         });
     }
@@ -198,20 +159,20 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=stock");
             var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var close = chart.ColumnList.Last();
             foreach (var asc in new[] { false, true })
             {
                 close.IsAsc = asc;
                 table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, close);
-                Call(table, "SortColumn", close, 0);
-                Assert.True(Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
+                Page.Call(table, "SortColumn", close, 0);
+                Assert.True(Page.Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
             }
             var messages = Answering(() => table.ExportExcel(false, false));
             Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
             chart.Property.SelectedColumn = close;
             table.DeleteIndicator();
-            Assert.True(Pump(() => !chart.ColumnList.Contains(close)), "column removed");
+            Assert.True(Page.Pump(() => !chart.ColumnList.Contains(close)), "column removed");
             Assert.Single(chart.ColumnList.Where(c => !c.Frozen));
         });
     }
@@ -223,7 +184,7 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=stock");
             Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
-            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var shown = Answering(() => table.SaveTemplates());
             Assert.Contains(shown, m => m.StartsWith("保存成功"));
@@ -245,12 +206,12 @@ public partial class BrowserJobTests
             var browser = Open("type=browser&modType=stock");
             var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
             var closes = Rows(chart).Values.Select(v => double.Parse(v[3])).ToArray();
-            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
-            Call(browser, "OpenUI", UIType.Statistic, null);
-            var rows = (IDictionary)Get(Get(table, "statisticsChart"), "dicRow");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            Page.Call(browser, "OpenUI", UIType.Statistic, null);
+            var rows = (IDictionary)Page.Get(Page.Get(table, "statisticsChart"), "dicRow");
             Func<string, string> cell = mode => ((CalveTor.UI.Module.Analysis.Table.GarmeRia)rows[Enum.Parse(typeof(CalveTor.UI.Module.Analysis.Statistics.StatisticsChart.StatitcalRowMode), mode)])
                 .CellList.Select(c => c.CellValue).LastOrDefault(v => !string.IsNullOrEmpty(v) && v != "--");
-            Assert.True(Pump(() => cell("Count") != null), "statistics rows filled");
+            Assert.True(Page.Pump(() => cell("Count") != null), "statistics rows filled");
             Assert.Equal(2, int.Parse(cell("Count")));
             Assert.Equal(closes.Max(), double.Parse(cell("Max")), 0.006);
             Assert.Equal(closes.Min(), double.Parse(cell("Min")), 0.006);
@@ -267,15 +228,15 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=stock");
             var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
-            Call(browser, "OpenGroupStatisticForm", null, false, CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text);
-            var groups = (System.Data.DataTable)Get(Get(table, "groupStatisticChart"), "groupDataTable");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            Page.Call(browser, "OpenGroupStatisticForm", null, false, CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text);
+            var groups = (System.Data.DataTable)Page.Get(Page.Get(table, "groupStatisticChart"), "groupDataTable");
             var expected = Rows(chart).Values.ToDictionary(v => v[2], v => double.Parse(v[3]));
             var got = groups.Rows.Cast<System.Data.DataRow>().ToDictionary(r => (string)r[0], r => Convert.ToDouble(r[groups.Columns.Count - 1]));
             Assert.Equal(expected.OrderBy(p => p.Key), got.OrderBy(p => p.Key));
             Assert.Equal(CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text, table.GroupStatisEntity.StatisticType);
             // The form ran without being shown; disposed here rather than by the finalizer.
-            ((Form)Get(browser, "groupStatisticForm")).Dispose();
+            ((Form)Page.Get(browser, "groupStatisticForm")).Dispose();
         });
     }
 
@@ -285,17 +246,17 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=blocksequence");
-            var blockContainer = Get(browser, "_mainBlockTree");
-            var tree = (CalveTorTreeChart)Get(blockContainer, "_blockTree");
-            Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById("BKI1"));
-            Assert.True(Pump(() => tree.FindNodeById("BK0001") != null), "blocks of BKI1");
-            Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById("BK0001"), BrowserType.BLOCKSEQUENCE);
-            Call(browser, "AddIndicatorForTree", new List<string> { Close }, new List<string> { "101002" }, false, true);
-            var sequence = Get(browser, "_blockSequenceBrowser");
-            var table = (CalveTor.UI.Module.Analysis.Table.EMTable)Get(sequence, "table");
-            Assert.True(Pump(() => ((ICollection)Get(sequence, "indicatorList")).Count == 1), "indicator added");
-            Assert.Empty(Answering(() => Call(sequence, "RequestDate")));
-            Assert.True(Pump(() => table.Rows.Count > 0 && table.Rows.All(r => r.CellList.Skip(1).All(c => !string.IsNullOrEmpty(c.CellValue) && c.CellValue != "--")), 15), "sequence drawn");
+            var blockContainer = Page.Get(browser, "_mainBlockTree");
+            var tree = (CalveTorTreeChart)Page.Get(blockContainer, "_blockTree");
+            Page.Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById("BKI1"));
+            Assert.True(Page.Pump(() => tree.FindNodeById("BK0001") != null), "blocks of BKI1");
+            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById("BK0001"), BrowserType.BLOCKSEQUENCE);
+            Page.Call(browser, "AddIndicatorForTree", new List<string> { Close }, new List<string> { "101002" }, false, true);
+            var sequence = Page.Get(browser, "_blockSequenceBrowser");
+            var table = (CalveTor.UI.Module.Analysis.Table.EMTable)Page.Get(sequence, "table");
+            Assert.True(Page.Pump(() => ((ICollection)Page.Get(sequence, "indicatorList")).Count == 1), "indicator added");
+            Assert.Empty(Answering(() => Page.Call(sequence, "RequestDate")));
+            Assert.True(Page.Pump(() => table.Rows.Count > 0 && table.Rows.All(r => r.CellList.Skip(1).All(c => !string.IsNullOrEmpty(c.CellValue) && c.CellValue != "--")), 15), "sequence drawn");
             Assert.Equal(new[] { "钢铁" }, table.Columns.Skip(1).Select(c => c.Header));
             // The block's only member is 600010.SH: its index is 1000 times the close over the first close.
             var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
@@ -315,17 +276,17 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=stock");
             var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-            var table = (BrowserTableContainer)Get(browser, "_tableContainer");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
-            Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
-            var timeData = Get(table, "timeDataChart");
-            var sequence = (TableChart)Get(timeData, "tableChart");
+            Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
+            var timeData = Page.Get(table, "timeDataChart");
+            var sequence = (TableChart)Page.Get(timeData, "tableChart");
             // The range the sequence reply sets on the title (one year back to today, daily), then the title's OK.
-            var title = Get(timeData, "timeDataTitle");
+            var title = Page.Get(timeData, "timeDataTitle");
             var from = DateTime.Today.AddYears(-1);
-            Call(title, "Marked", from, DateTime.Today, 1);
-            Assert.Empty(Answering(() => Call(title, "Excute")));
-            Assert.True(Pump(() => sequence.RowCount > 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
+            Page.Call(title, "Marked", from, DateTime.Today, 1);
+            Assert.Empty(Answering(() => Page.Call(title, "Excute")));
+            Assert.True(Page.Pump(() => sequence.RowCount > 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
             var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
                 .SkipWhile(l => l != "=600010.SH").Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
                 .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture));

@@ -30,7 +30,10 @@ static class Page
 
     public static object Call(object o, string name, params object[] args)
     {
-        return o.GetType().GetMethod(name, Any).Invoke(o, args);
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+            foreach (MethodInfo m in t.GetMethods(Any | BindingFlags.DeclaredOnly))
+                if (m.Name == name && m.GetParameters().Length == args.Length) return m.Invoke(o, args);
+        throw new MissingMethodException(o.GetType().Name, name);
     }
 
     public static bool Pump(Func<bool> done, int seconds = 20)
