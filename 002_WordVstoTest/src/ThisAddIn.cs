@@ -23,6 +23,11 @@ namespace WordVstoTest
         /// </summary>
         private const string ExcelClipFormat = "XML Spreadsheet";
 
+        /// <summary>
+        /// Word's own copy carries its rich text beside the text.
+        /// </summary>
+        private const string WordClipFormat = "Rich Text Format";
+
         public DocumentDataManager DocumentDataManager { get; private set; }
 
         /// <summary>
@@ -258,8 +263,30 @@ namespace WordVstoTest
             }
             try
             {
-                HoldMessageFormExcel = Clipboard.GetContent().Contains(ExcelClipFormat);
-                HistoryViewModel.AddClip(out ClipHistoryItem item, false);
+                var content = Clipboard.GetContent();
+                HoldMessageFormExcel = content.Contains(ExcelClipFormat);
+                if (HistoryViewModel.AddClip(out ClipHistoryItem item, false))
+                {
+                    // A later clip leaves the earlier Word copy behind: that clip pastes its text only.
+                    if (WordCopyBookmarkHelper.CurrentPasteOperation != null)
+                    {
+                        WordCopyBookmarkHelper.CurrentPasteOperation.IsCurrent = false;
+                    }
+                    WordCopyBookmarkHelper.IsCurrentWordCopy = !HoldMessageFormExcel && Current != null && content.Contains(WordClipFormat);
+                    if (WordCopyBookmarkHelper.IsCurrentWordCopy)
+                    {
+                        // The selection still holds a copy; after a cut it is empty and the cut's
+                        // associations are put aside (NeedRemoveAssociation) for its paste.
+                        var range = Application.Selection.Range;
+                        WordCopyBookmarkHelper.GetCopyAssociationInfo(range);
+                        if (range.Start == range.End)
+                        {
+                            Current.WordBookMKLayout.DoCheckBooksChanged();
+                        }
+                        item.CopyPaste = WordCopyBookmarkHelper.CurrentPasteOperation;
+                        item.CopyPaste.IsCurrent = true;
+                    }
+                }
             }
             catch (Exception ex)
             {

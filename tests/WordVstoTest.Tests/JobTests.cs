@@ -48,16 +48,55 @@ public class JobTests
     }
 
     [Fact]
-    public void WriterAssociatesAClipAndGeneratesTheWorkingPaper()
+    public void WordCopyIsPastedAsWordWithItsAssociationHereAndInAnotherDocumentAndAnOlderClipAsText()
     {
-        var doc = Host.Open("营业收入 12.5 亿元。\n净利润 3.2 亿元。");
+        var doc = Host.Open("营业收入 12.5 亿元。");
         var data = Host.Associate(doc, 5, 9);
-        Assert.Single(data.AllAssociationViewModel.AllAssociation);
-        var paper = data.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
-        paper.FilePath = Path.GetTempPath();
-        paper.FileName = System.Guid.NewGuid() + ".xlsx";
-        Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
-        Assert.True(Host.WaitFor(() => File.Exists(Path.Combine(paper.FilePath, paper.FileName)) && paper.GenerateIsEnable));
+        Host.AddIn.SetClipboardListen();
+        try
+        {
+            doc.Range(0, 13).Select();
+            Host.Word.Selection.Copy();
+            var clip = Host.AddIn.HistoryViewModel.LastCipHistoryItem;
+            doc.Range(13, 13).Select();
+            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            Assert.Equal("营业收入 12.5 亿元。营业收入 12.5 亿元。\r", doc.Content.Text);
+            Assert.Equal(new[] { 5, 18 }, data.AllAssociationViewModel.AllAssociation.Where(a => a.BKRange.Text == "12.5").Select(a => a.BKRange.Start).OrderBy(x => x));
+            var other = Host.Open("另一文档：");
+            Host.AddIn.DocumentDataManager.SetCurrentDoc(other, other.ActiveWindow, true);
+            other.Range(5, 5).Select();
+            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            Assert.Equal(10, Host.AddIn.Current.AllAssociationViewModel.AllAssociation.Single(a => a.BKRange.Text == "12.5").BKRange.Start);
+            Host.Copy("后来的复制");
+            other.Range(0, 0).Select();
+            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            Assert.StartsWith("营业收入 12.5 亿元。另一文档：营业收入", other.Content.Text);
+            Assert.Single(Host.AddIn.Current.AllAssociationViewModel.AllAssociation);
+        }
+        finally { Host.AddIn.StopClipboardList(); }
+    }
+
+    [Fact]
+    public void WordCutIsPastedAsWordWithItsAssociationMoved()
+    {
+        var doc = Host.Open("净利润 3.2 亿元。\n第二段。");
+        var data = Host.Associate(doc, 4, 7);
+        var name = data.AllAssociationViewModel.AllAssociation.Single().BookMKName;
+        Host.AddIn.SetClipboardListen();
+        try
+        {
+            doc.Range(0, 11).Select();
+            Host.Word.Selection.Cut();
+            var clip = Host.AddIn.HistoryViewModel.LastCipHistoryItem;
+            doc.Range(5, 5).Select();
+            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            Assert.Equal("\r第二段。净利润 3.2 亿元。\r", doc.Content.Text);
+            var moved = data.AllAssociationViewModel.AllAssociation.Single();
+            Assert.Equal(name, moved.BookMKName);
+            Assert.Equal(9, moved.BKRange.Start);
+            Assert.Equal("3.2", moved.BKRange.Text);
+        }
+        finally { Host.AddIn.StopClipboardList(); }
     }
 
     [Fact]

@@ -249,7 +249,7 @@ namespace Microsoft.Office.Interop.Word
 
         public void Copy() => WordClipboard.Set(this, false);
 
-        public void Cut() { WordClipboard.Set(this, false); Delete(); }
+        public void Cut() => WordClipboard.Set(this, false, true);
 
         public void CopyAsPicture() => WordClipboard.Set(this, true);
 
@@ -332,8 +332,9 @@ namespace Microsoft.Office.Interop.Word
     }
 
     /// <summary>
-    /// Copy/Cut put the text on the system clipboard (the Windows clipboard stand-in) and
-    /// CopyAsPicture a PNG of it, as Word does; Word also keeps the copied bookmarks, which a
+    /// Copy/Cut put the text and its rich text (RTF, Word's own format beside it) on the system
+    /// clipboard (the Windows clipboard stand-in) and CopyAsPicture a PNG of it, as Word does; a cut
+    /// removes the text before the clipboard changes. Word also keeps the copied bookmarks, which a
     /// paste of that same content brings back. Paste inserts what the clipboard holds: text, or
     /// a picture as an inline shape.
     /// </summary>
@@ -345,18 +346,23 @@ namespace Microsoft.Office.Interop.Word
         internal static bool Picture;
         static global::Windows.ApplicationModel.DataTransfer.DataPackageView _posted;
 
-        internal static void Set(Range r, bool picture)
+        internal static void Set(Range r, bool picture, bool cut = false)
         {
             Raw = r.Text;
             Text = Raw.Replace("\r\a", "\t").Replace("\a", "");
             Picture = picture;
             Marks = r.Bookmarks.Cast<Bookmark>().Select(b => Tuple.Create(b.Name, b.Start - r.Start, b.End - r.Start)).ToList();
+            if (cut) r.Delete();
             var package = new global::Windows.ApplicationModel.DataTransfer.DataPackage();
             if (picture)
                 package.SetBitmap(global::Windows.Storage.Streams.RandomAccessStreamReference.CreateFromStream(
                     global::Windows.Storage.Streams.WindowsRuntimeStreamExtensions.AsRandomAccessStream(new System.IO.MemoryStream(Draw(Text)))));
             else
+            {
                 package.SetText(Text);
+                package.SetData("Rich Text Format", @"{\rtf1\ansi " + string.Concat(Text.Select(c =>
+                    c == '\\' || c == '{' || c == '}' ? "\\" + c : c == '\r' ? "\\par " : c == '\t' ? "\\tab " : c > 127 ? "\\u" + (short)c + "?" : c.ToString())) + "}");
+            }
             global::Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
             _posted = global::Windows.ApplicationModel.DataTransfer.Clipboard.GetContent();
         }
