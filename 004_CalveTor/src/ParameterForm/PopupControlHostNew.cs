@@ -35,6 +35,9 @@ namespace CalveTor.ParameterForm
             _controlHost.AutoSize = false;
             _controlHost.Padding = new Padding(0, 0, 0, 0);
             _controlHost.Margin = new Padding(0, 0, 0, 0);
+            // The control fills the popup from its top left corner. Centred (the default), Mono
+            // places it by its size before the popup resizes it, so its top rows are cut off.
+            _controlHost.ControlAlign = ContentAlignment.TopLeft;
             // Padding is zero here, so the popup takes the control's size. A non-zero Padding of 2
             // on every side would make a 200x100 control give a 196x104 popup.
             this.Size=new Size(control.Size.Width-this.Padding.Horizontal,control.Size.Height+this.Padding.Vertical);

@@ -38,7 +38,7 @@ namespace CalveTor.UI.Base
         public ChartBase()
         {
             ChartID = (uint)Interlocked.Increment(ref _lastChartId);
-            Charts = new ChartList<ChartBase>(0);
+            Charts = new ChartList<ChartBase>(0) { Owner = this };
         }
 
         #region 属性
@@ -48,7 +48,17 @@ namespace CalveTor.UI.Base
         /// </summary>
         public uint ChartID { get; private set; }
 
-        public Control ParentControl { get; set; }
+        private Control _parentControl;
+
+        /// <summary>
+        /// Host control; a chart given none draws, repaints and opens its menus on the host of
+        /// the chart whose Charts it was added to.
+        /// </summary>
+        public Control ParentControl
+        {
+            get { return _parentControl ?? (ParentChartBase != null ? ParentChartBase.ParentControl : null); }
+            set { _parentControl = value; }
+        }
 
         public ChartBase ParentChartBase { get; set; }
 

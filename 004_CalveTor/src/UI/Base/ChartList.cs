@@ -10,5 +10,19 @@ namespace CalveTor.UI.Base
         public ChartList(int capacity) : base(capacity)
         {
         }
+
+        /// <summary>
+        /// Chart whose children these are (null for a control's list): a chart added here without
+        /// a parent chart gets it as ParentChartBase, and with it the host control.
+        /// </summary>
+        public ChartBase Owner { get; set; }
+
+        public new void Add(T item)
+        {
+            base.Add(item);
+            ChartBase chart = item as ChartBase;
+            if (chart != null && Owner != null && chart.ParentChartBase == null && chart != Owner)
+                chart.ParentChartBase = Owner;
+        }
     }
 }

@@ -212,10 +212,10 @@ namespace CalveTor.UI.Module.Analysis
         {
             try
             {
-                // The guide overlay is used only on bond browsers. The close area ends it from any
+                // The guide overlay is used only on stock browsers. The close area ends it from any
                 // step; otherwise each click moves one step on, and the step after the fourth
                 // closes it.
-                if (!isHasMengCeng || browser_type != Global.BrowserType.Bonds) return;
+                if (!isHasMengCeng || browser_type != Global.BrowserType.STOCK) return;
                 if (mengCengCloseRect.Contains(location))
                 {
                     isFirstStep = false;
