@@ -1,4 +1,5 @@
 using System;
+using CalveTor.Data.DataCore.Parameter.DataService;
 
 namespace CalveTor
 {
@@ -6,8 +7,8 @@ namespace CalveTor
     /// Preset dates of the parameter dialogs. A dialog stores the method name (for example
     /// "CalveTor.TimeParameter.GetLastYear") and GetMethodInfo calls it by reflection, so every
     /// preset is a public static method without arguments. Dates are yyyy-MM-dd; trading days are
-    /// the weekdays, and the latest closing date is today after 15:00, otherwise the trading day
-    /// before.
+    /// those of the data service's trade calendar, and the latest closing date is the trading day
+    /// of today after 15:00, otherwise the one before.
     /// </summary>
     public class TimeParameter
     {
@@ -18,28 +19,19 @@ namespace CalveTor
             return dateTime.ToString(DateFormat);
         }
 
-        private static bool IsTradingDay(DateTime dateTime)
-        {
-            return dateTime.DayOfWeek != DayOfWeek.Saturday && dateTime.DayOfWeek != DayOfWeek.Sunday;
-        }
-
         /// <summary>
         /// The trading day on or before the date.
         /// </summary>
         private static DateTime TradingDayOnOrBefore(DateTime dateTime)
         {
-            DateTime day = dateTime.Date;
-            while (!IsTradingDay(day))
-                day = day.AddDays(-1);
-            return day;
+            DateTime day;
+            return DateTime.TryParse(DataServiceHelper.Instance.GetLastTradeDate(DataServiceHelper.NewTradeDateType.Other, dateTime.Date), out day) ? day : dateTime.Date;
         }
 
         private static DateTime LatestClosingDay()
         {
             DateTime now = DateTime.Now;
-            if (IsTradingDay(now) && now.Hour >= 15)
-                return now.Date;
-            return TradingDayOnOrBefore(now.Date.AddDays(-1));
+            return TradingDayOnOrBefore(now.Hour >= 15 ? now : now.AddDays(-1));
         }
 
         private static DateTime LatestTradingDay()

@@ -25,7 +25,9 @@ public class ParameterEditorTests
 
         Field<RadioButton>(editor, "radioButton1").Checked = true;
         Assert.Equal("CalveTor.TimeParameter.GetLastestClosingDate", param.DefaultValue);
-        Assert.Equal(TimeParameter.GetLastestClosingDate(), editor.DefaultValue.Value);
+        // The latest closing date is the trade calendar's last day, however long ago it was.
+        var calendar = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "tradedates.csv"));
+        Assert.Equal(calendar[calendar.Length - 1].Split(',')[0], editor.DefaultValue.Value);
     }
 
     [Fact]

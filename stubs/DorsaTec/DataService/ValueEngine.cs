@@ -403,7 +403,9 @@ namespace DorsaTec.DataService
             Dictionary<int, Dictionary<DateTime, Dictionary<string, string>>> byType;
             Dictionary<DateTime, Dictionary<string, string>> byDate;
             Dictionary<string, string> values;
-            if (date == null || !store.Finance.TryGetValue(sec.Code, out byType) || !byType.TryGetValue(type, out byDate) || !byDate.TryGetValue(date.Value, out values))
+            // A period after the data set's last day is answered with the latest report on or before it.
+            if (date == null || !store.Finance.TryGetValue(sec.Code, out byType) || !byType.TryGetValue(type, out byDate)
+                || !byDate.TryGetValue(date.Value > store.LastDate ? byDate.Keys.Where(d => d <= date.Value).DefaultIfEmpty(date.Value).Max() : date.Value, out values))
                 return field == "NOTICE_DATE" ? null : (object)double.NaN;
             switch (field)
             {

@@ -208,7 +208,7 @@ namespace CalveTor.Data.DataCore
 
         /// <summary>
         /// Whether the parameters ask for the latest value (date parameter left at the latest trade
-        /// date, "0" or empty); isFuture when a date lies after today.
+        /// date, "0" or empty); isFuture when a date lies after it.
         /// </summary>
         public bool IsCurrentIndicator(string parameters, out bool isFuture)
         {
@@ -216,15 +216,18 @@ namespace CalveTor.Data.DataCore
             if (string.IsNullOrEmpty(parameters))
                 return true;
             bool hasDate = false;
+            DateTime latest;
+            if (!DateTime.TryParse(Parameter.DataService.DataServiceHelper.Instance.GetLastTradeDate(Parameter.DataService.DataServiceHelper.NewTradeDateType.Other, DateTime.Today), out latest))
+                latest = DateTime.Today;
             foreach (Match m in Regex.Matches(parameters, @"\d{4}[-/]\d{1,2}[-/]\d{1,2}"))
             {
                 DateTime date;
                 if (!DateTime.TryParse(m.Value, out date))
                     continue;
                 hasDate = true;
-                if (date.Date > DateTime.Today)
+                if (date.Date > latest)
                     isFuture = true;
-                else if (date.Date < DateTime.Today)
+                else if (date.Date < latest)
                     return false;
             }
             return !hasDate || !isFuture;

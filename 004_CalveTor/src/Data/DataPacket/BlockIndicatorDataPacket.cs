@@ -28,7 +28,7 @@ namespace CalveTor.Data.DataPacket
             RequestId = RequestType.BlockQuoteSeriesData;
             _requestDataType = requestDataType;
             _blockCodeList = blockCodeList ?? new List<string>();
-            _params = blockIndicatorParams ?? new BlockIndicatorParams(DateTime.Today.AddYears(-1), DateTime.Today);
+            _params = blockIndicatorParams;
             foreach (int id in customerIndicatorIdList ?? new List<int>())
             {
                 IndicatorEntity indicator = IndicatorDataCore.GetIndicatorEntityByCustomerId(id, false);

@@ -93,9 +93,9 @@ namespace CalveTor.Data.DataCore.Parameter.DataService
         /// <summary>
         /// The last trade date of the market on or before the date; empty when none.
         /// </summary>
-        private string GetLastTradeDate(NewTradeDateType market, DateTime date)
+        public string GetLastTradeDate(NewTradeDateType market, DateTime date)
         {
-            List<string> dates = GetTradeDates(market, date.AddDays(-31), date);
+            List<string> dates = GetTradeDates(market, DateTime.MinValue, date);
             return dates.Count == 0 ? string.Empty : dates[dates.Count - 1];
         }
 
