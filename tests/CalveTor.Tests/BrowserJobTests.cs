@@ -268,31 +268,4 @@ public partial class BrowserJobTests
                     double.Parse(row.CellList[1].CellValue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture), 0.001);
         });
     }
-
-    [Fact]
-    public void TimeDataShowsTheClickedCellsSequence()
-    {
-        OnUi(() =>
-        {
-            var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
-            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
-            var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
-            Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
-            var timeData = Page.Get(table, "timeDataChart");
-            var sequence = (TableChart)Page.Get(timeData, "tableChart");
-            // The range the sequence reply sets on the title (one year back to today, daily), then the title's OK.
-            var title = Page.Get(timeData, "timeDataTitle");
-            var from = DateTime.Today.AddYears(-1);
-            Page.Call(title, "Marked", from, DateTime.Today, 1);
-            Assert.Empty(Answering(() => Page.Call(title, "Excute")));
-            Assert.True(Page.Pump(() => sequence.RowCount > 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
-            var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
-                .SkipWhile(l => l != "=600010.SH").Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
-                .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture));
-            Assert.Equal(closes.Keys.Where(d => string.CompareOrdinal(d, from.ToString("yyyy-MM-dd")) >= 0), sequence.CodeList);
-            foreach (var r in sequence.RowList)
-                Assert.Equal(closes[r.CellList[0].CellValue], double.Parse(r.CellList[2].CellValue, System.Globalization.CultureInfo.InvariantCulture), 4);
-        });
-    }
 }

@@ -435,7 +435,8 @@ namespace CalveTor.Data.DataCore
 
         /// <summary>
         /// Members of the blocks of a template, kept in BlockCodeStockDict; then
-        /// TemlpateBlockElementsReceived gets the block codes (ModuleDataType.StockCategoryCode).
+        /// TemlpateBlockElementsReceived gets the block codes (ModuleDataType.StockCategoryCode),
+        /// and BlockElementsDataReceived each block's members under the id.
         /// </summary>
         public void GetBlockElemnetDicByInnerCodeList(List<string> blockCodes, uint chartId, string id)
         {
@@ -444,13 +445,15 @@ namespace CalveTor.Data.DataCore
             List<string> codes = new List<string>(blockCodes);
             RunAsync("模板板块成分", delegate
             {
-                QueryBlockElements(codes);
+                Dictionary<string, List<StockEntity>> elements = QueryBlockElements(codes);
                 Hashtable ht = new Hashtable();
                 ht[ModuleDataType.StockCategoryCode] = codes;
                 ht["ishasinnercode"] = true;
                 Action<TemplateBlockElementsEventArgs> handler = TemlpateBlockElementsReceived;
                 if (handler != null)
                     handler(new TemplateBlockElementsEventArgs(chartId, ht));
+                foreach (var kv in elements)
+                    RaiseBlockElements(BlockElementsDataReceived, id, kv.Key, chartId, kv.Value, codes);
             });
         }
 

@@ -3027,6 +3027,13 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                     case SequenceType.MarketSequence:
                         QuoteSeriesDataPacket quoteData = browserMode == BrowserType.Combination ? new QuoteSeriesDataPacket(IndicatorRequestType.Combina, combinaIdList, indicatorIdList,browserMode) : new QuoteSeriesDataPacket(IndicatorRequestType.Fun, stockList, indicatorIdList,browserMode);
                         _quoteSeriesIdList.Add(quoteData.MsgId);
+                        // The first request takes the title's range and period: its default ones
+                        // until the user sets others with 确定.
+                        if (this.markedDict.Count == 0)
+                        {
+                            SetMarketDate(null);
+                            this.markedDict = timeDataTitle.MarketParams();
+                        }
                         quoteData.ParamDictionary = this.markedDict;
                         ConnectManager.CreateInstance().Request(quoteData);
                         break;

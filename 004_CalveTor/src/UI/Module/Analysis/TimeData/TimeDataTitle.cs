@@ -836,22 +836,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                     }
                     else
                     {
-                        marketParamDict.Clear();
-                        financeParamDict.Clear();
-                        // LocalDebt sends "startmonth" and "endmonth" as yyyy-MM with no period.
-                        // Other types send "StartDate", "EndDate" and "Period".
-                        if (this.browserType == BrowserType.LocalDebt)
-                        {
-                            marketParamDict.Add("startmonth", startDateTimeChart.Value.ToString("yyyy-MM"));
-                            marketParamDict.Add("endmonth", endDateTimeChart.Value.ToString("yyyy-MM"));
-                        }
-                        else
-                        {
-                            marketParamDict.Add("StartDate", startDateTimeChart.Value.ToString("yyyy-MM-dd"));
-                            marketParamDict.Add("EndDate", endDateTimeChart.Value.ToString("yyyy-MM-dd"));
-                            marketParamDict.Add("Period", comboxCycle.SelectedItem.Id);
-                        }
-                        ButtonClick(buttonOk.ID, marketParamDict);
+                        ButtonClick(buttonOk.ID, MarketParams());
                     }
                     break;
                 case TimeDataType.Finance:
@@ -864,6 +849,30 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                     ButtonClick(buttonOk.ID, financeParamDict);
                     break;
             }
+        }
+
+        /// <summary>
+        /// The market request's parameters from the dates and period shown (the dictionary Excute
+        /// sends).
+        /// </summary>
+        public Dictionary<string, object> MarketParams()
+        {
+            marketParamDict.Clear();
+            financeParamDict.Clear();
+            // LocalDebt sends "startmonth" and "endmonth" as yyyy-MM with no period.
+            // Other types send "StartDate", "EndDate" and "Period".
+            if (this.browserType == BrowserType.LocalDebt)
+            {
+                marketParamDict.Add("startmonth", startDateTimeChart.Value.ToString("yyyy-MM"));
+                marketParamDict.Add("endmonth", endDateTimeChart.Value.ToString("yyyy-MM"));
+            }
+            else
+            {
+                marketParamDict.Add("StartDate", startDateTimeChart.Value.ToString("yyyy-MM-dd"));
+                marketParamDict.Add("EndDate", endDateTimeChart.Value.ToString("yyyy-MM-dd"));
+                marketParamDict.Add("Period", comboxCycle.SelectedItem.Id);
+            }
+            return marketParamDict;
         }
 
         void ShowValue()

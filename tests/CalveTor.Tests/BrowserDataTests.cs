@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using CalveTor.Global;
+using CalveTor.UI.Module.Analysis;
+using CalveTor.UI.Module.Analysis.TableNew;
+using CalveTor.UI.Module.Analysis.Tree;
+using Xunit;
+
+/// <summary>The browser's data jobs: templates opened again, time data, column types, every asset kind.</summary>
+public partial class BrowserJobTests
+{
+    /// <summary>The closes of the data set's daily prices of a security, by date (yyyy-MM-dd).</summary>
+    static Dictionary<string, double> DailyCloses(string code)
+    {
+        return File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
+            .SkipWhile(l => l != "=" + code).Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
+            .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], CultureInfo.InvariantCulture));
+    }
+
+    [Fact]
+    public void SavedTemplateOpensWithItsRowsInANewPage()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            string name = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            table.CurrentSheetTitle = name;
+            Assert.Contains(Answering(() => table.SaveTemplates()), m => m.StartsWith("保存成功"));
+
+            var again = Open("type=browser&modType=stock");
+            Page.Call(again, "SwitchTabTree", "templateindex");
+            var tree = ((CalveTor.UI.Module.Analysis.BrowserCustomIndexContainer)Page.Get(again, "_templateTree")).TreeChart;
+            var saved = SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>().Single(t => t.Name == name);
+            CalveTor.UI.Module.Analysis.Tree.TreeNode node = null;
+            Assert.True(Page.Pump(() => (node = tree.FindNodeById(saved.Id)) != null), "template in 我的模板");
+            Page.Call(again, "_customTree_OnContainerNodeDoubleClick", node, EventArgs.Empty);
+            var reopened = (TableChart)Page.Get(Page.Get(again, "_tableContainer"), "tableChart");
+            Assert.True(Page.Pump(() => reopened.RowList.Count == 2 && reopened.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--" && c.CellValue != "")), 20), "template rows");
+            Assert.Equal(Rows(chart).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)),
+                Rows(reopened).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)));
+            CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+        });
+    }
+
+    [Fact]
+    public void TimeDataShowsTheClickedCellsSequence()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
+            Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
+            var timeData = Page.Get(table, "timeDataChart");
+            var sequence = (TableChart)Page.Get(timeData, "tableChart");
+            Assert.True(Page.Pump(() => sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
+            // The range the page asked for, from its title.
+            var asked = (Dictionary<string, object>)Page.Get(timeData, "markedDict");
+            string from = (string)asked["StartDate"], to = (string)asked["EndDate"];
+            var closes = DailyCloses("600010.SH");
+            Assert.Equal(closes.Keys.Where(d => string.CompareOrdinal(d, from) >= 0 && string.CompareOrdinal(d, to) <= 0), sequence.CodeList);
+            foreach (var r in sequence.RowList)
+                Assert.Equal(closes[r.CellList[0].CellValue], double.Parse(r.CellList[2].CellValue, CultureInfo.InvariantCulture), 4);
+        });
+    }
+}
