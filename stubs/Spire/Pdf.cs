@@ -1,6 +1,6 @@
 // Stands in for Spire.Pdf's web page to PDF conversion: the page is fetched, its text taken from
 // the HTML and laid out in lines on pages of the given size and margins, and written as a plain
-// PDF file (Helvetica; characters outside Latin-1 are written as '?').
+// PDF file (the text in UCS-2 through the standard Chinese font STSong-Light, not embedded).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -127,7 +127,7 @@ namespace Spire.Pdf
             int fontObj = 3;
             var kids = new StringBuilder();
             var pageObjects = new List<(string page, string content)>();
-            int next = 4;
+            int next = 6;
             foreach (var page in _pages)
             {
                 var content = new StringBuilder();
@@ -135,7 +135,7 @@ namespace Spire.Pdf
                 content.Append(_settings.Margins.Left).Append(' ').Append(h - _settings.Margins.Top - FontSize).Append(" Td ");
                 foreach (var line in page)
                 {
-                    content.Append('(').Append(Escape(line)).Append(") Tj T* ");
+                    content.Append('<').Append(BitConverter.ToString(Encoding.BigEndianUnicode.GetBytes(line)).Replace("-", "")).Append("> Tj T* ");
                 }
                 content.Append("ET");
                 int pageNo = next++, contentNo = next++;
@@ -145,7 +145,9 @@ namespace Spire.Pdf
             }
             objects.Add("<< /Type /Catalog /Pages 2 0 R >>");
             objects.Add($"<< /Type /Pages /Kids [{kids}] /Count {_pages.Count} >>");
-            objects.Add("<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>");
+            objects.Add("<< /Type /Font /Subtype /Type0 /BaseFont /STSong-Light /Encoding /UniGB-UCS2-H /DescendantFonts [4 0 R] >>");
+            objects.Add("<< /Type /Font /Subtype /CIDFontType0 /BaseFont /STSong-Light /CIDSystemInfo << /Registry (Adobe) /Ordering (GB1) /Supplement 2 >> /FontDescriptor 5 0 R >>");
+            objects.Add("<< /Type /FontDescriptor /FontName /STSong-Light /Flags 6 /FontBBox [-25 -254 1000 880] /ItalicAngle 0 /Ascent 880 /Descent -120 /CapHeight 880 /StemV 93 >>");
             foreach (var p in pageObjects)
             {
                 objects.Add(p.page);
@@ -172,23 +174,6 @@ namespace Spire.Pdf
                 sb.Append("trailer\n<< /Size ").Append(objects.Count + 1).Append(" /Root 1 0 R >>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
                 Write(sb.ToString());
             }
-        }
-
-        private static string Escape(string line)
-        {
-            var sb = new StringBuilder();
-            foreach (char ch in line)
-            {
-                if (ch == '(' || ch == ')' || ch == '\\')
-                {
-                    sb.Append('\\').Append(ch);
-                }
-                else
-                {
-                    sb.Append(ch < 256 ? ch : '?');
-                }
-            }
-            return sb.ToString();
         }
 
         public void Close()

@@ -1,8 +1,11 @@
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.Unities;
 using WordVstoTest.WordVsto;
 using Xunit;
@@ -11,15 +14,13 @@ using Xunit;
 public class JobTests
 {
     [Fact]
-    public void ClipboardHistoryAddsHoldsDeletesAndClears()
+    public void ClipboardHistoryAddsDeletesPastesAndClears()
     {
         var history = Host.AddIn.HistoryViewModel;
         history.ClearCommand.Execute(null);
         Host.Copy("第一条"); history.AddClip(out var first, false);
         Host.Copy("第二条"); history.AddClip(out var second, false);
         Assert.Same(second, history.CipHistoryView.Cast<object>().First());
-        history.HoldItemCommand.Execute(first);
-        Assert.Same(first, history.CipHistoryView.Cast<object>().First());
         history.DeleteCommand.Execute(second);
         Assert.Equal(new[] { "第一条" }, history.clipHistoryItems.Select(c => c.Text));
         var doc = Host.Open("正文：");
@@ -40,11 +41,12 @@ public class JobTests
         var panes = manager.Current.CustomTaskPanelManager;
         panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
         panes.AssociationTaskPanelVisible = true;
-        panes.AssociationTaskPanelInfo.StaticViewModel.LoadedCommand.Execute(null);
-        panes.AssociationTaskPanelInfo.SwitchAssiocate();
-        Assert.True(panes.AssociationTaskPanelInfo.AssociateViewIsAssociate);
-        panes.AssociationTaskPanelInfo.SwitchStaticView();
-        Assert.False(panes.AssociationTaskPanelInfo.AssociateViewIsAssociate);
+        var pane = panes.AssociationTaskPanelInfo;
+        pane.StaticViewModel.LoadedCommand.Execute(null);
+        pane.SwitchAssiocate();
+        Assert.True(Host.WaitFor(() => pane.MainViewModel.MainContent is AssociateView view && view.DataContext == pane.AssociateViewModel, 5));
+        pane.SwitchStaticView();
+        Assert.True(Host.WaitFor(() => pane.MainViewModel.MainContent is StaticView view && view.DataContext == pane.StaticViewModel, 5));
     }
 
     [Fact]
@@ -149,7 +151,10 @@ public class JobTests
         var manager = Host.AddIn.DocumentDataManager;
         manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
         manager.AddWordRecord(doc);
-        Assert.NotEmpty(XmlDocHelper.WordRecordCustomXmlHelper.LoadFromCustomXML(doc, null));
+        var record = Assert.Single(XmlDocHelper.WordRecordCustomXmlHelper.LoadFromCustomXML(doc, null));
+        Assert.Equal(WordVstoTest.Role.Analysis, record.Role);
+        Assert.Equal("撰写", record.RecordDesc);
+        Assert.Equal(WordVstoTest.Entity.UserManager.Instance.UserName, record.RecordAuthor);
     }
 
     [Fact]
@@ -157,8 +162,12 @@ public class JobTests
     {
         var doc = Host.Open("网页来源正文。");
         Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
+        free.Stop();
         var listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:18765/");
+        listener.Prefixes.Add(site);
         listener.Start();
         Task.Run(() =>
         {
@@ -171,9 +180,12 @@ public class JobTests
                 ctx.Response.Close();
             }
         });
-        var pdf = WordHelper.GetWebrulHtml("来源 http://127.0.0.1:18765/page.html", out var url);
+        var pdf = WordHelper.GetWebrulHtml("来源 " + site + "page.html", out var url);
         listener.Stop();
-        Assert.Equal("http://127.0.0.1:18765/page.html", url);
-        Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+        Assert.Equal(site + "page.html", url);
+        Assert.Equal("研报来源.pdf", Path.GetFileName(pdf));
+        var text = string.Concat(Regex.Matches(File.ReadAllText(pdf), "<([0-9A-F]+)> Tj").Cast<Match>().Select(m =>
+            Encoding.BigEndianUnicode.GetString(Enumerable.Range(0, m.Groups[1].Length / 2).Select(i => System.Convert.ToByte(m.Groups[1].Value.Substring(i * 2, 2), 16)).ToArray())));
+        Assert.Equal("研报来源营业收入 12.5 亿元", text);
     }
 }

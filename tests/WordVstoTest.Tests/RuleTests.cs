@@ -18,6 +18,7 @@ public class RuleTests
         Host.Copy("乙");
         history.AddClip(out var second, false);
         history.HoldItemCommand.Execute(first);
+        Assert.Same(first, history.CipHistoryView.Cast<object>().First());
         history.HoldItemCommand.Execute(second);
         Assert.False(first.IsHolding);
         Assert.True(second.IsHolding);
