@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using CalveTor.Data.Define;
 using CalveTor.Global;
 using CalveTor.UI.Base;
+using CalveTor.UI.Module.Analysis.OptionCalc;
 using Xunit;
 
 [CollectionDefinition("calculator windows", DisableParallelization = true)]
@@ -93,19 +94,35 @@ public class OptionCalculatorTests
     }
 
     [Fact]
-    public void CalculatorPricesTheFirstContractAndFindsItsBreakEven()
+    public void TwoLegsFillTheWholeProfitTableWithTheirMaxRiskAndBreakEven()
     {
         Form form;
-        OptionInfo leg;
-        object strategy = OpenCalculator(out form, out leg);
+        OptionInfo call;
+        object strategy = OpenCalculator(out form, out call);
         using (form)
         {
+            // Buy the 2.7 call, sell the 2.6 put of the same expiry.
+            Page.Call(strategy, "AddNew");
+            var legs = (Dictionary<string, OptionInfo>)Page.Get(strategy, "optionInfoDict");
+            OptionInfo put = legs.Values.Single(l => !l.IsSum && l != call);
+            put.BuySellType = BuySell.Sell;
+            put.GouGuType = GouGu.Gu;
+            put.Price = 2.6;
             Page.Call(strategy, "Calc");
-            object profit = null;
-            Assert.True(Page.Pump(() => (profit = Page.Get(Page.Get(Page.Get(strategy, "optionAnysis"), "profitAnaly"), "curProFit")) != null));
-            Assert.True(leg.Price > 0 && leg.Price_Single > 0, "leg not priced");
-            var breakEvens = (List<double>)profit.GetType().GetProperty("BalancePointList").GetValue(profit);
-            Assert.Equal(leg.Price + leg.Price_Single, Assert.Single(breakEvens), 6);
+            object analysis = Page.Get(Page.Get(strategy, "optionAnysis"), "profitAnaly");
+            Profit profit = null;
+            Assert.True(Page.Pump(() => (profit = (Profit)Page.Get(analysis, "curProFit")) != null && profit.EndProfit.Count > 0));
+            Assert.StartsWith("10007002", put.Secucode);
+
+            var rows = (List<string>)Page.Get(analysis, "idList");
+            Assert.True(rows.Count > 50);
+            Assert.All(rows, r => Assert.True(profit.EndProfit.ContainsKey(double.Parse(r)), "no expiry profit for row " + r));
+
+            // Net premium taken in; the most lost is at an underlying price of 0.
+            double net = Math.Abs(put.Price_Single) - call.Price_Single;
+            Assert.Equal((net - 2.6) * call.Unit, profit.Min, 4);
+            Assert.True(profit.IsPositiveInfinity);
+            Assert.Equal(2.6 - net, Assert.Single(profit.BalancePointList), 6);
         }
     }
 
@@ -158,9 +175,18 @@ public class OptionCalculatorTests
         object container = Page.Open("type=OptionCalc", "OptionCalc", out form);
         using (form)
         {
-            Func<bool> listed = () => ((IEnumerable)Page.Get(container, "itemList") ?? new object[0]).Cast<object>()
-                .Any(i => (string)i.GetType().GetProperty("ItemText").GetValue(i) == name);
+            object item = null;
+            Func<bool> listed = () => (item = ((IEnumerable)Page.Get(container, "itemList") ?? new object[0]).Cast<object>()
+                .FirstOrDefault(i => (string)i.GetType().GetProperty("ItemText").GetValue(i) == name)) != null;
             Assert.True(Page.Pump(listed), "template not listed");
+
+            // Choosing it opens the strategy in a tab of its own with the saved leg.
+            Page.Call(container, "ComChart_SelectedItemChanged", item);
+            object reopened = Page.Get(container, "optionCalc");
+            Assert.Equal(template.TemplateId, ((CalveTor.UI.Controls.TabPageChart)Page.Get(container, "tabPageChart")).CurrentTabPage.Id);
+            var legs = (Dictionary<string, OptionInfo>)Page.Get(reopened, "optionInfoDict");
+            Assert.True(Page.Pump(() => legs.Values.Any(l => !l.IsSum)));
+            Assert.Equal(leg.Price, legs.Values.Single(l => !l.IsSum).Price);
         }
     }
 }

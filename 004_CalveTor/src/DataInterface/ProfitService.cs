@@ -77,9 +77,9 @@ namespace CalveTor.DataInterface
 
             foreach (ProfitAnysis var in profitAnysList)
             {
-                // Sell legs carry a sign of -1 so that constant and slope terms subtract from the
-                // position's total.
-                int unit = var.BuySellType == BuySell.Sell ? -1 : 1;
+                // Buy legs carry a sign of -1 so that the premium paid (and an exercised strike)
+                // is a cost to the position's total profit.
+                int unit = var.BuySellType == BuySell.Buy ? -1 : 1;
 
                 if (var.GouGuType == GouGu.Gou)//多头
                 {
@@ -113,7 +113,7 @@ namespace CalveTor.DataInterface
                     }
 
                     // constDict holds the leg's payoff when not exercised: the premium, times -1
-                    // for a sell leg. A Price of decimal.MinValue counts as 0.
+                    // for a buy leg. A Price of decimal.MinValue counts as 0.
                     decimal constPrice = decimal.Zero;
                     if (var.Price != decimal.MinValue)
                         constPrice = var.Price;
@@ -123,7 +123,7 @@ namespace CalveTor.DataInterface
                     constDict[var.Id] = constPrice * unit;
 
                     // For a call, xDict holds premium plus exercise price; e.g. premium 2 and
-                    // strike 10 give 12, or -12 for a sell leg.
+                    // strike 10 give -12, or 12 for a sell leg.
                     if (var.ExcePrice != decimal.MinValue)
                         constPrice += var.ExcePrice;
 

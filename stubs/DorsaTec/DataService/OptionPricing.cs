@@ -190,7 +190,8 @@ namespace DorsaTec.DataService
                 double size = leg.Unit * leg.Count * leg.BuySell;
                 for (double f = first; f <= 2 - first + 1e-9; f += step)
                 {
-                    double s = leg.S * f;
+                    // Underlying prices on the fund's price tick (0.001), as the server sends them.
+                    double s = Math.Round(leg.S * f, 3);
                     double[] g = Price(leg, s);
                     double payoff = Math.Max(leg.CallPut == 1 ? s - leg.K : leg.K - s, 0);
                     table.Rows.Add(leg.Id, N(s), N(g[1] * size), N(g[2] * size), N(g[3] * size), N(g[4] * size), N(g[5] * size), N(g[0]),

@@ -435,6 +435,10 @@ namespace DorsaTec.DataService
                 case "PCT": return rows.Count > 1 ? (last.Close / rows[rows.Count - 2].Close - 1) * 100 : double.NaN;
                 case "IV": return sec != null && sec.Kind == "Option" ? last.Extra : double.NaN;
                 case "HV":
+                    // An option's historical volatility is its underlying's.
+                    SecurityInfo target;
+                    if (sec != null && sec.Kind == "Option" && store.ByCode.TryGetValue(sec.Attr("TARGET"), out target))
+                        return QuoteValue(target, null, false, target.Code, field);
                     if (rows.Count < 21) return double.NaN;
                     var returns = Enumerable.Range(rows.Count - 20, 20).Select(i => Math.Log(rows[i].Close / rows[i - 1].Close)).ToList();
                     double mean = returns.Average();
