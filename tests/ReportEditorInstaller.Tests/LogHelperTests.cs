@@ -85,9 +85,12 @@ public class LogHelperTests
             var xml = Path.Combine(root, "cfg.xml");
             File.WriteAllText(xml, Config("<rollingStyle value=\"Date\" /><staticLogFileName value=\"false\" /><datePattern value=\"yyyyMMdd\\S\\t\\a\\r\\t'.txt'\" />"));
             LogManager.GetRepository().ResetConfiguration();
+            var before = DateTime.Today;
             EmLog.Instance.Configure(xml, root);
             var file = LogManager.GetRepository().GetAppenders().OfType<RollingFileAppender>().Single().File;
-            Assert.Equal(Path.Combine(root, "log", DateTime.Today.ToString("yyyyMMdd") + "WordAddinInstall.txt"), file);
+            var date = DateTime.ParseExact(Path.GetFileName(file).Substring(0, 8), "yyyyMMdd", null);
+            Assert.InRange(date, before, DateTime.Today);
+            Assert.Equal(Path.Combine(root, "log", date.ToString("yyyyMMdd") + "WordAddinInstall.txt"), file);
 
             File.WriteAllText(xml, Config(""));
             LogManager.GetRepository().ResetConfiguration();
