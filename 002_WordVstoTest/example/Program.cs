@@ -12,27 +12,25 @@ using Word = Microsoft.Office.Interop.Word;
 /// clicks the named ribbon button (answering its message boxes with OK), then prints what the
 /// document holds. The terminal's sign-in service stand-in runs meanwhile.
 /// Usage: WordVstoTest.Example.exe TEXTFILE BUTTON (btnWLgoin, btnCLogin, btnWrite, btnCheck, btnHelpWrite, btnHelpCheck, btnDocRecord)
+/// The tests start Word's part with the same Start, StartTerminal and AnswerMessageBoxes.
 /// </summary>
-static class Program
+public static class Program
 {
     static int _messages;
 
     static void Main(string[] args)
     {
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
-        if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
-        var terminal = Process.Start(new ProcessStartInfo("mono", '"' + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe") + '"') { UseShellExecute = false });
-        new Thread(AnswerMessageBoxes) { IsBackground = true }.Start();
+        var terminal = StartTerminal();
+        new Thread(() => AnswerMessageBoxes((title, texts) =>
+        {
+            Console.WriteLine($"message box: {title}: {string.Join(" ", texts)}");
+            _messages++;
+        })) { IsBackground = true }.Start();
         try
         {
-            Thread.Sleep(1500);
             var word = new Word.Application();
             var doc = word.Documents.Open(Path.GetFullPath(args[0]));
-            var addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(word), null);
-            addIn.InitializeAddIn();
-            var ribbon = addIn.GetRibbons().Single();
-            ribbon.PerformLoad();
+            var ribbon = Start(word, out _);
             var button = (RibbonToggleButton)ribbon.AllControls().Single(c => c.Name == args[1]);
             Console.WriteLine($"click {button.Name} ({button.Label.Trim()})" + (button.Enabled ? "" : ": the button is disabled, Word ignores the click"));
             button.PerformClick();
@@ -49,8 +47,29 @@ static class Program
         }
     }
 
-    /// <summary>The user's part: reads each message box aloud and presses OK.</summary>
-    static void AnswerMessageBoxes()
+    /// <summary>Word loads the add-in (the tasklist stand-in on PATH) and its ribbon.</summary>
+    public static RibbonBase Start(Word.Application word, out ThisAddIn addIn)
+    {
+        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
+        if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(word), null);
+        addIn.InitializeAddIn();
+        var ribbon = addIn.GetRibbons().Single();
+        ribbon.PerformLoad();
+        return ribbon;
+    }
+
+    /// <summary>The terminal's sign-in service stand-in, given time to open its pipe.</summary>
+    public static Process StartTerminal()
+    {
+        var terminal = Process.Start(new ProcessStartInfo("mono", '"' + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe") + '"') { UseShellExecute = false });
+        Thread.Sleep(1500);
+        return terminal;
+    }
+
+    /// <summary>The user's part: reads each message box (its title and texts) and presses OK.</summary>
+    public static void AnswerMessageBoxes(Action<string, string[]> read)
     {
         while (true)
         {
@@ -60,9 +79,8 @@ static class Program
                 if (!form.IsHandleCreated) continue;
                 var texts = form.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)).Where(t => !string.IsNullOrEmpty(t));
-                Console.WriteLine($"message box: {form.Text}: {string.Join(" ", texts)}");
+                read(form.Text, texts.ToArray());
                 form.BeginInvoke(new Action(form.Close));
-                _messages++;
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -28,19 +27,14 @@ static class Host
     static System.Windows.Threading.Dispatcher _ui;
     public static ThisAddIn AddIn => _addIn.Value;
 
+    /// <summary>Word's part as the example starts it (its Program).</summary>
     static ThisAddIn Start()
     {
-        var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-        while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
-        if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
-        new Thread(AnswerMessageBoxes) { IsBackground = true }.Start();
+        new Thread(() => Program.AnswerMessageBoxes((title, texts) => { lock (Messages) Messages.Add(title + "|" + string.Join("|", texts)); })) { IsBackground = true }.Start();
         Word = new Word.Application();
         Open("第一段正文。\n第二段正文，含数据 12.5。");
-        var addIn = new ThisAddIn(new Microsoft.Office.Tools.Word.ApplicationFactory(Word), null);
-        addIn.InitializeAddIn();
+        Ribbon = Program.Start(Word, out var addIn);
         _ui = System.Windows.Threading.Dispatcher.CurrentDispatcher;
-        Ribbon = addIn.GetRibbons().Single();
-        Ribbon.PerformLoad();
         return addIn;
     }
 
@@ -83,33 +77,10 @@ static class Host
         return done();
     }
 
-    static void AnswerMessageBoxes()
-    {
-        while (true)
-        {
-            Thread.Sleep(200);
-            foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList())
-            {
-                if (!form.IsHandleCreated) continue;
-                var text = form.Controls.Cast<System.Windows.Forms.Control>().Select(c => c.Text).Concat(form.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)));
-                lock (Messages) Messages.Add(string.Join("|", text.Where(t => !string.IsNullOrEmpty(t))));
-                form.BeginInvoke(new Action(form.Close));
-            }
-        }
-    }
-
     public static void Copy(string text)
     {
         var package = new Windows.ApplicationModel.DataTransfer.DataPackage();
         package.SetText(text);
         Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
-    }
-
-    public static Process StartTerminal()
-    {
-        var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Choice.exe");
-        var p = Process.Start(new ProcessStartInfo("mono", $"\"{exe}\"") { UseShellExecute = false });
-        Thread.Sleep(1500);
-        return p;
     }
 }

@@ -8,7 +8,7 @@ public class SignInTests
     public void SignInFromRibbonEndsAtNoPermissionAndTerminalExitSignsOut()
     {
         var addIn = Host.AddIn;
-        var terminal = Host.StartTerminal();
+        var terminal = Program.StartTerminal();
         try
         {
             Assert.True(Host.WaitFor(() => Host.Button("btnWLgoin").Enabled));
