@@ -1,25 +1,35 @@
 using System.Collections.Generic;
-using System.Windows.Forms;
+using Form = System.Windows.Forms.Form;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
+using CalveTor.UI.Module.Analysis;
+using CalveTor.UI.Module.Analysis.Tree;
 using Xunit;
 
 [Collection("calculator windows")]
 public class CompareTests
 {
     [Fact]
-    public void FinancialCompareFetchesTheReportValueOfTheAddedStock()
+    public void FinancialCompareAddsAnIndicatorFromTheTreeAndFetchesItsReportValue()
     {
         Form form;
         object compare = Page.Open("type=FinacialCompare", "FinacialCompare", out form);
         using (form)
         {
-            Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
-                new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
-            Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000401" }, new List<string> { "10100401" });
+            // 财务数据 opens on its statements; 利润表 opens on its indicators.
+            var tree = (BrowserIndexContainer)Page.Get(compare, "_mainIndexTree");
+            TreeNode statement = null, revenue = null;
+            Assert.True(Page.Pump(() => (statement = tree.TreeChart.FindNodeById("10100401")) != null), "财务数据 has no statements");
+            tree.OnNodeExpanding(statement, null);
+            Assert.True(Page.Pump(() => (revenue = tree.TreeChart.FindNodeById("100000000000401")) != null), "利润表 has no indicators");
+            Page.Call(compare, "_mainIndexTree_OnContainerNodeDoubleClick", revenue, null);
             object table = Page.Get(compare, "table");
             Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 1), "indicator not added");
 
+            Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
+                new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
+            // The report date the data set has, chosen as in the report date list.
+            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
             Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
             const string key = "600010.SH2025-12-31100000000000401";
             Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(key)), "no value");

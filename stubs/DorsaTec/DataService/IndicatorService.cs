@@ -1,7 +1,7 @@
 // Stand-in for the terminal's data server (part of DorsaTec.DataService): the indicator service
 // ("1001◎UniqueId◎IndicatorService◎...◎<command>") and the block service ("...◎BlockService◎...◎
 // desc,<block>"), answered in JSON from the catalogue and block tree of the data set.
-//   5,<browser>@<root>   the catalogues under the root of the browser's tree (root ids may be "a|b")
+//   5,<browser>@<root>   the catalogues under the root of the browser's tree, every level (root ids may be "a|b")
 //   6,<browser>@<node>   the children (catalogues and indicators) of a node
 //   7,<code>[@<parent>]  one indicator definition
 //   8,<code>[@<parent>],... the definitions, in the order asked
@@ -75,7 +75,7 @@ namespace DorsaTec.DataService
                     int at = rest.IndexOf('@');
                     string browser = Browser(at < 0 ? rest : rest.Substring(0, at));
                     string node = at < 0 ? string.Empty : rest.Substring(at + 1);
-                    if (verb == "5") reply = new List<object> { Children(browser, node, true, node.Split('|')[0]) };
+                    if (verb == "5") reply = Levels(browser, node);
                     else if (verb == "6") reply = new List<object> { Children(browser, node, false, node) };
                     else reply = Paths(browser, node);
                     break;
@@ -89,6 +89,25 @@ namespace DorsaTec.DataService
                     return null;
             }
             return reply == null ? null : Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(reply));
+        }
+
+        /// <summary>The catalogue levels under the root: the root's catalogues, then the catalogues
+        /// under each of them, one collection per parent that has any.</summary>
+        private List<object> Levels(string browser, string root)
+        {
+            var levels = new List<object>();
+            var parents = new Queue<string>();
+            parents.Enqueue(root);
+            while (parents.Count > 0)
+            {
+                string parent = parents.Dequeue();
+                Dictionary<string, object> level = Children(browser, parent, true, parent == root ? root.Split('|')[0] : parent);
+                var children = (List<Dictionary<string, object>>)level["Children"];
+                if (children.Count == 0 && parent != root) continue;
+                levels.Add(level);
+                foreach (Dictionary<string, object> child in children) parents.Enqueue((string)child["CATEGORYCODE"]);
+            }
+            return levels;
         }
 
         /// <summary>The children of a node of the browser's tree: catalogues first, then (unless
