@@ -36,4 +36,28 @@ public class CompareTests
             Assert.Equal(12239995354d, IndicatorTableDataCore.DoubleDataDict[key]);
         }
     }
+
+    [Fact]
+    public void BrokerFinancialCompareFetchesTheBrokersNamesSharesAndReportValues()
+    {
+        Form form;
+        object compare = Page.Open("type=BrokerFinancialCompare", "BrokerFinancialCompare", out form);
+        using (form)
+        {
+            object brokers = Page.Get(compare, "comBlock");
+            Page.Call(brokers, "SecuAsst_AddBlockEvent", new StockEntity { StockCode = "80000001", StockName = "信达证券", CategoryCode = 14 });
+            Page.Call(brokers, "SecuAsst_AddBlockEvent", new StockEntity { StockCode = "80000002", StockName = "华信证券", CategoryCode = 14 });
+            // 证券简称, 总股本 and 营业总收入.
+            Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000041517", "100000000000105", "100000000000401" }, new List<string> { "101001", "101001", "10100401" });
+            object table = Page.Get(compare, "table");
+            Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 3), "indicators not added");
+            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
+
+            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
+            const string revenue = "800000022025-12-31100000000000401";
+            Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(revenue)), "no report value");
+            Assert.Equal(8384599999d, IndicatorTableDataCore.DoubleDataDict[revenue]);
+            Assert.Equal(3243000000d, IndicatorTableDataCore.DoubleDataDict["800000012025-12-31100000000000105"]);
+        }
+    }
 }
