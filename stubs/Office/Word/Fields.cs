@@ -194,13 +194,16 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public class TablesOfContents : IEnumerable
+    /// <summary>The document's tables of contents or of figures, counted from 1.</summary>
+    public class TablesOf<T> : IEnumerable
     {
-        internal readonly List<TableOfContents> List = new List<TableOfContents>();
+        internal readonly List<T> List = new List<T>();
         public int Count => List.Count;
-        public TableOfContents this[int Index] => List[Index - 1];
+        public T this[int Index] => List[Index - 1];
         public IEnumerator GetEnumerator() => List.GetEnumerator();
     }
+
+    public class TablesOfContents : TablesOf<TableOfContents> { }
 
     /// <summary>A table of contents over a range; Update refreshes nothing more than its range.</summary>
     public class TableOfContents
@@ -209,17 +212,8 @@ namespace Microsoft.Office.Interop.Word
         public void Update() { }
     }
 
-    public class TablesOfFigures : IEnumerable
-    {
-        internal readonly List<TableOfFigures> List = new List<TableOfFigures>();
-        public int Count => List.Count;
-        public TableOfFigures this[int Index] => List[Index - 1];
-        public IEnumerator GetEnumerator() => List.GetEnumerator();
-    }
+    public class TablesOfFigures : TablesOf<TableOfFigures> { }
 
-    public class TableOfFigures
-    {
-        public Range Range { get; internal set; }
-        public void Update() { }
-    }
+    /// <summary>A table of figures, kept as a table of contents is.</summary>
+    public class TableOfFigures : TableOfContents { }
 }
