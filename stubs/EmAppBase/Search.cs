@@ -1,7 +1,8 @@
 // Stand-in for the terminal's EmAppBase search boxes (indicator search and block/security
-// search). The terminal's search index is not here: Enter hands what was typed to the
-// registered callback, in the form the callback reads.
+// search), over the data service's securities, blocks and indicators: Enter hands the best match
+// of what was typed to the registered callback, in the form the callback reads; no match, no call.
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 
@@ -16,7 +17,7 @@ namespace EmAppBase
 
     public delegate void SearchIndicatorCallBack(string label, string name, string path, string pathCode, string topicIndicator, string typeName, string url);
 
-    /// <summary>Indicator search: Enter gives the typed category path code to the callback.</summary>
+    /// <summary>Indicator search: Enter gives the callback the indicator of the code or name typed, its code as the path.</summary>
     public class SearchIndicatorTextBox : TextBox
     {
         private SearchIndicatorCallBack callBack;
@@ -43,14 +44,17 @@ namespace EmAppBase
         {
             base.OnKeyDown(e);
             string text = Text.Trim();
-            if (e.KeyCode == Keys.Enter && text.Length > 0 && callBack != null)
-                callBack(text, text, string.Empty, text, string.Empty, SearchType ?? string.Empty, string.Empty);
+            if (e.KeyCode != Keys.Enter || callBack == null) return;
+            var found = DorsaTec.DataService.DataServer.Default.SearchIndicators(text).FirstOrDefault();
+            if (found != null)
+                callBack(found.Name, found.Name, string.Empty, found.Code, string.Empty, SearchType ?? string.Empty, string.Empty);
         }
     }
 
     /// <summary>
-    /// Block or security search: Enter gives the callback a JSON result, a block node when the text
-    /// is a block path ("01/0101"), else a security element with the text as its code.
+    /// Block or security search: Enter gives the callback a JSON result, the block node (its path of
+    /// codes) when a block's code or name is met exactly or no security matches, else the first
+    /// matching security's element.
     /// </summary>
     public class SearchBlockTextBox : TextBox
     {
@@ -76,12 +80,16 @@ namespace EmAppBase
         {
             base.OnKeyDown(e);
             string text = Text.Trim();
-            if (e.KeyCode != Keys.Enter || text.Length == 0 || callBack == null) return;
+            if (e.KeyCode != Keys.Enter || callBack == null) return;
+            var server = DorsaTec.DataService.DataServer.Default;
+            var securities = server.SearchSecurities(text);
+            var blocks = server.SearchBlocks(text);
             object result;
-            if (text.Contains("/"))
-                result = new { BkNode = new { Pathcode = text } };
-            else
-                result = new { BkElement = new { Code = text, Name = text, Type = "0", InnerCode = "0" } };
+            if (blocks.Count > 0 && (securities.Count == 0 || blocks[0].Key.Name == text || blocks[0].Key.Code.Equals(text, StringComparison.OrdinalIgnoreCase)))
+                result = new { BkNode = new { Pathcode = blocks[0].Value } };
+            else if (securities.Count > 0)
+                result = new { BkElement = new { Code = securities[0].Code, Name = securities[0].Name, Type = securities[0].Category.ToString(), InnerCode = securities[0].PublishCode.ToString() } };
+            else return;
             callBack(JsonConvert.SerializeObject(result));
         }
     }

@@ -52,6 +52,22 @@ namespace EmBlockMag.Comm
         {
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(blocks));
         }
+
+        /// <summary>Adds the codes it lacks (and the condition, when given) to the block of the name, made when missing.</summary>
+        public static void Add(string name, IEnumerable<string> codes, DataBrowserTempletDataClass condition)
+        {
+            var blocks = ReadAll();
+            var block = blocks.FirstOrDefault(b => b.Name == name);
+            if (block == null)
+            {
+                block = new UserBlock { Name = name, Codes = new List<string>() };
+                blocks.Add(block);
+            }
+            if (condition != null) block.Condition = condition;
+            foreach (string code in codes ?? new List<string>())
+                if (!block.Codes.Contains(code)) block.Codes.Add(code);
+            WriteAll(blocks);
+        }
     }
 }
 
@@ -94,18 +110,7 @@ namespace EmBlockMag.BlockDetails
         {
             string name = blockName.Text.Trim();
             if (name.Length == 0) { DialogResult = DialogResult.None; return; }
-            var blocks = UserBlock.ReadAll();
-            var block = blocks.FirstOrDefault(b => b.Name == name);
-            if (block == null)
-            {
-                block = new UserBlock { Name = name, Codes = new List<string>() };
-                blocks.Add(block);
-            }
-            if (IsAddConditionStock) block.Condition = condition;
-            if (LstAddCodes != null)
-                foreach (string code in LstAddCodes)
-                    if (!block.Codes.Contains(code)) block.Codes.Add(code);
-            UserBlock.WriteAll(blocks);
+            UserBlock.Add(name, LstAddCodes, IsAddConditionStock ? condition : null);
         }
     }
 
@@ -115,7 +120,8 @@ namespace EmBlockMag.BlockDetails
         public string SearchType { get; set; }
     }
 
-    /// <summary>The pick list: codes one per line; CurrentSectorView holds code, name, publish code, category code.</summary>
+    /// <summary>The pick list: codes (or names) one per line; CurrentSectorView holds the data service's code, name,
+    /// publish code, category code of each found.</summary>
     public class ImportByManualControl : UserControl
     {
         private readonly TextBox codes = new TextBox { Multiline = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical };
@@ -145,7 +151,8 @@ namespace EmBlockMag.BlockDetails
                 string code = line.Trim();
                 if (code.Length == 0) continue;
                 if (MaxAddBlockElementCount > 0 && table.Rows.Count >= MaxAddBlockElementCount) break;
-                table.Rows.Add(code, code, string.Empty, string.Empty);
+                var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(code).FirstOrDefault();
+                if (found != null) table.Rows.Add(found.Code, found.Name, found.PublishCode, found.Category);
             }
             CurrentSectorView = table.DefaultView;
         }

@@ -1,8 +1,9 @@
 // Stand-in for the terminal's EmSecuAsst library (the security assistant that pops up under a
-// code box). No security list is here: the assistant hands the code typed in the box to the
-// caller's ISecurityCallBack when Enter is pressed.
+// code box): Enter hands the caller's ISecurityCallBack the data service's security best matching
+// what was typed (code, name or pinyin initials); its callers read only the code.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EmSecuAsst
@@ -25,14 +26,13 @@ namespace EmSecuAsst
             box.Disposed += Box_Disposed;
         }
 
-        /// <summary>Enter in a box that Show tied picks the code typed.</summary>
+        /// <summary>Enter in a box that Show tied picks the security found for the text typed.</summary>
         public static void KeyDownEvent(TextBox box, KeyEventArgs e)
         {
             ISecurityCallBack callBack;
             if (box == null || e.KeyCode != Keys.Enter || !boxes.TryGetValue(box, out callBack)) return;
-            string code = box.Text.Trim();
-            if (code.Length == 0) return;
-            callBack.SecurityCallBack(new EmCore.Security { EmCode = code.ToUpperInvariant() });
+            var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(box.Text).FirstOrDefault();
+            if (found != null) callBack.SecurityCallBack(new EmCore.Security { EmCode = found.Code });
         }
 
         private static void Box_Disposed(object sender, EventArgs e)

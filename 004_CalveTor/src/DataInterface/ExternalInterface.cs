@@ -25,18 +25,7 @@ namespace CalveTor.DataInterface
         public static void AddSeftSelectedStock(string blockId, List<string> codeList)
         {
             if (string.IsNullOrEmpty(blockId) || codeList == null || codeList.Count == 0) return;
-            List<UserBlock> blocks = UserBlock.ReadAll();
-            UserBlock block = blocks.FirstOrDefault(b => b.Name == blockId);
-            if (block == null)
-            {
-                block = new UserBlock { Name = blockId, Codes = new List<string>() };
-                blocks.Add(block);
-            }
-            foreach (string code in codeList)
-            {
-                if (!block.Codes.Contains(code)) block.Codes.Add(code);
-            }
-            UserBlock.WriteAll(blocks);
+            UserBlock.Add(blockId, codeList, null);
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace DorsaTec.DataService
         private readonly ValueEngine values;
         private readonly OptionPricing options;
         private readonly FormulaEngine formulas;
-        /// <summary>Back-test strategy id -> its template address, as the page last stored them.</summary>
+        /// <summary>"account|strategy id" -> its template address, as the page last stored them.</summary>
         private readonly Dictionary<string, string> strategyUrls = new Dictionary<string, string>();
 
         public DataServer(string folder)
@@ -258,6 +258,42 @@ namespace DorsaTec.DataService
             info.Attrs["SECUCODE"] = string.IsNullOrEmpty(b.SecuCode) ? b.Code : b.SecuCode;
             return info;
         }
+        /// <summary>The securities whose code (with or without its market) begins with the text, whose
+        /// name holds it or whose pinyin initials (PINYIN) begin with it; a code met exactly first.</summary>
+        public List<SecurityInfo> SearchSecurities(string text)
+        {
+            text = (text ?? string.Empty).Trim();
+            if (text.Length == 0) return new List<SecurityInfo>();
+            return Store.Securities.Where(s => s.Code.StartsWith(text, StringComparison.OrdinalIgnoreCase) || s.Name.Contains(text)
+                    || (s.Attr("PINYIN") ?? string.Empty).StartsWith(text, StringComparison.OrdinalIgnoreCase))
+                .OrderBy(s => s.Code.Equals(text, StringComparison.OrdinalIgnoreCase) || s.Code.Split('.')[0] == text ? 0 : 1).ToList();
+        }
+
+        /// <summary>The blocks of the code or whose name holds the text, the name met exactly first,
+        /// each with its path of codes from its root ("1/BKI1/BK0001").</summary>
+        public List<KeyValuePair<BlockNode, string>> SearchBlocks(string text)
+        {
+            text = (text ?? string.Empty).Trim();
+            var list = new List<KeyValuePair<BlockNode, string>>();
+            if (text.Length == 0) return list;
+            foreach (BlockNode b in Store.Blocks.Where(b => b.Code.Equals(text, StringComparison.OrdinalIgnoreCase) || b.Name.Contains(text)).OrderBy(b => b.Name == text ? 0 : 1))
+            {
+                string path = b.Code;
+                BlockNode parent;
+                for (BlockNode n = b; !string.IsNullOrEmpty(n.Parent) && Store.BlockByCode.TryGetValue(n.Parent, out parent); n = parent)
+                    path = parent.Code + "/" + path;
+                list.Add(new KeyValuePair<BlockNode, string>(b, path));
+            }
+            return list;
+        }
+
+        /// <summary>The indicators of the code or whose name holds the text, the name met exactly first.</summary>
+        public List<IndicatorDef> SearchIndicators(string text)
+        {
+            text = (text ?? string.Empty).Trim();
+            if (text.Length == 0) return new List<IndicatorDef>();
+            return indicators.Indicators.Values.Where(i => i.Code == text || i.Name.Contains(text)).OrderBy(i => i.Name == text ? 0 : 1).ToList();
+        }
         #endregion
 
         #region indicator values
@@ -392,8 +428,13 @@ namespace DorsaTec.DataService
                 case "EM_EDE_DATE": return RefValues(req);
                 case "EM_Stock_Info_Block": return SecurityBlocks(req);
                 case "GetFilterCommand":
-                    // The user's stored back-test commands: the server keeps none for this account.
-                    return ReplyWriter.Write(new ReplyWriter.Table[0]);
+                    // The user's back-test strategies with the template address stored for each.
+                    var table = new ReplyWriter.Table("GetFilterCommand", "STRATEGY_ID");
+                    table.Columns.Add(new KeyValuePair<string, byte>("TEMPLATE_URL", ReplyWriter.TypeString));
+                    lock (strategyUrls)
+                        foreach (var kv in strategyUrls.Where(kv => kv.Key.StartsWith(req.Header("UID") + "|")))
+                            table.Rows.Add(new object[] { kv.Key.Substring(kv.Key.IndexOf('|') + 1), kv.Value });
+                    return ReplyWriter.Write(new[] { table });
             }
             return null;
         }
@@ -440,18 +481,20 @@ namespace DorsaTec.DataService
             return ReplyWriter.Write(new[] { table });
         }
 
-        /// <summary>Group_UpdateBackTestTemplateUrl: keeps each strategy's template address; "1|" when
-        /// stored.</summary>
+        /// <summary>Group_UpdateBackTestTemplateUrl: keeps each strategy's template address for the
+        /// account (GetFilterCommand gives them back); "1|" when stored.</summary>
         private byte[] Gop(IndicatorRequest req)
         {
             string style = req.Header("combinStyle") ?? string.Empty;
             int at = style.IndexOf("strategyIdsData=", StringComparison.Ordinal);
             if (req.Names.FirstOrDefault() != "Group_UpdateBackTestTemplateUrl" || at < 0) return Encoding.UTF8.GetBytes("0|unknown command");
+            string account;
+            if (!IndicatorRequest.Pairs(style.Substring(0, at)).TryGetValue("userAccount", out account)) account = string.Empty;
             lock (strategyUrls)
                 foreach (string item in style.Substring(at + 16).Split('◇'))
                 {
                     int bar = item.IndexOf('|');
-                    if (bar > 0) strategyUrls[item.Substring(0, bar)] = Uri.UnescapeDataString(item.Substring(bar + 1));
+                    if (bar > 0) strategyUrls[account + "|" + item.Substring(0, bar)] = Uri.UnescapeDataString(item.Substring(bar + 1));
                 }
             return Encoding.UTF8.GetBytes("1|");
         }

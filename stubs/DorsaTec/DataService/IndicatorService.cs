@@ -29,7 +29,7 @@ namespace DorsaTec.DataService
                 {
                     Code = (string)o["code"], Name = (string)o["name"], Catalog = (string)o["catalog"], Type = (string)o["type"],
                     Source = (string)o["source"], Format = (string)o["format"], Unit = (string)o["unit"], Desc = (string)o["desc"],
-                    Quote = (bool)o["quote"], Seq = (int)o["seq"], Params = (JArray)o["params"]
+                    Quote = (bool)o["quote"], Seq = (int)o["seq"], Authority = (int?)o["authority"] ?? 0, Params = (JArray)o["params"]
                 };
                 Indicators[def.Code] = def;
             }
@@ -207,7 +207,7 @@ namespace DorsaTec.DataService
                 { "IndicatorType", ind.Quote ? 1 : 0 }, { "IndDataType", EntityType(ind.Type) },
                 { "IndicatorDesc", ind.Desc + (catalog == null ? "" : "（" + (string)catalog["name"] + "）") },
                 { "FieldName", ind.Field }, { "EMFunction", ind.Code }, { "TraceBackType", ind.Seq == 2 ? "0002" : "0001" },
-                { "IsQuoteIndicator", ind.Quote }, { "IsTemporalSeq", ind.Seq },
+                { "IsQuoteIndicator", ind.Quote }, { "IsTemporalSeq", ind.Seq }, { "AuthorityType", ind.Authority == 0 ? (int?)null : ind.Authority },
                 { "ShowFormat", ind.Format ?? string.Empty },
                 { "UnitName", ind.Unit ?? string.Empty }, { "UnitCOEfficient", "1" }, { "OriginalUnitCode", ind.Unit ?? string.Empty },
                 { "ShowUnitCode", ind.Unit ?? string.Empty },

@@ -179,7 +179,7 @@ namespace DorsaTec.DataService
             string column;
             if (!source.Aliases.TryGetValue(c.Field, out column)) column = c.Field;
             int index = source.Index(column);
-            if (index < 0) return true;
+            if (index < 0) return false;
             return Test(index < row.Length ? row[index] : null, c.Op, c.Values);
         }
 

@@ -15,7 +15,7 @@ namespace DorsaTec.DataService
     {
         public string Code, Name, Catalog, Type, Source, Format, Unit, Desc;
         public bool Quote;
-        public int Seq;
+        public int Seq, Authority;
         public JArray Params;
 
         public string Kind { get { return Source.Split(':')[0]; } }
