@@ -49,6 +49,17 @@ public class JobTests
         Assert.True(Host.WaitFor(() => pane.MainViewModel.MainContent is StaticView view && view.DataContext == pane.StaticViewModel, 5));
     }
 
+    /// <summary>The user copies (or cuts) the text from start to end in Word and pastes the new clip as Word at a position.</summary>
+    static WordVstoTest.ViewModels.ClipHistoryItem PasteAsWord(Microsoft.Office.Interop.Word.Document doc, int start, int end, bool cut, int at)
+    {
+        doc.Range(start, end).Select();
+        if (cut) Host.Word.Selection.Cut(); else Host.Word.Selection.Copy();
+        var clip = Host.AddIn.HistoryViewModel.LastCipHistoryItem;
+        doc.Range(at, at).Select();
+        Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+        return clip;
+    }
+
     [Fact]
     public void WordCopyIsPastedAsWordWithItsAssociationHereAndInAnotherDocumentAndAnOlderClipAsText()
     {
@@ -57,11 +68,7 @@ public class JobTests
         Host.AddIn.SetClipboardListen();
         try
         {
-            doc.Range(0, 13).Select();
-            Host.Word.Selection.Copy();
-            var clip = Host.AddIn.HistoryViewModel.LastCipHistoryItem;
-            doc.Range(13, 13).Select();
-            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            var clip = PasteAsWord(doc, 0, 13, false, 13);
             Assert.Equal("营业收入 12.5 亿元。营业收入 12.5 亿元。\r", doc.Content.Text);
             Assert.Equal(new[] { 5, 18 }, data.AllAssociationViewModel.AllAssociation.Where(a => a.BKRange.Text == "12.5").Select(a => a.BKRange.Start).OrderBy(x => x));
             var other = Host.Open("另一文档：");
@@ -87,11 +94,7 @@ public class JobTests
         Host.AddIn.SetClipboardListen();
         try
         {
-            doc.Range(0, 11).Select();
-            Host.Word.Selection.Cut();
-            var clip = Host.AddIn.HistoryViewModel.LastCipHistoryItem;
-            doc.Range(5, 5).Select();
-            Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
+            PasteAsWord(doc, 0, 11, true, 5);
             Assert.Equal("\r第二段。净利润 3.2 亿元。\r", doc.Content.Text);
             var moved = data.AllAssociationViewModel.AllAssociation.Single();
             Assert.Equal(name, moved.BookMKName);
