@@ -58,14 +58,45 @@ namespace EmAppBase
         Style_LowMinusMinMax, UC, UC1, 窗体2
     }
 
-    /// <summary>The terminal's dialog. Style picks the border; Shell is the window that holds it.</summary>
+    /// <summary>
+    /// The terminal's dialog: a borderless form set in a frame window, Shell, that carries the
+    /// border and title Style picks (so a control's form sits two parents below the frame).
+    /// Showing, moving, sizing and closing the dialog act on the frame; a DialogResult set while
+    /// it is shown modally, or closing either of the two, ends it.
+    /// </summary>
     public class EMBaseForm : Form
     {
+        private readonly Form shell = new Form();
         private EMBaseFormStyle style = EMBaseFormStyle.Normal;
+        private bool closing, closedItself;
 
         public EMBaseForm()
         {
+            TopLevel = false;
+            FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.CenterParent;
+            Panel frame = new Panel { Dock = DockStyle.Fill };
+            frame.Controls.Add(this);
+            shell.Controls.Add(frame);
+            shell.FormClosing += delegate (object sender, FormClosingEventArgs e)
+            {
+                if (closing) return;
+                closing = true;
+                OnFormClosing(e);
+                closing = !e.Cancel;
+            };
+            shell.FormClosed += delegate (object sender, FormClosedEventArgs e)
+            {
+                if (DialogResult == DialogResult.None) DialogResult = DialogResult.Cancel;
+                if (!closedItself) OnFormClosed(e);
+            };
+            FormClosed += delegate
+            {
+                if (closing) return;
+                closing = closedItself = true;
+                shell.DialogResult = DialogResult;
+                shell.Close();
+            };
         }
 
         public EMBaseFormStyle Style
@@ -79,7 +110,7 @@ namespace EmAppBase
                     case EMBaseFormStyle.NoTitle:
                     case EMBaseFormStyle.UC:
                     case EMBaseFormStyle.UC1:
-                        FormBorderStyle = FormBorderStyle.None;
+                        shell.FormBorderStyle = FormBorderStyle.None;
                         break;
                     case EMBaseFormStyle.FixSize:
                     case EMBaseFormStyle.FIVEPX:
@@ -87,23 +118,96 @@ namespace EmAppBase
                     case EMBaseFormStyle.FORM_STYLE_MESSAGE:
                     case EMBaseFormStyle.NoChangeStyleAndBorder:
                     case EMBaseFormStyle.ButtomLines:
-                        FormBorderStyle = FormBorderStyle.FixedDialog;
-                        MaximizeBox = false;
-                        MinimizeBox = false;
+                        shell.FormBorderStyle = FormBorderStyle.FixedDialog;
+                        shell.MaximizeBox = false;
+                        shell.MinimizeBox = false;
                         break;
                     case EMBaseFormStyle.Style_LowMinusMinMax:
-                        MaximizeBox = false;
-                        MinimizeBox = false;
+                        shell.MaximizeBox = false;
+                        shell.MinimizeBox = false;
                         break;
                     default:
-                        FormBorderStyle = FormBorderStyle.Sizable;
+                        shell.FormBorderStyle = FormBorderStyle.Sizable;
                         break;
                 }
             }
         }
 
-        /// <summary>The window that holds this dialog: the dialog itself here.</summary>
-        public Form Shell { get { return this; } }
+        /// <summary>The frame window that holds this dialog.</summary>
+        public Form Shell { get { return shell; } }
+
+        public override string Text
+        {
+            get { return base.Text; }
+            set { base.Text = value; shell.Text = value; }
+        }
+
+        /// <summary>The frame is as large as the dialog and goes where the dialog is placed.</summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            shell.ClientSize = Size;
+        }
+
+        protected override void OnLocationChanged(EventArgs e)
+        {
+            base.OnLocationChanged(e);
+            if (Location == Point.Empty) return;
+            shell.StartPosition = FormStartPosition.Manual;
+            shell.Location = Location;
+            Location = Point.Empty;
+        }
+
+        protected override void SetVisibleCore(bool value)
+        {
+            base.SetVisibleCore(value);
+            if (!value) shell.Hide();
+            else if (!shell.Visible && !closing) shell.Show();
+        }
+
+        public new void Show(IWin32Window owner)
+        {
+            Prepare(owner);
+            shell.Show(owner);
+        }
+
+        public new DialogResult ShowDialog()
+        {
+            return ShowDialog(null);
+        }
+
+        public new DialogResult ShowDialog(IWin32Window owner)
+        {
+            Prepare(owner);
+            // A modal frame disables every other open form, this one among them: it is enabled
+            // again while its frame is.
+            EventHandler idle = delegate
+            {
+                if (shell.Enabled && !Enabled) Enabled = true;
+                if (DialogResult != DialogResult.None && shell.Visible) shell.DialogResult = DialogResult;
+            };
+            Application.Idle += idle;
+            try { shell.ShowDialog(owner); }
+            finally { Application.Idle -= idle; }
+            return DialogResult;
+        }
+
+        private void Prepare(IWin32Window owner)
+        {
+            closing = closedItself = false;
+            DialogResult = DialogResult.None;
+            if (shell.StartPosition != FormStartPosition.Manual)
+                shell.StartPosition = StartPosition == FormStartPosition.CenterParent && owner == null ? FormStartPosition.CenterScreen : StartPosition;
+            shell.ShowInTaskbar = ShowInTaskbar;
+            shell.TopMost = TopMost;
+            base.SetVisibleCore(true);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !shell.IsDisposed && !shell.Disposing) shell.Dispose();
+            base.Dispose(disposing);
+        }
     }
 
     public enum RalbeMexStyle { Classic, Blue, MiddleSystemForm }

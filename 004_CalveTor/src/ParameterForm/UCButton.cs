@@ -104,12 +104,14 @@ namespace CalveTor.ParameterForm
                 image_mouseDown.Dispose();
                 image_mouseDown = null;
             }
-            // OwnerForm is disposed together with the button, not just unhooked.
+            // OwnerForm is disposed together with the button, not just unhooked. It is cleared
+            // first: disposing the frame disposes this button again.
             if (OwnerForm != null)
             {
-                OwnerForm.LocationChanged -= OwnerForm_LocationChanged;
-                OwnerForm.Dispose();
+                Form owner = OwnerForm;
                 OwnerForm = null;
+                owner.LocationChanged -= OwnerForm_LocationChanged;
+                owner.Dispose();
             }
         } //UCButton_Disposed
         //画出按钮

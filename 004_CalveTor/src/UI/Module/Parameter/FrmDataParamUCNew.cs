@@ -19,9 +19,7 @@ namespace CalveTor.UI.Module.Parameter
 
         public FrmDataParamUCNew()
         {
-            emPanelControl1 = new Panel();
-            emPanelControl1.Dock = DockStyle.Fill;
-            emPanelControl1.AutoScroll = true;
+            emPanelControl1 = new Panel { Dock = DockStyle.Fill, AutoScroll = true };
             tlpCtls = new TableLayoutPanel();
             tlpCtls.ColumnCount = 1;
             tlpCtls.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
@@ -84,7 +82,8 @@ namespace CalveTor.UI.Module.Parameter
                         rows.Add(userCtl);
                 }
             }
-            if (unitCodeItem != null)
+            // Every indicator is given a unit item; only one with a unit type has a unit to pick.
+            if (unitCodeItem != null && !string.IsNullOrEmpty(unitCodeItem.UnitType))
             {
                 BaseUserControl unitCtl = ParameterFormSizeNew.GetUnitFrm(unitCodeItem);
                 if (unitCtl != null)
