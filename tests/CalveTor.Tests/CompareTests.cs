@@ -1,9 +1,12 @@
 using System.Collections.Generic;
-using Form = System.Windows.Forms.Form;
+using System.Linq;
+using System.Windows.Forms;
+using CalveTor.Global;
+using CalveTor.UI.Module.Analysis.FinancialCompare;
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
 using CalveTor.UI.Module.Analysis;
-using CalveTor.UI.Module.Analysis.Tree;
+using TreeNode = CalveTor.UI.Module.Analysis.Tree.TreeNode;
 using Xunit;
 
 [Collection("calculator windows")]
@@ -58,6 +61,43 @@ public class CompareTests
             Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(revenue)), "no report value");
             Assert.Equal(8384599999d, IndicatorTableDataCore.DoubleDataDict[revenue]);
             Assert.Equal(3243000000d, IndicatorTableDataCore.DoubleDataDict["800000012025-12-31100000000000105"]);
+        }
+    }
+
+    [Fact]
+    public void BrokerAreaCompareListsTheAreasAndSumsTheirBrokers()
+    {
+        Form form;
+        object compare = Page.Open("type=BrokerFinancialCompare", "BrokerFinancialCompare", out form);
+        using (form)
+        {
+            Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000401" }, new List<string> { "10100401" });
+            object table = Page.Get(compare, "table");
+            Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 1), "indicator not added");
+            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
+
+            // The area dialog is modal: 上海辖区 is picked from its list and confirmed while it shows.
+            TreeNode area = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                BrokerAreaCompare dialog = Application.OpenForms.OfType<BrokerAreaCompare>().FirstOrDefault();
+                if (dialog == null) return;
+                timer.Stop();
+                object areas = Page.Get(dialog, "blockTree");
+                var tree = (BrowserBlockContainer)Page.Get(areas, "_mainBlockTree");
+                if (Page.Pump(() => (area = tree.FindNodeById("BK1422")) != null))
+                    Page.Call(areas, "_mainBlockTree_OnContainerNodeDoubleClick", area, BrowserType.BrokerFinancialCompare);
+                Page.Call(dialog, "ButtonControlEx_ButtonClick", area == null ? "cancel" : "ok");
+            };
+            timer.Start();
+            Page.Call(compare, "_hbuttons_ButtonClick", "compare");
+            Assert.NotNull(area);
+
+            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
+            const string sum = "BK14222025-12-31100000000000401s";
+            Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(sum)), "no area sum");
+            Assert.Equal(8384599999d + 2655499999d, IndicatorTableDataCore.DoubleDataDict[sum]);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace CalveTor.UI.Controls
             _mainBlockTree.TreeChart.IsDrawTopLine = true;
             _mainBlockTree.OnContainerNodeDoubleClick += new BrowserBlockContainer.DOnContainerNodeDoubleClick(_mainBlockTree_OnContainerNodeDoubleClick);
             ControlBases.Add(_mainBlockTree);
+            _mainBlockTree.SendRequestBlockList();
 
             securityCode_box_chart = new SearchTextBoxChart(this);//新增实现查找框
             securityCode_box_chart.Context = "输入拼音查找辖区：";
