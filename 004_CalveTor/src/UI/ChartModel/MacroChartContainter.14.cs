@@ -301,19 +301,7 @@ namespace CalveTor.UI.ChartModel
                 }
                 if (Enable || ParentControl == null || ParentControl.IsDisposed)
                     return;
-                ParentControl.BeginInvoke(new MethodInvoker(() =>
-                {
-                    Enable = true;
-                    singleChartSet.SetEnable(true);
-                    upChartSet.SetEnable(true);
-                    downChartSet.SetEnable(true);
-                    leftChartSet.SetEnable(true);
-                    rightChartSet.SetEnable(true);
-                    upLeftChartSet.SetEnable(true);
-                    upRightChartSet.SetEnable(true);
-                    downLeftChartSet.SetEnable(true);
-                    downRightChartSet.SetEnable(true);
-                }));
+                ParentControl.BeginInvoke(new MethodInvoker(EnablePanels));
             }
             catch (ThreadAbortException)
             {
@@ -322,6 +310,23 @@ namespace CalveTor.UI.ChartModel
             {
                 LogUtility.LogTableMessage("地方债务：恢复可用：" + ex.Message + ex.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// Enables the container and its nine setting panels.
+        /// </summary>
+        private void EnablePanels()
+        {
+            Enable = true;
+            singleChartSet.SetEnable(true);
+            upChartSet.SetEnable(true);
+            downChartSet.SetEnable(true);
+            leftChartSet.SetEnable(true);
+            rightChartSet.SetEnable(true);
+            upLeftChartSet.SetEnable(true);
+            upRightChartSet.SetEnable(true);
+            downLeftChartSet.SetEnable(true);
+            downRightChartSet.SetEnable(true);
         }
 
         #endregion 保存、窗口

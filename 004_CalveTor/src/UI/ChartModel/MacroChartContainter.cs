@@ -516,9 +516,9 @@ namespace CalveTor.UI.ChartModel
         #endregion
 
         /// <summary>
-        /// In Client mode every panel starts in the Normal display type and the container
-        /// subscribes to ConnectManager packets; in Web mode no subscription is made and
-        /// _quoteSeriesIdList stays null.
+        /// In Client mode every panel starts in the Normal display type; in Client and AllData mode
+        /// the container subscribes to ConnectManager packets; in Web mode no subscription is made
+        /// and _quoteSeriesIdList stays null.
         /// </summary>
         public MacroChartContainter(Control con, Source source = Source.Web)
         {
@@ -538,9 +538,11 @@ namespace CalveTor.UI.ChartModel
                 macroDefalutData.UpRightChartSetInfo.ShowDataType = ShowDataType.Normal;
                 macroDefalutData.DownLeftChartSetInfo.ShowDataType = ShowDataType.Normal;
                 macroDefalutData.DownRightChartSetInfo.ShowDataType = ShowDataType.Normal;
-
-                // The pending-request list exists only in Client mode, which is the only mode that
-                // listens for packets.
+            }
+            // The pending-request list exists only in Client mode and in AllData mode (the local-debt
+            // browser's chart sheet), the modes that listen for packets.
+            if (_source == Source.Client || _source == Source.AllData)
+            {
                 _quoteSeriesIdList = new List<int>();
 
                 //添加处理从服务器获取的数据的显示
@@ -822,19 +824,10 @@ namespace CalveTor.UI.ChartModel
                                 SetXYRSpan(CurGraphPane, SetInfo, CurMacroSet);
                             }));
 
-                            // The container and all nine set panels are enabled again only after a
-                            // complete, drawable reply set has arrived.
-                            Enable = true;
-
-                            singleChartSet.SetEnable(true);
-                            upChartSet.SetEnable(true);
-                            downChartSet.SetEnable(true);
-                            leftChartSet.SetEnable(true);
-                            rightChartSet.SetEnable(true);
-                            upLeftChartSet.SetEnable(true);
-                            upRightChartSet.SetEnable(true);
-                            downLeftChartSet.SetEnable(true);
-                            downRightChartSet.SetEnable(true);
+                            // The container and all nine set panels are enabled once the reply set
+                            // is drawn; setEanble also enables them when replies are still missing
+                            // after EnableWaitMilliseconds.
+                            EnablePanels();
 
                         }
                     }

@@ -31,10 +31,7 @@ namespace CalveTor.UI.CommonChart
 
         public enum SheetStyleType
         {
-            Common, Macro,
-            // 地方债浏览器的页签样式；Normal 即 Common
-            LocalDebt,
-            Normal = Common
+            Common, Macro
         }
         private bool _isDeleteCurrentSheet = false;
         #region 私有字段

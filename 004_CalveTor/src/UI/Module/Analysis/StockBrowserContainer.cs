@@ -197,9 +197,9 @@ namespace CalveTor.UI.Module.Analysis
             _hTabIndex.GuideMouseDown += new HtabInx.GuideMouseDownHandler(_tableContainer_GuideMouseDown);
             List<HtabItem> childList = new List<HtabItem>();
 
-            // Only the local-debt browser gets the LocalDebt sheet style. The sheet itself is
-            // always created with BrowserType.STOCK, whatever browser_type is.
-            HTabSheet.SheetStyleType style = browser_type == CalveTor.Global.BrowserType.LocalDebt ? HTabSheet.SheetStyleType.LocalDebt : HTabSheet.SheetStyleType.Normal;
+            // Only the local-debt browser gets the Macro sheet style (its 数据/图形 sheets). The sheet
+            // itself is always created with BrowserType.STOCK, whatever browser_type is.
+            HTabSheet.SheetStyleType style = browser_type == CalveTor.Global.BrowserType.LocalDebt ? HTabSheet.SheetStyleType.Macro : HTabSheet.SheetStyleType.Common;
             _hTabSheet = new HTabSheet(childList, ParentControl, CalveTor.Global.BrowserType.STOCK, style);
             _hTabSheet.GuideMouseDown += new HTabSheet.GuideMouseDownHandler(_tableContainer_GuideMouseDown);
 
