@@ -79,6 +79,10 @@ class Host : IApp
         form.Text = title;
         form.Size = new Size(1280, 800);
         form.Controls.Add(loader);
+        // The terminal hands the page each key pressed in its window first (the key alone: the
+        // page reads the modifiers held), as ViewLoader.ProcessKeyPreview does for its own keys.
+        form.KeyPreview = true;
+        form.KeyDown += delegate (object sender, KeyEventArgs e) { e.Handled = loader.ProcessGlobeCmdKey(e.KeyCode); };
         form.Shown += delegate { loader.RaiseLoadIn(); };
         form.FormClosed += delegate { loader.RaiseLoadOut(); };
         if (MainForm == null) MainForm = form;

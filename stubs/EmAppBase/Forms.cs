@@ -181,14 +181,15 @@ namespace EmAppBase
             Prepare(owner);
             // A modal frame disables every other open form, this one among them: it is enabled
             // again while its frame is.
-            EventHandler idle = delegate
+            Timer watch = new Timer { Interval = 50 };
+            watch.Tick += delegate
             {
                 if (shell.Enabled && !Enabled) Enabled = true;
                 if (DialogResult != DialogResult.None && shell.Visible) shell.DialogResult = DialogResult;
             };
-            Application.Idle += idle;
+            watch.Start();
             try { shell.ShowDialog(owner); }
-            finally { Application.Idle -= idle; }
+            finally { watch.Dispose(); }
             return DialogResult;
         }
 
