@@ -70,4 +70,35 @@ public partial class BrowserJobTests
                 Assert.Equal(closes[r.CellList[0].CellValue], double.Parse(r.CellList[2].CellValue, CultureInfo.InvariantCulture), 4);
         });
     }
+
+    [Fact]
+    public void EveryAssetKindFillsWithABoardsSecuritiesAndAnIndicator()
+    {
+        // page, catalogue, board, its members (as the data set's securities.csv files them)
+        var kinds = new[]
+        {
+            new[] { "fund", "131", "BK1301", "510050.SH" },
+            new[] { "bond", "61", "BK0601", "019547.SH" },
+            new[] { "future", "71", "BK0701", "IF2612.CFE" },
+            new[] { "index", "91", "BK0901", "000001.SH|399001.SZ" },
+            new[] { "option", "121", "BK1201", "10007001.SH|10007002.SH|10007003.SH|10007004.SH|10007101.SH|10007102.SH" },
+            new[] { "new3board", "N3B1", "BK0301", "830001.NQ" },
+            new[] { "issuer", "181", "IS0001", "ORG001" },
+            new[] { "fundmanager", "191", "FMB001", "FM001|FM002" },
+            new[] { "bankfinancial", "31", "BK0305", "BF0001.BK|BR0001.ZG|IN0001.BX|TR0001.XT|SP0001.SM" },
+        };
+        OnUi(() =>
+        {
+            foreach (var kind in kinds)
+            {
+                var browser = Open("type=browser&modType=" + kind[0]);
+                var chart = Fill(browser, kind[1], new[] { kind[2] }, new[] { Name }, new[] { "101001" });
+                Assert.Equal(kind[3].Split('|').OrderBy(c => c), chart.CodeList.OrderBy(c => c));
+                var names = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "securities.csv"))
+                    .Select(l => l.Split(',')).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : "");
+                foreach (var row in chart.RowList)
+                    Assert.Equal(names[row.CellList[1].CellValue], row.CellList.Last().CellValue);
+            }
+        });
+    }
 }
