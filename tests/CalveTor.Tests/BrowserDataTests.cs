@@ -74,7 +74,8 @@ public partial class BrowserJobTests
     [Fact]
     public void EveryAssetKindFillsWithABoardsSecuritiesAndAnIndicator()
     {
-        // page, catalogue, board, its members (as the data set's securities.csv files them)
+        // page, catalogue, board, its members (as the data set's securities.csv files them); issuers and
+        // fund managers have tests of their own
         var kinds = new[]
         {
             new[] { "fund", "131", "BK1301", "510050.SH" },
@@ -83,8 +84,6 @@ public partial class BrowserJobTests
             new[] { "index", "91", "BK0901", "000001.SH|399001.SZ" },
             new[] { "option", "121", "BK1201", "10007001.SH|10007002.SH|10007003.SH|10007004.SH|10007101.SH|10007102.SH" },
             new[] { "new3board", "N3B1", "BK0301", "830001.NQ" },
-            new[] { "issuer", "181", "IS0001", "ORG001" },
-            new[] { "fundmanager", "191", "FMB001", "FM001|FM002" },
             new[] { "bankfinancial", "31", "BK0305", "BF0001.BK|BR0001.ZG|IN0001.BX|TR0001.XT|SP0001.SM" },
         };
         OnUi(() =>
@@ -98,6 +97,50 @@ public partial class BrowserJobTests
                     .Select(l => l.Split(',')).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : "");
                 foreach (var row in chart.RowList)
                     Assert.Equal(names[row.CellList[1].CellValue], row.CellList.Last().CellValue);
+            }
+        });
+    }
+
+    /// <summary>The codes of the data set's securities of the kind whose boards or attributes (key=value) hold the text.</summary>
+    static string[] Securities(string kind, string text)
+    {
+        return File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "securities.csv"))
+            .Where(l => !l.StartsWith("#")).Select(l => l.Split(','))
+            .Where(f => f[2] == kind && (f[9].Split('|').Contains(text) || f[10].Split(';').Contains(text)))
+            .Select(f => f[0]).OrderBy(c => c).ToArray();
+    }
+
+    [Fact]
+    public void BondInvestmentListsTheIssuersBonds()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=issuer");
+            var chart = Fill(browser, "181", new[] { "IS0001", "IS0002" }, new[] { Name }, new[] { "101001" });
+            var bonds = (TableChart)Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "bondsInChart"), "tableChart");
+            string issuer = chart.SelectedCodeList.Single();
+            Assert.True(Page.Pump(() => bonds.RowList.Count > 0), "债券一览 of " + issuer);
+            Assert.Equal(Securities("BOND", "ORG_CODE=" + issuer), bonds.RowList.Select(r => r.CellList[1].CellValue).OrderBy(c => c));
+        });
+    }
+
+    [Fact]
+    public void FundManagerPageListsManagersAndAManagersFunds()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=fundmanager");
+            var chart = Fill(browser, "191", new[] { "FMB001" }, new[] { Name }, new[] { "101001" });
+            Assert.Equal(Securities("FundManager", "FMB001"), chart.CodeList.OrderBy(c => c));
+            var table = Page.Get(browser, "_tableContainer");
+            var funds = (TableChart)Page.Get(Page.Get(table, "managerChart"), "tableChart");
+            foreach (var manager in chart.CodeList.ToList())
+            {
+                chart.SelectedCodeList.Clear();
+                chart.SelectedCodeList.Add(manager);
+                Page.Call(table, "TableChart_TableSelectRowChange");
+                var expected = Securities("FUND", manager);
+                Assert.True(Page.Pump(() => funds.RowList.Select(r => r.CellList[2].CellValue).OrderBy(c => c).SequenceEqual(expected)), "funds of " + manager);
             }
         });
     }

@@ -58,6 +58,8 @@ public partial class BrowserJobTests
         var browser = (StockBrowserContainer)Page.Open(query, "browser", out form);
         Assert.True(Page.Pump(() => Count(Page.Get(Page.Get(browser, "_mainIndexTree"), "_IndexTree")) > 0
             && Count(Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree")) > 0, 30), "indicator and block trees filled");
+        // The page hooks its data events in a deferred step of its own (IniImageAndParamter, which sets the toolbar icons first).
+        Assert.True(Page.Pump(() => ((CalveTor.UI.CommonChart.HtabItem)Page.Get(browser, "item_extra_data")).Icon != null), "page events hooked");
         return browser;
     }
 
