@@ -84,6 +84,7 @@ public partial class BrowserJobTests
             new[] { "index", "91", "BK0901", "000001.SH|399001.SZ" },
             new[] { "option", "121", "BK1201", "10007001.SH|10007002.SH|10007003.SH|10007004.SH|10007101.SH|10007102.SH" },
             new[] { "new3board", "N3B1", "BK0301", "830001.NQ" },
+            new[] { "broker", "141", "BK1401", "80000001|80000002" },
             new[] { "bankfinancial", "31", "BK0305", "BF0001.BK|BR0001.ZG|IN0001.BX|TR0001.XT|SP0001.SM" },
         };
         OnUi(() =>
