@@ -2,7 +2,6 @@ using EmAppBase;
 using EmBlockMag.Comm;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Web;
 
 namespace CalveTor.DataInterface
