@@ -24,6 +24,6 @@ public class BrowserFilterTests
     {
         var sb = new StringBuilder();
         Assert.False(new StockFilterHelper().FileterValidate(express, sb));
-        Assert.NotEqual(0, sb.Length + (express.Length == 0 ? 1 : 0));
+        Assert.NotEqual(0, sb.Length);
     }
 }

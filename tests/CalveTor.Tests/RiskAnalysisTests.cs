@@ -6,7 +6,6 @@ using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Data.Define;
 using CalveTor.UI.Controls.SolveZa.CommonControls.Curve;
 using CalveTor.UI.Module.Analysis.OptionCalc;
-using CalveTor.UI.Numerics.Distributions;
 using Xunit;
 
 public class RiskAnalysisTests
@@ -48,19 +47,12 @@ public class RiskAnalysisTests
             profit.BuiltChart();
             var curve = ((DrawCurveChart)Page.Get(profit, "probabilityChart")).CurveDataList;
             List<PointValue> points = Assert.Single(curve.LineData).PointValue;
-            var normal = new NormalDistribution(2, 1);
-            Assert.Equal(normal.ProbabilityDensity(Math.Log(7)), points.Single(p => p.XValue == 7).YValue, 12);
-            Assert.Equal(normal.ProbabilityDensity(Math.Log(5)), points.Single(p => p.XValue == 5).YValue, 12);
+            // The closes' logs are 1, 2, 3: mean 2, deviation 1.
+            Func<double, double> density = x => Math.Exp(-Math.Pow(Math.Log(x) - 2, 2) / 2) / Math.Sqrt(2 * Math.PI);
+            Assert.Equal(density(7), points.Single(p => p.XValue == 7).YValue, 12);
+            Assert.Equal(density(5), points.Single(p => p.XValue == 5).YValue, 12);
             Assert.Equal(Math.Exp(2 - 3), points.Min(p => p.XValue), 6);
             Assert.True(points.Max(p => p.XValue) > Math.Exp(5) - 0.01);
         }
-    }
-
-    [Fact]
-    public void NormalDensityPeaksAtTheMeanAndFallsOffByTheGaussianLaw()
-    {
-        var normal = new NormalDistribution(Math.Log(10), 0.5);
-        Assert.Equal(1 / (0.5 * Math.Sqrt(2 * Math.PI)), normal.ProbabilityDensity(Math.Log(10)), 12);
-        Assert.Equal(0.48394144903828673, normal.ProbabilityDensity(Math.Log(10) + 0.5), 12);
     }
 }
