@@ -89,8 +89,8 @@ namespace EmAppBase
         public Form MainForm { get { return Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null; } }
         public string BinDir { get { return AppSettings.Folder("bin"); } }
         public string DataDir { get { return AppSettings.Folder("data"); } }
-        public string MdataDir { get { return AppSettings.Folder("mdata"); } }
-        public string SdataDir { get { return AppSettings.Folder("sdata"); } }
+        public string MdataDir { get { return AppSettings.Folder(Path.Combine("data", "mdata")); } }
+        public string SdataDir { get { return AppSettings.Folder(Path.Combine("data", "sdata")); } }
         public string ConfigDir { get { return AppSettings.Folder("config"); } }
         public DorsaTec.DataQuery DataQuery
         {

@@ -15,26 +15,33 @@ namespace EmCore.Utils
     {
         STRING = 1, Text, TEXT, DT_Text, STR8, STR10, STR20, CHAR1024, CHAR1024_UN_CACHE,
         INT, Int, Integer, IntNullable, INT8, INT16, INT32, INT64, UINT8, UINT16, UINT32, Short, DT_Short, DT_Int,
-        Long, LongNullable, DT_Long,
-        DOUBLE, Double, DoubleNullable, DoubleC3, DT_Double, FLOAT, DT_Float, float4, Real,
-        DEC_PRICE, DEC_PRICE_ORIGINAL, DEC_RATE, DEC_RATE_ORIGINAL, DEC_SINGLE, DEC_SINGLE_ORIGINAL, DEC_ORIGINAL,
+        LongNullable, DT_Long,
+        DoubleNullable, DoubleC3, DT_Double, FLOAT, DT_Float, float4, Real,
+        DEC_PRICE, DEC_PRICE_ORIGINAL, DEC_RATE, DEC_RATE_ORIGINAL, DEC_SINGLE_ORIGINAL, DEC_ORIGINAL,
         DEC_BOND_NET_PRICE, DEC_BOND_NET_PRICE_ROGINAL,
         Pct, Currency, Lot, Pips, Font,
         BOOL, Logical,
-        DATE, Date, DT_Date, DateTime, TIME, Time,
+        DATE, DT_Date, DateTime, TIME, Time,
         DATATYPE_BINARY, DATATYPE_BOOL, DATATYPE_BYTE, DATATYPE_DATETIME, DATATYPE_DECIMAL, DATATYPE_DOUBLE,
         DATATYPE_FLOAT, DATATYPE_INT8, DATATYPE_INT16, DATATYPE_INT32, DATATYPE_INT64, DATATYPE_STRING,
         DATATYPE_UINT16, DATATYPE_UINT32, DATATYPE_UINT64, DATATYPE_USHORTDATE,
         BigBlockCache,
-        BIGINT, BOOLEAN, BigText, Bool, Boolean, Byte, CHAR, Character, DATETIME, DATE_RATIO,
+        BIGINT, BOOLEAN, BigText, Bool, Boolean, Byte, CHAR, DATE_RATIO,
         DECIMAL, DateType, Datetime, Decimal, Enum, Float, HEAD_RATIO, IDTBool, INT_AMOUNT, INT_FINANCE_AMOUNT,
         INT_SUBTOTAL, Indicator, IndicatorValue, Int32Type, LONG, LONGDATE, MONETARY, Mark, MillSecond, Month,
         NEWRATIO, Numerical, Object, OriBool, OriDate, OriInt, OriStr, PUREPERCENT, Percent, Price,
         REAL, REAL_FOUR, REAL_ONE, REAL_SEVEN, REAL_THREE, REAL_TWO, SHARE, SHORT, SHORTDATE, STOCK_ALL_DATE,
-        STOCK_CODE_SETCODE, STR, String, StringType, Symbol, TIMESTAMP, TIMETZ, TINYINT, TP_INT64, TimeSpan,
+        STOCK_CODE_SETCODE, STR, StringType, Symbol, TIMESTAMP, TIMETZ, TINYINT, TP_INT64, TimeSpan,
         UINT, UINT64, Unknown, Year, date, number, text, UInt, ULong, UshortDate, Indicator_MixType, BP, PPM, PPB,
         整数, 小数, 百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期, 日期格式YYYYMM, 是否, 未分类,
-        字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型, Number, NumberList
+        字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型, Number, NumberList,
+        // The same types under the names of callers of different generations: the table aligns String
+        // columns left, the indicator shape skips Character and Date columns, the browser's calculation
+        // list takes DEC_SINGLE, the column filter reads DOUBLE, the formula engine DT_Double, DT_Date and
+        // DT_Int. The filter engine reads the names ToString gives (STRING, DOUBLE, DATETIME, Long, any
+        // case); under Mono that is the name the order below puts first in its group.
+        Character = STRING, String = STRING, DOUBLE = DT_Double, DEC_SINGLE = DT_Double, Double = DT_Double,
+        DATETIME = DT_Date, Date = DT_Date, Long = DT_Int
     }
 
     /// <summary>Whether a column's values run over time (its IsTemporalSeq code), and by which calendar.</summary>

@@ -145,4 +145,60 @@ public partial class BrowserJobTests
             }
         });
     }
+
+    const string Listed = "100000000000103", Shares = "100000000000105", Revenue = "100000000000401";
+
+    [Fact]
+    public void IndicatorShapeStartsOnTheFirstNumberColumn()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Listed, Close }, new[] { "101001", "101001", "101002" });
+            Page.Call(browser, "OpenUI", UIType.StockIndShape, null);
+            var shape = Page.Get(Page.Get(browser, "_tableContainer"), "stockIndicatorShape");
+            var items = (System.Collections.IList)Page.Get(shape, "itemList");
+            Assert.Equal(new[] { "收盘价" }, items.Cast<CalveTor.UI.Controls.BC.Item>().Select(i => i.ItemText));
+            Assert.True(items.Cast<CalveTor.UI.Controls.BC.Item>().Single().Checked);
+        });
+    }
+
+    /// <summary>Runs the action while answering the indicator calculator it opens: the formula is added
+    /// under the name and confirmed.</summary>
+    static void Calculating(string name, string formula, Action action)
+    {
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += delegate
+        {
+            foreach (var form in Application.OpenForms.OfType<CalveTor.UI.Module.IndexMgr.form.IndicatorCalculatorForm>().Where(f => f.Visible).ToList())
+            {
+                var calculator = Page.Get(form, "_indicatorCalculatorUserControl");
+                ((Control)Page.Get(calculator, "txt_name")).Text = name;
+                ((Control)Page.Get(calculator, "txt_exp")).Text = formula;
+                Page.Call(calculator, "Calculate");
+                form.DialogResult = DialogResult.OK;
+            }
+        };
+        timer.Start();
+        try { Assert.Empty(Answering(action)); }
+        finally { timer.Stop(); timer.Dispose(); }
+    }
+
+    [Fact]
+    public void IndicatorCalculationAddsAColumnComputedFromTwoColumns()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Shares, Close }, new[] { "101001", "101001", "101002" });
+            Calculating("市值", "#1*#2/100000000", () => Page.Call(browser, "HbuttonsBtnClick", "IndicatorCalculation"));
+            Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 4 && chart.RowList.All(r => r.CellList.Last().CellValue != "--" && r.CellList.Last().CellValue != "")), "calculated column");
+            Assert.Equal("市值", chart.ColumnList.Last().Header);
+            foreach (var row in chart.RowList)
+            {
+                var cells = row.CellList.Skip(row.CellList.Count - 3).Select(c => double.Parse(c.CellValue, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(cells[0] * cells[1] / 100000000, cells[2], 2);
+            }
+        });
+    }
 }

@@ -235,8 +235,6 @@ namespace CalveTor.Data.Define
         {
             switch (dataType)
             {
-                case DataType.DOUBLE:
-                case DataType.Double:
                 case DataType.DoubleNullable:
                 case DataType.DoubleC3:
                 case DataType.DT_Double:
@@ -248,7 +246,6 @@ namespace CalveTor.Data.Define
                 case DataType.DEC_PRICE_ORIGINAL:
                 case DataType.DEC_RATE:
                 case DataType.DEC_RATE_ORIGINAL:
-                case DataType.DEC_SINGLE:
                 case DataType.DEC_SINGLE_ORIGINAL:
                 case DataType.DEC_ORIGINAL:
                 case DataType.DEC_BOND_NET_PRICE:
@@ -281,14 +278,12 @@ namespace CalveTor.Data.Define
                 case DataType.DATATYPE_UINT32:
                     return typeof(int);
                 case DataType.INT64:
-                case DataType.Long:
                 case DataType.LongNullable:
                 case DataType.DT_Long:
                 case DataType.DATATYPE_INT64:
                 case DataType.DATATYPE_UINT64:
                     return typeof(long);
                 case DataType.DATE:
-                case DataType.Date:
                 case DataType.DT_Date:
                 case DataType.DateTime:
                 case DataType.DATATYPE_DATETIME:
