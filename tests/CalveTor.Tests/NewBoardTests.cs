@@ -1,5 +1,9 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using CalveTor.UI.Controls.BC;
 using Xunit;
 
 [Collection("calculator windows")]
@@ -18,6 +22,51 @@ public class NewBoardTests
 
             centre.GetType().GetProperty("CurrentId").SetValue(centre, "selectedvevice");
             Assert.True(Page.Pump(() => pages.Contains("selectedvevice") && pages["selectedvevice"] != null));
+        }
+    }
+
+    static void Click(object screener, string strip, string option)
+    {
+        foreach (TabTextControlChart chart in (List<TabTextControlChart>)Page.Get(screener, "tabControlList"))
+            foreach (TabText tab in chart.ContextList.Where(t => t.Text == option))
+            {
+                Page.Call(screener, "tabControl_MouseDownClick", chart, new Point(tab.ClientRect.Left, chart.Bottom), tab);
+                return;
+            }
+        Assert.True(false, strip + " has no " + option);
+    }
+
+    [Fact]
+    public void ScreenerListsAllLayersOrTwoPickedOnesAndOpensTheRangeOfAReportIndicator()
+    {
+        Form form;
+        object centre = Page.Open("type=new3broad&createstock=stock", "new3broad", out form);
+        using (form)
+        {
+            var pages = (IDictionary)Page.Get(centre, "dicAllContainer");
+            Assert.True(Page.Pump(() => pages.Contains("selectedvevice") && pages["selectedvevice"] != null));
+            object screener = Page.Get(pages["selectedvevice"], "newBroadSelectedStock");
+            var rows = (IDictionary)Page.Get(screener, "dictRow");
+            Assert.True(Page.Pump(() => ((IList)Page.Get(screener, "tabControlList")).Count > 1), "no strips");
+
+            Click(screener, "市场分层", "全部");
+            Assert.True(Page.Pump(() => rows.Count == 2), "全部 gives " + rows.Count + " rows");
+
+            // 创新层 and 基础层 are picked in the layer picker: one group, so both layers' stocks.
+            Click(screener, "市场分层", "全部");
+            Click(screener, "市场分层", "挂牌分层");
+            foreach (var layer in new[] { new TabText { Text = "创新层", Tag = "BK0301" }, new TabText { Text = "基础层", Tag = "BK0302" } })
+                Page.Call(screener, "dropCompanyTemplate_ItemSelected", layer);
+            Assert.True(Page.Pump(() => rows.Count == 2 && rows.Contains("830001.NQ") && rows.Contains("430002.NQ")), "two layers give " + rows.Count + " rows");
+
+            // A press on 营业总收入 opens its range picker on its report date, and the press
+            // closing open pickers does not close it.
+            TabText revenue = ((List<TabTextControlChart>)Page.Get(screener, "tabControlList")).SelectMany(c => c.ContextList).First(t => t.Text == "营业总收入");
+            Point at = new Point(revenue.ClientRect.Left + 5, revenue.ClientRect.Top + revenue.ClientRect.Height / 2);
+            Page.Call(pages["selectedvevice"], "OnMouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+            var range = (Form)Page.Get(screener, "sectionTemplateForm");
+            Assert.True(range.Visible, "range picker closed");
+            Assert.Equal("报告期", range.GetType().GetProperty("StartDateString").GetValue(range));
         }
     }
 }

@@ -732,7 +732,7 @@ namespace CalveTor.UI.Module.Parameter
                 }
                 else
                 {//区间统计起始期
-                    if (paramOj.Type == "121" || paramOj.Type == "119" || paramOj.Type == "101" || paramOj.Type == "100" || paramOj.Type == "285")
+                    if (paramOj.Type == "121" || paramOj.Type == "119" || paramOj.Type == "272" || paramOj.Type == "101" || paramOj.Type == "100" || paramOj.Type == "285")
                         return paramOj;
                 }
             }

@@ -3956,8 +3956,10 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
         }
 
         public override void OnMouseDown(object sender,MouseEventArgs e) {
-            base.OnMouseDown(sender, e);
+            // Open pickers close before the click reaches the strips, so a picker the click opens
+            // stays open.
             emTableChart_TableMouseDown(e);
+            base.OnMouseDown(sender, e);
             Rectangle rect = new Rectangle(Left, seniorStockTop, vScrollBar.Visible ? Width - 20 : Width, 2);
             Rectangle rect1 = new Rectangle(seniorTitleBtnRect.Left - padding, seniorTitleBtnRect.Top, seniorTitleBtnRect.Width + 20, seniorTitleBtnRect.Height);
             if(rect.Contains(e.Location) || rect1.Contains(e.Location)) {

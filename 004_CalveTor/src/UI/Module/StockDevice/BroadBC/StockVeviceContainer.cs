@@ -121,9 +121,10 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
 
         public override void OnMouseDown(object sender, MouseEventArgs e)
         {
-            base.OnMouseDown(sender, e);
+            // The pickers close before the click reaches the page, which may open one.
             newBroadSelectedStock.HideSectionTemplate();
             newBroadSelectedStock.HideDateCheckTemplate();
+            base.OnMouseDown(sender, e);
         }
 
         protected override void OnSizeChanged(EventArgs e)
