@@ -12,9 +12,13 @@ namespace CalveTor.ParameterForm
     {
         private TextBox textBox;
 
-        public UCTextBoxChar()
+        public UCTextBoxChar() : this(new TextBox())
         {
-            textBox = new TextBox();
+        }
+
+        protected UCTextBoxChar(TextBox inner)
+        {
+            textBox = inner;
             textBox.BorderStyle = BorderStyle.None;
             BorderColor = Color.FromArgb(204, 204, 204);
             Padding = new Padding(3, 3, 2, 2);

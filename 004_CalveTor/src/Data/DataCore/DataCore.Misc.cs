@@ -74,13 +74,8 @@ namespace CalveTor.Data.DataCore
                 SearchIndicatorResultEntity result = new SearchIndicatorResultEntity();
                 result.RequestId = requestId;
                 result.CategoryCodes = pathCode;
-                result.NodeList = new List<NodeData>();
-                byte[] bytes = DataQuery.QueryBytes(string.Format("1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎9,{0}@{1}", browserType, pathCode));
-                if (bytes != null && bytes.Length > 0 && bytes[0] != 48)
-                {
-                    var collections = JsonConvert.DeserializeObject<List<IndicatorCategoryCollection>>(Encoding.UTF8.GetString(bytes));
-                    result.NodeList = IndicatorCategoryDataPacket.ToNodeList(collections);
-                }
+                result.NodeList = IndicatorCategoryDataPacket.ReplyNodes(DataQuery.QueryBytes(IndicatorCategoryDataPacket.ServiceRequest(
+                    string.Format("9,{0}@{1}", browserType, pathCode)))) ?? new List<NodeData>();
                 Action<SearchIndicatorResultEntity> handler = SearchIndicatorDataReceived;
                 if (handler != null)
                     handler(result);

@@ -3,8 +3,6 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -66,13 +64,7 @@ namespace CalveTor.Data.DataPacket
             content.AppendFormat("$startdate={0:yyyy-MM-dd}{1}", _params.StartDate, Environment.NewLine);
             content.AppendFormat("$enddate={0:yyyy-MM-dd}{1}", _params.EndDate, Environment.NewLine);
             content.AppendFormat("$cycle={0}{1}", _params.Cycle, Environment.NewLine);
-            for (int i = 0; i < _indicatorList.Count; i++)
-            {
-                List<string> line = new List<string>();
-                line.Add(string.Format("$TableName={0}", _customerIndicatorIdList[i]));
-                line.AddRange(GetIndicatorParamsKV(_indicatorList[i]));
-                content.AppendLine(string.Join(",", line.ToArray()));
-            }
+            AppendIndicatorLines(content, _indicatorList, _customerIndicatorIdList);
             return content.ToString().Trim();
         }
 
@@ -80,32 +72,16 @@ namespace CalveTor.Data.DataPacket
         {
             if (bytes == null)
                 return true;
-            DataSet ds = new DataParse().Parse(bytes);
             lock (IndicatorTableDataCore.DoubleDataDict)
-            {
-                foreach (DataTable table in ds.Tables)
+                ForEachSeriesCell(bytes, new string[] { "yyyy-MM-dd" }, (code, id, date, cell) =>
                 {
-                    foreach (DataRow row in table.Rows)
-                    {
-                        string code = row[0].ToString();
-                        for (int i = 1; i < table.Columns.Count; i++)
-                        {
-                            string[] parts = table.Columns[i].ColumnName.Split(new char[] { '_' }, 2);
-                            int id;
-                            DateTime date;
-                            if (parts.Length != 2 || !int.TryParse(parts[0], out id)
-                                || !DateTime.TryParseExact(parts[1], "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
-                                continue;
-                            string key = GetSeriesKey(code, id, _params.Cycle, date);
-                            double value;
-                            if (row[i] != DBNull.Value && double.TryParse(row[i].ToString(), out value))
-                                IndicatorTableDataCore.DoubleDataDict[key] = value;
-                            else
-                                IndicatorTableDataCore.DoubleDataDict.Remove(key);
-                        }
-                    }
-                }
-            }
+                    string key = GetSeriesKey(code, id, _params.Cycle, date);
+                    double value;
+                    if (cell != DBNull.Value && double.TryParse(cell.ToString(), out value))
+                        IndicatorTableDataCore.DoubleDataDict[key] = value;
+                    else
+                        IndicatorTableDataCore.DoubleDataDict.Remove(key);
+                });
             return true;
         }
     }

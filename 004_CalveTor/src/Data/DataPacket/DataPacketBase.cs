@@ -191,45 +191,33 @@ namespace CalveTor.Data.DataPacket
         /// </summary>
         protected List<string> GetIndicatorParamsKV(IndicatorEntity indicator, bool isRefIndicator = false)
         {
-            List<string> listKV = new List<string>();
-            List<ParamterObject> parameterList = indicator.ParameterList;
-            if (parameterList == null || parameterList.Count == 0)
-                return listKV;
-            ResolveObjectParameters(parameterList);
-            foreach (ParamterObject pm in parameterList)
-            {
-                if (pm.Type.Equals("261"))
-                {
-                    double unitValue = indicator.UnitValue;
-                    if (unitValue != 1 && unitValue != 0)
-                        listKV.Add("divisor=" + unitValue);
-                }
-                else if (isRefIndicator && pm.ReferenceParamInfo != null && pm.ReferenceParamInfo.Indicator != null)
-                {
-                    listKV.Add(string.Format("{0}={1}", pm.Name.Trim(), pm.ReferenceParamInfo.Indicator.CustomerId));
-                }
-                else if (string.IsNullOrEmpty(pm.Name))
-                {
-                    // A parameter without a name is a field; type 279 sends nothing.
-                    if (pm.Type != "279")
-                        listKV.Add(string.Format("FieldName={0}", pm.DefaultValue));
-                }
-                else if (pm.Name.Trim().Equals("type") && pm.Type != "115" && pm.Type != "219")
-                {
-                    listKV.Add(string.Format("type={0}", GetTypeValue(pm.DefaultValue.ToString())));
-                }
-                else
-                {
-                    listKV.Add(string.Format("{0}={1}", pm.Name.Trim(), pm.DefaultValue));
-                }
-            }
-            return listKV;
+            return ParamsKV(indicator, pm => isRefIndicator && pm.ReferenceParamInfo != null && pm.ReferenceParamInfo.Indicator != null
+                ? pm.ReferenceParamInfo.Indicator.CustomerId.ToString() : null);
         }
 
         /// <summary>
         /// 财务比较的指标参数：报告期、报告类型（115）、币种（453）取自请求，其余同 GetIndicatorParamsKV
         /// </summary>
         protected List<string> GetIndciatorParamsKVForFinicalCompare(IndicatorEntity indicator, string reportDate, int reportType, string moneyType)
+        {
+            return ParamsKV(indicator, pm =>
+            {
+                string lowerName = pm.Name.Trim().ToLower();
+                if (pm.Type == "453")
+                    return moneyType;
+                if (pm.Type == "115")
+                    return reportType.ToString();
+                return lowerName == "reportdate" || lowerName == "enddate" || lowerName == "startdate" ? reportDate : null;
+            });
+        }
+
+        /// <summary>
+        /// The parameters as "name=value": the unit (261) as divisor=unit when not 1 or 0, a
+        /// parameter without a name as FieldName (type 279 sends nothing), "type" (but for types
+        /// 115 and 219) as its period; any other named one with the value given by valueOf, or its
+        /// own when that gives null.
+        /// </summary>
+        private List<string> ParamsKV(IndicatorEntity indicator, Func<ParamterObject, string> valueOf)
         {
             List<string> listKV = new List<string>();
             List<ParamterObject> parameterList = indicator.ParameterList;
@@ -243,28 +231,51 @@ namespace CalveTor.Data.DataPacket
                     double unitValue = indicator.UnitValue;
                     if (unitValue != 1 && unitValue != 0)
                         listKV.Add("divisor=" + unitValue);
-                    continue;
                 }
-                if (string.IsNullOrEmpty(pm.Name))
+                else if (string.IsNullOrEmpty(pm.Name))
                 {
                     if (pm.Type != "279")
                         listKV.Add(string.Format("FieldName={0}", pm.DefaultValue));
-                    continue;
                 }
-                string name = pm.Name.Trim();
-                string lowerName = name.ToLower();
-                if (name.Equals("type") && pm.Type != "115" && pm.Type != "219")
+                else if (pm.Name.Trim().Equals("type") && pm.Type != "115" && pm.Type != "219")
                     listKV.Add(string.Format("type={0}", GetTypeValue(pm.DefaultValue.ToString())));
-                else if (pm.Type == "453")
-                    listKV.Add(string.Format("{0}={1}", name, moneyType));
-                else if (pm.Type == "115")
-                    listKV.Add(string.Format("{0}={1}", name, reportType));
-                else if (lowerName == "reportdate" || lowerName == "enddate" || lowerName == "startdate")
-                    listKV.Add(string.Format("{0}={1}", name, reportDate));
                 else
-                    listKV.Add(string.Format("{0}={1}", name, pm.DefaultValue));
+                    listKV.Add(string.Format("{0}={1}", pm.Name.Trim(), valueOf(pm) ?? pm.DefaultValue));
             }
             return listKV;
+        }
+
+        /// <summary>
+        /// Appends the "$TableName=customerId,name=value,..." line of each indicator.
+        /// </summary>
+        protected void AppendIndicatorLines(System.Text.StringBuilder content, List<IndicatorEntity> indicators, List<int> customerIds)
+        {
+            for (int i = 0; i < indicators.Count; i++)
+            {
+                List<string> line = new List<string>();
+                line.Add(string.Format("$TableName={0}", customerIds[i]));
+                line.AddRange(GetIndicatorParamsKV(indicators[i]));
+                content.AppendLine(string.Join(",", line.ToArray()));
+            }
+        }
+
+        /// <summary>
+        /// Each cell of a series reply (column 0 the code, the others named "customerId_date" in
+        /// one of the date formats): code, customer id, date and the cell.
+        /// </summary>
+        protected static void ForEachSeriesCell(byte[] bytes, string[] dateFormats, Action<string, int, DateTime, object> take)
+        {
+            foreach (DataTable table in new DataParse().Parse(bytes).Tables)
+                foreach (DataRow row in table.Rows)
+                    for (int i = 1; i < table.Columns.Count; i++)
+                    {
+                        string[] parts = table.Columns[i].ColumnName.Split(new char[] { '_' }, 2);
+                        int id;
+                        DateTime date;
+                        if (parts.Length == 2 && int.TryParse(parts[0], out id)
+                            && DateTime.TryParseExact(parts[1], dateFormats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+                            take(row[0].ToString(), id, date, row[i]);
+                    }
         }
 
         /// <summary>

@@ -33,17 +33,17 @@ namespace CalveTor.Data.DataPacket
         public override string Coding()
         {
             // Command 5: the catalogue of one browser type under the root node, e.g. "5,STOCK@0".
-            return string.Format("1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎5,{0}@{1}", _browserType, _rootParentId);
+            return ServiceRequest(string.Format("5,{0}@{1}", _browserType, _rootParentId));
         }
 
         public override bool Decoding(byte[] bytes)
         {
-            if (bytes == null || bytes.Length == 0 || bytes[0] == 48)
-                return false;
             try
             {
-                List<IndicatorCategoryCollection> collections = JsonConvert.DeserializeObject<List<IndicatorCategoryCollection>>(Encoding.UTF8.GetString(bytes));
-                IndicatorDataCore.SetCategoryList(_browserType, ToNodeList(collections));
+                List<NodeData> nodes = ReplyNodes(bytes);
+                if (nodes == null)
+                    return false;
+                IndicatorDataCore.SetCategoryList(_browserType, nodes);
                 return true;
             }
             catch (Exception ex)
@@ -54,9 +54,28 @@ namespace CalveTor.Data.DataPacket
         }
 
         /// <summary>
+        /// The indicator service request of the command (e.g. "5,STOCK@0").
+        /// </summary>
+        internal static string ServiceRequest(string command)
+        {
+            return "1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎" + command;
+        }
+
+        /// <summary>
+        /// The tree nodes of a catalogue reply (IndicatorCategoryCollection list, JSON); null when
+        /// the service answered nothing or "0".
+        /// </summary>
+        internal static List<NodeData> ReplyNodes(byte[] bytes)
+        {
+            if (bytes == null || bytes.Length == 0 || bytes[0] == 48)
+                return null;
+            return ToNodeList(JsonConvert.DeserializeObject<List<IndicatorCategoryCollection>>(Encoding.UTF8.GetString(bytes)));
+        }
+
+        /// <summary>
         /// The tree nodes of the collections, visible entries only, in their order.
         /// </summary>
-        internal static List<NodeData> ToNodeList(List<IndicatorCategoryCollection> collections)
+        private static List<NodeData> ToNodeList(List<IndicatorCategoryCollection> collections)
         {
             List<NodeData> list = new List<NodeData>();
             if (collections == null)

@@ -63,7 +63,7 @@ namespace CalveTor.Data.DataPacket
                 string parent = i < _pCategoryCodeList.Count ? _pCategoryCodeList[i] : null;
                 items.Add(string.IsNullOrEmpty(parent) ? _categoryCodeList[i] : _categoryCodeList[i] + "@" + parent);
             }
-            return string.Format("1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎8,{0}", string.Join(",", items.ToArray()));
+            return IndicatorCategoryDataPacket.ServiceRequest("8," + string.Join(",", items.ToArray()));
         }
 
         public override bool Decoding(byte[] bytes)

@@ -1,9 +1,8 @@
 using CalveTor.Data.DataCore.Analysis;
 using CalveTor.Global;
-using Newtonsoft.Json;
+using CalveTor.UI.Module.Analysis.Tree;
 using System;
 using System.Collections.Generic;
-using System.Text;
 
 namespace CalveTor.Data.DataPacket
 {
@@ -32,17 +31,17 @@ namespace CalveTor.Data.DataPacket
         public override string Coding()
         {
             // Command 6: the children of one node, e.g. "6,STOCK@101001".
-            return string.Format("1001◎UniqueId◎IndicatorService◎[PreVersion]◎[NowVersion]◎6,{0}@{1}", _browserType, _pCategoryCode);
+            return IndicatorCategoryDataPacket.ServiceRequest(string.Format("6,{0}@{1}", _browserType, _pCategoryCode));
         }
 
         public override bool Decoding(byte[] bytes)
         {
-            if (bytes == null || bytes.Length == 0 || bytes[0] == 48)
-                return false;
             try
             {
-                List<IndicatorCategoryCollection> collections = JsonConvert.DeserializeObject<List<IndicatorCategoryCollection>>(Encoding.UTF8.GetString(bytes));
-                IndicatorDataCore.SetCategoryLeafList(_pCategoryCode, IndicatorCategoryDataPacket.ToNodeList(collections));
+                List<NodeData> nodes = IndicatorCategoryDataPacket.ReplyNodes(bytes);
+                if (nodes == null)
+                    return false;
+                IndicatorDataCore.SetCategoryLeafList(_pCategoryCode, nodes);
                 return true;
             }
             catch (Exception ex)

@@ -3,8 +3,6 @@ using CalveTor.Data.Define;
 using CalveTor.Global;
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -128,13 +126,7 @@ namespace CalveTor.Data.DataPacket
             if (ParamDictionary != null)
                 foreach (var kv in ParamDictionary)
                     content.AppendFormat("${0}={1}{2}", kv.Key, kv.Value, Environment.NewLine);
-            for (int i = 0; i < _indicatorList.Count; i++)
-            {
-                List<string> line = new List<string>();
-                line.Add(string.Format("$TableName={0}", _customerIndicatorIdList[i]));
-                line.AddRange(GetIndicatorParamsKV(_indicatorList[i]));
-                content.AppendLine(string.Join(",", line.ToArray()));
-            }
+            AppendIndicatorLines(content, _indicatorList, _customerIndicatorIdList);
             return content.ToString().Trim();
         }
 
@@ -142,42 +134,22 @@ namespace CalveTor.Data.DataPacket
         {
             if (bytes == null)
                 return true;
-            DataSet ds = new DataParse().Parse(bytes);
             HashSet<DateTime> dates = new HashSet<DateTime>();
-            foreach (DataTable table in ds.Tables)
+            ForEachSeriesCell(bytes, new string[] { "yyyy-MM-dd", "yyyy-MM" }, (code, id, date, cell) =>
             {
-                foreach (DataRow row in table.Rows)
-                {
-                    string code = row[0].ToString();
-                    for (int i = 1; i < table.Columns.Count; i++)
-                    {
-                        string[] parts = table.Columns[i].ColumnName.Split(new char[] { '_' }, 2);
-                        int id;
-                        DateTime date;
-                        if (parts.Length != 2 || !int.TryParse(parts[0], out id) || !TryParseDate(parts[1], out date))
-                            continue;
-                        dates.Add(date);
-                        if (row[i] == DBNull.Value)
-                            continue;
-                        double value;
-                        if (!double.TryParse(row[i].ToString(), out value))
-                            continue;
-                        if (!_dataDict.ContainsKey(code))
-                            _dataDict[code] = new Dictionary<int, Dictionary<DateTime, double>>();
-                        if (!_dataDict[code].ContainsKey(id))
-                            _dataDict[code][id] = new Dictionary<DateTime, double>();
-                        _dataDict[code][id][date] = value;
-                    }
-                }
-            }
+                dates.Add(date);
+                double value;
+                if (cell == DBNull.Value || !double.TryParse(cell.ToString(), out value))
+                    return;
+                if (!_dataDict.ContainsKey(code))
+                    _dataDict[code] = new Dictionary<int, Dictionary<DateTime, double>>();
+                if (!_dataDict[code].ContainsKey(id))
+                    _dataDict[code][id] = new Dictionary<DateTime, double>();
+                _dataDict[code][id][date] = value;
+            });
             _dateList = dates.OrderBy(d => d).ToList();
             LogUtility.LogTableMessage("数据中心：序列数据返回 msgId=" + MsgId + " 日期数=" + _dateList.Count);
             return true;
-        }
-
-        private static bool TryParseDate(string text, out DateTime date)
-        {
-            return DateTime.TryParseExact(text, new string[] { "yyyy-MM-dd", "yyyy-MM" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out date);
         }
 
         /// <summary>

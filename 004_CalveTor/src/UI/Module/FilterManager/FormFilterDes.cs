@@ -18,32 +18,47 @@ namespace CalveTor.UI.Module.FilterManager
             "( )  括号内的部分先计算，例如 (1 OR 2) AND 3\r\n\r\n" +
             "删除被表达式引用的条件时，需要同时修改表达式。";
 
-        public FormFilterDes()
+        public FormFilterDes() : this("条件表达式说明", Description)
         {
-            this.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
-            this.Text = "条件表达式说明";
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
-            this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
-            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(420), DPIHelper.Instance.GetDPIValue(220));
+        }
 
+        /// <summary>
+        /// A help window: the description over an OK button.
+        /// </summary>
+        protected FormFilterDes(string title, string description)
+        {
+            Frame(this, title, 420, 220, ButtonControlExChart.ButtonType.OK);
             TextBox text = new TextBox();
             text.Multiline = true;
             text.ReadOnly = true;
             text.BorderStyle = BorderStyle.None;
             text.BackColor = Color.White;
             text.Font = FontManager.CurrentFont.FontMicFont9;
-            text.Text = Description;
+            text.Text = description;
             text.Bounds = new Rectangle(DPIHelper.Instance.GetDPIValue(10), DPIHelper.Instance.GetDPIValue(10),
                 ClientSize.Width - DPIHelper.Instance.GetDPIValue(20), ClientSize.Height - DPIHelper.Instance.GetDPIValue(56));
             this.Controls.Add(text);
+        }
 
-            ButtonControlEx buttons = new ButtonControlEx(ButtonControlExChart.ButtonType.OK);
-            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
-            buttons.Size = new Size(ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += id => DialogResult = DialogResult.OK;
-            this.Controls.Add(buttons);
+        /// <summary>
+        /// Dresses a small fixed dialog of the page: its title, its client size (before DPI scaling),
+        /// the theme's colour, and the row of buttons at its foot ("ok" closes it with OK, any other
+        /// with Cancel).
+        /// </summary>
+        internal static void Frame(EMBaseForm form, string title, int width, int height, ButtonControlExChart.ButtonType buttonType)
+        {
+            form.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
+            form.Text = title;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.StartPosition = FormStartPosition.CenterScreen;
+            form.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
+            form.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(width), DPIHelper.Instance.GetDPIValue(height));
+            ButtonControlEx buttons = new ButtonControlEx(buttonType);
+            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), form.ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
+            buttons.Size = new Size(form.ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
+            buttons.ButtonClick += id => form.DialogResult = id == "ok" ? DialogResult.OK : DialogResult.Cancel;
+            form.Controls.Add(buttons);
         }
     }
 }

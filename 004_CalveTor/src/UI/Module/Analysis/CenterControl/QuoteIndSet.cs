@@ -17,13 +17,7 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
 
         public QuoteIndSet(BrowserType browserType)
         {
-            this.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
-            this.Text = "行情指标设置";
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
-            this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
-            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(320), DPIHelper.Instance.GetDPIValue(150));
+            FilterManager.FormFilterDes.Frame(this, "行情指标设置", 320, 150, ButtonControlExChart.ButtonType.OKANDCANCEL);
 
             GroupBox group = new GroupBox();
             group.Text = "刷新频率";
@@ -46,12 +40,6 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
                 group.Controls.Add(radio);
                 radios[i] = radio;
             }
-
-            ButtonControlEx buttons = new ButtonControlEx(ButtonControlExChart.ButtonType.OKANDCANCEL);
-            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
-            buttons.Size = new Size(ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += id => DialogResult = id == "ok" ? DialogResult.OK : DialogResult.Cancel;
-            this.Controls.Add(buttons);
         }
 
         /// <summary>
