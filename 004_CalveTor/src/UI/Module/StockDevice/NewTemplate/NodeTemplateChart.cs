@@ -178,6 +178,8 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             // The bottom line is drawn one pixel up so it stays inside the client area.
             graphics.DrawLine(PenManager.Pen_210_210_210, this.Left, this.Bottom - 1, this.Right, this.Bottom - 1);
 
+            // The breadcrumbs exist once a source list is set; the chart is painted before that.
+            if (this.headTabTextList.Count == 0) return;
 
             //绘制头部
             graphics.DrawLine(PenManager.Pen_249_107_39,
