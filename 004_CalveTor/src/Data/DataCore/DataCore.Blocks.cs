@@ -506,10 +506,15 @@ namespace CalveTor.Data.DataCore
         /// </summary>
         public Dictionary<string, List<string>> GetSelfStockCodeDict(List<string> blockCodes)
         {
-            Dictionary<string, List<string>> dict = new Dictionary<string, List<string>>();
-            foreach (var kv in QueryBlockElements(blockCodes))
-                dict[kv.Key] = kv.Value.Select(s => s.StockCode).ToList();
-            return dict;
+            return CodesOf(QueryBlockElements(blockCodes));
+        }
+
+        /// <summary>
+        /// The members' codes of each block (or portfolio).
+        /// </summary>
+        private static Dictionary<string, List<string>> CodesOf(Dictionary<string, List<StockEntity>> elements)
+        {
+            return elements.ToDictionary(kv => kv.Key, kv => kv.Value.Select(s => s.StockCode).ToList());
         }
 
         public List<string> GetSelfStockCodeList(List<string> blockCodes)

@@ -146,10 +146,7 @@ namespace CalveTor.Data.DataCore
 
         public Dictionary<string, List<string>> GetCombineStockCodeDict(List<string> portfolioIds)
         {
-            Dictionary<string, List<string>> dict = new Dictionary<string, List<string>>();
-            foreach (var kv in QueryCombinaElements(portfolioIds))
-                dict[kv.Key] = kv.Value.Select(s => s.StockCode).ToList();
-            return dict;
+            return CodesOf(QueryCombinaElements(portfolioIds));
         }
 
         public List<string> GetCombineStockCodeList(List<string> portfolioIds)

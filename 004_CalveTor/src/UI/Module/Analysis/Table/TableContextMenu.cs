@@ -60,26 +60,6 @@ namespace CalveTor.UI.Module.Analysis.Table
                 list.Add(new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line });
         }
 
-        /// <summary>
-        /// The quote views (走势图, 深度资料, then a line) and the items that take the rows elsewhere
-        /// (保存为板块, 加入自选股, 导出Excel).
-        /// </summary>
-        private static void AddQuoteAndBlockItems(List<Item> list, bool quote, bool block)
-        {
-            if (quote)
-            {
-                list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
-                list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
-                AddLine(list);
-            }
-            if (block)
-            {
-                list.Add(CreateItem(MenuItemMode.SaveBlock, "保存为板块"));
-                list.Add(CreateItem(MenuItemMode.AddSelf, "加入自选股"));
-                list.Add(CreateItem(MenuItemMode.ExcelExport, "导出Excel"));
-            }
-        }
-
         private void Show(Control control, Point location, List<Item> list)
         {
             if (list.Count > 0 && list[list.Count - 1].Item_Type == Item.ItemType.Line)
@@ -107,7 +87,11 @@ namespace CalveTor.UI.Module.Analysis.Table
             isBlockSequenceMenu = false;
             List<Item> list = new List<Item>();
             if (isQuoteItemVisible)
-                AddQuoteAndBlockItems(list, true, false);
+            {
+                list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
+                list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
+                AddLine(list);
+            }
             if (existDataCol)
             {
                 if (!isCalculateIndicator)
@@ -131,7 +115,9 @@ namespace CalveTor.UI.Module.Analysis.Table
             list.Add(CreateItem(MenuItemMode.DeleteNoSelectedRow, "删除未选中行"));
             list.Add(CreateItem(MenuItemMode.Clear, "清空"));
             AddLine(list);
-            AddQuoteAndBlockItems(list, false, true);
+            list.Add(CreateItem(MenuItemMode.SaveBlock, "保存为板块"));
+            list.Add(CreateItem(MenuItemMode.AddSelf, "加入自选股"));
+            list.Add(CreateItem(MenuItemMode.ExcelExport, "导出Excel"));
             if (forbidModes != null)
                 list.RemoveAll(t => t.Item_Type == Item.ItemType.Text && forbidModes.Contains(t.MenuItemMode));
             Show(control, location, list);
@@ -165,7 +151,12 @@ namespace CalveTor.UI.Module.Analysis.Table
         {
             isBlockSequenceMenu = false;
             List<Item> list = new List<Item>();
-            AddQuoteAndBlockItems(list, true, true);
+            list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
+            list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
+            AddLine(list);
+            list.Add(CreateItem(MenuItemMode.SaveBlock, "保存为板块"));
+            list.Add(CreateItem(MenuItemMode.AddSelf, "加入自选股"));
+            list.Add(CreateItem(MenuItemMode.ExcelExport, "导出Excel"));
             Show(control, location, list);
         }
 
