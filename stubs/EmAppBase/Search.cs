@@ -53,8 +53,8 @@ namespace EmAppBase
 
     /// <summary>
     /// Block or security search: Enter gives the callback a JSON result, the block node (its path of
-    /// codes) when a block's code or name is met exactly or no security matches, else the first
-    /// matching security's element.
+    /// codes) when a block's code or name is met exactly or no security of the box's kinds matches,
+    /// else the first matching security's element.
     /// </summary>
     public class SearchBlockTextBox : TextBox
     {
@@ -71,6 +71,16 @@ namespace EmAppBase
         public string PortfolioName { get; set; }
         public string PortfolioId { get; set; }
 
+        /// <summary>The kind of security of the data set each search type (BkSearchtypes, or BkSearchcodes
+        /// of the wealth products) stands for; the box searches every kind when none is known.</summary>
+        private static readonly System.Collections.Generic.Dictionary<string, string> KindOfType = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "0", "New3Board" }, { "1", "STOCK" }, { "2", "STOCK" }, { "4", "STOCK" }, { "3", "FUND" }, { "5", "FUND" }, { "13", "FUND" },
+            { "19", "FUND" }, { "6", "BOND" }, { "7", "FUTURE" }, { "9", "INDEX" }, { "12", "Option" }, { "14", "Broker" }, { "15", "Issuer" },
+            { "16", "FundManager" }, { "301", "BrokerageFinancial" }, { "302", "SunshinePrivate" }, { "303", "TrustFinancial" },
+            { "304", "InsuranceFinancial" }, { "305", "BankFinancial" }
+        };
+
         public void RegisterSearchCallBack(Action<string> handler)
         {
             callBack = handler;
@@ -82,7 +92,9 @@ namespace EmAppBase
             string text = Text.Trim();
             if (e.KeyCode != Keys.Enter || callBack == null) return;
             var server = DorsaTec.DataService.DataServer.Default;
-            var securities = server.SearchSecurities(text);
+            var kinds = (BkSearchcodes ?? string.Empty).StartsWith("30") ? BkSearchcodes : BkSearchtypes ?? string.Empty;
+            var kindNames = kinds.Split(',').Where(k => KindOfType.ContainsKey(k.Trim())).Select(k => KindOfType[k.Trim()]).ToList();
+            var securities = server.SearchSecurities(text).Where(sec => kindNames.Count == 0 || kindNames.Contains(sec.Kind)).ToList();
             var blocks = server.SearchBlocks(text);
             object result;
             if (blocks.Count > 0 && (securities.Count == 0 || blocks[0].Key.Name == text || blocks[0].Key.Code.Equals(text, StringComparison.OrdinalIgnoreCase)))
