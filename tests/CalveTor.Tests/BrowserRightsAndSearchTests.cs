@@ -23,4 +23,22 @@ public partial class BrowserJobTests
             Assert.True(string.IsNullOrEmpty(chart.RowList[0].CellList[6].CellValue) || chart.RowList[0].CellList[6].CellValue == "--", chart.RowList[0].CellList[6].CellValue);
         });
     }
+
+    [Fact]
+    public void SearchBoxAddsTheSecurityOfThePagesKindFoundByCodeOrPinyin()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=index");
+            var chart = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+            var box = (System.Windows.Forms.TextBox)Page.Get(Page.Get(browser, "newSearchTextBoxControl"), "blockTextBox");
+            foreach (var text in new[] { "000001", "DHGT", "3990" })
+            {
+                box.Text = text;
+                Page.Call(box, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Enter));
+            }
+            Assert.True(Page.Pump(() => chart.RowList.Count == 2), "rows found");
+            Assert.Equal(new[] { "000001.SH 上证指数", "399001.SZ 深证成指" }, chart.RowList.Select(r => r.CellList[1].CellValue + " " + r.CellList[2].CellValue));
+        });
+    }
 }
