@@ -67,6 +67,17 @@ public class NewBoardTests
             var range = (Form)Page.Get(screener, "sectionTemplateForm");
             Assert.True(range.Visible, "range picker closed");
             Assert.Equal("报告期", range.GetType().GetProperty("StartDateString").GetValue(range));
+
+            // Both stocks' revenue is above 1亿: the condition below it leaves no row, above it both.
+            string date = (string)range.GetType().GetProperty("SelectedStartDataTime").GetValue(range);
+            var options = (List<TabText>)range.GetType().GetProperty("ValueTabTextList").GetValue(range);
+            var table = (CalveTor.UI.Module.Analysis.Table.EMTableChart)Page.Get(screener, "emTableChart");
+            System.Func<int> shown = () => table.DataSource.Rows.Count;
+            Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", options.First(o => o.Text == "1亿以下"));
+            Assert.True(Page.Pump(() => shown() == 0), "below 1亿 shows " + shown() + " rows");
+            Click(screener, "财务指标", "营业总收入");
+            Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", options.First(o => o.Text == "1亿以上"));
+            Assert.True(Page.Pump(() => shown() == 2), "above 1亿 shows " + shown() + " rows");
         }
     }
 }

@@ -3393,6 +3393,9 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                     ParentControl.Invoke(isv);
                     return;
                 }
+                // Otherwise the rows shown are the block result's stocks that meet every condition.
+                emTableChart.DataSource = FilterTable(stockFilterHelper.Filter(BrowserType.New3Board, StockCodeList, null, null, blockElementDict));
+                ParentControl.Invoke(isv);
             }
             catch(Exception e) {
                 LogUtility.LogTableMessage("选股器：组合筛选条件--" + e);
