@@ -166,8 +166,8 @@ namespace CalveTor.Data.DataCore.Parameter.DataService
 
         /// <summary>
         /// The latest report date of the report-date parameter type, from the data service; when
-        /// it has none, the last quarter end whose reports are due (Q1 by 30 April, half year by 31
-        /// August, Q3 by 31 October, the year by 30 April of the next).
+        /// it has none, the last quarter end whose reports are due on the latest trade date (Q1 by 30
+        /// April, half year by 31 August, Q3 by 31 October, the year by 30 April of the next).
         /// </summary>
         public DateTime GetLastestReportDateOnlyOne(string typeCode)
         {
@@ -181,7 +181,9 @@ namespace CalveTor.Data.DataCore.Parameter.DataService
                         return date;
                 }
             }
-            DateTime today = DateTime.Today;
+            DateTime today;
+            if (!DateTime.TryParse(GetLastTradeDate(NewTradeDateType.Other, DateTime.Today), out today))
+                today = DateTime.Today;
             DateTime[] quarterEnds =
             {
                 new DateTime(today.Year, 9, 30), new DateTime(today.Year, 6, 30), new DateTime(today.Year, 3, 31),
