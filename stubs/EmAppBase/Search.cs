@@ -2,6 +2,7 @@
 // search), over the data service's securities, blocks and indicators: Enter hands the best match
 // of what was typed to the registered callback, in the form the callback reads; no match, no call.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
@@ -73,7 +74,7 @@ namespace EmAppBase
 
         /// <summary>The kind of security of the data set each search type (BkSearchtypes, or BkSearchcodes
         /// of the wealth products) stands for; the box searches every kind when none is known.</summary>
-        private static readonly System.Collections.Generic.Dictionary<string, string> KindOfType = new System.Collections.Generic.Dictionary<string, string>
+        private static readonly Dictionary<string, string> KindOfType = new Dictionary<string, string>
         {
             { "0", "New3Board" }, { "1", "STOCK" }, { "2", "STOCK" }, { "4", "STOCK" }, { "3", "FUND" }, { "5", "FUND" }, { "13", "FUND" },
             { "19", "FUND" }, { "6", "BOND" }, { "7", "FUTURE" }, { "9", "INDEX" }, { "12", "Option" }, { "14", "Broker" }, { "15", "Issuer" },

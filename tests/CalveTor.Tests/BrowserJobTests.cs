@@ -261,9 +261,7 @@ public partial class BrowserJobTests
             Assert.True(Page.Pump(() => table.Rows.Count > 0 && table.Rows.All(r => r.CellList.Skip(1).All(c => !string.IsNullOrEmpty(c.CellValue) && c.CellValue != "--")), 15), "sequence drawn");
             Assert.Equal(new[] { "钢铁" }, table.Columns.Skip(1).Select(c => c.Header));
             // The block's only member is 600010.SH: its index is 1000 times the close over the first close.
-            var closes = System.IO.File.ReadAllLines(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
-                .SkipWhile(l => l != "=600010.SH").Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
-                .ToDictionary(f => DateTime.ParseExact(f[0], "yyyyMMdd", null).ToString("yyyy-MM-dd"), f => double.Parse(f[4], System.Globalization.CultureInfo.InvariantCulture));
+            var closes = DailyCloses("600010.SH");
             var first = closes.Values.First();
             foreach (var row in table.Rows)
                 Assert.Equal(1000 * closes[row.CellList[0].CellValue] / first,
