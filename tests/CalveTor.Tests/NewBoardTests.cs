@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using CalveTor.UI.Controls.BC;
+using CalveTor.UI.Module.StockDevice.NewTemplate;
 using Xunit;
 
 [Collection("calculator windows")]
@@ -78,6 +79,29 @@ public class NewBoardTests
             Click(screener, "财务指标", "营业总收入");
             Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", options.First(o => o.Text == "1亿以上"));
             Assert.True(Page.Pump(() => shown() == 2), "above 1亿 shows " + shown() + " rows");
+
+            // Saved as a condition template, the selection opens again with its layers and condition.
+            var conditions = (IList)Page.Get(screener, "newBroadFilterElementList");
+            int count = conditions.Count;
+            var save = new CalveTor.UI.Module.StockDevice.BroadForm.BroadSaveModelForm();
+            save.FilterHelper = (CalveTor.UI.Module.FilterManager.StockFilterHelper)Page.Get(screener, "stockFilterHelper");
+            save.NewBroadFilterElementList = (List<NewBroadFilterElement>)conditions;
+            ((CalveTor.UI.Controls.TextBoxControl)Page.Get(save, "textBoxControlName")).TextBoxText = "t" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            Page.Call(save, "buttonControlEx_ButtonClick", "ok");
+            Assert.True(save.IsSaveSucc, "template not saved");
+            string id = ((BroadTemplateCategory)Page.Get(save, "selectdTemplateCategory")).CategoryID + "|" + ((BroadTemplatePlan)Page.Get(save, "broadTemplatePlan")).TemplateID + "|false";
+            save.Dispose();
+            Form again;
+            object reopened = Page.Open("type=new3broad&createstock=stock&categoryId=" + id, "new3broad", out again);
+            using (again)
+            {
+                var againPages = (IDictionary)Page.Get(reopened, "dicAllContainer");
+                Assert.True(Page.Pump(() => againPages.Contains("selectedvevice") && againPages["selectedvevice"] != null));
+                object second = Page.Get(againPages["selectedvevice"], "newBroadSelectedStock");
+                var secondTable = (CalveTor.UI.Module.Analysis.Table.EMTableChart)Page.Get(second, "emTableChart");
+                Assert.True(Page.Pump(() => ((IList)Page.Get(second, "newBroadFilterElementList")).Count == count
+                    && secondTable.DataSource != null && secondTable.DataSource.Rows.Count == 2), "template not reopened");
+            }
         }
     }
 }
