@@ -1,0 +1,280 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CalveTor.ParameterForm;
+using CalveTor.UI.Base;
+using CalveTor.UI.CommonChart;
+using CalveTor.UI.Controls;
+using CalveTor.UI.Controls.BC;
+using CalveTor.UI.Module.Analysis;
+using CalveTor.UI.Module.Analysis.TableNew;
+using Xunit;
+
+/// <summary>What a user meets first on the stock page: the guide, indicators with a parameter panel, the toolbar's
+/// drop-downs, the sheet tab menu and the keys the host hands the page.</summary>
+public partial class BrowserJobTests
+{
+    const string Volume = "100000000000206";
+
+    static void Press(object chart, int x, int y, MouseButtons button = MouseButtons.Left)
+    {
+        ((ChartBase)chart).OnMouseDown(chart, new MouseEventArgs(button, 1, x, y, 0));
+    }
+
+    /// <summary>The stock page with the operation guide, when it is up, clicked through as a user does.</summary>
+    static StockBrowserContainer OpenStock()
+    {
+        var browser = Open("type=browser&modType=stock");
+        var strip = (ChartBase)Page.Get(browser, "_hbuttons");
+        for (int i = 0; i < 4 && (bool)Page.Get(browser, "isHasMengCeng"); i++)
+            Press(strip, strip.Left + 5, strip.Top + 5);
+        Assert.False((bool)Page.Get(browser, "isHasMengCeng"), "the guide closes after its steps");
+        return browser;
+    }
+
+    /// <summary>Runs the action while each dialog it opens, now or once the page gets to it, is handed once to the
+    /// answer, until the number expected have come and gone; the dialogs' types come back.</summary>
+    static List<string> Meeting(int expected, Action action, Action<Form> answer)
+    {
+        var seen = new List<Form>();
+        Exception error = null;
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += delegate
+        {
+            // A dialog the answer opens in its turn is met by the next tick.
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                if (f is EmAppBase.EMBaseForm && f.Visible && f.Enabled && !seen.Contains(f))
+                {
+                    seen.Add(f);
+                    try { answer(f); }
+                    catch (Exception e) { error = error ?? e; f.DialogResult = DialogResult.Cancel; }
+                }
+        };
+        timer.Start();
+        try
+        {
+            action();
+            Page.Pump(() => seen.Count >= expected && seen.All(f => f.IsDisposed || !((EmAppBase.EMBaseForm)f).Shell.Visible));
+        }
+        finally { timer.Dispose(); }
+        if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        var types = seen.Select(f => f.GetType().Name).ToList();
+        // Closed dialogs are disposed here rather than by the finalizer.
+        foreach (var f in seen) f.Dispose();
+        return types;
+    }
+
+    /// <summary>Answers a parameter dialog: the descriptions of the rows it shows come back, change runs on it, then
+    /// its 确定 is pressed. Any other dialog is cancelled.</summary>
+    static Action<Form> Confirming(List<string> rows, Action<Form> change = null)
+    {
+        return f =>
+        {
+            var confirm = Descendants(f).OfType<UCButton>().SingleOrDefault(b => b.Text == "确定");
+            if (confirm == null) { f.DialogResult = DialogResult.Cancel; return; }
+            rows.AddRange(Rows(f).Select(c => c.DataType.Description));
+            if (change != null) change(f);
+            confirm.PerformClick();
+        };
+    }
+
+    /// <summary>The parameter rows a dialog shows.</summary>
+    static IEnumerable<BaseUserControl> Rows(Form f)
+    {
+        return Descendants(f).OfType<CalveTor.UI.Module.Parameter.FrmDataParamUCNew>().Where(u => u.Visible)
+            .SelectMany(u => Descendants(u)).OfType<BaseUserControl>().Where(c => c.DataType != null);
+    }
+
+    static IEnumerable<Control> Descendants(Control c)
+    {
+        foreach (Control child in c.Controls)
+        {
+            yield return child;
+            foreach (var d in Descendants(child)) yield return d;
+        }
+    }
+
+    /// <summary>The table is rebuilt while values come in: a look at it half way counts as not yet.</summary>
+    static Func<bool> Settled(Func<bool> done)
+    {
+        return () =>
+        {
+            try { return done(); }
+            catch (NullReferenceException) { return false; }
+            catch (ArgumentNullException) { return false; }
+        };
+    }
+
+    /// <summary>Clicks the table's first row, as the mouse does on the page.</summary>
+    static void ClickFirstRow(TableChart chart)
+    {
+        Page.Call(chart.ParentControl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, chart.Left + 60, chart.Top + chart.Property.HeadHeight + 5, 0));
+    }
+
+    /// <summary>The parameter values a column shows with its header.</summary>
+    static string Params(CalveTor.UI.Module.Analysis.Table.CyviRa column)
+    {
+        return column.ParamContext == null ? "" : string.Join("|", column.ParamContext);
+    }
+
+    static bool IsNumber(string text)
+    {
+        double value;
+        return double.TryParse((text ?? "").Replace(",", ""), out value);
+    }
+
+    [Fact]
+    public void CloseAndVolumeAreAddedThroughTheirParameterPanels()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            var rows = new Dictionary<string, List<string>>();
+            foreach (var code in new[] { Close, Volume })
+            {
+                int columns = chart.ColumnList.Count;
+                rows[code] = new List<string>();
+                Assert.Equal(new[] { "DataParamFrmNew" }, Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator",
+                    new List<string> { code }, new List<string> { "101002" }), Confirming(rows[code])));
+                Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count == columns + 1 && chart.RowList.All(r => IsNumber(r.CellList.Last().CellValue)))), "values of " + code);
+            }
+            Assert.Contains("复权方式", rows[Close]);
+            Assert.DoesNotContain("单位", rows[Close]);
+            Assert.Contains("单位", rows[Volume]);
+        });
+    }
+
+    [Fact]
+    public void EditingAParameterFromTheToolbarRewritesTheColumn()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator", new List<string> { Close }, new List<string> { "101002" }), Confirming(new List<string>()));
+            Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count(c => !c.Frozen) == 2 && Params(chart.ColumnList.Last()).Contains("不复权"))), "close added");
+            chart.Property.SelectedColumn = chart.ColumnList.Last();
+            var strip = (ChartBase)Page.Get(browser, "_hbuttons");
+            var edit = ((IList)Page.Get(strip, "_itemList")).Cast<HtabItem>().Single(i => i.Id == "EditParamter");
+            var rows = new List<string>();
+            Meeting(1, () => Press(strip, edit.ClientRectangle.Left + 10, edit.ClientRectangle.Top + 5), Confirming(rows, dialog =>
+            {
+                var box = (ComboBox)Page.Get(Rows(dialog).Single(c => c.DataType.Description == "复权方式"), "cbList");
+                box.SelectedIndex = box.Items.Cast<object>().ToList().FindIndex(o => o.ToString() == "前复权");
+                // Not kept as the default for the next column.
+                Descendants(dialog).OfType<CheckBox>().Single(c => c.Text == "保存为默认参数").Checked = false;
+            }));
+            Assert.Contains("复权方式", rows);
+            Assert.True(Page.Pump(Settled(() => Params(chart.ColumnList.Last()).Contains("前复权"))), "parameters after the edit: " + Params(chart.ColumnList.Last()));
+            Assert.True(Page.Pump(Settled(() => chart.RowList.All(r => IsNumber(r.CellList.Last().CellValue)))), "values after the edit");
+        });
+    }
+
+    [Fact]
+    public void EachToolbarDropDownOpensWithItsFirstRowAndDoesItsItem()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            var strip = (ChartBase)Page.Get(browser, "_hbuttons");
+            var items = ((IList)Page.Get(strip, "_itemList")).Cast<HtabItem>().ToList();
+            Func<string, string, string, int, List<string>> pick = (id, menuField, itemName, dialogs) =>
+            {
+                var button = items.Single(i => i.Id == id);
+                Press(strip, button.ClientRectangle.Right - button.Expand_Icon.Width + 6, button.ClientRectangle.Top + 5);
+                var menu = (DropContextMenu)Page.Get(strip, menuField);
+                var popup = (ToolStripDropDown)Page.Get(menu, "opupInfoTipHost");
+                var list = (MenuControl)Page.Get(menu, "dropDownItemControl");
+                Assert.True(Page.Pump(() => popup.Visible), id + " menu shown");
+                Assert.Equal(0, list.Top);
+                var item = list.ItemList.Single(i => i.Name == itemName);
+                return Meeting(dialogs, () => Page.Call(menu, "dropDownItemControl_SelectedItemChanged", item), f =>
+                {
+                    if (f is CalveTor.UI.Module.Analysis.Statistics.GroupStatisticForm)
+                        Page.Call(Descendants(f).OfType<ButtonControlEx>().Single(), "buttonControlExChart_ButtonClick", "ok");
+                    else
+                        f.DialogResult = DialogResult.Cancel;
+                });
+            };
+            bool named = (bool)Page.Get(browser, "isShowParamName");
+            pick("EditParamter", "drop_paramter_menu", "showparamname", 0);
+            Assert.NotEqual(named, (bool)Page.Get(browser, "isShowParamName"));
+            pick("EditParamter", "drop_paramter_menu", "showparamname", 0);
+            Assert.Equal(new[] { "GroupStatisticForm" }, pick("DataStatistics", "drop_group_statistic_menu", "stringind", 1));
+            Assert.Equal(CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text, table.GroupStatisEntity.StatisticType);
+            var groups = (System.Data.DataTable)Page.Get(Page.Get(table, "groupStatisticChart"), "groupDataTable");
+            Assert.Equal(Rows(chart).Values.Select(v => v[2]).Distinct().OrderBy(s => s), groups.Rows.Cast<System.Data.DataRow>().Select(r => (string)r[0]).OrderBy(s => s));
+            Assert.NotEmpty(pick("IndicatorCalculation", "drop_indManage_menu", "ind", 1));
+            bool narrow = (bool)Page.Get(browser, "isSarrow");
+            pick("DeleteIndicator", "drop_ind_width", "colwidth", 0);
+            Assert.NotEqual(narrow, (bool)Page.Get(browser, "isSarrow"));
+            pick("DeleteIndicator", "drop_ind_width", "colwidth", 0);
+            ClickFirstRow(chart);
+            Assert.NotEmpty(pick("SaveModel", "drop_model_menu", "model", 1));
+            // The menus are disposed here rather than by the finalizer.
+            foreach (var field in new[] { "drop_paramter_menu", "drop_group_statistic_menu", "drop_indManage_menu", "drop_ind_width", "drop_model_menu" })
+                ((IDisposable)Page.Get(strip, field)).Dispose();
+        });
+    }
+
+    [Fact]
+    public void SheetIsRenamedFromItsTabMenu()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var sheet = (ChartBase)Page.Get(browser, "_hTabSheet");
+            var tab = ((IList)Page.Get(sheet, "_itemList")).Cast<HtabItem>().ElementAt((int)Page.Get(sheet, "_currentIndex"));
+            var rect = tab.ClientRectangle;
+            Press(sheet, rect.Left + 5, rect.Top + 5, MouseButtons.Right);
+            var menu = (DropContextMenu)Page.Get(sheet, "_rightMenu");
+            var list = (MenuControl)Page.Get(menu, "dropDownItemControl");
+            Assert.True(Page.Pump(() => ((ToolStripDropDown)Page.Get(menu, "opupInfoTipHost")).Visible), "tab menu shown");
+            Assert.Equal(0, list.Top);
+            Page.Call(menu, "dropDownItemControl_SelectedItemChanged", list.ItemList.Single(i => i.ItemText == "重命名"));
+            var box = (Control)Page.Get(sheet, "_txtBox");
+            Assert.True(box.Visible, "rename box shown");
+            box.Text = "银行观察";
+            // A click beside the box commits the name.
+            Page.Call(sheet.ParentControl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rect.Right + 200, rect.Top + 5, 0));
+            Assert.False(box.Visible);
+            Assert.Equal("银行观察", tab.Caption);
+            menu.Dispose();
+        });
+    }
+
+    /// <summary>Holds Ctrl down or lets it go, as the keyboard reports it to the page (Control.ModifierKeys).</summary>
+    static void HoldControl(bool down)
+    {
+        var keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var keys = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+        keys[(int)Keys.ControlKey] = (byte)(down ? 0x80 : 0);
+    }
+
+    [Fact]
+    public void CtrlCOnTheTableAnswersTheExportRefusal()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            ClickFirstRow(chart);
+            Control loader = chart.ParentControl;
+            while (!(loader is ViewLoader)) loader = loader.Parent;
+            HoldControl(true);
+            try
+            {
+                // The host hands the page the key pressed, as the example's window does.
+                var messages = Answering(() => ((ViewLoader)loader).ProcessGlobeCmdKey(Keys.C));
+                Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
+            }
+            finally { HoldControl(false); }
+        });
+    }
+}
