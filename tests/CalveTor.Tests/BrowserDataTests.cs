@@ -201,4 +201,33 @@ public partial class BrowserJobTests
             }
         });
     }
+
+    [Fact]
+    public void FinancialCompareCalculationAddsAColumnFromAReportValue()
+    {
+        OnUi(() =>
+        {
+            Form form;
+            object compare = Page.Open("type=FinacialCompare", "FinacialCompare", out form);
+            Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { Revenue }, new List<string> { "10100401" });
+            object table = Page.Get(compare, "table");
+            var indicators = (List<CalveTor.Data.Define.IndicatorEntity>)Page.Get(table, "indicatorList");
+            Assert.True(Page.Pump(() => indicators.Count == 1), "营业总收入 added");
+            Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
+                new CalveTor.Data.Define.StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
+            // The data set's last annual report of the security.
+            var report = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "finance.csv"))
+                .Select(l => l.Split(',')).Where(f => f[0] == "600010.SH" && f[1].EndsWith("-12-31") && f[2] == "1").Last();
+            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { report[1] });
+            Calculating("营收亿元", "#1/100000000", () => Page.Call(compare, "_hbuttons_ButtonClick", "IndicatorCalculation"));
+            indicators = (List<CalveTor.Data.Define.IndicatorEntity>)Page.Get(table, "indicatorList");
+            Assert.Equal(2, indicators.Count);
+            var calculated = indicators.Last();
+            Assert.Equal("营收亿元", calculated.CategoryName);
+            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
+            string key = "600010.SH" + report[1] + calculated.IndicatorCode;
+            Assert.True(Page.Pump(() => CalveTor.Data.DataCore.Analysis.IndicatorTableDataCore.DoubleDataDict.ContainsKey(key)), "calculated value");
+            Assert.Equal(double.Parse(report[3], CultureInfo.InvariantCulture) / 100000000, CalveTor.Data.DataCore.Analysis.IndicatorTableDataCore.DoubleDataDict[key], 6);
+        });
+    }
 }
