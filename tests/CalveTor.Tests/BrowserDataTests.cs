@@ -230,4 +230,70 @@ public partial class BrowserJobTests
             Assert.Equal(double.Parse(report[3], CultureInfo.InvariantCulture) / 100000000, CalveTor.Data.DataCore.Analysis.IndicatorTableDataCore.DoubleDataDict[key], 6);
         });
     }
+
+    [Fact]
+    public void CustomIndicatorIsSavedUnderMyIndicatorsUsedAsAColumnAndDeleted()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High, Open_ }, new[] { "101001", "101002", "101002" });
+            string name = "高开差" + Guid.NewGuid().ToString("N").Substring(0, 4);
+            // The calculator: the formula is added and saved with 存为自定义指标 (its dialog's 保存, then 退出), then closed.
+            int stage = 0;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                var save = Application.OpenForms.OfType<CalveTor.UI.Module.IndexMgr.form.SaveCalculateIndicatorForm>().FirstOrDefault(f => f.Visible);
+                var calculatorForm = Application.OpenForms.OfType<CalveTor.UI.Module.IndexMgr.form.IndicatorCalculatorForm>().FirstOrDefault(f => f.Visible);
+                if (stage == 1 && save != null)
+                {
+                    stage = 2;
+                    save.BeginInvoke((Action)(() => Page.Call(Page.Get(save, "_saveIndicatorUserControl"), "btn_Ok_Click", null, EventArgs.Empty)));
+                }
+                else if (stage == 2 && save != null && !Application.OpenForms.OfType<CalveTor.UI.Controls.MessageBoxEx>().Any())
+                {
+                    stage = 3;
+                    save.BeginInvoke((Action)(() => Page.Call(Page.Get(save, "_saveIndicatorUserControl"), "btn_Quit_Click", null, EventArgs.Empty)));
+                }
+                else if (stage == 3 && save == null && calculatorForm != null)
+                    calculatorForm.DialogResult = DialogResult.Cancel;
+                else if (stage == 0 && calculatorForm != null)
+                {
+                    stage = 1;
+                    var calculator = Page.Get(calculatorForm, "_indicatorCalculatorUserControl");
+                    ((Control)Page.Get(calculator, "txt_name")).Text = name;
+                    ((Control)Page.Get(calculator, "txt_exp")).Text = "#1-#2";
+                    Page.Call(calculator, "Calculate");
+                    // Posted: the dialogs it opens run their own loops, in which this timer ticks on.
+                    calculatorForm.BeginInvoke((Action)(() => Page.Call(calculator, "btn_SaveAs_Click", null, EventArgs.Empty)));
+                }
+            };
+            timer.Start();
+            List<string> shown;
+            try { shown = Answering(() => Page.Call(browser, "HbuttonsBtnClick", "IndicatorCalculation")); }
+            finally { timer.Stop(); timer.Dispose(); }
+            Assert.Equal(new[] { "保存成功！" }, shown);
+
+            Page.Call(browser, "SwitchTabTree", "myindex");
+            var tree = ((CalveTor.UI.Module.Analysis.BrowserCustomIndexContainer)Page.Get(browser, "_customTree")).TreeChart;
+            CalveTor.UI.Module.Analysis.Tree.TreeNode node = null;
+            Func<CalveTor.UI.Module.Analysis.Tree.TreeNode> find = () => ((System.Collections.IEnumerable)Page.Get(tree, "_rootNodes")).Cast<CalveTor.UI.Module.Analysis.Tree.TreeNode>()
+                .SelectMany(n => new[] { n }.Concat(n.ChildNodes.Cast<CalveTor.UI.Module.Analysis.Tree.TreeNode>())).FirstOrDefault(n => n.Text == name);
+            Assert.True(Page.Pump(() => (node = find()) != null), "indicator under 我的指标");
+            Page.Call(browser, "_customTree_OnContainerNodeDoubleClick", node, EventArgs.Empty);
+            chart = (TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+            Assert.True(Page.Pump(() => chart.ColumnList.Last().Header == name), "custom column");
+            ((BrowserTableContainer)Page.Get(browser, "_tableContainer")).ExtractionDate(true);
+            Assert.True(Page.Pump(() => chart.RowList.All(r => r.CellList.Skip(r.CellList.Count - 3).All(c => c.CellValue != "--" && c.CellValue != ""))), "custom column values");
+            foreach (var row in chart.RowList)
+            {
+                var cells = row.CellList.Skip(row.CellList.Count - 3).Select(c => double.Parse(c.CellValue, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(cells[0] - cells[1], cells[2], 4);
+            }
+
+            Page.Call(browser, "_customTree_OnDeleteNodeEvent", new List<CalveTor.UI.Module.Analysis.Tree.TreeNode> { node });
+            Assert.True(Page.Pump(() => find() == null), "indicator deleted");
+        });
+    }
 }
