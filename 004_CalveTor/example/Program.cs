@@ -80,9 +80,16 @@ class Host : IApp
         form.Size = new Size(1280, 800);
         form.Controls.Add(loader);
         // The terminal hands the page each key pressed in its window first (the key alone: the
-        // page reads the modifiers held), as ViewLoader.ProcessKeyPreview does for its own keys.
+        // page reads the modifiers held), as ViewLoader.ProcessKeyPreview does for its own keys;
+        // keys typed into a text box are the box's.
         form.KeyPreview = true;
-        form.KeyDown += delegate (object sender, KeyEventArgs e) { e.Handled = loader.ProcessGlobeCmdKey(e.KeyCode); };
+        form.KeyDown += delegate (object sender, KeyEventArgs e)
+        {
+            Control focused = form;
+            while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
+                focused = ((ContainerControl)focused).ActiveControl;
+            if (!(focused is TextBoxBase)) e.Handled = loader.ProcessGlobeCmdKey(e.KeyCode);
+        };
         form.Shown += delegate { loader.RaiseLoadIn(); };
         form.FormClosed += delegate { loader.RaiseLoadOut(); };
         if (MainForm == null) MainForm = form;
