@@ -226,9 +226,9 @@ namespace CalveTor.UI.ChartModel
         }
         private void setDynamicData(bool isInit = false, string tempGuid = null)
         {
-            // Tables are built only for quote-sourced data. An empty or null quote list leaves the
-            // existing table and cross data as they are.
-            if (_source != Source.Quote)
+            // Tables are built only for quote-sourced data (the local-debt editor's series). An
+            // empty or null quote list leaves the existing table and cross data as they are.
+            if (_source != Source.Quote && _source != Source.AllData)
                 return;
             if (quoteList == null || quoteList.Count == 0)
             {

@@ -414,7 +414,8 @@ namespace CalveTor.UI.ChartModel
             xySet_btn.FillPathBrush = BrushManager.Brush_255_255_255;
 
 
-            indicatorSet = new MacroIndicatorSet(con, source);
+            // The local-debt editor (AllData) sets regions against indicators: the cross-section set.
+            indicatorSet = new MacroIndicatorSet(con, source == Source.AllData ? Source.CrossIndiatorSet : source);
             
             indicatorSet.EndpointTypeChanged += IndicatorSet_EndpointTypeChanged;
             indicatorSet.LineCoarseandFine += IndicatorSet_LineCoarseandFine;
