@@ -120,7 +120,8 @@ namespace EmChart.ChartControl
                 int index = position++;
                 if (info == null || !info.Visible) continue;
                 Color color = ColorOf(info, index, palette);
-                string field = !string.IsNullOrEmpty(info.FiledName) ? info.FiledName : info.YFileName;
+                // A series naming its Y column (YFileName, the macro chart's) has the X column in FiledName.
+                string field = !string.IsNullOrEmpty(info.YFileName) ? info.YFileName : info.FiledName;
                 if (info.ChartType == ChartType.AreaShadow)
                 {
                     DrawShadow(pane, xs, info);
@@ -374,6 +375,8 @@ namespace EmChart.ChartControl
             LabelCountDic = new Dictionary<PanelLoc, int>();
             StartDateTimeDic = new Dictionary<PanelLoc, DateTime>();
             EndDateTimeDic = new Dictionary<PanelLoc, DateTime>();
+            // A macro chart runs along dates (its DateTime column) until its owner names another axis.
+            XAxisType = AxisType.Date;
             foreach (PanelLoc loc in new[] { PanelLoc.Main, PanelLoc.Up, PanelLoc.Down, PanelLoc.Left, PanelLoc.Right,
                 PanelLoc.UpLeft, PanelLoc.UpRight, PanelLoc.DownLeft, PanelLoc.DownRight })
             {
