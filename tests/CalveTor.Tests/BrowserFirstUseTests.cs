@@ -239,7 +239,9 @@ public partial class BrowserJobTests
             Assert.Equal(0, list.Top);
             Page.Call(menu, "dropDownItemControl_SelectedItemChanged", list.ItemList.Single(i => i.ItemText == "重命名"));
             var box = (Control)Page.Get(sheet, "_txtBox");
-            Assert.True(box.Visible, "rename box shown");
+            Assert.True(box.Visible && box.Focused, "rename box shown");
+            // The keys typed next go to the box, not to the closed menu (Mono's keyboard capture).
+            Assert.Null(typeof(Application).GetField("keyboard_capture", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
             box.Text = "银行观察";
             // A click beside the box commits the name.
             Page.Call(sheet.ParentControl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rect.Right + 200, rect.Top + 5, 0));

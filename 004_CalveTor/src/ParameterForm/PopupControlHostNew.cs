@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
+using System.Reflection;
 using CalveTor.UI.Base;
 
 namespace CalveTor.ParameterForm
@@ -82,6 +83,10 @@ namespace CalveTor.ParameterForm
         void PopupControlHostNew_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
             IsShowing = false;
+            // Mono leaves the keyboard captured by a closed drop-down, so the keys typed next (as
+            // into the box that 重命名 opens) went to the hidden drop-down: closing hands them back.
+            FieldInfo capture = typeof(Application).GetField("keyboard_capture", BindingFlags.NonPublic | BindingFlags.Static);
+            if (capture != null && capture.GetValue(null) == this) capture.SetValue(null, null);
             // PopupClosed is raised with a null sender and null args, so handlers must not use
             // either.
             if (PopupClosed != null)
