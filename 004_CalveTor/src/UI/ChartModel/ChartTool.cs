@@ -527,8 +527,10 @@ namespace CalveTor.UI.ChartModel
                             saveModel.Show(ParentControl, new Point(buttonToolChart.ItemList[9].Rect.Left, buttonToolChart.ItemList[8].Rect.Bottom), "");
                             break;
                         case ChartControl.Source.Result:
-                            // Result charts have no template menu. They save straight away as type
-                            // 0, the same as "保存模板".
+                        case ChartControl.Source.AllData:
+                            // Result charts and the local-debt editor (whose page saves its template
+                            // whatever the type) have no template menu. They save straight away as
+                            // type 0, the same as "保存模板".
                             if (Save != null) Save(0);
                             break;
                     }
