@@ -13,10 +13,29 @@ using CalveTor.UI.Module.Analysis;
 using CalveTor.UI.Module.Analysis.TableNew;
 using Xunit;
 
+/// <summary>Once the class's tests are done, the windows they left open are disposed on their UI thread: left to
+/// Mono's finalizers, their buffers crash the test domain's unload.</summary>
+public class OpenWindowsDisposed : IDisposable
+{
+    public void Dispose()
+    {
+        BrowserJobTests.DisposeOpenWindows();
+    }
+}
+
 /// <summary>What a user meets first on the stock page: the guide, indicators with a parameter panel, the toolbar's
 /// drop-downs, the sheet tab menu and the keys the host hands the page.</summary>
-public partial class BrowserJobTests
+public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
 {
+    internal static void DisposeOpenWindows()
+    {
+        OnUi(() =>
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().ToList())
+                if (!f.IsDisposed) f.Dispose();
+        });
+    }
+
     const string Volume = "100000000000206";
 
     static void Press(object chart, int x, int y, MouseButtons button = MouseButtons.Left)
