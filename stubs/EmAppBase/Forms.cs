@@ -204,6 +204,13 @@ namespace EmAppBase
             base.SetVisibleCore(true);
         }
 
+        /// <summary>
+        /// Laid out at the designer's size, as the terminal's dialogs are with their font: Mono's
+        /// font would scale the designer's controls but not those the dialog places in code.
+        /// </summary>
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified) { }
+        protected override bool ScaleChildren { get { return false; } }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && !shell.IsDisposed && !shell.Disposing) shell.Dispose();

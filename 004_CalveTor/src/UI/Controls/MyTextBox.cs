@@ -91,6 +91,14 @@ namespace CalveTor.UI.Controls
                 textBox.SelectAll();
         }
 
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            base.OnEnabledChanged(e);
+            // Shown and enabled over its drawn field (a press on it), the box takes the keys typed next.
+            if (Enabled && Visible)
+                textBox.Focus();
+        }
+
         private void textBox_Enter(object sender, EventArgs e)
         {
             if (IsSelectedAll)
