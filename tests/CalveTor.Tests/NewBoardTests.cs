@@ -86,7 +86,17 @@ public class NewBoardTests
             var save = new CalveTor.UI.Module.StockDevice.BroadForm.BroadSaveModelForm();
             save.FilterHelper = (CalveTor.UI.Module.FilterManager.StockFilterHelper)Page.Get(screener, "stockFilterHelper");
             save.NewBroadFilterElementList = (List<NewBroadFilterElement>)conditions;
-            ((CalveTor.UI.Controls.TextBoxControl)Page.Get(save, "textBoxControlName")).TextBoxText = "t" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            // The name is typed as a user does: a press on the drawn field, then keys into the box it focuses.
+            save.Show();
+            Page.Call(Page.Get(save, "textBoxControlName"), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            System.Func<Control, Control> focused = null;
+            focused = c => c.Focused ? c : c.Controls.Cast<Control>().Select(focused).FirstOrDefault(f => f != null);
+            Control box = focused(save);
+            Assert.True(box is TextBox, "the pressed name field has no focused box");
+            string name = "t" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            foreach (char ch in name)
+                Page.Call(box, "WndProc", Message.Create(box.Handle, 0x0102, (System.IntPtr)ch, System.IntPtr.Zero));
+            Assert.Equal(name, save.TempalteName);
             Page.Call(save, "buttonControlEx_ButtonClick", "ok");
             Assert.True(save.IsSaveSucc, "template not saved");
             string id = ((BroadTemplateCategory)Page.Get(save, "selectdTemplateCategory")).CategoryID + "|" + ((BroadTemplatePlan)Page.Get(save, "broadTemplatePlan")).TemplateID + "|false";
