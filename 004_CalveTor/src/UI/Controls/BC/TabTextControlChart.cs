@@ -566,9 +566,10 @@ namespace CalveTor.UI.Controls.BC
             base.OnMouseDown(sender, e);
             try
             {
-                // Any click clears the range input first, so choosing a label discards typed
-                // values.
-                sectionTextChart.ClearCustomerValue();
+                // Any click but one on the range input itself (its boxes and 确定) clears the range
+                // input first, so choosing a label discards typed values.
+                if (!sectionTextChart.ClientRectangle.Contains(e.Location))
+                    sectionTextChart.ClearCustomerValue();
                 if (contextList != null && contextList.Count > 1 && sectionTextChart.ClientRectangle.Height > 0)
                 {
                     // With the range input visible, clicks between the second to last label and
