@@ -30,6 +30,7 @@ namespace CalveTor.Data.DataCore.Analysis
         private DorsaTec.DataQuery _dataQuery;
         private EmAppBase.IApp _app;
         private static BondsInDataCore _bondsInDataCore;
+        private static readonly object _requestLock = new object();
         /// <summary>
         /// Set by the first CreateInstance call, after which later callers spin until the instance
         /// exists. Dispose resets it.
@@ -114,7 +115,9 @@ namespace CalveTor.Data.DataCore.Analysis
         /// <param name="bondInDataPacket"></param>
         public void SendRequestBondsInData(BondInDataPacket bondInDataPacket)
         {
-            BondsInDataHandler bondsInDataHandler = new BondsInDataHandler(GetBondsInData);
+            // One request at a time: the page asks for the same issuer twice at once (the panel opening and the row
+            // selected), and both would write the shared caches together.
+            BondsInDataHandler bondsInDataHandler = delegate(BondInDataPacket packet) { lock (_requestLock) return GetBondsInData(packet); };
             // The delegate is passed as AsyncState so receiveData can call EndInvoke on it.
             bondsInDataHandler.BeginInvoke(bondInDataPacket, new AsyncCallback(receiveData), bondsInDataHandler);
         }
