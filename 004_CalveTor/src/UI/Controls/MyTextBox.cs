@@ -94,7 +94,14 @@ namespace CalveTor.UI.Controls
         protected override void OnEnabledChanged(EventArgs e)
         {
             base.OnEnabledChanged(e);
-            // Shown and enabled over its drawn field (a press on it), the box takes the keys typed next.
+            // Shown and enabled over its drawn field or cell (a press on it), the box takes the keys typed next.
+            if (Enabled && Visible)
+                textBox.Focus();
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
             if (Enabled && Visible)
                 textBox.Focus();
         }
