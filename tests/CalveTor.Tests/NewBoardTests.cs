@@ -63,6 +63,9 @@ public class NewBoardTests
             // A press on 营业总收入 opens its range picker on its report date, and the press
             // closing open pickers does not close it.
             TabText revenue = ((List<TabTextControlChart>)Page.Get(screener, "tabControlList")).SelectMany(c => c.ContextList).First(t => t.Text == "营业总收入");
+            // The page asks for its indicators' definitions when it opens; a user's press comes after they arrived.
+            string code = ((BroadElement)revenue.Tag).Code;
+            Assert.True(Page.Pump(() => CalveTor.Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(code, false) != null), "no definition of 营业总收入");
             Point at = new Point(revenue.ClientRect.Left + 5, revenue.ClientRect.Top + revenue.ClientRect.Height / 2);
             Page.Call(pages["selectedvevice"], "OnMouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
             var range = (Form)Page.Get(screener, "sectionTemplateForm");
