@@ -2,7 +2,6 @@
 // CustomXMLNode, CustomXMLNodes): XML documents kept inside a Word document, each with an id,
 // loaded from a string and searched by XPath.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
@@ -10,20 +9,9 @@ using System.Xml;
 namespace Microsoft.Office.Core
 {
     /// <summary>The parts of one document; the add-in's part ids are generated GUIDs.</summary>
-    public class CustomXMLParts : _CustomXMLParts, IEnumerable
+    public class CustomXMLParts : Items<CustomXMLPart>, _CustomXMLParts
     {
-        readonly List<CustomXMLPart> _parts = new List<CustomXMLPart>();
-
-        public int Count => _parts.Count;
-
-        public CustomXMLPart this[object Index]
-        {
-            get
-            {
-                if (Index is string id) return SelectByID(id);
-                return _parts[Convert.ToInt32(Index) - 1];
-            }
-        }
+        internal override CustomXMLPart Named(string name) => SelectByID(name);
 
         /// <summary>Adds a part; an empty string gives a part to be filled by LoadXML.</summary>
         public CustomXMLPart Add(string XML = "", object SchemaCollection = null)
@@ -31,17 +19,15 @@ namespace Microsoft.Office.Core
             var part = new CustomXMLPart(this, "{" + Guid.NewGuid().ToString().ToUpperInvariant() + "}");
             if (!string.IsNullOrEmpty(XML) && !part.LoadXML(XML))
                 throw new System.Runtime.InteropServices.COMException("The XML is not well formed.");
-            _parts.Add(part);
+            List.Add(part);
             return part;
         }
 
         CustomXMLPart _CustomXMLParts.Add(string XML, object SchemaCollection) => Add(XML, SchemaCollection);
 
-        public CustomXMLPart SelectByID(string Id) => _parts.FirstOrDefault(p => p.Id == Id);
+        public CustomXMLPart SelectByID(string Id) => List.FirstOrDefault(p => p.Id == Id);
 
-        internal void Remove(CustomXMLPart part) => _parts.Remove(part);
-
-        public IEnumerator GetEnumerator() => _parts.ToList().GetEnumerator();
+        internal void Remove(CustomXMLPart part) => List.Remove(part);
     }
 
     public class CustomXMLPart
@@ -113,12 +99,9 @@ namespace Microsoft.Office.Core
         }
     }
 
-    public class CustomXMLNodes : IEnumerable
+    public class CustomXMLNodes : Items<CustomXMLNode>
     {
-        readonly List<XmlNode> _nodes;
-        internal CustomXMLNodes(List<XmlNode> nodes) { _nodes = nodes; }
-        public int Count => _nodes.Count;
-        public CustomXMLNode this[int Index] => new CustomXMLNode(_nodes[Index - 1]);
-        public IEnumerator GetEnumerator() => _nodes.Select(n => new CustomXMLNode(n)).ToList().GetEnumerator();
+        internal CustomXMLNodes(List<XmlNode> nodes) { List = nodes.Select(n => new CustomXMLNode(n)).ToList(); }
+        internal override List<CustomXMLNode> List { get; }
     }
 }

@@ -1,6 +1,10 @@
 // Stand-in for the Office core base interfaces (Microsoft.Office.Core: _IMsoDispObj,
 // _IMsoOleAccDispObj, CommandBarButton) that the add-in's own embedded Office declarations derive
-// from or name; they carry no members the add-in calls.
+// from or name; they carry no members the add-in calls. Items is the stand-ins' collections' base.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Office.Core
@@ -24,5 +28,15 @@ namespace Microsoft.Office.Core
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface CommandBarButton : CommandBarControl
     {
+    }
+
+    /// <summary>A collection counted from 1 over the list its owner gives; a name finds an item where the owner names them.</summary>
+    public class Items<T> : IEnumerable
+    {
+        internal virtual List<T> List { get; } = new List<T>();
+        internal virtual T Named(string name) => throw new COMException("The requested member of the collection does not exist.");
+        public int Count => List.Count;
+        public T this[object Index] => Index is string name ? Named(name) : List[Convert.ToInt32(Index) - 1];
+        public IEnumerator GetEnumerator() => List.ToList().GetEnumerator();
     }
 }

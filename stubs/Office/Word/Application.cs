@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
@@ -139,7 +140,7 @@ namespace Microsoft.Office.Interop.Word
         public void SetFocus() => _app.ActivateWindow(this);
     }
 
-    public class Windows : IEnumerable
+    public class Windows : Items<Window>
     {
         readonly Application _app;
         readonly Document _doc;
@@ -149,10 +150,7 @@ namespace Microsoft.Office.Interop.Word
             _doc = doc;
         }
 
-        List<Window> List => _app.WindowList.Where(w => _doc == null || w.Document == _doc).ToList();
-        public int Count => List.Count;
-        public Window this[object Index] => List[Convert.ToInt32(Index) - 1];
-        public IEnumerator GetEnumerator() => List.GetEnumerator();
+        internal override List<Window> List => _app.WindowList.Where(w => _doc == null || w.Document == _doc).ToList();
     }
 
     /// <summary>The pane of a window; its pages follow the document's page count.</summary>

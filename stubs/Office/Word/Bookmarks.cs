@@ -1,13 +1,13 @@
 // Stand-in for Word's Bookmarks and Bookmark (Microsoft.Office.Interop.Word): named live ranges of
 // a document; a document's collection holds them all, a range's collection the ones inside it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public class Bookmarks : IEnumerable
+    public class Bookmarks : Items<Bookmark>
     {
         readonly Document _doc;
         readonly List<Bookmark> _all;
@@ -27,19 +27,8 @@ namespace Microsoft.Office.Interop.Word
             _end = end;
         }
 
-        IEnumerable<Bookmark> Visible => _start < 0 ? _all.OrderBy(b => b.Start).ToList() : _all.Where(b => b.Start >= _start && b.End <= _end).OrderBy(b => b.Start).ToList();
-
-        public int Count => Visible.Count();
-
-        public Bookmark this[object Index]
-        {
-            get
-            {
-                if (Index is string name)
-                    return Find(name) ?? throw new System.Runtime.InteropServices.COMException("The requested member of the collection does not exist.");
-                return Visible.ElementAt(Convert.ToInt32(Index) - 1);
-            }
-        }
+        internal override List<Bookmark> List => _all.Where(b => _start < 0 || b.Start >= _start && b.End <= _end).OrderBy(b => b.Start).ToList();
+        internal override Bookmark Named(string name) => Find(name) ?? base.Named(name);
 
         public bool Exists(string Name) => Find(Name) != null;
 
@@ -63,8 +52,6 @@ namespace Microsoft.Office.Interop.Word
         }
 
         internal void Remove(Bookmark bm) => _all.Remove(bm);
-
-        public IEnumerator GetEnumerator() => Visible.GetEnumerator();
     }
 
     // Like the COM object it stands for, it shows serializers no members (it is written as {}).

@@ -2,7 +2,6 @@
 // _Document): an in-memory document whose text is one string. Bookmarks, tables, fields, inline
 // shapes and the selection all hold "live" ranges into that text, which move as the text is edited.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -275,20 +274,12 @@ namespace Microsoft.Office.Interop.Word
     }
 
     /// <summary>The open documents of the application.</summary>
-    public class Documents : IEnumerable
+    public class Documents : Items<Document>
     {
         readonly Application _app;
         internal Documents(Application app) { _app = app; }
-
-        public int Count => _app.DocumentList.Count;
-        public Document this[object Index]
-        {
-            get
-            {
-                if (Index is string name) return _app.DocumentList.First(d => d.Name == name || d.FullName == name);
-                return _app.DocumentList[Convert.ToInt32(Index) - 1];
-            }
-        }
+        internal override List<Document> List => _app.DocumentList;
+        internal override Document Named(string name) => List.First(d => d.Name == name || d.FullName == name);
 
         /// <summary>A new empty document, shown in a new window.</summary>
         public Document Add(object Template = null, object NewTemplate = null, object DocumentType = null, object Visible = null)
@@ -313,8 +304,6 @@ namespace Microsoft.Office.Interop.Word
             _app.OpenDocument(doc, false);
             return doc;
         }
-
-        public IEnumerator GetEnumerator() => _app.DocumentList.ToList().GetEnumerator();
     }
 
     /// <summary>Page layout values the add-in reads to size tables (A4 in points).</summary>

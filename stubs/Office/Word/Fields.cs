@@ -3,13 +3,13 @@
 // a field keeps its code and shows its result as document text (SEQ fields number themselves in
 // document order); an inline shape is one object character in the text with a size.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public class Fields : IEnumerable
+    public class Fields : Items<Field>
     {
         readonly Document _doc;
         readonly List<Field> _list;
@@ -22,9 +22,7 @@ namespace Microsoft.Office.Interop.Word
             _owner = owner;
         }
 
-        List<Field> Ordered => _list.OrderBy(f => f.Live.start).ToList();
-        public int Count => _list.Count;
-        public Field this[int Index] => Ordered[Index - 1];
+        internal override List<Field> List => _list.OrderBy(f => f.Live.start).ToList();
 
         /// <summary>Puts a field in place of the range; its result is computed at once.</summary>
         public Field Add(Range Range, object Type = null, object Text = null, object PreserveFormatting = null)
@@ -37,13 +35,13 @@ namespace Microsoft.Office.Interop.Word
             var field = new Field(_doc, type, code.Trim(), result);
             _doc.FieldList.Add(field);
             field.Update();
-            foreach (var f in Ordered.Where(f => f != field && f.Live.start > at)) f.Update();
+            foreach (var f in List.Where(f => f != field && f.Live.start > at)) f.Update();
             return field;
         }
 
         public int Update()
         {
-            foreach (var f in Ordered) f.Update();
+            foreach (var f in List) f.Update();
             return 0;
         }
 
@@ -61,8 +59,6 @@ namespace Microsoft.Office.Interop.Word
                 default: return "";
             }
         }
-
-        public IEnumerator GetEnumerator() => Ordered.GetEnumerator();
     }
 
     public class Field
@@ -128,7 +124,7 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public class InlineShapes : IEnumerable
+    public class InlineShapes : Items<InlineShape>
     {
         readonly Document _doc;
         readonly List<InlineShape> _list;
@@ -138,9 +134,7 @@ namespace Microsoft.Office.Interop.Word
             _list = list;
         }
 
-        List<InlineShape> Ordered => _list.OrderBy(s => s.Start).ToList();
-        public int Count => _list.Count;
-        public InlineShape this[int Index] => Ordered[Index - 1];
+        internal override List<InlineShape> List => _list.OrderBy(s => s.Start).ToList();
 
         /// <summary>Puts a picture (one object character) in place of the range, sized from the file when it is an image.</summary>
         public InlineShape AddPicture(string FileName, object LinkToFile = null, object SaveWithDocument = null, object Range = null)
@@ -160,8 +154,6 @@ namespace Microsoft.Office.Interop.Word
             _doc.ShapeList.Add(shape);
             return shape;
         }
-
-        public IEnumerator GetEnumerator() => Ordered.GetEnumerator();
     }
 
     public class InlineShape
@@ -194,16 +186,7 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    /// <summary>The document's tables of contents or of figures, counted from 1.</summary>
-    public class TablesOf<T> : IEnumerable
-    {
-        internal readonly List<T> List = new List<T>();
-        public int Count => List.Count;
-        public T this[int Index] => List[Index - 1];
-        public IEnumerator GetEnumerator() => List.GetEnumerator();
-    }
-
-    public class TablesOfContents : TablesOf<TableOfContents> { }
+    public class TablesOfContents : Items<TableOfContents> { }
 
     /// <summary>A table of contents over a range; Update refreshes nothing more than its range.</summary>
     public class TableOfContents
@@ -212,7 +195,7 @@ namespace Microsoft.Office.Interop.Word
         public void Update() { }
     }
 
-    public class TablesOfFigures : TablesOf<TableOfFigures> { }
+    public class TablesOfFigures : Items<TableOfFigures> { }
 
     /// <summary>A table of figures, kept as a table of contents is.</summary>
     public class TableOfFigures : TableOfContents { }

@@ -1,10 +1,9 @@
 // Stand-in for Word's formatting objects (Microsoft.Office.Interop.Word: Font, ParagraphFormat,
 // Borders, Style, Paragraphs, Paragraph): values set on them are kept and read back; nothing is
 // drawn.
-using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
@@ -27,12 +26,10 @@ namespace Microsoft.Office.Interop.Word
         public WdLineStyle InsideLineStyle { get; set; } = WdLineStyle.wdLineStyleNone;
     }
 
-    public class Styles : IEnumerable
+    public class Styles : Items<Style>
     {
-        internal readonly List<Style> List = new[] { "正文", "标题 1", "标题 2", "标题 3", "题注", "表格标题" }.Select(n => new Style(n)).ToList();
-        public int Count => List.Count;
-        public Style this[object Index] => Index is string name ? List.First(s => s.NameLocal == name) : List[Convert.ToInt32(Index) - 1];
-        public IEnumerator GetEnumerator() => List.ToList().GetEnumerator();
+        internal override List<Style> List { get; } = new[] { "正文", "标题 1", "标题 2", "标题 3", "题注", "表格标题" }.Select(n => new Style(n)).ToList();
+        internal override Style Named(string name) => List.First(s => s.NameLocal == name);
     }
 
     /// <summary>A named paragraph/character style with its font.</summary>
@@ -53,7 +50,7 @@ namespace Microsoft.Office.Interop.Word
     }
 
     /// <summary>The paragraphs of a range: spans of text ended by a paragraph mark.</summary>
-    public class Paragraphs : IEnumerable
+    public class Paragraphs : Items<Paragraph>
     {
         readonly Document _doc;
         readonly int _start, _end;
@@ -82,9 +79,8 @@ namespace Microsoft.Office.Interop.Word
             return list;
         }
 
-        public int Count => All().Count;
+        internal override List<Paragraph> List => All();
         public Paragraph First => All().FirstOrDefault();
-        public Paragraph this[int Index] => All()[Index - 1];
 
         public dynamic Style => _style ?? new Range(_doc, _start, _end).get_Style();
 
@@ -93,8 +89,6 @@ namespace Microsoft.Office.Interop.Word
             _style = style as Style;
             foreach (var p in All()) p.Range.set_Style(style);
         }
-
-        public IEnumerator GetEnumerator() => All().GetEnumerator();
     }
 
     /// <summary>Paragraphs.set_Style: a method beside the Style property, as Word exposes it.</summary>

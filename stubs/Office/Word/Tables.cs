@@ -6,10 +6,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public class Tables : IEnumerable
+    public class Tables : Items<Table>
     {
         readonly Document _doc;
         readonly List<Table> _list;
@@ -19,9 +20,7 @@ namespace Microsoft.Office.Interop.Word
             _list = list;
         }
 
-        List<Table> Ordered => _list.OrderBy(t => t.Range.Start).ToList();
-        public int Count => _list.Count;
-        public Table this[int Index] => Ordered[Index - 1];
+        internal override List<Table> List => _list.OrderBy(t => t.Range.Start).ToList();
 
         /// <summary>Puts a new empty table of the given size in place of the range's text.</summary>
         public Table Add(Range Range, int NumRows, int NumColumns, object DefaultTableBehavior = null, object AutoFitBehavior = null)
@@ -35,8 +34,6 @@ namespace Microsoft.Office.Interop.Word
             if (at >= _doc.Body.Length || _doc.Body[at] != '\r') _doc.Replace(at, at, "\r", null);
             return table;
         }
-
-        public IEnumerator GetEnumerator() => Ordered.GetEnumerator();
     }
 
     // Like the COM object it stands for, it shows serializers no members (it is written as {}).
@@ -107,27 +104,25 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public class Rows : IEnumerable
+    public class Rows : Items<Row>
     {
         readonly Table _table;
-        readonly List<Row> _rows;
         internal Rows(Table table, List<Row> rows)
         {
             _table = table;
-            _rows = rows;
+            List = rows;
         }
 
-        public int Count => _rows.Count;
-        public Row this[int Index] => _rows[Index - 1];
+        internal override List<Row> List { get; }
         public WdRowAlignment Alignment
         {
-            get => _rows.Count == 0 ? WdRowAlignment.wdAlignRowLeft : _rows[0].Alignment;
-            set { foreach (var r in _rows) r.Alignment = value; }
+            get => List.Count == 0 ? WdRowAlignment.wdAlignRowLeft : List[0].Alignment;
+            set { foreach (var r in List) r.Alignment = value; }
         }
 
         public void SetLeftIndent(float LeftIndent, WdRulerStyle RulerStyle)
         {
-            foreach (var r in _rows) r.LeftIndent = LeftIndent;
+            foreach (var r in List) r.LeftIndent = LeftIndent;
         }
 
         /// <summary>Adds an empty row before the given row, or at the end of the table.</summary>
@@ -140,8 +135,6 @@ namespace Microsoft.Office.Interop.Word
             _table.InsertRow(index, at, columns);
             return _table.RowList[index];
         }
-
-        public IEnumerator GetEnumerator() => _rows.GetEnumerator();
     }
 
     public class Row
@@ -210,26 +203,22 @@ namespace Microsoft.Office.Interop.Word
         }
     }
 
-    public class Cells : IEnumerable
+    public class Cells : Items<Cell>
     {
-        readonly List<Cell> _cells;
-        internal Cells(List<Cell> cells) { _cells = cells; }
-        public int Count => _cells.Count;
-        public Cell this[int Index] => _cells[Index - 1];
+        internal Cells(List<Cell> cells) { List = cells; }
+        internal override List<Cell> List { get; }
 
         public WdCellVerticalAlignment VerticalAlignment
         {
-            get => _cells.Count == 0 ? WdCellVerticalAlignment.wdCellAlignVerticalTop : _cells[0].VerticalAlignment;
-            set { foreach (var c in _cells) c.VerticalAlignment = value; }
+            get => List.Count == 0 ? WdCellVerticalAlignment.wdCellAlignVerticalTop : List[0].VerticalAlignment;
+            set { foreach (var c in List) c.VerticalAlignment = value; }
         }
 
         public float Width
         {
-            get => _cells.Count == 0 ? 0 : _cells[0].Width;
-            set { foreach (var c in _cells) c.Width = value; }
+            get => List.Count == 0 ? 0 : List[0].Width;
+            set { foreach (var c in List) c.Width = value; }
         }
-
-        public IEnumerator GetEnumerator() => _cells.GetEnumerator();
     }
 
     public class Cell
