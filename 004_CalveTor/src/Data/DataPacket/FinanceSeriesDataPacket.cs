@@ -10,7 +10,7 @@ namespace CalveTor.Data.DataPacket
     public class FinanceSeriesDataPacket : SeriesDataPacket
     {
         public FinanceSeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<StockEntity> stockList, List<int> customerIndicatorIdList, BrowserType browserType)
-            : base(requestDataType, stockList, customerIndicatorIdList, browserType)
+            : base(requestDataType, stockList, null, customerIndicatorIdList, browserType)
         {
             RequestId = RequestType.FinanceSeriesData;
         }

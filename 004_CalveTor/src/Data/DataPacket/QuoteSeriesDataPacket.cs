@@ -11,13 +11,13 @@ namespace CalveTor.Data.DataPacket
     public class QuoteSeriesDataPacket : SeriesDataPacket
     {
         public QuoteSeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<StockEntity> stockList, List<int> customerIndicatorIdList, BrowserType browserType)
-            : base(requestDataType, stockList, customerIndicatorIdList, browserType)
+            : base(requestDataType, stockList, null, customerIndicatorIdList, browserType)
         {
             RequestId = RequestType.QuoteSeriesData;
         }
 
         public QuoteSeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<string> combinaIdList, List<int> customerIndicatorIdList, BrowserType browserType)
-            : base(requestDataType, combinaIdList, customerIndicatorIdList, browserType)
+            : base(requestDataType, null, combinaIdList, customerIndicatorIdList, browserType)
         {
             RequestId = requestDataType == CommonEnumerators.IndicatorRequestType.Combina ? RequestType.CombinaQuoteSeriesData : RequestType.QuoteSeriesData;
         }

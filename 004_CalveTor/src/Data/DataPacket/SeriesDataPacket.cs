@@ -37,32 +37,18 @@ namespace CalveTor.Data.DataPacket
         // code -> customer id -> date -> value
         private Dictionary<string, Dictionary<int, Dictionary<DateTime, double>>> _dataDict = new Dictionary<string, Dictionary<int, Dictionary<DateTime, double>>>();
 
-        protected SeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<StockEntity> stockList, List<int> customerIndicatorIdList, BrowserType browserType)
+        /// <summary>
+        /// Ids with no known indicator are left out.
+        /// </summary>
+        protected SeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<StockEntity> stockList, List<string> combinaIdList, List<int> customerIndicatorIdList, BrowserType browserType)
         {
             _requestDataType = requestDataType;
             if (stockList != null)
                 _stockList.AddRange(stockList);
-            Browser_Type = browserType;
-            IniIndicators(customerIndicatorIdList);
-        }
-
-        protected SeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<string> combinaIdList, List<int> customerIndicatorIdList, BrowserType browserType)
-        {
-            _requestDataType = requestDataType;
             if (combinaIdList != null)
                 _combinaIdList.AddRange(combinaIdList);
             Browser_Type = browserType;
-            IniIndicators(customerIndicatorIdList);
-        }
-
-        /// <summary>
-        /// Ids with no known indicator are left out.
-        /// </summary>
-        private void IniIndicators(List<int> customerIndicatorIdList)
-        {
-            if (customerIndicatorIdList == null)
-                return;
-            foreach (int id in customerIndicatorIdList)
+            foreach (int id in customerIndicatorIdList ?? new List<int>())
             {
                 IndicatorEntity indicator = IndicatorDataCore.GetIndicatorEntityByCustomerId(id, false);
                 if (indicator == null)
