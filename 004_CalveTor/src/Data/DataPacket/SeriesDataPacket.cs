@@ -101,8 +101,8 @@ namespace CalveTor.Data.DataPacket
             StringBuilder content = new StringBuilder();
             content.AppendFormat("$-{0}{1}", CommonEnumerators.GetIndicatorRequestTypeCmd(_requestDataType), Environment.NewLine);
             content.AppendFormat("$name={0}{1}", string.Join(",", _indicatorList.Select(i => i.IndicatorCode).ToArray()), Environment.NewLine);
-            if (_requestDataType == CommonEnumerators.IndicatorRequestType.Combina)
-                content.AppendFormat("$secucode={0}{1}", string.Join(",", _combinaIdList.ToArray()), Environment.NewLine);
+            if (_requestDataType == CommonEnumerators.IndicatorRequestType.Combina || _requestDataType == CommonEnumerators.IndicatorRequestType.Blk)
+                content.AppendFormat("${0}={1}{2}", _requestDataType == CommonEnumerators.IndicatorRequestType.Blk ? "publishcode" : "secucode", string.Join(",", _combinaIdList.ToArray()), Environment.NewLine);
             else
             {
                 // Grouped by category as IndicatorDataPacket does: "1:A,B#2:C".
