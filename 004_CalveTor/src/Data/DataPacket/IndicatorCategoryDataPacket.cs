@@ -10,30 +10,25 @@ namespace CalveTor.Data.DataPacket
 {
     /// <summary>
     /// Asks the indicator service for the indicator catalogue of a browser type, from the root
-    /// node given. The reply (IndicatorCategoryCollection list, JSON) is kept in IndicatorDataCore.
+    /// node given; as IndicatorLeafDataPacket, for the children of one node. The reply
+    /// (IndicatorCategoryCollection list, JSON) is kept in IndicatorDataCore.
     /// </summary>
     public class IndicatorCategoryDataPacket : DataPacketBase
     {
-        private BrowserType _browserType;
-        private string _rootParentId;
+        protected string _parentId;
 
         public IndicatorCategoryDataPacket(BrowserType browserType, string rootParentId)
         {
             RequestId = RequestType.IndicatorCategory;
             Browser_Type = browserType;
-            _browserType = browserType;
-            _rootParentId = rootParentId;
-        }
-
-        public BrowserType BrowserType
-        {
-            get { return _browserType; }
+            _parentId = rootParentId;
         }
 
         public override string Coding()
         {
-            // Command 5: the catalogue of one browser type under the root node, e.g. "5,STOCK@0".
-            return ServiceRequest(string.Format("5,{0}@{1}", _browserType, _rootParentId));
+            // Command 5: the catalogue of one browser type under the root node, e.g. "5,STOCK@0";
+            // command 6: the children of one node, e.g. "6,STOCK@101001".
+            return ServiceRequest(string.Format("{0},{1}@{2}", RequestId == RequestType.IndicatorLeaf ? 6 : 5, Browser_Type, _parentId));
         }
 
         public override bool Decoding(byte[] bytes)
@@ -43,12 +38,15 @@ namespace CalveTor.Data.DataPacket
                 List<NodeData> nodes = ReplyNodes(bytes);
                 if (nodes == null)
                     return false;
-                IndicatorDataCore.SetCategoryList(_browserType, nodes);
+                if (RequestId == RequestType.IndicatorLeaf)
+                    IndicatorDataCore.SetCategoryLeafList(_parentId, nodes);
+                else
+                    IndicatorDataCore.SetCategoryList(Browser_Type, nodes);
                 return true;
             }
             catch (Exception ex)
             {
-                LogUtility.LogTreeMessage("数据中心：指标分类解包失败," + ex.Message);
+                LogUtility.LogTreeMessage("数据中心：指标" + (RequestId == RequestType.IndicatorLeaf ? "叶子节点" : "分类") + "解包失败," + ex.Message);
                 return false;
             }
         }
