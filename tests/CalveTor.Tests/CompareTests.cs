@@ -12,6 +12,21 @@ using Xunit;
 [Collection("calculator windows")]
 public class CompareTests
 {
+    /// <summary>Waits for the indicators added to the table, then picks the report date the data set has, as in the report date list.</summary>
+    static void Added(object compare, int indicators)
+    {
+        Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(Page.Get(compare, "table"), "indicatorList")).Count == indicators), "indicators not added");
+        Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
+    }
+
+    /// <summary>Presses 提取数据; the value fetched for the key (code, report date, indicator).</summary>
+    static double Fetched(object compare, string key)
+    {
+        Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
+        Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(key)), "no value of " + key);
+        return IndicatorTableDataCore.DoubleDataDict[key];
+    }
+
     [Fact]
     public void FinancialCompareAddsAnIndicatorFromTheTreeAndFetchesItsReportValue()
     {
@@ -26,17 +41,10 @@ public class CompareTests
             tree.OnNodeExpanding(statement, null);
             Assert.True(Page.Pump(() => (revenue = tree.TreeChart.FindNodeById("100000000000401")) != null), "利润表 has no indicators");
             Page.Call(compare, "_mainIndexTree_OnContainerNodeDoubleClick", revenue, null);
-            object table = Page.Get(compare, "table");
-            Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 1), "indicator not added");
-
+            Added(compare, 1);
             Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
                 new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
-            // The report date the data set has, chosen as in the report date list.
-            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
-            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
-            const string key = "600010.SH2025-12-31100000000000401";
-            Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(key)), "no value");
-            Assert.Equal(12239995354d, IndicatorTableDataCore.DoubleDataDict[key]);
+            Assert.Equal(12239995354d, Fetched(compare, "600010.SH2025-12-31100000000000401"));
         }
     }
 
@@ -52,14 +60,8 @@ public class CompareTests
             Page.Call(brokers, "SecuAsst_AddBlockEvent", new StockEntity { StockCode = "80000002", StockName = "华信证券", CategoryCode = 14 });
             // 证券简称, 总股本 and 营业总收入.
             Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000041517", "100000000000105", "100000000000401" }, new List<string> { "101001", "101001", "10100401" });
-            object table = Page.Get(compare, "table");
-            Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 3), "indicators not added");
-            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
-
-            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
-            const string revenue = "800000022025-12-31100000000000401";
-            Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(revenue)), "no report value");
-            Assert.Equal(8384599999d, IndicatorTableDataCore.DoubleDataDict[revenue]);
+            Added(compare, 3);
+            Assert.Equal(8384599999d, Fetched(compare, "800000022025-12-31100000000000401"));
             Assert.Equal(3243000000d, IndicatorTableDataCore.DoubleDataDict["800000012025-12-31100000000000105"]);
         }
     }
@@ -72,9 +74,7 @@ public class CompareTests
         using (form)
         {
             Page.Call(compare, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000401" }, new List<string> { "10100401" });
-            object table = Page.Get(compare, "table");
-            Assert.True(Page.Pump(() => ((List<IndicatorEntity>)Page.Get(table, "indicatorList")).Count == 1), "indicator not added");
-            Page.Call(compare, "ReportDateUI_ReportDateChanged", new List<string> { "2025-12-31" });
+            Added(compare, 1);
 
             // The area dialog is modal: 上海辖区 is picked from its list and confirmed while it shows.
             TreeNode area = null;
@@ -94,10 +94,7 @@ public class CompareTests
             Page.Call(compare, "_hbuttons_ButtonClick", "compare");
             Assert.NotNull(area);
 
-            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
-            const string sum = "BK14222025-12-31100000000000401s";
-            Assert.True(Page.Pump(() => IndicatorTableDataCore.DoubleDataDict.ContainsKey(sum)), "no area sum");
-            Assert.Equal(8384599999d + 2655499999d, IndicatorTableDataCore.DoubleDataDict[sum]);
+            Assert.Equal(8384599999d + 2655499999d, Fetched(compare, "BK14222025-12-31100000000000401s"));
         }
     }
 }

@@ -10,6 +10,14 @@ using Xunit;
 [Collection("calculator windows")]
 public class NewBoardTests
 {
+    /// <summary>The centre's screener page, once shown.</summary>
+    static object Screener(object centre)
+    {
+        var pages = (IDictionary)Page.Get(centre, "dicAllContainer");
+        Assert.True(Page.Pump(() => pages.Contains("selectedvevice") && pages["selectedvevice"] != null));
+        return pages["selectedvevice"];
+    }
+
     [Fact]
     public void CentreShowsTheMarketOverviewAndOpensTheScreener()
     {
@@ -22,7 +30,7 @@ public class NewBoardTests
             Assert.EndsWith("/Html_ThirdBoard/newBoardCenterIndex.html", (string)Page.Get(Page.Get(pages["broadhome"], "webBrowserHelper"), "url"));
 
             centre.GetType().GetProperty("CurrentId").SetValue(centre, "selectedvevice");
-            Assert.True(Page.Pump(() => pages.Contains("selectedvevice") && pages["selectedvevice"] != null));
+            Screener(centre);
         }
     }
 
@@ -44,9 +52,7 @@ public class NewBoardTests
         object centre = Page.Open("type=new3broad&createstock=stock", "new3broad", out form);
         using (form)
         {
-            var pages = (IDictionary)Page.Get(centre, "dicAllContainer");
-            Assert.True(Page.Pump(() => pages.Contains("selectedvevice") && pages["selectedvevice"] != null));
-            object screener = Page.Get(pages["selectedvevice"], "newBroadSelectedStock");
+            object page = Screener(centre), screener = Page.Get(page, "newBroadSelectedStock");
             var rows = (IDictionary)Page.Get(screener, "dictRow");
             Assert.True(Page.Pump(() => ((IList)Page.Get(screener, "tabControlList")).Count > 1), "no strips");
 
@@ -67,7 +73,7 @@ public class NewBoardTests
             string code = ((BroadElement)revenue.Tag).Code;
             Assert.True(Page.Pump(() => CalveTor.Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(code, false) != null), "no definition of 营业总收入");
             Point at = new Point(revenue.ClientRect.Left + 5, revenue.ClientRect.Top + revenue.ClientRect.Height / 2);
-            Page.Call(pages["selectedvevice"], "OnMouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+            Page.Call(page, "OnMouseDown", form, new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
             var range = (Form)Page.Get(screener, "sectionTemplateForm");
             Assert.True(range.Visible, "range picker closed");
             Assert.Equal("报告期", range.GetType().GetProperty("StartDateString").GetValue(range));
@@ -108,9 +114,7 @@ public class NewBoardTests
             object reopened = Page.Open("type=new3broad&createstock=stock&categoryId=" + id, "new3broad", out again);
             using (again)
             {
-                var againPages = (IDictionary)Page.Get(reopened, "dicAllContainer");
-                Assert.True(Page.Pump(() => againPages.Contains("selectedvevice") && againPages["selectedvevice"] != null));
-                object second = Page.Get(againPages["selectedvevice"], "newBroadSelectedStock");
+                object second = Page.Get(Screener(reopened), "newBroadSelectedStock");
                 var secondTable = (CalveTor.UI.Module.Analysis.Table.EMTableChart)Page.Get(second, "emTableChart");
                 Assert.True(Page.Pump(() => ((IList)Page.Get(second, "newBroadFilterElementList")).Count == count
                     && secondTable.DataSource != null && secondTable.DataSource.Rows.Count == 2), "template not reopened");
