@@ -12,7 +12,7 @@ using Word = Microsoft.Office.Interop.Word;
 /// clicks the named ribbon button (answering its message boxes with OK), then prints what the
 /// document holds. The terminal's sign-in service stand-in runs meanwhile.
 /// Usage: WordVstoTest.Example.exe TEXTFILE BUTTON (btnWLgoin, btnCLogin, btnWrite, btnCheck, btnHelpWrite, btnHelpCheck, btnDocRecord)
-/// The tests start Word's part with the same Start, StartTerminal and AnswerMessageBoxes.
+/// The tests start Word's part with the same Start and StartTerminal.
 /// </summary>
 public static class Program
 {
@@ -21,16 +21,15 @@ public static class Program
     static void Main(string[] args)
     {
         var terminal = StartTerminal();
-        new Thread(() => AnswerMessageBoxes((title, texts) =>
-        {
-            Console.WriteLine($"message box: {title}: {string.Join(" ", texts)}");
-            _messages++;
-        })) { IsBackground = true }.Start();
         try
         {
             var word = new Word.Application();
             var doc = word.Documents.Open(Path.GetFullPath(args[0]));
-            var ribbon = Start(word, out _);
+            var ribbon = Start(word, (title, texts) =>
+            {
+                Console.WriteLine($"message box: {title}: {string.Join(" ", texts)}");
+                _messages++;
+            }, out _);
             var button = (RibbonToggleButton)ribbon.AllControls().Single(c => c.Name == args[1]);
             Console.WriteLine($"click {button.Name} ({button.Label.Trim()})" + (button.Enabled ? "" : ": the button is disabled, Word ignores the click"));
             button.PerformClick();
@@ -47,9 +46,10 @@ public static class Program
         }
     }
 
-    /// <summary>Word loads the add-in (the tasklist stand-in on PATH) and its ribbon.</summary>
-    public static RibbonBase Start(Word.Application word, out ThisAddIn addIn)
+    /// <summary>Word loads the add-in (the tasklist stand-in on PATH) and its ribbon; read gets its message boxes.</summary>
+    public static RibbonBase Start(Word.Application word, Action<string, string[]> read, out ThisAddIn addIn)
     {
+        new Thread(() => AnswerMessageBoxes(read)) { IsBackground = true }.Start();
         var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
         while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tasklist"))) dir = dir.Parent;
         if (dir != null) Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tasklist") + ":" + Environment.GetEnvironmentVariable("PATH"));
@@ -69,7 +69,7 @@ public static class Program
     }
 
     /// <summary>The user's part: reads each message box (its title and texts) and presses OK.</summary>
-    public static void AnswerMessageBoxes(Action<string, string[]> read)
+    static void AnswerMessageBoxes(Action<string, string[]> read)
     {
         while (true)
         {

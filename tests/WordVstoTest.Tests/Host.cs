@@ -30,10 +30,9 @@ static class Host
     /// <summary>Word's part as the example starts it (its Program).</summary>
     static ThisAddIn Start()
     {
-        new Thread(() => Program.AnswerMessageBoxes((title, texts) => { lock (Messages) Messages.Add(title + "|" + string.Join("|", texts)); })) { IsBackground = true }.Start();
         Word = new Word.Application();
         Open("第一段正文。\n第二段正文，含数据 12.5。");
-        Ribbon = Program.Start(Word, out var addIn);
+        Ribbon = Program.Start(Word, (title, texts) => { lock (Messages) Messages.Add(title + "|" + string.Join("|", texts)); }, out var addIn);
         _ui = System.Windows.Threading.Dispatcher.CurrentDispatcher;
         return addIn;
     }
