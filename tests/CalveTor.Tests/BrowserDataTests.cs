@@ -27,7 +27,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             string name = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
             table.CurrentSheetTitle = name;
@@ -54,7 +54,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
             Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);

@@ -199,7 +199,7 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         OnUi(() =>
         {
             var browser = OpenStock();
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var strip = (ChartBase)Page.Get(browser, "_hbuttons");
             var items = ((IList)Page.Get(strip, "_itemList")).Cast<HtabItem>().ToList();

@@ -86,6 +86,9 @@ public partial class BrowserJobTests
         return chart;
     }
 
+    /// <summary>Fill with two blocks' members, their names and closes.</summary>
+    static TableChart Fill(StockBrowserContainer browser) => Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+
     /// <summary>Runs the action while answering the dialogs it opens: a name form is accepted, a message box is
     /// read and closed with Cancel; the messages shown come back.</summary>
     static List<string> Answering(Action action)
@@ -130,7 +133,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var rows = Rows(chart);
             Assert.Equal(new[] { "600010.SH", "300750.SZ" }, rows.Keys.ToArray());
             Assert.Equal("东海钢铁", rows["600010.SH"][2]);
@@ -160,7 +163,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var close = chart.ColumnList.Last();
             foreach (var asc in new[] { false, true })
@@ -206,7 +209,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var closes = Rows(chart).Values.Select(v => double.Parse(v[3])).ToArray();
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             Page.Call(browser, "OpenUI", UIType.Statistic, null);
@@ -229,7 +232,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             Page.Call(browser, "OpenGroupStatisticForm", null, false, CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Text);
             var groups = (System.Data.DataTable)Page.Get(Page.Get(table, "groupStatisticChart"), "groupDataTable");
