@@ -58,11 +58,7 @@ namespace Spire.Xls
         /// <summary>
         /// The value of the first cell: number, bool, DateTime or string, null when empty.
         /// </summary>
-        public object Value2
-        {
-            get => Sheet.GetCell(Row, Column)?.Value;
-            set => ForEachCell((r, c) => Sheet.SetValue(r, c, value));
-        }
+        public object Value2 => Sheet.GetCell(Row, Column)?.Value;
 
         public string Text
         {
@@ -70,11 +66,7 @@ namespace Spire.Xls
             set => ForEachCell((r, c) => Sheet.Cells[(r, c)] = new CellData { Value = value });
         }
 
-        public string Value
-        {
-            get => Text;
-            set => Text = value;
-        }
+        public string Value => Text;
 
         /// <summary>
         /// The formula of the first cell with its leading '=', or null.
@@ -94,11 +86,6 @@ namespace Spire.Xls
         /// </summary>
         public string FormulaR1C1
         {
-            get
-            {
-                var f = Sheet.GetCell(Row, Column)?.Formula;
-                return f == null ? null : "=" + Worksheet.ToR1C1(f, Row, Column);
-            }
             set => ForEachCell((r, c) => Sheet.SetFormula(r, c, value == null ? null : Worksheet.FromR1C1(value.TrimStart('='), r, c)));
         }
 
@@ -110,13 +97,11 @@ namespace Spire.Xls
 
         public double ColumnWidth
         {
-            get => Sheet.GetColumnWidth(Column);
             set { for (int c = Column; c <= LastColumn; c++) Sheet.ColumnWidths[c] = value; }
         }
 
         public double RowHeight
         {
-            get => Sheet.RowHeights.TryGetValue(Row, out var h) ? h : Sheet.DefaultRowHeight;
             set { for (int r = Row; r <= LastRow; r++) Sheet.RowHeights[r] = value; }
         }
 

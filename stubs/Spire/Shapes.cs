@@ -1,5 +1,6 @@
 // Stands in for Spire.Xls pictures, charts and chart parts. Pictures keep their image and place;
-// charts and their formatting keep every value set on them (nothing is drawn).
+// charts and their formatting keep every value set on them (nothing is drawn). A library interface
+// the add-in names and that one class implements is that class here.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -9,10 +10,7 @@ using Spire.Xls.Core.Spreadsheet.Charts;
 
 namespace Spire.Xls
 {
-    public interface IPictureShape
-    {
-        Image Picture { get; }
-    }
+    public interface IPictureShape { }
 
     public class ExcelPicture : IPictureShape
     {
@@ -26,13 +24,6 @@ namespace Spire.Xls
 
     public class PicturesCollection : CollectionBase<ExcelPicture>
     {
-        private readonly Worksheet _sheet;
-
-        internal PicturesCollection(Worksheet sheet)
-        {
-            _sheet = sheet;
-        }
-
         /// <summary>
         /// Adds the image read from stream at (topRow, leftColumn), shown at the given percentages
         /// of its own size.
@@ -59,16 +50,7 @@ namespace Spire.Xls
         }
     }
 
-    public interface IChartSerie
-    {
-        ExcelChartType SerieType { get; set; }
-        string Name { get; set; }
-        CellRange CategoryLabels { get; set; }
-        CellRange Values { get; set; }
-        bool UsePrimaryAxis { get; set; }
-    }
-
-    public class ChartSerie : IChartSerie
+    public class IChartSerie
     {
         public ExcelChartType SerieType { get; set; }
         public string Name { get; set; }
@@ -76,6 +58,8 @@ namespace Spire.Xls
         public CellRange Values { get; set; }
         public bool UsePrimaryAxis { get; set; } = true;
     }
+
+    public class ChartSerie : IChartSerie { }
 
     public class ChartSeries : CollectionBase<IChartSerie>
     {
@@ -225,28 +209,7 @@ namespace Spire.Xls
         }
     }
 
-    public interface IShapeLineFormat
-    {
-        double Weight { get; set; }
-        Color ForeColor { get; set; }
-        Color BackColor { get; set; }
-        ExcelColors ForeKnownColor { get; set; }
-        ExcelColors BackKnownColor { get; set; }
-        ShapeArrowStyleType BeginArrowHeadStyle { get; set; }
-        ShapeArrowStyleType EndArrowHeadStyle { get; set; }
-        ShapeArrowLengthType BeginArrowheadLength { get; set; }
-        ShapeArrowLengthType EndArrowheadLength { get; set; }
-        ShapeArrowWidthType BeginArrowheadWidth { get; set; }
-        ShapeArrowWidthType EndArrowheadWidth { get; set; }
-        ShapeDashLineStyleType DashStyle { get; set; }
-        ShapeLineStyleType Style { get; set; }
-        double Transparency { get; set; }
-        bool Visible { get; set; }
-        GradientPatternType Pattern { get; set; }
-        bool HasPattern { get; set; }
-    }
-
-    internal class ShapeLineFormat : IShapeLineFormat
+    public class IShapeLineFormat
     {
         public double Weight { get; set; } = 0.75;
         public Color ForeColor { get; set; }
@@ -267,17 +230,7 @@ namespace Spire.Xls
         public bool HasPattern { get; set; }
     }
 
-    public interface ITextFrame
-    {
-        bool AutoSize { get; set; }
-        bool IsAutoMargin { get; set; }
-        double LeftMarginPt { get; set; }
-        double RightMarginPt { get; set; }
-        double TopMarginPt { get; set; }
-        double BottomMarginPt { get; set; }
-    }
-
-    internal class TextFrame : ITextFrame
+    public class ITextFrame
     {
         public bool AutoSize { get; set; }
         public bool IsAutoMargin { get; set; } = true;
@@ -287,24 +240,7 @@ namespace Spire.Xls
         public double BottomMarginPt { get; set; } = 3.6;
     }
 
-    public interface IFormat3D
-    {
-        XLSXChartBevelType BevelTopType { get; set; }
-        XLSXChartBevelType BevelBottomType { get; set; }
-        XLSXChartMaterialType MaterialType { get; set; }
-        XLSXChartLightingType LightingType { get; set; }
-        double BevelTopWidth { get; set; }
-        double BevelTopHeight { get; set; }
-        double BevelBottomWidth { get; set; }
-        double BevelBottomHeight { get; set; }
-        double ContourWidth { get; set; }
-        double ExtrusionHeight { get; set; }
-        Color ContourColor { get; set; }
-        Color ExtrusionColor { get; set; }
-        double LightingAngle { get; set; }
-    }
-
-    internal class Format3D : IFormat3D
+    public class IFormat3D
     {
         public XLSXChartBevelType BevelTopType { get; set; }
         public XLSXChartBevelType BevelBottomType { get; set; }
@@ -337,9 +273,9 @@ namespace Spire.Xls
         public bool IsTextLocked { get; set; }
         public bool IsLockAspectRatio { get; set; }
         public ShapeFill Fill { get; } = new ShapeFill();
-        public IShapeLineFormat Line { get; } = new ShapeLineFormat();
-        public ITextFrame TextFrame { get; } = new TextFrame();
-        public IFormat3D ThreeD { get; } = new Format3D();
+        public IShapeLineFormat Line { get; } = new IShapeLineFormat();
+        public ITextFrame TextFrame { get; } = new ITextFrame();
+        public IFormat3D ThreeD { get; } = new IFormat3D();
     }
 }
 

@@ -140,20 +140,13 @@ namespace Spire.Xls
                     foreach (ICell cell in row)
                     {
                         int r = cell.RowIndex + 1, c = cell.ColumnIndex + 1;
-                        switch (cell.CellType)
+                        if (cell.CellType == CellType.Formula)
                         {
-                            case CellType.Formula:
-                                sheet.SetFormula(r, c, cell.CellFormula);
-                                break;
-                            case CellType.Numeric:
-                                sheet.SetValue(r, c, cell.NumericCellValue);
-                                break;
-                            case CellType.Boolean:
-                                sheet.SetValue(r, c, cell.BooleanCellValue);
-                                break;
-                            case CellType.String:
-                                sheet.SetValue(r, c, cell.StringCellValue);
-                                break;
+                            sheet.SetFormula(r, c, cell.CellFormula);
+                        }
+                        else if (cell.CellType == CellType.Numeric || cell.CellType == CellType.Boolean || cell.CellType == CellType.String)
+                        {
+                            sheet.SetValue(r, c, cell.CellType == CellType.Numeric ? cell.NumericCellValue : cell.CellType == CellType.Boolean ? (object)cell.BooleanCellValue : cell.StringCellValue);
                         }
                         if (cell.Hyperlink != null)
                         {

@@ -8,10 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace Spire.Xls
 {
-    public interface IWorksheet
-    {
-        string Name { get; set; }
-    }
+    public interface IWorksheet { }
 
     internal class CellData
     {
@@ -30,8 +27,8 @@ namespace Spire.Xls
         {
             Workbook = workbook;
             Name = name;
-            HyperLinks = new HyperLinksCollection(this);
-            Pictures = new PicturesCollection(this);
+            HyperLinks = new HyperLinksCollection();
+            Pictures = new PicturesCollection();
             Charts = new ChartsCollection(this);
         }
 
@@ -109,8 +106,6 @@ namespace Spire.Xls
         public void Dispose()
         {
         }
-
-        internal double GetColumnWidth(int column) => ColumnWidths.TryGetValue(column, out var w) ? w : 8.43;
 
         internal CellData GetCell(int row, int column)
         {
@@ -267,13 +262,6 @@ namespace Spire.Xls
 
     public class HyperLinksCollection : CollectionBase<HyperLink>
     {
-        private readonly Worksheet _sheet;
-
-        internal HyperLinksCollection(Worksheet sheet)
-        {
-            _sheet = sheet;
-        }
-
         public HyperLink Add(CellRange range)
         {
             InnerList.RemoveAll(x => x.Range.Row == range.Row && x.Range.Column == range.Column);
