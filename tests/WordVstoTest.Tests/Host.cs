@@ -45,12 +45,18 @@ static class Host
         return Word.Documents.Open(path);
     }
 
+    /// <summary>The document made the add-in's current one; its data.</summary>
+    public static WordVstoTest.Common.DocumentData Current(Word.Document doc)
+    {
+        AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        return AddIn.DocumentDataManager.Current;
+    }
+
     /// <summary>The writer's steps: opens the document in the add-in, copies a clip and links it to the chosen text.</summary>
     public static WordVstoTest.Common.DocumentData Associate(Word.Document doc, int start, int end)
     {
-        var manager = AddIn.DocumentDataManager;
-        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
-        var panes = manager.Current.CustomTaskPanelManager;
+        var data = Current(doc);
+        var panes = data.CustomTaskPanelManager;
         panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
         panes.AssociationTaskPanelVisible = true;
         Copy(doc.Range(start, end).Text);
@@ -58,7 +64,7 @@ static class Host
         doc.Range(start, end).Select();
         clip.AddInAssociateCommand.Execute(null);
         AddIn.AssociateViewModel.SureCommand.Execute(null);
-        return manager.Current;
+        return data;
     }
 
     /// <summary>Runs a command on the add-in's UI thread, as a click in a pane does.</summary>

@@ -24,7 +24,7 @@ public class JobTests
         history.DeleteCommand.Execute(second);
         Assert.Equal(new[] { "第一条" }, history.clipHistoryItems.Select(c => c.Text));
         var doc = Host.Open("正文：");
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        Host.Current(doc);
         doc.Range(3, 3).Select();
         Host.OnUiThread(() => first.PasteNoFormatCommand.Execute(null));
         Assert.Contains("正文：第一条", doc.Content.Text);
@@ -72,7 +72,7 @@ public class JobTests
             Assert.Equal("营业收入 12.5 亿元。营业收入 12.5 亿元。\r", doc.Content.Text);
             Assert.Equal(new[] { 5, 18 }, data.AllAssociationViewModel.AllAssociation.Where(a => a.BKRange.Text == "12.5").Select(a => a.BKRange.Start).OrderBy(x => x));
             var other = Host.Open("另一文档：");
-            Host.AddIn.DocumentDataManager.SetCurrentDoc(other, other.ActiveWindow, true);
+            Host.Current(other);
             other.Range(5, 5).Select();
             Host.OnUiThread(() => clip.PasteWordCommand.Execute(null));
             Assert.Equal(10, Host.AddIn.Current.AllAssociationViewModel.AllAssociation.Single(a => a.BKRange.Text == "12.5").BKRange.Start);
@@ -111,8 +111,7 @@ public class JobTests
         Host.Associate(doc, 4, 9);
         doc.Save();
         var again = Host.Word.Documents.Open(doc.FullName);
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(again, again.ActiveWindow, true);
-        var item = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single();
+        var item = Host.Current(again).AllAssociationViewModel.AllAssociation.Single();
         Assert.Equal("31.2%", item.BKRange.Text);
     }
 
@@ -138,8 +137,7 @@ public class JobTests
     public void GuidePaneOpensAndAMissingGuideIsReported()
     {
         var doc = Host.Open("指引正文。");
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
-        var panes = Host.AddIn.DocumentDataManager.Current.CustomTaskPanelManager;
+        var panes = Host.Current(doc).CustomTaskPanelManager;
         panes.LoginPanelVisible = true;
         panes.LoginTaskPanelInfo.LoginViewModel.SetCurOpenStr(WordVstoTest.Role.Analysis);
         Assert.True(panes.LoginPanelVisible);
@@ -151,9 +149,8 @@ public class JobTests
     public void DocumentRecordIsAddedAndReadBack()
     {
         var doc = Host.Open("记录正文。");
-        var manager = Host.AddIn.DocumentDataManager;
-        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
-        manager.AddWordRecord(doc);
+        Host.Current(doc);
+        Host.AddIn.DocumentDataManager.AddWordRecord(doc);
         var record = Assert.Single(XmlDocHelper.WordRecordCustomXmlHelper.LoadFromCustomXML(doc, null));
         Assert.Equal(WordVstoTest.Role.Analysis, record.Role);
         Assert.Equal("撰写", record.RecordDesc);
@@ -164,7 +161,7 @@ public class JobTests
     public void WebSourceBecomesPdf()
     {
         var doc = Host.Open("网页来源正文。");
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        Host.Current(doc);
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
         var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";

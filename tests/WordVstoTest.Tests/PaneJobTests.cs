@@ -68,8 +68,7 @@ public class PaneJobTests
         var moved = Path.Combine(dir, "改名底稿.xlsx");
         File.Move(Path.Combine(dir, "底稿.xlsx"), moved);
         var again = Host.Word.Documents.Open(path);
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(again, again.ActiveWindow, true);
-        var panes = Host.AddIn.DocumentDataManager.Current.CustomTaskPanelManager;
+        var panes = Host.Current(again).CustomTaskPanelManager;
         panes.CreateAssociationTaskPanelInfo(again.ActiveWindow);
         panes.AssociationTaskPanelInfo.StaticViewModel.LoadedCommand.Execute(null);
         Assert.True(Host.WaitFor(() => XmlDocHelper.DraftExceCustomXmlHelper.LoadFromCustomXML(again)?.ExcelPath == moved));
@@ -89,7 +88,7 @@ public class PaneJobTests
     public void PictureIsPastedAsAThreeLineTableAlignedToTextThenToPage()
     {
         var doc = Host.Open("图表如下：\n");
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        Host.Current(doc);
         CopyPicture();
         Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
         doc.Range(5, 5).Select();
@@ -133,12 +132,12 @@ public class PaneJobTests
     public void EmbeddedWorkbooksAreSavedInTheDocumentAndReadBackWhenItOpensAgain()
     {
         var doc = Host.Open("内嵌工作簿正文。");
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(doc, doc.ActiveWindow, true);
+        Host.Current(doc);
         var book = new OleObj { Name = "工作簿1", AlternativeText = "Book", FilePath = @"C:\底稿\附件.xlsx", OleData = new byte[] { 1, 2, 3 } };
         DocumentData.SaveWorkBook(new List<OleObj> { book }, doc);
         doc.Save();
         var again = Host.Word.Documents.Open(doc.FullName);
-        Host.AddIn.DocumentDataManager.SetCurrentDoc(again, again.ActiveWindow, true);
+        Host.Current(again);
         Assert.Equal(new byte[] { 1, 2, 3 }, DocumentData.GetOleObjs(again).Single().OleData);
         using (var helper = new WorkbookHelper())
         {

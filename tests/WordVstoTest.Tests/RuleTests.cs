@@ -30,10 +30,9 @@ public class RuleTests
     public void WorkingPaperIsNotWrittenIntoAMissingFolder()
     {
         var doc = Host.Open("校验正文。");
-        var manager = Host.AddIn.DocumentDataManager;
-        manager.SetCurrentDoc(doc, doc.ActiveWindow, true);
-        manager.Current.CustomTaskPanelManager.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
-        var paper = manager.Current.CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel;
+        var panes = Host.Current(doc).CustomTaskPanelManager;
+        panes.CreateAssociationTaskPanelInfo(doc.ActiveWindow);
+        var paper = panes.AssociationTaskPanelInfo.StaticViewModel;
         paper.FilePath = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString());
         paper.FileName = "底稿.xlsx";
         Host.OnUiThread(() => paper.GenerateFileCommand.Execute(null));
