@@ -22,9 +22,6 @@ namespace System.Windows
 {
     public class UIElement : Media.Visual
     {
-        public Visibility Visibility { get; set; }
-        public bool IsVisible => Visibility == Visibility.Visible;
-        public bool IsEnabled { get; set; } = true;
         public Media.Transform RenderTransform { get; set; }
         public event DependencyPropertyChangedEventHandler IsVisibleChanged;
         public bool Focus() => true;
@@ -96,7 +93,6 @@ namespace System.Windows.Media
     public sealed class TranslateTransform : Transform
     {
         public static readonly DependencyProperty XProperty = DependencyProperty.Register("X", typeof(double), typeof(TranslateTransform), new PropertyMetadata(0.0));
-        public double X { get => (double)GetValue(XProperty); set => SetValue(XProperty, value); }
     }
 
     public sealed class RotateTransform : Transform
@@ -199,7 +195,6 @@ namespace System.Windows.Media.Imaging
         public Uri UriSource { get; set; }
         public IO.Stream StreamSource { get; set; }
         public BitmapCacheOption CacheOption { get; set; }
-        public BitmapCreateOptions CreateOptions { get; set; }
         public void BeginInit() { }
 
         public void EndInit()

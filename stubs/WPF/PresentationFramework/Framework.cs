@@ -31,9 +31,6 @@ namespace System.Windows
     public class FrameworkElement : UIElement
     {
         public object DataContext { get; set; }
-        public string Name { get; set; }
-        public object Tag { get; set; }
-        public object ToolTip { get; set; }
         public double Width { get; set; } = double.NaN;
         public double Height { get; set; } = double.NaN;
         public double ActualWidth => double.IsNaN(Width) ? 0 : Width;
@@ -132,19 +129,12 @@ namespace System.Windows.Controls
         public Collections.IEnumerable ItemsSource { get; set; }
     }
 
-    public class TabControl : ItemsControl
-    {
-        public int SelectedIndex { get; set; }
-    }
+    public class TabControl : ItemsControl { }
 
-    public class ListBox : ItemsControl
-    {
-        public object SelectedItem { get; set; }
-    }
+    public class ListBox : ItemsControl { }
 
     public class DataGrid : ItemsControl
     {
-        public object SelectedItem { get; set; }
         public void ScrollIntoView(object item) { }
     }
 

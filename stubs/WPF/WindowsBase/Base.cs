@@ -1,5 +1,5 @@
-// Stands in for the WPF base types of WindowsBase (dependency objects and properties, points,
-// collection views' sort descriptions) at run time under Mono: values kept per object.
+// Stands in for the WPF base types of WindowsBase (dependency objects and properties, collection
+// views' sort descriptions) at run time under Mono: values kept per object.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -10,12 +10,7 @@ namespace System.Windows
 
     public struct DependencyPropertyChangedEventArgs
     {
-        public DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
-        {
-            Property = property; OldValue = oldValue; NewValue = newValue;
-        }
-        public DependencyProperty Property { get; }
-        public object OldValue { get; }
+        public DependencyPropertyChangedEventArgs(object newValue) { NewValue = newValue; }
         public object NewValue { get; }
     }
 
@@ -32,16 +27,11 @@ namespace System.Windows
 
     public sealed class DependencyProperty
     {
-        DependencyProperty(string name, Type propertyType, PropertyMetadata metadata)
-        {
-            Name = name; PropertyType = propertyType; DefaultMetadata = metadata ?? new PropertyMetadata(null);
-        }
-        public string Name { get; }
-        public Type PropertyType { get; }
+        DependencyProperty(PropertyMetadata metadata) { DefaultMetadata = metadata ?? new PropertyMetadata(null); }
         public PropertyMetadata DefaultMetadata { get; }
 
-        public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) => new DependencyProperty(name, propertyType, typeMetadata);
-        public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata) => new DependencyProperty(name, propertyType, defaultMetadata);
+        public static DependencyProperty Register(string name, Type propertyType, Type ownerType, PropertyMetadata typeMetadata) => new DependencyProperty(typeMetadata);
+        public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata) => new DependencyProperty(defaultMetadata);
     }
 
     public class DependencyObject
@@ -54,31 +44,11 @@ namespace System.Windows
         {
             var old = GetValue(dp);
             _values[dp] = value;
-            if (!Equals(old, value)) dp.DefaultMetadata.PropertyChangedCallback?.Invoke(this, new DependencyPropertyChangedEventArgs(dp, old, value));
+            if (!Equals(old, value)) dp.DefaultMetadata.PropertyChangedCallback?.Invoke(this, new DependencyPropertyChangedEventArgs(value));
         }
     }
 
-    public abstract class Freezable : DependencyObject
-    {
-        public bool IsFrozen { get; private set; }
-        public void Freeze() => IsFrozen = true;
-    }
-
-    public struct Point
-    {
-        public Point(double x, double y) { X = x; Y = y; }
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public struct Int32Rect
-    {
-        public Int32Rect(int x, int y, int width, int height) { X = x; Y = y; Width = width; Height = height; }
-        public int X { get; set; }
-        public int Y { get; set; }
-        public int Width { get; set; }
-        public int Height { get; set; }
-    }
+    public abstract class Freezable : DependencyObject { }
 }
 
 namespace System.ComponentModel
