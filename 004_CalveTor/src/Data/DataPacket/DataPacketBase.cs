@@ -246,20 +246,6 @@ namespace CalveTor.Data.DataPacket
         }
 
         /// <summary>
-        /// Appends the "$TableName=customerId,name=value,..." line of each indicator.
-        /// </summary>
-        protected void AppendIndicatorLines(System.Text.StringBuilder content, List<IndicatorEntity> indicators, List<int> customerIds)
-        {
-            for (int i = 0; i < indicators.Count; i++)
-            {
-                List<string> line = new List<string>();
-                line.Add(string.Format("$TableName={0}", customerIds[i]));
-                line.AddRange(GetIndicatorParamsKV(indicators[i]));
-                content.AppendLine(string.Join(",", line.ToArray()));
-            }
-        }
-
-        /// <summary>
         /// Each cell of a series reply (column 0 the code, the others named "customerId_date" in
         /// one of the date formats): code, customer id, date and the cell.
         /// </summary>

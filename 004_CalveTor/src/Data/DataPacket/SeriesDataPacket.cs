@@ -112,7 +112,9 @@ namespace CalveTor.Data.DataPacket
             if (ParamDictionary != null)
                 foreach (var kv in ParamDictionary)
                     content.AppendFormat("${0}={1}{2}", kv.Key, kv.Value, Environment.NewLine);
-            AppendIndicatorLines(content, _indicatorList, _customerIndicatorIdList);
+            // A line "$TableName=customerId,name=value,..." an indicator.
+            for (int i = 0; i < _indicatorList.Count; i++)
+                content.AppendLine("$TableName=" + _customerIndicatorIdList[i] + string.Concat(GetIndicatorParamsKV(_indicatorList[i]).Select(kv => "," + kv).ToArray()));
             return content.ToString().Trim();
         }
 
