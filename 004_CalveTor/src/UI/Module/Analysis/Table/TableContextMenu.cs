@@ -60,8 +60,9 @@ namespace CalveTor.UI.Module.Analysis.Table
                 list.Add(new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line });
         }
 
-        private void Show(Control control, Point location, List<Item> list)
+        private void Show(Control control, Point location, List<Item> list, bool blockSequence = false)
         {
+            isBlockSequenceMenu = blockSequence;
             if (list.Count > 0 && list[list.Count - 1].Item_Type == Item.ItemType.Line)
                 list.RemoveAt(list.Count - 1);
             if (list.Count == 0)
@@ -84,14 +85,7 @@ namespace CalveTor.UI.Module.Analysis.Table
             bool isCalculateIndicator, BrowserType browserType, List<MenuItemMode> forbidModes)
         {
             this.isCollect = isCollect;
-            isBlockSequenceMenu = false;
             List<Item> list = new List<Item>();
-            if (isQuoteItemVisible)
-            {
-                list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
-                list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
-                AddLine(list);
-            }
             if (existDataCol)
             {
                 if (!isCalculateIndicator)
@@ -114,6 +108,27 @@ namespace CalveTor.UI.Module.Analysis.Table
             list.Add(CreateItem(MenuItemMode.DeleteSelectedRow, "删除选中行"));
             list.Add(CreateItem(MenuItemMode.DeleteNoSelectedRow, "删除未选中行"));
             list.Add(CreateItem(MenuItemMode.Clear, "清空"));
+            ShowQuoteAndBlockMenu(control, location, isQuoteItemVisible, list, forbidModes);
+        }
+
+        /// <summary>
+        /// Menu of the stock picker's result table.
+        /// </summary>
+        public void ShowRBroadRightMenu(Control control, Point location)
+        {
+            ShowQuoteAndBlockMenu(control, location, true, new List<Item>(), null);
+        }
+
+        private void ShowQuoteAndBlockMenu(Control control, Point location, bool quote, List<Item> items, List<MenuItemMode> forbidModes)
+        {
+            List<Item> list = new List<Item>();
+            if (quote)
+            {
+                list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
+                list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
+                AddLine(list);
+            }
+            list.AddRange(items);
             AddLine(list);
             list.Add(CreateItem(MenuItemMode.SaveBlock, "保存为板块"));
             list.Add(CreateItem(MenuItemMode.AddSelf, "加入自选股"));
@@ -137,26 +152,9 @@ namespace CalveTor.UI.Module.Analysis.Table
         /// </summary>
         public void ShowFinancialMenu(Control control, Point location)
         {
-            isBlockSequenceMenu = false;
             List<Item> list = new List<Item>();
             list.Add(CreateItem(MenuItemMode.DeleteSelectedRow, "删除"));
             list.Add(CreateItem(MenuItemMode.Clear, "清空"));
-            Show(control, location, list);
-        }
-
-        /// <summary>
-        /// Menu of the stock picker's result table.
-        /// </summary>
-        public void ShowRBroadRightMenu(Control control, Point location)
-        {
-            isBlockSequenceMenu = false;
-            List<Item> list = new List<Item>();
-            list.Add(CreateItem(MenuItemMode.MarketTrend, "走势图"));
-            list.Add(CreateItem(MenuItemMode.DepthData, "深度资料"));
-            AddLine(list);
-            list.Add(CreateItem(MenuItemMode.SaveBlock, "保存为板块"));
-            list.Add(CreateItem(MenuItemMode.AddSelf, "加入自选股"));
-            list.Add(CreateItem(MenuItemMode.ExcelExport, "导出Excel"));
             Show(control, location, list);
         }
 
@@ -165,14 +163,13 @@ namespace CalveTor.UI.Module.Analysis.Table
         /// </summary>
         public void ShowBlockSequenceRightMenu(Control control, Point location)
         {
-            isBlockSequenceMenu = true;
             List<Item> list = new List<Item>();
             list.Add(CreateItem("modifyparam", "修改参数"));
             list.Add(CreateItem("delind", "删除指标"));
             AddLine(list);
             list.Add(CreateItem("delblock", "删除选中板块"));
             list.Add(CreateItem("clearblock", "清除全部板块"));
-            Show(control, location, list);
+            Show(control, location, list, true);
         }
 
         #endregion 菜单
