@@ -17,13 +17,6 @@ namespace CalveTor.UI.Module.Analysis
 
         public TopBotttomForm(string title)
         {
-            this.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
-            this.Text = title;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.StartPosition = FormStartPosition.CenterScreen;
-            this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
-            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(300), DPIHelper.Instance.GetDPIValue(110));
             Max = int.MaxValue;
 
             label = new Label();
@@ -36,12 +29,7 @@ namespace CalveTor.UI.Module.Analysis
             textBox.Bounds = new Rectangle(label.Right + 4, label.Top, DPIHelper.Instance.GetDPIValue(200), label.Height);
             textBox.KeyPress += textBox_KeyPress;
             this.Controls.Add(textBox);
-
-            ButtonControlEx buttons = new ButtonControlEx(ButtonControlExChart.ButtonType.OKANDCANCEL);
-            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
-            buttons.Size = new Size(ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += buttons_ButtonClick;
-            this.Controls.Add(buttons);
+            FilterManager.FormFilterDes.Frame(this, title, 300, 110, ButtonControlExChart.ButtonType.OKANDCANCEL, Accept);
         }
 
         public string TextValue
@@ -61,21 +49,14 @@ namespace CalveTor.UI.Module.Analysis
                 e.Handled = true;
         }
 
-        private void buttons_ButtonClick(string id)
+        private bool Accept()
         {
-            if (id != "ok")
-            {
-                DialogResult = DialogResult.Cancel;
-                return;
-            }
             int value;
-            if (!int.TryParse(TextValue, out value) || value < 1 || value > Math.Max(1, Max))
-            {
-                MessageHelper.MessageShow("提示", "请输入1到" + Math.Max(1, Max) + "之间的整数！", ButtonControlExChart.ButtonType.OK);
-                textBox.Focus();
-                return;
-            }
-            DialogResult = DialogResult.OK;
+            if (int.TryParse(TextValue, out value) && value >= 1 && value <= Math.Max(1, Max))
+                return true;
+            MessageHelper.MessageShow("提示", "请输入1到" + Math.Max(1, Max) + "之间的整数！", ButtonControlExChart.ButtonType.OK);
+            textBox.Focus();
+            return false;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using EmAppBase;
 using CalveTor.DataInterface;
 using CalveTor.Global;
 using CalveTor.ParameterForm;
@@ -20,13 +21,6 @@ namespace CalveTor.UI.Module.Analysis
 
         public UserDataSyncForm()
         {
-            Text = "数据同步";
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
-            ClientSize = new Size(DPIHelper.Instance.GetDPIValue(320), DPIHelper.Instance.GetDPIValue(130));
-
             UserSyncOperatorInfo info = UserDataSynchronous.Instance.GetUserSyncSetInfo();
             chkAutoSync = new CheckBox();
             chkAutoSync.Text = "自动同步模板、收藏和自定义指标";
@@ -41,21 +35,12 @@ namespace CalveTor.UI.Module.Analysis
             chkRemind.Bounds = new Rectangle(chkAutoSync.Left, chkAutoSync.Bottom + DPIHelper.Instance.GetDPIValue(8),
                 chkAutoSync.Width, chkAutoSync.Height);
             Controls.Add(chkRemind);
-
-            ButtonControlEx buttons = new ButtonControlEx(ButtonControlExChart.ButtonType.OKANDCANCEL);
-            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
-            buttons.Size = new Size(ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += buttons_ButtonClick;
-            Controls.Add(buttons);
+            FilterManager.FormFilterDes.Frame(this, "数据同步", 320, 130, ButtonControlExChart.ButtonType.OKANDCANCEL, Accept);
+            Style = EMBaseFormStyle.Normal;
         }
 
-        private void buttons_ButtonClick(string id)
+        private bool Accept()
         {
-            if (id != "ok")
-            {
-                DialogResult = DialogResult.Cancel;
-                return;
-            }
             UserSyncOperatorInfo old = UserDataSynchronous.Instance.GetUserSyncSetInfo();
             UserSyncOperatorInfo info = new UserSyncOperatorInfo();
             info.IsAutoSync = chkAutoSync.Checked;
@@ -64,7 +49,7 @@ namespace CalveTor.UI.Module.Analysis
             UserDataSynchronous.Instance.SaveUserSyncSetInfo(info);
             if (info.IsAutoSync)
                 UpDownFile.Intance.UpLoadUserData();
-            DialogResult = DialogResult.OK;
+            return true;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using EmAppBase;
@@ -18,6 +19,8 @@ namespace CalveTor.UI.Module.FilterManager
             "( )  括号内的部分先计算，例如 (1 OR 2) AND 3\r\n\r\n" +
             "删除被表达式引用的条件时，需要同时修改表达式。";
 
+        protected readonly TextBox descTextBox;
+
         public FormFilterDes() : this("条件表达式说明", Description)
         {
         }
@@ -25,27 +28,27 @@ namespace CalveTor.UI.Module.FilterManager
         /// <summary>
         /// A help window: the description over an OK button.
         /// </summary>
-        protected FormFilterDes(string title, string description)
+        protected FormFilterDes(string title, string description, int height = 220)
         {
-            Frame(this, title, 420, 220, ButtonControlExChart.ButtonType.OK);
-            TextBox text = new TextBox();
-            text.Multiline = true;
-            text.ReadOnly = true;
-            text.BorderStyle = BorderStyle.None;
-            text.BackColor = Color.White;
-            text.Font = FontManager.CurrentFont.FontMicFont9;
-            text.Text = description;
-            text.Bounds = new Rectangle(DPIHelper.Instance.GetDPIValue(10), DPIHelper.Instance.GetDPIValue(10),
+            Frame(this, title, 420, height, ButtonControlExChart.ButtonType.OK);
+            descTextBox = new TextBox();
+            descTextBox.Multiline = true;
+            descTextBox.ReadOnly = true;
+            descTextBox.BorderStyle = BorderStyle.None;
+            descTextBox.BackColor = Color.White;
+            descTextBox.Font = FontManager.CurrentFont.FontMicFont9;
+            descTextBox.Text = description;
+            descTextBox.Bounds = new Rectangle(DPIHelper.Instance.GetDPIValue(10), DPIHelper.Instance.GetDPIValue(10),
                 ClientSize.Width - DPIHelper.Instance.GetDPIValue(20), ClientSize.Height - DPIHelper.Instance.GetDPIValue(56));
-            this.Controls.Add(text);
+            this.Controls.Add(descTextBox);
         }
 
         /// <summary>
         /// Dresses a small fixed dialog of the page: its title, its client size (before DPI scaling),
-        /// the theme's colour, and the row of buttons at its foot ("ok" closes it with OK, any other
-        /// with Cancel).
+        /// the theme's colour, and the row of buttons at its foot ("ok" closes it with OK unless accept
+        /// refuses, any other with Cancel).
         /// </summary>
-        internal static void Frame(EMBaseForm form, string title, int width, int height, ButtonControlExChart.ButtonType buttonType)
+        internal static void Frame(EMBaseForm form, string title, int width, int height, ButtonControlExChart.ButtonType buttonType, Func<bool> accept = null)
         {
             form.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
             form.Text = title;
@@ -57,7 +60,13 @@ namespace CalveTor.UI.Module.FilterManager
             ButtonControlEx buttons = new ButtonControlEx(buttonType);
             buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), form.ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
             buttons.Size = new Size(form.ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += id => form.DialogResult = id == "ok" ? DialogResult.OK : DialogResult.Cancel;
+            buttons.ButtonClick += id =>
+            {
+                if (id != "ok")
+                    form.DialogResult = DialogResult.Cancel;
+                else if (accept == null || accept())
+                    form.DialogResult = DialogResult.OK;
+            };
             form.Controls.Add(buttons);
         }
     }

@@ -35,12 +35,6 @@ namespace CalveTor.UI.Module.IndexMgr.form
 
         public CustomerParamForm(Dictionary<string, IndicatorEntity> dicIndicator, List<BindParamter> bindParamterList)
         {
-            this.Style = EMBaseFormStyle.NoChangeStyleAndBorder;
-            this.Text = "参数设置";
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.BackColor = ColorThemeManager.CurrentColorTheme.Color_235_235_235;
-            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(640), DPIHelper.Instance.GetDPIValueFix(360));
             rows = bindParamterList ?? new List<BindParamter>();
             bind_paramterspList = rows;
 
@@ -50,8 +44,6 @@ namespace CalveTor.UI.Module.IndexMgr.form
             grid.RowHeadersVisible = false;
             grid.BackgroundColor = Color.White;
             grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            grid.Bounds = new Rectangle(DPIHelper.Instance.GetDPIValue(10), DPIHelper.Instance.GetDPIValue(10),
-                ClientSize.Width - DPIHelper.Instance.GetDPIValue(20), ClientSize.Height - DPIHelper.Instance.GetDPIValue(56));
             grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "序号", ReadOnly = true, FillWeight = 12 });
             grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "指标参数", ReadOnly = true, FillWeight = 40 });
             DataGridViewComboBoxColumn modeColumn = new DataGridViewComboBoxColumn { HeaderText = "设置方式", FillWeight = 28 };
@@ -71,21 +63,14 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 grid.Rows.Add(row.No, row.IndicatorName, mode, value);
             }
             this.Controls.Add(grid);
-
-            ButtonControlEx buttons = new ButtonControlEx(ButtonControlExChart.ButtonType.OKANDCANCEL);
-            buttons.Location = new Point(DPIHelper.Instance.GetDPIValue(1), ClientSize.Height - DPIHelper.Instance.GetDPIValue(36));
-            buttons.Size = new Size(ClientSize.Width - DPIHelper.Instance.GetDPIValue(2), DPIHelper.Instance.GetDPIValue(34));
-            buttons.ButtonClick += buttons_ButtonClick;
-            this.Controls.Add(buttons);
+            FilterManager.FormFilterDes.Frame(this, "参数设置", 640, 360, ButtonControlExChart.ButtonType.OKANDCANCEL, Accept);
+            this.StartPosition = FormStartPosition.CenterParent;
+            grid.Bounds = new Rectangle(DPIHelper.Instance.GetDPIValue(10), DPIHelper.Instance.GetDPIValue(10),
+                ClientSize.Width - DPIHelper.Instance.GetDPIValue(20), ClientSize.Height - DPIHelper.Instance.GetDPIValue(56));
         }
 
-        private void buttons_ButtonClick(string id)
+        private bool Accept()
         {
-            if (id != "ok")
-            {
-                DialogResult = DialogResult.Cancel;
-                return;
-            }
             grid.EndEdit();
             for (int i = 0; i < rows.Count; i++)
             {
@@ -102,7 +87,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     if (value.Length == 0)
                     {
                         MessageHelper.MessageShow("提示", "请输入第" + row.No + "行的常量值！", ButtonControlExChart.ButtonType.OK);
-                        return;
+                        return false;
                     }
                     row.ConstValue = value;
                 }
@@ -112,7 +97,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     if (target == null || target.ConstParmValue != CalculateIndicatorManager.SETNEWPARA || rows.IndexOf(target) > i)
                     {
                         MessageHelper.MessageShow("提示", "第" + row.No + "行只能合并至之前设置为新指标参数的行！", ButtonControlExChart.ButtonType.OK);
-                        return;
+                        return false;
                     }
                     row.MergeBindParamter = target;
                     row.ShowMergedParam = string.IsNullOrEmpty(target.ShowNewParamterName) ? target.Description : target.ShowNewParamterName;
@@ -124,7 +109,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             }
             bind_paramterspList = rows;
             MeParamterObjects = CalculateIndicatorManager.Instance.CombineParameter(rows);
-            DialogResult = DialogResult.OK;
+            return true;
         }
     }
 }
