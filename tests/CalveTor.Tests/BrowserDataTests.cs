@@ -120,8 +120,8 @@ public partial class BrowserJobTests
             var chart = Fill(browser, "181", new[] { "IS0001", "IS0002" }, new[] { Name }, new[] { "101001" });
             var bonds = (TableChart)Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "bondsInChart"), "tableChart");
             string issuer = chart.SelectedCodeList.Single();
-            Assert.True(Page.Pump(() => bonds.RowList.Count > 0), "债券一览 of " + issuer);
-            Assert.Equal(Securities("BOND", "ORG_CODE=" + issuer), bonds.RowList.Select(r => r.CellList[1].CellValue).OrderBy(c => c));
+            var expected = Securities("BOND", "ORG_CODE=" + issuer);
+            Assert.True(Page.Pump(() => bonds.RowList.Select(r => r.CellList[1].CellValue).OrderBy(c => c).SequenceEqual(expected)), "债券一览 of " + issuer);
         });
     }
 
