@@ -304,13 +304,11 @@ namespace CalveTor.UI.Base
 
         public void InvalidateForeground(ChartBase chart)
         {
-            if (chart == null)
-                return;
             CtrlCommon host = ParentControl as CtrlCommon;
-            if (host != null)
+            if (host != null && chart != null)
                 host.InvalidateForeground(chart);
-            else if (ParentControl != null && !ParentControl.IsDisposed)
-                ParentControl.Invalidate(chart.ClientRectangle);
+            else
+                InvalidateRegion(chart);
         }
 
         protected virtual void OnSizeChanged(EventArgs e)
