@@ -78,13 +78,10 @@ namespace EmAppBase
         }
     }
 
-    /// <summary>A plain host: no main window of its own, pages opened are handed to PageOpening.</summary>
+    /// <summary>A plain host: no main window of its own, pages opened are logged.</summary>
     public class LocalApp : IApp
     {
         private DorsaTec.DataQuery dataQuery;
-
-        /// <summary>Raised with title and address when the page asks the host for another page.</summary>
-        public static event Action<string, string> PageOpening;
 
         public Form MainForm { get { return Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null; } }
         public string BinDir { get { return AppSettings.Folder("bin"); } }
@@ -100,8 +97,6 @@ namespace EmAppBase
         public void OpenPage(string title, string url, bool newWindow, IntPtr parent = default(IntPtr))
         {
             AppBaseLog.WriteAppBaseLog("OpenPage " + title + " " + url);
-            var handler = PageOpening;
-            if (handler != null) handler(title, url);
         }
 
         public DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons = MessageBoxButtonType.OK, MessageBoxFormType formType = MessageBoxFormType.MessageBox)

@@ -16,7 +16,6 @@ namespace EmAppBase
     {
         public event EventHandler LoadIn;
         public event EventHandler LoadOut;
-        public event EventHandler PreGoBack;
 
         public Hashtable Parameters { get; set; }
 
@@ -46,8 +45,6 @@ namespace EmAppBase
         /// <summary>Called by the host before it goes back from this page.</summary>
         public virtual void CallPreGoBack()
         {
-            var handler = PreGoBack;
-            if (handler != null) handler(this, EventArgs.Empty);
         }
     }
 
@@ -163,12 +160,6 @@ namespace EmAppBase
             base.SetVisibleCore(value);
             if (!value) shell.Hide();
             else if (!shell.Visible && !closing) shell.Show();
-        }
-
-        public new void Show(IWin32Window owner)
-        {
-            Prepare(owner);
-            shell.Show(owner);
         }
 
         public new DialogResult ShowDialog()

@@ -1,8 +1,6 @@
 // Stand-in for the terminal's EmAppBase portfolio service: pushes of portfolio list and holding
-// changes. Nothing on this machine changes portfolios behind the page, so no push arrives
-// unless the host raises one through Publish.
+// changes. Nothing on this machine changes portfolios behind the page, so no push arrives.
 using System;
-using System.Collections.Generic;
 
 namespace EmAppBase
 {
@@ -31,34 +29,17 @@ namespace EmAppBase
 
     public class LocalPortfoliosService : IPortfoliosService
     {
-        private readonly Dictionary<int, int> subscriptions = new Dictionary<int, int>();
         private int nextMsgId;
 
         public event EventHandler<PortfoliosEventArgs> OnReceiveData;
 
         public int SubscribePortfoliosHoldStock(int portfoliosId)
         {
-            int msgId = ++nextMsgId;
-            subscriptions[msgId] = portfoliosId;
-            return msgId;
+            return ++nextMsgId;
         }
 
         public void CancelSubscribePortfoliosHoldStock(int msgId)
         {
-            subscriptions.Remove(msgId);
-        }
-
-        /// <summary>Tells the subscribers that a list, or a subscribed portfolio's holdings, changed.</summary>
-        public void Publish(PortfoliosEventArgs e)
-        {
-            var hold = e as PortfoliosHoldStockChangedEventArgs;
-            if (hold != null)
-            {
-                foreach (var pair in subscriptions)
-                    if (pair.Value == hold.PortfoliosId) e.MsgId = pair.Key;
-            }
-            var handler = OnReceiveData;
-            if (handler != null) handler(this, e);
         }
     }
 }

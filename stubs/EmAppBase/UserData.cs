@@ -148,13 +148,9 @@ namespace EmAppBase
             public string URL;
         }
 
-        /// <summary>Raised when the page says its templates changed.</summary>
-        public static event EventHandler TemplatesUpdated;
-
+        /// <summary>The page says its templates changed; the shell here has no list of them to refresh.</summary>
         public static void TemplatesUpdate()
         {
-            var handler = TemplatesUpdated;
-            if (handler != null) handler(null, EventArgs.Empty);
         }
 
         /// <summary>Counts one use of the template, in the user's folder.</summary>

@@ -14,15 +14,14 @@ namespace EmChart
         public abstract ZedGraph.GraphObj Zed { get; }
     }
 
-    public class BoxObj : GraphObj
+    /// <summary>A box (square or rounded) with a text.</summary>
+    public abstract class BoxShapeObj : GraphObj
     {
         private readonly ZedGraph.BoxObj box;
 
-        public BoxObj() : this(0, 0, 0, 0) { }
-
-        public BoxObj(double x, double y, double width, double height)
+        protected BoxShapeObj(ZedGraph.BoxObj box)
         {
-            box = new ZedGraph.BoxObj(x, y, width, height);
+            this.box = box;
             textBuider = new StringBuilder();
         }
 
@@ -31,6 +30,13 @@ namespace EmChart
         public ZedGraph.Border Border { get { return box.Border; } }
         public ZedGraph.Fill Fill { get { return box.Fill; } }
         public override ZedGraph.GraphObj Zed { get { return box; } }
+    }
+
+    public class BoxObj : BoxShapeObj
+    {
+        public BoxObj() : this(0, 0, 0, 0) { }
+
+        public BoxObj(double x, double y, double width, double height) : base(new ZedGraph.BoxObj(x, y, width, height)) { }
     }
 
     public class LineObj : GraphObj
@@ -61,22 +67,11 @@ namespace EmChart
 namespace EmChart.Graph
 {
     /// <summary>A box with rounded corners and a text.</summary>
-    public class RoundedRectangleObj : GraphObj
+    public class RoundedRectangleObj : BoxShapeObj
     {
-        private readonly ZedGraph.BoxObj box;
-
         public RoundedRectangleObj() : this(0, 0, 0, 0) { }
 
-        public RoundedRectangleObj(double x, double y, double width, double height)
-        {
-            box = new ZedGraph.EllipseObj(x, y, width, height);
-            textBuider = new StringBuilder();
-        }
-
-        public StringBuilder textBuider { get; set; }
-        public ZedGraph.Border Border { get { return box.Border; } }
-        public ZedGraph.Fill Fill { get { return box.Fill; } }
-        public override ZedGraph.GraphObj Zed { get { return box; } }
+        public RoundedRectangleObj(double x, double y, double width, double height) : base(new ZedGraph.EllipseObj(x, y, width, height)) { }
     }
 
     /// <summary>A text placed on the chart.</summary>
