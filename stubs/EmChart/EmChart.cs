@@ -24,6 +24,18 @@ namespace EmChart.ChartControl
             Color.FromArgb(49, 99, 149)
         };
 
+        /// <summary>A pane with no titles and no border.</summary>
+        internal static GraphPane NewPane()
+        {
+            var pane = new GraphPane();
+            pane.Title.IsVisible = false;
+            pane.Border.IsVisible = false;
+            pane.XAxis.Title.IsVisible = false;
+            pane.YAxis.Title.IsVisible = false;
+            pane.Y2Axis.Title.IsVisible = false;
+            return pane;
+        }
+
         internal static bool IsBar(ChartType type)
         {
             string name = type.ToString().ToLowerInvariant();
@@ -272,13 +284,8 @@ namespace EmChart.ChartControl
         public EmChart()
         {
             chart = new ZedGraphControl();
-            chart.GraphPane = new GraphPane();
+            chart.GraphPane = ChartDrawer.NewPane();
             chart.IsShowPointValues = true;
-            Pane.Title.IsVisible = false;
-            Pane.Border.IsVisible = false;
-            Pane.XAxis.Title.IsVisible = false;
-            Pane.YAxis.Title.IsVisible = false;
-            Pane.Y2Axis.Title.IsVisible = false;
             LegendPos = LegendPos.Top;
         }
 
@@ -380,13 +387,8 @@ namespace EmChart.ChartControl
             foreach (PanelLoc loc in new[] { PanelLoc.Main, PanelLoc.Up, PanelLoc.Down, PanelLoc.Left, PanelLoc.Right,
                 PanelLoc.UpLeft, PanelLoc.UpRight, PanelLoc.DownLeft, PanelLoc.DownRight })
             {
-                var pane = new GraphPane();
-                pane.Title.IsVisible = false;
-                pane.Border.IsVisible = false;
-                pane.XAxis.Title.IsVisible = false;
-                pane.YAxis.Title.IsVisible = false;
-                pane.Y2Axis.Title.IsVisible = false;
-                panes[loc] = pane;
+                panes[loc] = ChartDrawer.NewPane();
+                colors[loc] = (Color[])ChartDrawer.Palette.Clone();
             }
             foreach (PanelLoc loc in Enum.GetValues(typeof(PanelLoc)))
             {
@@ -394,9 +396,6 @@ namespace EmChart.ChartControl
                 CrossPnelSeriesInfoDict[loc] = new List<SeriesInfo>();
                 LabelCountDic[loc] = 0;
             }
-            foreach (PanelLoc loc in new[] { PanelLoc.Main, PanelLoc.Up, PanelLoc.Down, PanelLoc.Left, PanelLoc.Right,
-                PanelLoc.UpLeft, PanelLoc.UpRight, PanelLoc.DownLeft, PanelLoc.DownRight })
-                colors[loc] = (Color[])ChartDrawer.Palette.Clone();
             CurPanelLoc = PanelLoc.Main;
             SmoothTension = 0.5f;
             Layout();
@@ -522,16 +521,11 @@ namespace EmChart.ChartControl
             foreach (PanelLoc loc in ShownPanes())
             {
                 GraphPane pane = panes[loc];
+                bool cross = pane.ShowDataType == ShowDataType.Cross || pane.ShowDataType == ShowDataType.CrossData;
                 var series = new List<SeriesInfo>();
-                foreach (var pair in PanlSeriesInfoDict)
+                foreach (var pair in cross ? CrossPnelSeriesInfoDict : PanlSeriesInfoDict)
                     if (PaneOf(pair.Key) == loc) series.AddRange(pair.Value);
-                if (pane.ShowDataType == ShowDataType.Cross || pane.ShowDataType == ShowDataType.CrossData)
-                {
-                    series.Clear();
-                    foreach (var pair in CrossPnelSeriesInfoDict)
-                        if (PaneOf(pair.Key) == loc) series.AddRange(pair.Value);
-                }
-                DataTable data = pane.CrossDataTable != null && (pane.ShowDataType == ShowDataType.Cross || pane.ShowDataType == ShowDataType.CrossData) ? pane.CrossDataTable : table;
+                DataTable data = pane.CrossDataTable != null && cross ? pane.CrossDataTable : table;
                 bool horizontal = pane.BarSettings.Base == BarBase.Y;
                 ChartDrawer.Draw(pane, data, XAxisFileName, XAxisType, series, colors[loc], horizontal);
                 foreach (ZedGraph.CurveItem curve in pane.CurveList)
@@ -570,16 +564,13 @@ namespace EmChart.ChartControl
             DrawChart();
         }
 
-        public void SetLegendText(PanelLoc loc, string id, string name)
-        {
-            foreach (SeriesInfo info in PanlSeriesInfoDict[loc])
-                if (info.Id == id) info.LegendName = name;
-            DrawChart();
-        }
+        public void SetLegendText(PanelLoc loc, string id, string name) => SetLegendText(PanlSeriesInfoDict[loc], id, name);
 
-        public void SetCrossLegendText(PanelLoc loc, string id, string name)
+        public void SetCrossLegendText(PanelLoc loc, string id, string name) => SetLegendText(CrossPnelSeriesInfoDict[loc], id, name);
+
+        private void SetLegendText(List<SeriesInfo> series, string id, string name)
         {
-            foreach (SeriesInfo info in CrossPnelSeriesInfoDict[loc])
+            foreach (SeriesInfo info in series)
                 if (info.Id == id) info.LegendName = name;
             DrawChart();
         }
