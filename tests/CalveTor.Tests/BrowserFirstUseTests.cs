@@ -162,6 +162,7 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
                 Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count == columns + 1 && chart.RowList.All(r => IsNumber(r.CellList.Last().CellValue)))), "values of " + code);
             }
             Assert.Contains("复权方式", rows[Close]);
+            Assert.Contains("[交易日期]最新(", Params(chart.ColumnList[chart.ColumnList.Count - 2]));
             Assert.DoesNotContain("单位", rows[Close]);
             Assert.Contains("单位", rows[Volume]);
         });
