@@ -64,9 +64,7 @@ namespace EmChart.ChartControl
     {
         private BarSettings barSettings;
 
-        public GraphPane() : this(new RectangleF(0, 0, 400, 300), string.Empty, string.Empty, string.Empty) { }
-
-        public GraphPane(RectangleF rect, string title, string xTitle, string yTitle) : base(rect, title, xTitle, yTitle)
+        public GraphPane() : base(new RectangleF(0, 0, 400, 300), string.Empty, string.Empty, string.Empty)
         {
             SeasonDataRowDict = new Dictionary<string, List<DataRow>>();
             GraphObjList = new List<GraphObj>();
