@@ -493,12 +493,13 @@ namespace EmChart.ChartControl
 
         public void ResetXYToAuto(ZedGraphControl.GraphPanePostion position)
         {
+            using (Graphics g = chart.CreateGraphics())
             foreach (PanelLoc loc in ShownPanes())
             {
                 GraphPane pane = panes[loc];
-                pane.XAxis.ResetAutoScale(pane, null);
-                pane.YAxis.ResetAutoScale(pane, null);
-                pane.Y2Axis.ResetAutoScale(pane, null);
+                pane.XAxis.ResetAutoScale(pane, g);
+                pane.YAxis.ResetAutoScale(pane, g);
+                pane.Y2Axis.ResetAutoScale(pane, g);
             }
             Refresh();
         }
