@@ -437,23 +437,6 @@ namespace EmChart.ChartControl
         public Color[] CustomerDownLeftColors { get { return colors[PanelLoc.DownLeft]; } set { colors[PanelLoc.DownLeft] = value; } }
         public Color[] CustomerDownRightColors { get { return colors[PanelLoc.DownRight]; } set { colors[PanelLoc.DownRight] = value; } }
 
-        /// <summary>The panel a series list belongs to, side panels counting as their pane.</summary>
-        private static PanelLoc PaneOf(PanelLoc loc)
-        {
-            switch (loc)
-            {
-                case PanelLoc.Up: case PanelLoc.UP: case PanelLoc.UpPanel: case PanelLoc.UpSide: case PanelLoc.kUp: return PanelLoc.Up;
-                case PanelLoc.Down: case PanelLoc.DOWN: case PanelLoc.DownPanel: case PanelLoc.DownSide: case PanelLoc.kDown: return PanelLoc.Down;
-                case PanelLoc.Left: case PanelLoc.LEFT: case PanelLoc.LeftSide: case PanelLoc.kLeft: return PanelLoc.Left;
-                case PanelLoc.Right: case PanelLoc.RIGHT: case PanelLoc.RightSide: case PanelLoc.kRight: return PanelLoc.Right;
-                case PanelLoc.UpLeft: case PanelLoc.UPLEFT: case PanelLoc.UpLeftSide: case PanelLoc.LeftTop: case PanelLoc.kUpLeft: return PanelLoc.UpLeft;
-                case PanelLoc.UpRight: case PanelLoc.UPRIGHT: case PanelLoc.UpRightSide: case PanelLoc.RightTop: case PanelLoc.kUpRight: return PanelLoc.UpRight;
-                case PanelLoc.DownLeft: case PanelLoc.DOWNLEFT: case PanelLoc.DownLeftSide: case PanelLoc.LeftBottom: case PanelLoc.kDownLeft: return PanelLoc.DownLeft;
-                case PanelLoc.DownRight: case PanelLoc.DOWNRIGHT: case PanelLoc.DownRightSide: case PanelLoc.RightBottom: case PanelLoc.kDownRight: return PanelLoc.DownRight;
-                default: return PanelLoc.Main;
-            }
-        }
-
         private IEnumerable<PanelLoc> ShownPanes()
         {
             switch (layout)
@@ -523,9 +506,7 @@ namespace EmChart.ChartControl
             {
                 GraphPane pane = panes[loc];
                 bool cross = pane.ShowDataType == ShowDataType.Cross || pane.ShowDataType == ShowDataType.CrossData;
-                var series = new List<SeriesInfo>();
-                foreach (var pair in cross ? CrossPnelSeriesInfoDict : PanlSeriesInfoDict)
-                    if (PaneOf(pair.Key) == loc) series.AddRange(pair.Value);
+                List<SeriesInfo> series = (cross ? CrossPnelSeriesInfoDict : PanlSeriesInfoDict)[loc];
                 DataTable data = pane.CrossDataTable != null && cross ? pane.CrossDataTable : table;
                 bool horizontal = pane.BarSettings.Base == BarBase.Y;
                 ChartDrawer.Draw(pane, data, XAxisFileName, XAxisType, series, colors[loc], horizontal);
@@ -553,15 +534,15 @@ namespace EmChart.ChartControl
         {
             PanlSeriesInfoDict[loc].Clear();
             CrossPnelSeriesInfoDict[loc].Clear();
-            colors[PaneOf(loc)] = panelColors;
-            GraphPane pane = panes[PaneOf(loc)];
+            colors[loc] = panelColors;
+            GraphPane pane = panes[loc];
             pane.CurveList.Clear();
             ClearGraphObjList(pane);
         }
 
         public void SetCustomerColor(PanelLoc loc, Color[] panelColors)
         {
-            colors[PaneOf(loc)] = panelColors;
+            colors[loc] = panelColors;
             DrawChart();
         }
 
@@ -592,7 +573,7 @@ namespace EmChart.ChartControl
             int i = 0;
             foreach (var pair in PanlSeriesInfoDict)
             {
-                if (PaneOf(pair.Key) != loc) continue;
+                if (pair.Key != loc) continue;
                 foreach (SeriesInfo info in pair.Value)
                 {
                     double value;
@@ -784,7 +765,7 @@ namespace EmChart.ChartControl
         /// <summary>Adds a shape of the kind asked to the current pane, in its middle, for the user to move.</summary>
         public void DrawCustomerShape(Shape shape)
         {
-            GraphPane pane = panes[PaneOf(CurPanelLoc)];
+            GraphPane pane = panes[CurPanelLoc];
             double x0 = pane.XAxis.Scale.Min, x1 = pane.XAxis.Scale.Max, y0 = pane.YAxis.Scale.Min, y1 = pane.YAxis.Scale.Max;
             double cx = (x0 + x1) / 2, cy = (y0 + y1) / 2, w = (x1 - x0) / 5, h = (y1 - y0) / 5;
             GraphObj obj;

@@ -57,13 +57,18 @@ namespace EmChart.ChartControl
         散点图1, 面积图1, 面积图2, 饼状图1, 饼状图2, 季节性表格1, 季节性表格2
     }
 
+    /// <summary>A pane of the macro chart; the several names callers give one pane share its value.</summary>
     public enum PanelLoc
     {
-        None, Main, Single, SingleChart, OnlyOne, Title, CENTER,
-        Up, UP, Down, DOWN, Left, LEFT, Right, RIGHT, UpLeft, UPLEFT, UpRight, UPRIGHT, DownLeft, DOWNLEFT, DownRight, DOWNRIGHT,
-        UpPanel, DownPanel, LeftTop, LeftBottom, RightTop, RightBottom,
-        UpSide, DownSide, LeftSide, RightSide, UpLeftSide, UpRightSide, DownLeftSide, DownRightSide,
-        kSigleChart, kUp, kDown, kLeft, kRight, kUpLeft, kUpRight, kDownLeft, kDownRight
+        Main, None = Main, Single = Main, SingleChart = Main, OnlyOne = Main, Title = Main, CENTER = Main, kSigleChart = Main,
+        Up, UP = Up, UpPanel = Up, UpSide = Up, kUp = Up,
+        Down, DOWN = Down, DownPanel = Down, DownSide = Down, kDown = Down,
+        Left, LEFT = Left, LeftSide = Left, kLeft = Left,
+        Right, RIGHT = Right, RightSide = Right, kRight = Right,
+        UpLeft, UPLEFT = UpLeft, UpLeftSide = UpLeft, LeftTop = UpLeft, kUpLeft = UpLeft,
+        UpRight, UPRIGHT = UpRight, UpRightSide = UpRight, RightTop = UpRight, kUpRight = UpRight,
+        DownLeft, DOWNLEFT = DownLeft, DownLeftSide = DownLeft, LeftBottom = DownLeft, kDownLeft = DownLeft,
+        DownRight, DOWNRIGHT = DownRight, DownRightSide = DownRight, RightBottom = DownRight, kDownRight = DownRight
     }
 
     public enum ShowDataType
