@@ -732,7 +732,7 @@ namespace EmChart.ChartControl
         {
             ClearGraphObjList(pane);
             if (arrows != null) foreach (var o in arrows) { pane.ArrowObjList.Add(o); pane.GraphObjList.Add(o); }
-            if (boxes != null) foreach (var o in boxes) { pane.BoxObjList.Add(o); pane.GraphObjList.Add(o); }
+            if (boxes != null) for (int i = 0; i < boxes.Count; i++) { if (boxTexts != null && i < boxTexts.Count) boxes[i].textBuider = new System.Text.StringBuilder(boxTexts[i]); pane.BoxObjList.Add(boxes[i]); pane.GraphObjList.Add(boxes[i]); }
             if (lines != null) foreach (var o in lines) { pane.LineObjList.Add(o); pane.GraphObjList.Add(o); }
             if (roundRects != null)
                 for (int i = 0; i < roundRects.Count; i++)
