@@ -10,12 +10,10 @@ public partial class BrowserJobTests
 {
     const string DebtBalance = "100000000119001", DebtIssued = "100000000119003";
 
-    [Fact]
-    public void LocalDebtChartDrawsTheCheckedRegionsSeriesAndSavesWithTheTemplate()
+    /// <summary>The local debt page with the two indicators of the regions of 全国 drawn on its macro chart; its panes.</summary>
+    static IDictionary LocalDebtChart(out CalveTor.UI.Module.Analysis.StockBrowserContainer page)
     {
-        OnUi(() =>
-        {
-            var browser = Open("type=browser&modType=localdebt");
+            var browser = page = Open("type=browser&modType=localdebt");
             // The page checks 全国 when its tree comes; its regions are checked as they arrive.
             var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
             Assert.True(Page.Pump(() => tree.GetAllCheckedNode().Count == 4), "regions of 全国 checked");
@@ -29,6 +27,16 @@ public partial class BrowserJobTests
             var panes = (IDictionary)Page.Get(Page.Get(Page.Get(browser, "macroChart"), "chartManger"), "panes");
             var pane = (ZedGraph.GraphPane)panes[EmChart.ChartControl.PanelLoc.Main];
             Assert.True(Page.Pump(() => pane.CurveList.Count == 8 && pane.CurveList.All(c => c.Points.Count > 0)), "series of 4 regions x 2 indicators");
+            return panes;
+    }
+
+    [Fact]
+    public void LocalDebtChartDrawsTheCheckedRegionsSeriesAndSavesWithTheTemplate()
+    {
+        OnUi(() =>
+        {
+            CalveTor.UI.Module.Analysis.StockBrowserContainer browser;
+            var pane = (ZedGraph.GraphPane)LocalDebtChart(out browser)[EmChart.ChartControl.PanelLoc.Main];
             var shanghai = pane.CurveList.Single(c => c.Label.Text == "上海市:地方政府债务余额");
             var points = Enumerable.Range(0, shanghai.Points.Count).Select(i => shanghai.Points[i]).OrderBy(p => p.X).ToList();
             var balances = DailyCloses("310000");
@@ -49,6 +57,23 @@ public partial class BrowserJobTests
             Assert.Contains("310000©", shape);
             Assert.Contains("440000©", shape);
             CollectIndicator.Intance.DeleteItem(BrowserType.LocalDebt, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+        });
+    }
+
+    [Fact]
+    public void LocalDebtChartShownUpAndDownListsEachSeriesOnceAndTakesATextOnTheChosenPane()
+    {
+        OnUi(() =>
+        {
+            CalveTor.UI.Module.Analysis.StockBrowserContainer browser;
+            var panes = LocalDebtChart(out browser);
+            var macroChart = Page.Get(browser, "macroChart");
+            Page.Call(Page.Get(macroChart, "tool"), "SigleImageMenu_SelectedItemChanged", new CalveTor.UI.Controls.BC.Item { Name = "updown" });
+            var up = (ZedGraph.GraphPane)panes[EmChart.ChartControl.PanelLoc.Up];
+            var down = (ZedGraph.GraphPane)panes[EmChart.ChartControl.PanelLoc.Down];
+            Assert.Equal(new[] { 8, 8 }, new[] { up.CurveList.Count, down.CurveList.Count });
+            Page.Call(macroChart, "Tool_DrawCustomerShape", EmChart.Graph.CustomerShape.Shape.Text);
+            Assert.Contains(down.GraphObjList, o => (o as ZedGraph.TextObj)?.Text == "文本");
         });
     }
 }
