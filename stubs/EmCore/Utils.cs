@@ -33,15 +33,15 @@ namespace EmCore.Utils
         REAL, REAL_FOUR, REAL_ONE, REAL_SEVEN, REAL_THREE, REAL_TWO, SHARE, SHORT, SHORTDATE, STOCK_ALL_DATE,
         STOCK_CODE_SETCODE, STR, StringType, Symbol, TIMESTAMP, TIMETZ, TINYINT, TP_INT64, TimeSpan,
         UINT, UINT64, Unknown, Year, date, number, text, UInt, ULong, UshortDate, Indicator_MixType, BP, PPM, PPB,
-        整数, 小数, 百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期, 日期格式YYYYMM, 是否, 未分类,
+        百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期, 日期格式YYYYMM, 是否, 未分类,
         字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型, Number, NumberList,
         // The same types under the names of callers of different generations: the table aligns String
         // columns left, the indicator shape skips Character and Date columns, the browser's calculation
-        // list takes DEC_SINGLE, the column filter reads DOUBLE, the formula engine DT_Double, DT_Date and
+        // list takes DEC_SINGLE, the column filter reads DOUBLE (its menu 小数 and 整数), the formula engine DT_Double, DT_Date and
         // DT_Int. The filter engine reads the names ToString gives (STRING, DOUBLE, DATETIME, Long, any
         // case); under Mono that is the name the order below puts first in its group.
         Character = STRING, String = STRING, DOUBLE = DT_Double, DEC_SINGLE = DT_Double, Double = DT_Double,
-        DATETIME = DT_Date, Date = DT_Date, Long = DT_Int
+        DATETIME = DT_Date, Date = DT_Date, Long = DT_Int, 小数 = DT_Double, 整数 = DT_Int
     }
 
     /// <summary>Whether a column's values run over time (its IsTemporalSeq code), and by which calendar.</summary>

@@ -299,4 +299,37 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
             finally { HoldControl(false); }
         });
     }
+
+    [Fact]
+    public void TheHeaderFilterIconOpensTheMenuWhoseNLargestKeepsTheLargestRows()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser);
+            var closes = chart.RowList.Select(r => double.Parse(r.CellList.Last().CellValue.Replace(",", ""))).ToList();
+            var column = chart.ColumnList.Last();
+            var host = chart.ParentControl;
+            Func<int, int, MouseEventArgs> at = (x, y) => new MouseEventArgs(MouseButtons.Left, 1, x, y, 0);
+            // The mouse comes onto the header (the host samples the cursor and hands the table its moves), then onto
+            // the filter icon of the header's strip, and clicks it.
+            chart.OnMouseMove(host, at(column.HeaderRect.Left + 10, column.HeaderRect.Top + 10));
+            chart.OnMouseMove(host, at(column.ColMenu.Left + column.ColMenu.Width / 2, column.ColMenu.Top + 5));
+            var icon = (System.Drawing.Rectangle)((IDictionary)Page.Get(column.ColMenu, "iconRects"))[CalveTor.UI.Module.Analysis.CenterControl.ExpandMenu.ExpandType.Filter];
+            var point = at(icon.Left + icon.Width / 2, icon.Top + icon.Height / 2);
+            chart.OnMouseMove(host, point);
+            Page.Call(host, "OnMouseDown", point);
+            Page.Call(host, "OnMouseUp", point);
+            var menu = (Form)Page.Get(Page.Get(browser, "_tableContainer"), "mForms");
+            Assert.True(menu != null && menu.Visible, "the column's filter menu is open");
+            // A number column's menu: the items it shows hold N个最大值.
+            var items = Page.Get(menu, "columnDrapDownMenu");
+            var largest = ((CalveTor.UI.Controls.BC.MenuItem)Page.Get(items, "mItem")).ItemList.Single(i => i.MenuItemMode.ToString() == "TenMax");
+            Assert.Equal(new[] { "TopBotttomForm" }, Meeting(1, () => Page.Call(items, "mItem_SelectedItemChanged", largest),
+                f => { ((TopBotttomForm)f).TextValue = "1"; Page.Call(Descendants(f).OfType<ButtonControlEx>().Single(), "buttonControlExChart_ButtonClick", "ok"); }));
+            var kept = new[] { closes.Max() };
+            Assert.True(Page.Pump(Settled(() => chart.RowList.Select(r => double.Parse(r.CellList.Last().CellValue.Replace(",", ""))).OrderBy(v => v).SequenceEqual(kept))),
+                "rows kept: " + string.Join(",", chart.RowList.Select(r => r.CellList.Last().CellValue)));
+        });
+    }
 }

@@ -30,6 +30,7 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
         private bool isHideParamter;
         private int refreshLeft;
         private ExpandType? hoverType;
+        private ExpandType? pressedType;
         private readonly Dictionary<ExpandType, Rectangle> iconRects = new Dictionary<ExpandType, Rectangle>();
 
         public int ColumnIndex { get; set; }
@@ -271,19 +272,24 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
                 return;
             }
             ExpandType? type = GetTypeAt(e.Location);
-            if (!type.HasValue)
-                return;
             if (type == ExpandType.Filter && IsHasOperation && !isFiltered)
                 return;
-            if (ExpandClickEvent != null)
-                ExpandClickEvent(type.Value, ColumnIndex);
+            pressedType = type;
         }
 
+        /// <summary>
+        /// The icon acts on release over the icon pressed: the host closes open pop-ups on the
+        /// press, after the charts have had it, so a menu opened by the press would close at once.
+        /// </summary>
         public override void OnMouseUp(object sender, MouseEventArgs e)
         {
             base.OnMouseUp(sender, e);
             if (MouseUpClick != null)
                 MouseUpClick();
+            ExpandType? type = pressedType;
+            pressedType = null;
+            if (type.HasValue && e != null && GetTypeAt(e.Location) == type && ExpandClickEvent != null)
+                ExpandClickEvent(type.Value, ColumnIndex);
         }
 
         public override void Dispose()
