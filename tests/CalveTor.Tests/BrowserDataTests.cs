@@ -14,7 +14,7 @@ using Xunit;
 public partial class BrowserJobTests
 {
     /// <summary>The closes of the data set's daily prices of a security, by date (yyyy-MM-dd).</summary>
-    static Dictionary<string, double> DailyCloses(string code)
+    internal static Dictionary<string, double> DailyCloses(string code)
     {
         return File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "daily.csv"))
             .SkipWhile(l => l != "=" + code).Skip(1).TakeWhile(l => !l.StartsWith("=")).Select(l => l.Split(','))
@@ -59,12 +59,20 @@ public partial class BrowserJobTests
             var row = chart.RowList.FindIndex(r => r.CellList[1].CellValue == "600010.SH");
             Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, row, chart.CodeList[row], true);
             var timeData = Page.Get(table, "timeDataChart");
+            var pending = (System.Collections.ICollection)Page.Get(timeData, "_quoteSeriesIdList");
+            Assert.True(Page.Pump(() => pending.Count == 0, 15), "default range answered");
+            // The user picks the data set's last forty trade days in the title and presses 确定.
+            var closes = DailyCloses("600010.SH");
+            var title = Page.Get(timeData, "timeDataTitle");
+            ((CalveTor.UI.Controls.DateChart)Page.Get(title, "startDateTimeChart")).Value = DateTime.Parse(closes.Keys.Reverse().ElementAt(39));
+            ((CalveTor.UI.Controls.DateChart)Page.Get(title, "endDateTimeChart")).Value = DateTime.Parse(closes.Keys.Last());
+            Page.Call(timeData, "timeDataTitle_ButtonClick", "ok", Page.Call(title, "MarketParams"));
             var sequence = (TableChart)Page.Get(timeData, "tableChart");
-            Assert.True(Page.Pump(() => sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
+            Assert.True(Page.Pump(() => pending.Count == 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
             // The range the page asked for, from its title.
             var asked = (Dictionary<string, object>)Page.Get(timeData, "markedDict");
             string from = (string)asked["StartDate"], to = (string)asked["EndDate"];
-            var closes = DailyCloses("600010.SH");
+            Assert.Equal(40, closes.Keys.Count(d => string.CompareOrdinal(d, from) >= 0 && string.CompareOrdinal(d, to) <= 0));
             Assert.Equal(closes.Keys.Where(d => string.CompareOrdinal(d, from) >= 0 && string.CompareOrdinal(d, to) <= 0), sequence.CodeList);
             foreach (var r in sequence.RowList)
                 Assert.Equal(closes[r.CellList[0].CellValue], double.Parse(r.CellList[2].CellValue, CultureInfo.InvariantCulture), 4);

@@ -260,11 +260,17 @@ public partial class BrowserJobTests
             var sequence = Page.Get(browser, "_blockSequenceBrowser");
             var table = (CalveTor.UI.Module.Analysis.Table.EMTable)Page.Get(sequence, "table");
             Assert.True(Page.Pump(() => ((ICollection)Page.Get(sequence, "indicatorList")).Count == 1), "indicator added");
+            // The user picks the data set's last forty trade days as the range.
+            var closes = DailyCloses("600010.SH");
+            var area = (CalveTor.UI.Module.Analysis.BlockSequenceBrowser.BlockSequenceParamAreaSetting)Page.Get(sequence, "blockParamAreaSetting");
+            area.StartDateTime = DateTime.Parse(closes.Keys.Reverse().ElementAt(39));
+            area.EndDateTime = DateTime.Parse(closes.Keys.Last());
+            Page.Call(area, "rbOneYearChart_CheckedChanged", "between", true);
             Assert.Empty(Answering(() => Page.Call(sequence, "RequestDate")));
             Assert.True(Page.Pump(() => table.Rows.Count > 0 && table.Rows.All(r => r.CellList.Skip(1).All(c => !string.IsNullOrEmpty(c.CellValue) && c.CellValue != "--")), 15), "sequence drawn");
             Assert.Equal(new[] { "钢铁" }, table.Columns.Skip(1).Select(c => c.Header));
             // The block's only member is 600010.SH: its index is 1000 times the close over the first close.
-            var closes = DailyCloses("600010.SH");
+            Assert.Equal(40, table.Rows.Count);
             var first = closes.Values.First();
             foreach (var row in table.Rows)
                 Assert.Equal(1000 * closes[row.CellList[0].CellValue] / first,

@@ -81,6 +81,10 @@ public class OptionCalculatorTests
     static object OpenCalculator(out Form form, out OptionInfo leg)
     {
         object strategy = Page.Get(Page.Open("type=OptionCalc", "OptionCalc", out form), "optionCalc");
+        // The user picks the data set's last trade day as 起始日期: its prices and listed contracts make the legs.
+        var start = (CalveTor.UI.Controls.DateTimeChart)Page.Get(strategy, "dateTimeChart");
+        start.Value = DateTime.Parse(BrowserJobTests.DailyCloses("510050.SH").Keys.Last());
+        Page.Call(strategy, "DateTimeChart_ValueChanged", start.Value);
         var legs = (Dictionary<string, OptionInfo>)Page.Get(strategy, "optionInfoDict");
         Assert.True(Page.Pump(() => legs.Count > 1), "no contract leg");
         leg = legs.Values.First(l => !l.IsSum);
@@ -136,7 +140,8 @@ public class OptionCalculatorTests
         {
             Assert.Null(Check(strategy));
             leg.Price = 0;
-            leg.Date = DateTime.Today.AddDays(-1);
+            DateTime start = ((CalveTor.UI.Controls.DateTimeChart)Page.Get(strategy, "dateTimeChart")).Value;
+            leg.Date = start.AddDays(-1);
             leg.ShouCount = 0;
             Assert.Equal("执行价格不能为0或负数", Check(strategy));
             var errors = ((Dictionary<string, Dictionary<int, string>>)Page.Get(strategy, "errorDict"))[leg.Id];
@@ -144,7 +149,7 @@ public class OptionCalculatorTests
             Assert.Equal("手数请填写正整数", errors[11]);
 
             leg.Price = 2.5;
-            leg.Date = DateTime.Today.AddDays(30);
+            leg.Date = start.AddDays(30);
             leg.ShouCount = 1;
             leg.ExerType = Exer.American;
             leg.Step = 50;

@@ -79,6 +79,10 @@ namespace DorsaTec.DataService
             Source source = Build(ReportName);
             if (source == null) return null;
             List<Condition> conditions = ParseFilter(Arg("filter"));
+            // A date past the data set's last day is asked as of that day, the last one it knows.
+            DateTime asked;
+            foreach (Condition c in conditions)
+                c.Values = c.Values.Select(v => v.Contains("-") && DataStore.TryDate(v, out asked) && asked > store.LastDate ? store.LastDate.ToString("yyyy-MM-dd") : v).ToList();
             IEnumerable<string[]> rows = source.Rows.Where(r => conditions.All(c => Match(source, r, c)));
             rows = Sort(source, rows.ToList());
             List<string[]> list = rows.ToList();
