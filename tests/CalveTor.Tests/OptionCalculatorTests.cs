@@ -81,12 +81,16 @@ public class OptionCalculatorTests
     static object OpenCalculator(out Form form, out OptionInfo leg)
     {
         object strategy = Page.Get(Page.Open("type=OptionCalc", "OptionCalc", out form), "optionCalc");
-        // The user picks the data set's last trade day as 起始日期: its prices and listed contracts make the legs.
+        // 起始日期 is the data set's last trade day before the contracts arrive: its listed contracts, volatility and
+        // rates make the legs; the date's change then brings the underlying's close of that day, as a user's pick does.
         var start = (CalveTor.UI.Controls.DateTimeChart)Page.Get(strategy, "dateTimeChart");
         start.Value = DateTime.Parse(BrowserJobTests.DailyCloses("510050.SH").Keys.Last());
-        Page.Call(strategy, "DateTimeChart_ValueChanged", start.Value);
         var legs = (Dictionary<string, OptionInfo>)Page.Get(strategy, "optionInfoDict");
-        Assert.True(Page.Pump(() => legs.Count > 1), "no contract leg");
+        Assert.True(Page.Pump(() => legs.Values.Any(l => !l.IsSum && l.WaveRateValue > 0 && l.InterestRateValue > 0)), "no contract leg with its volatility and rate");
+        Page.Call(strategy, "DateTimeChart_ValueChanged", start.Value);
+        var price = (CalveTor.UI.Controls.TextBoxChart)Page.Get(strategy, "price_numericUpDown");
+        double close;
+        Assert.True(Page.Pump(() => double.TryParse(price.Text, out close) && close > 0), "no underlying price");
         leg = legs.Values.First(l => !l.IsSum);
         return strategy;
     }

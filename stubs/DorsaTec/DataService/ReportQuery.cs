@@ -400,7 +400,7 @@ namespace DorsaTec.DataService
             s.Columns.AddRange(new[] { "SECUCODE", "SECURITY_NAME_ABBR", "SECURITY_INNER_CODE", "TRADE_DATE", "CLOSE_RATE" });
             foreach (var kv in store.Shibor)
                 for (int i = 0; i < store.ShiborTenors.Count; i++)
-                    s.Add(ShiborCode(store.ShiborTenors[i]), "SHIBOR" + ShiborName(store.ShiborTenors[i]), ShiborInnerCode + i, kv.Key, kv.Value[i]);
+                    s.Add(ShiborCode(store.ShiborTenors[i]), "Shibor" + ShiborName(store.ShiborTenors[i]), ShiborInnerCode + i, kv.Key, kv.Value[i]);
             return s;
         }
 
@@ -418,10 +418,10 @@ namespace DorsaTec.DataService
                 case "ON": return "隔夜";
                 case "1W": return "1周";
                 case "2W": return "2周";
-                case "1M": return "1个月";
-                case "3M": return "3个月";
-                case "6M": return "6个月";
-                case "9M": return "9个月";
+                case "1M": return "1月";
+                case "3M": return "3月";
+                case "6M": return "6月";
+                case "9M": return "9月";
                 default: return "1年";
             }
         }
