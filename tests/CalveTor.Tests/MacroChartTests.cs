@@ -13,21 +13,21 @@ public partial class BrowserJobTests
     /// <summary>The local debt page with the two indicators of the regions of 全国 drawn on its macro chart; its panes.</summary>
     static IDictionary LocalDebtChart(out CalveTor.UI.Module.Analysis.StockBrowserContainer page)
     {
-            var browser = page = Open("type=browser&modType=localdebt");
-            // The page checks 全国 when its tree comes; its regions are checked as they arrive.
-            var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
-            Assert.True(Page.Pump(() => tree.GetAllCheckedNode().Count == 4), "regions of 全国 checked");
-            Page.Call(browser, "AddIndicatorForTree", new List<string> { DebtBalance, DebtIssued }, new List<string> { "119007001001", "119007001001" }, false, true);
-            var chart = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
-            Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 2), "indicator columns");
-            Assert.Empty(Answering(() => Page.Call(browser, "HbuttonsBtnClick", "GetData")));
-            Assert.True(Page.Pump(() => Page.Get(browser, "macroChart") != null), "editor made");
-            var sheets = Page.Get(browser, "_hTabSheet");
-            sheets.GetType().GetProperty("SheetCurrentId").SetValue(sheets, "macroshape");
-            var panes = (IDictionary)Page.Get(Page.Get(Page.Get(browser, "macroChart"), "chartManger"), "panes");
-            var pane = (ZedGraph.GraphPane)panes[EmChart.ChartControl.PanelLoc.Main];
-            Assert.True(Page.Pump(() => pane.CurveList.Count == 8 && pane.CurveList.All(c => c.Points.Count > 0)), "series of 4 regions x 2 indicators");
-            return panes;
+        var browser = page = Open("type=browser&modType=localdebt");
+        // The page checks 全国 when its tree comes; its regions are checked as they arrive.
+        var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
+        Assert.True(Page.Pump(() => tree.GetAllCheckedNode().Count == 4), "regions of 全国 checked");
+        Page.Call(browser, "AddIndicatorForTree", new List<string> { DebtBalance, DebtIssued }, new List<string> { "119007001001", "119007001001" }, false, true);
+        var chart = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+        Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 2), "indicator columns");
+        Assert.Empty(Answering(() => Page.Call(browser, "HbuttonsBtnClick", "GetData")));
+        Assert.True(Page.Pump(() => Page.Get(browser, "macroChart") != null), "editor made");
+        var sheets = Page.Get(browser, "_hTabSheet");
+        sheets.GetType().GetProperty("SheetCurrentId").SetValue(sheets, "macroshape");
+        var panes = (IDictionary)Page.Get(Page.Get(Page.Get(browser, "macroChart"), "chartManger"), "panes");
+        var pane = (ZedGraph.GraphPane)panes[EmChart.ChartControl.PanelLoc.Main];
+        Assert.True(Page.Pump(() => pane.CurveList.Count == 8 && pane.CurveList.All(c => c.Points.Count > 0)), "series of 4 regions x 2 indicators");
+        return panes;
     }
 
     [Fact]
