@@ -158,10 +158,12 @@ public class JobTests
     }
 
     [Fact]
-    public void WebSourceBecomesPdf()
+    public void SourceNoteIsAddedAndItsWebPageIsKeptAsPdf()
     {
         var doc = Host.Open("网页来源正文。");
-        Host.Current(doc);
+        var file = Host.Associate(doc, 0, 4).AllAssociationViewModel.AllAssociation.Single().AssoicateFileCollection.Single();
+        file.MarkInfoList.Single().AddMarkInfoCommand.Execute(null);
+        var note = file.MarkInfoList[1];
         var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
         var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
@@ -180,11 +182,12 @@ public class JobTests
                 ctx.Response.Close();
             }
         });
-        var pdf = WordHelper.GetWebrulHtml("来源 " + site + "page.html", out var url);
+        note.DescStr = "来源 " + site + "page.html";
+        note.DownLoadCommand.Execute(null);
+        Assert.True(Host.WaitFor(() => note.IsDownLoad));
         listener.Stop();
-        Assert.Equal(site + "page.html", url);
-        Assert.Equal("研报来源.pdf", Path.GetFileName(pdf));
-        var text = string.Concat(Regex.Matches(File.ReadAllText(pdf), "<([0-9A-F]+)> Tj").Cast<Match>().Select(m =>
+        Assert.Equal("研报来源.pdf", Path.GetFileName(note.DownLoadPath));
+        var text = string.Concat(Regex.Matches(File.ReadAllText(note.DownLoadPath), "<([0-9A-F]+)> Tj").Cast<Match>().Select(m =>
             Encoding.BigEndianUnicode.GetString(Enumerable.Range(0, m.Groups[1].Length / 2).Select(i => System.Convert.ToByte(m.Groups[1].Value.Substring(i * 2, 2), 16)).ToArray())));
         Assert.Equal("研报来源营业收入 12.5 亿元", text);
     }

@@ -145,7 +145,7 @@ namespace WordVstoTest.ViewModels
             set
             {
                 _addVisible = value;
-                if (_addVisible == Visibility.Collapsed)
+                if (_addVisible != Visibility.Collapsed)
                 {
                     InverseAddVisible = Visibility.Collapsed;
                 }
@@ -176,7 +176,7 @@ namespace WordVstoTest.ViewModels
                     {
                         try
                         {
-                            if (AddVisible == Visibility.Collapsed)
+                            if (AddVisible == Visibility.Visible)
                             {
                                 //添加
                                 Parent.AddNewMarkInfo();
