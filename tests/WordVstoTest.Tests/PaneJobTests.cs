@@ -105,6 +105,19 @@ public class PaneJobTests
     }
 
     [Fact]
+    public void PictureIsPastedAsADoubleChartWithItsTitleBookmarked()
+    {
+        var doc = Host.Open("双图如下：\n");
+        Host.Current(doc);
+        CopyPicture();
+        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
+        doc.Range(5, 5).Select();
+        Host.OnUiThread(() => clip.InsertDoubleChartCommand.Execute(null));
+        var item = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single();
+        Assert.Matches("^图表?1：未命名标题\r\a$", item.TitleBMark.Range.Text);
+    }
+
+    [Fact]
     public void ReviewerAddsACommentDeletesItAndCannotBeginWithoutAPaper()
     {
         var doc = Host.Open("审阅正文，销售费用 1.2 亿元。");

@@ -219,7 +219,8 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>
         /// Replaces [start,end) by text and moves every live range: ranges after the edit shift,
         /// ranges holding it grow or shrink, and "sticky" ranges (cell contents) also take text
-        /// typed at their ends.
+        /// typed at their ends, as a range over a whole cell (its end mark too) takes text typed at
+        /// the cell's start.
         /// </summary>
         internal void Replace(int start, int end, string text, Range editor, bool structural = false)
         {
@@ -233,13 +234,14 @@ namespace Microsoft.Office.Interop.Word
             if (end > start) Bookmarks.All.RemoveAll(b => b.Start >= start && b.End <= end && b.Start < b.End);
             Body.Remove(start, end - start).Insert(start, text);
             int n = text.Length, delta = n - (end - start);
+            var cellEnds = TableList.SelectMany(t => t.AllCells()).Where(c => c.Content.start == start).Select(c => c.Content.end + 2).ToList();
             foreach (var r in LiveRanges())
             {
                 if (ReferenceEquals(r, editor)) continue;
                 int s = r.start, e = r.end;
                 if (start == end)
                 {
-                    if (r.Sticky && s <= start && start <= e && !(structural && s == start)) r.end = e + n;
+                    if ((r.Sticky || cellEnds.Contains(e)) && s <= start && start <= e && !(structural && s == start)) r.end = e + n;
                     else if (start <= s) { r.start = s + n; r.end = e + n; }
                     else if (start < e) r.end = e + n;
                     continue;
