@@ -35,7 +35,12 @@ namespace WordVstoTest
         /// </summary>
         public DocumentData Current => DocumentDataManager?.Current;
 
-        public ConfigInfoEntity ConfigInfo { get; set; }
+        /// <summary>
+        /// The current document's settings (read from it by WordHelper.InitConfigInfo and saved into it); the user's defaults while no document is current.
+        /// </summary>
+        public ConfigInfoEntity ConfigInfo { get => Current?.ConfigInfoEntity ?? _configInfo; set => _configInfo = value; }
+
+        private ConfigInfoEntity _configInfo;
 
         public AppType AppType { get; private set; }
 

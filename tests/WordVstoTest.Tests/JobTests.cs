@@ -134,6 +134,18 @@ public class JobTests
     }
 
     [Fact]
+    public void EachDocumentKeepsItsOwnTempFolder()
+    {
+        var first = Host.Open("甲文档。");
+        Host.Current(first).CheckInitConfigInfoSuccess();
+        var firstFolder = CommonHelper.CopyFileCurDocument;
+        Host.Current(Host.Open("乙文档。")).CheckInitConfigInfoSuccess();
+        Assert.NotEqual(firstFolder, CommonHelper.CopyFileCurDocument);
+        Host.Current(first);
+        Assert.Equal(firstFolder, CommonHelper.CopyFileCurDocument);
+    }
+
+    [Fact]
     public void GuidePaneOpensAndAMissingGuideIsReported()
     {
         var doc = Host.Open("指引正文。");

@@ -156,6 +156,11 @@ namespace WordVstoTest.ViewModels
                     // This must run before ConfigInfo.TempFilePath is read, because the temp path
                     // is built from that config value.
                     Globals.ThisAddIn.Current.CheckInitConfigInfoSuccess();
+                    // A document that has not named its temp folder yet is named here as its other readers name it (CommonHelper.CopyFileCurDocument).
+                    if (string.IsNullOrEmpty(Globals.ThisAddIn.ConfigInfo.TempFilePath))
+                    {
+                        Globals.ThisAddIn.ConfigInfo.TempFilePath = Guid.NewGuid().ToString();
+                    }
                     string tempFilePath = Path.Combine(CommonHelper.RootPath, "temp", "wordvsto", "draftexcel", Globals.ThisAddIn.ConfigInfo.TempFilePath);
                     if (Directory.Exists(tempFilePath))
                     {
