@@ -7,6 +7,7 @@ using Windows.Storage.Streams;
 using WordVstoTest;
 using WordVstoTest.Common;
 using WordVstoTest.Entity;
+using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.WordVsto;
 using Xunit;
 
@@ -30,17 +31,18 @@ public class PaneJobTests
     }
 
     [Fact]
-    public void AssociationIsUnconfirmedTakesTheLastClipWithPreviewAndIsDeleted()
+    public void AssociationIsConfirmedBackToTheListUnconfirmedTakesTheLastClipWithPreviewAndIsDeleted()
     {
         var doc = Host.Open("存货周转天数 58 天。");
         var data = Host.Associate(doc, 7, 9);
         var pane = Host.AddIn.AssociateViewModel;
         var item = pane.AssociateEntityItem;
+        Assert.Equal(AssociateState.SUCCESS, item.AssociateState);
+        Assert.True(Host.WaitFor(() => data.CustomTaskPanelManager.AssociationTaskPanelInfo.MainViewModel.MainContent is StaticView, 5));
+        pane.CancelSureCommand.Execute(null);
         Assert.Equal(AssociateState.WORN, item.AssociateState);
         pane.CancelSureCommand.Execute(null);
         Assert.Equal(AssociateState.SUCCESS, item.AssociateState);
-        pane.CancelSureCommand.Execute(null);
-        Assert.Equal(AssociateState.WORN, item.AssociateState);
         CopyPicture();
         Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
         Assert.True(Host.WaitFor(() => clip.ImageSource != null, 10));

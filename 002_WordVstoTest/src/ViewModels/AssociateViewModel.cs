@@ -215,9 +215,9 @@ namespace WordVstoTest.ViewModels
                 if (_sureCommand == null)
                     _sureCommand = new RelayCommand(() =>
                     {
-                        // Confirming moves INIT to SUCCESS. Any other state, including an already
+                        // Confirming moves WORN to SUCCESS. Any other state, including an already
                         // confirmed one, becomes WORN.
-                        if (this.AssociateEntityItem.AssociateState == AssociateState.INIT)
+                        if (this.AssociateEntityItem.AssociateState == AssociateState.WORN)
                             this.AssociateEntityItem.AssociateState = AssociateState.SUCCESS;
                         else
                             this.AssociateEntityItem.AssociateState = AssociateState.WORN;
