@@ -109,10 +109,16 @@ public class JobTests
     {
         var doc = Host.Open("毛利率 31.2%。");
         Host.Associate(doc, 4, 9);
+        PaneJobTests.CopyPicture();
+        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
+        Assert.True(Host.WaitFor(() => clip.ImageSource != null, 10));
+        Host.AddIn.AssociateViewModel.AddCutCommand.Execute(null);
         doc.Save();
+        doc.Close();
         var again = Host.Word.Documents.Open(doc.FullName);
         var item = Host.Current(again).AllAssociationViewModel.AllAssociation.Single();
         Assert.Equal("31.2%", item.BKRange.Text);
+        Assert.IsAssignableFrom<System.Windows.Media.Imaging.BitmapSource>(item.AssociateFiles.Single(f => f.ID == clip.Guid).CustomData);
     }
 
     [Fact]

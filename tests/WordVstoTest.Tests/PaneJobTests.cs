@@ -17,7 +17,7 @@ public class PaneJobTests
     static readonly Random Colours = new Random();
 
     /// <summary>Copies a small picture, as a screenshot tool does.</summary>
-    static void CopyPicture()
+    internal static void CopyPicture()
     {
         using (var picture = new System.Drawing.Bitmap(4, 4))
         using (var png = new MemoryStream())

@@ -102,11 +102,15 @@ namespace System.Windows.Media
         public double CenterY { get; set; }
     }
 
+    /// <summary>Written as a string, as WPF's image converter writes an image (JSON keeps its text, not its pixels).</summary>
+    [ComponentModel.TypeConverter(typeof(ImageSourceConverter))]
     public abstract class ImageSource : Freezable
     {
         public abstract double Width { get; }
         public abstract double Height { get; }
     }
+
+    public class ImageSourceConverter : ComponentModel.TypeConverter { }
 }
 
 namespace System.Windows.Media.Animation
@@ -238,5 +242,10 @@ namespace System.Windows.Media.Imaging
     public sealed class BmpBitmapEncoder : BitmapEncoder
     {
         internal override Drawing.Imaging.ImageFormat Format => Drawing.Imaging.ImageFormat.Bmp;
+    }
+
+    public sealed class PngBitmapEncoder : BitmapEncoder
+    {
+        internal override Drawing.Imaging.ImageFormat Format => Drawing.Imaging.ImageFormat.Png;
     }
 }
