@@ -498,7 +498,7 @@ namespace WordVstoTest
 
 		private void setImageState(AssociateState associateState)
 		{
-			if(associateState != AssociateState.INIT)
+			if(associateState != AssociateState.WORN)
 			{
 				return;
 			}
@@ -722,7 +722,7 @@ namespace WordVstoTest
 			tbxName.ForeColor = Color.FromArgb(178, 178, 178);
 			tbxName.Text = choiceAssociationInfoEntity.Name;
 			AssociationInfoEntity = choiceAssociationInfoEntity;
-			setImageState(AssociateState.INIT);
+			setImageState(AssociateState.WORN);
 			delFileInfoAll();
 			ReadControl.DoAdd();
 			SetSelect(FileSourceType.CLIP);
@@ -747,7 +747,7 @@ namespace WordVstoTest
 			tbxName.Text = choiceAssociationInfoEntity.Name;
 			tbxSource.Text = "非必填";
 			AssociationInfoEntity = choiceAssociationInfoEntity;
-			setImageState(AssociateState.INIT);
+			setImageState(AssociateState.WORN);
 			delFileInfoAll();
 			SetSelect(FileSourceType.NONE);
 		}

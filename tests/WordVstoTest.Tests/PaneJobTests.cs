@@ -120,6 +120,22 @@ public class PaneJobTests
     }
 
     [Fact]
+    public void PastedChartTitleTakesTheStyleOfTheDocumentsChartTitles()
+    {
+        var doc = Host.Open("图表如下：\n");
+        var title = doc.Tables.Add(doc.Range(0, 0), 3, 1).Rows[1].Range;
+        title.InsertBefore("图");
+        doc.Fields.Add(doc.Range(title.Start + 1, title.Start + 1), Microsoft.Office.Interop.Word.WdFieldType.wdFieldSequence, "图");
+        title.set_Style("题注");
+        Host.Current(doc).CheckInitConfigInfoSuccess();
+        CopyPicture();
+        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
+        doc.Range(doc.Content.End - 1, doc.Content.End - 1).Select();
+        Host.OnUiThread(() => clip.PasteAlignTxtCommand.Execute(null));
+        Assert.Equal("题注", doc.Tables[2].Rows[1].Range.get_Style().NameLocal);
+    }
+
+    [Fact]
     public void ReviewerAddsACommentDeletesItAndCannotBeginWithoutAPaper()
     {
         var doc = Host.Open("审阅正文，销售费用 1.2 亿元。");

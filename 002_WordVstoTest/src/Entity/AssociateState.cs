@@ -7,8 +7,6 @@ namespace WordVstoTest.Entity
         /// </summary>
         WORN,
         ///<summary> 成功 </summary>
-        SUCCESS,
-        ///<summary> 未确认 </summary>
-        INIT
+        SUCCESS
     }
 }

@@ -23,6 +23,8 @@ namespace Microsoft.Office.Interop.Word
         static int _nextId;
         internal readonly StringBuilder Body = new StringBuilder();
         readonly List<WeakReference<Range>> _live = new List<WeakReference<Range>>();
+        /// <summary>The ranges a style was set on, which follow edits: the text keeps its style.</summary>
+        internal readonly List<Range> StyledRanges = new List<Range>();
         internal readonly List<Table> TableList = new List<Table>();
         internal readonly List<Field> FieldList = new List<Field>();
         internal readonly List<InlineShape> ShapeList = new List<InlineShape>();

@@ -112,10 +112,11 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>True when both ranges cover the same text of the same document.</summary>
         public bool IsEqual(Range Range) => Range != null && Range.Document == Document && Range.start == start && Range.end == end;
 
-        public Style get_Style() => _style ?? Style.Normal;
+        public Style get_Style() => _style ?? Document.StyledRanges.LastOrDefault(r => r.start <= start && start < r.end)?._style ?? Style.Normal;
 
         public void set_Style(object Style)
         {
+            Document.StyledRanges.Add(this);
             _style = Style as Style ?? Document.Styles.List.FirstOrDefault(s => s.NameLocal == Convert.ToString(Style));
             if (_style == null) Document.Styles.List.Add(_style = new Style(Convert.ToString(Style)));
         }
