@@ -483,19 +483,25 @@ namespace DorsaTec.DataService
                 if (!store.Daily.TryGetValue(f.Code, out rows) || rows.Count == 0) continue;
                 DailyRow end = rows[rows.Count - 1], first = rows[0];
                 Func<DateTime, double> since = d => { DailyRow r = ValueEngine.RowOn(store, f.Code, d); return r == null ? double.NaN : (end.Close / r.Close - 1) * 100; };
-                double years = (end.Date - first.Date).TotalDays / 365.0;
-                double total = (end.Close / first.Close - 1) * 100;
-                double annual = (Math.Pow(end.Close / first.Close, 1 / years) - 1) * 100;
+                Func<DailyRow, double> annual = r => (Math.Pow(end.Close / r.Close, 365.0 / (end.Date - r.Date).TotalDays) - 1) * 100;
                 double peak = 0, fall = 0;
                 foreach (DailyRow r in rows.Where(r => r.Date > last.AddYears(-1)))
                 {
                     peak = Math.Max(peak, r.Close);
                     fall = Math.Max(fall, 1 - r.Close / peak);
                 }
+                // The annualised deviation of the daily returns of the last year, as a fraction like MAXFALL.
+                List<double> returns = Enumerable.Range(1, rows.Count - 1).Where(i => rows[i].Date > last.AddYears(-1)).Select(i => rows[i].Close / rows[i - 1].Close - 1).ToList();
+                double mean = returns.Count > 1 ? returns.Average() : double.NaN;
+                double volatility = Math.Sqrt(returns.Sum(x => (x - mean) * (x - mean)) / (returns.Count - 1) * 252);
                 DateTime yearStart = new DateTime(last.Year, 1, 1).AddDays(-1);
+                // The manager's returns run from the fund's joining the manager's board (its first day when always).
                 foreach (string manager in f.Blocks.Keys.Where(k => k.StartsWith("FM")))
-                    s.Add(manager, f.Code, f.Name, end.Date, first.Date, total, annual, "", f.Code.Split('.')[0], f.Category, f.Attr("FUND_TYPE"), "00", end.Close, 0.0, fall, f.ListingDate, annual,
+                {
+                    DailyRow start = rows.First(r => r.Date >= f.Blocks[manager] || r == end);
+                    s.Add(manager, f.Code, f.Name, end.Date, start.Date, (end.Close / start.Close - 1) * 100, annual(start), "", f.Code.Split('.')[0], f.Category, f.Attr("FUND_TYPE"), "00", end.Close, volatility, fall, f.ListingDate, annual(first),
                         since(last.AddDays(-7)), since(last.AddMonths(-1)), since(last.AddMonths(-3)), since(yearStart), since(last.AddYears(-3)));
+                }
             }
             return s;
         }
