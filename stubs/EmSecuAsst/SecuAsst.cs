@@ -1,10 +1,12 @@
 // Stand-in for the terminal's EmSecuAsst library (the security assistant that pops up under a
 // code box): Enter hands the caller's ISecurityCallBack the data service's security best matching
-// what was typed (code, name or pinyin initials); its callers read only the code.
+// what was typed (code, name or pinyin initials) among the kinds of the block types the box was
+// shown for; its callers read only the code.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using BlockType = EmSecuAsst.Data.SecuAsstBlockType;
 
 namespace EmSecuAsst
 {
@@ -16,12 +18,29 @@ namespace EmSecuAsst
     public static class SecuAsstAPI
     {
         private static readonly Dictionary<TextBox, ISecurityCallBack> boxes = new Dictionary<TextBox, ISecurityCallBack>();
+        private static readonly Dictionary<TextBox, BlockType> blockTypes = new Dictionary<TextBox, BlockType>();
+
+        /// <summary>The block types each kind of security of the data set falls in (SignalPackage: the
+        /// listed companies' stocks its parameter asks for).</summary>
+        private static readonly Dictionary<string, BlockType> TypesOfKind = new Dictionary<string, BlockType>
+        {
+            { "STOCK", BlockType.A | BlockType.B | BlockType.ST | BlockType.BreakTreatyShare | BlockType.FinancialCompare
+                | BlockType.Hsgt | BlockType.MainNew | BlockType.RecentNew | BlockType.SignalPackage },
+            { "New3Board", BlockType.B }, { "INDEX", BlockType.Index },
+            { "FUND", BlockType.Close | BlockType.LOF | BlockType.Texistopics | BlockType.BABS },
+            { "BOND", BlockType.Bond | BlockType.Convertible }, { "Option", BlockType.Option },
+            { "FUTURE", BlockType.MainSymbol | BlockType.NextMainSymbol }, { "Issuer", BlockType.Issuer },
+            { "BankFinancial", BlockType.BankFinancial }, { "BrokerageFinancial", BlockType.BrokerageFinancial },
+            { "InsuranceFinancial", BlockType.InsuranceFinancial }, { "TrustFinancial", BlockType.TrustFinancial },
+            { "SunshinePrivate", BlockType.SunshinePrivate }
+        };
 
         /// <summary>Ties the box to its callback, for the block types given.</summary>
         public static void Show(TextBox box, Control owner, ISecurityCallBack callBack, Data.SecuAsstBlockType blockType)
         {
             if (box == null || callBack == null) return;
             boxes[box] = callBack;
+            blockTypes[box] = blockType;
             box.Disposed -= Box_Disposed;
             box.Disposed += Box_Disposed;
         }
@@ -31,13 +50,16 @@ namespace EmSecuAsst
         {
             ISecurityCallBack callBack;
             if (box == null || e.KeyCode != Keys.Enter || !boxes.TryGetValue(box, out callBack)) return;
-            var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(box.Text).FirstOrDefault();
+            BlockType types;
+            var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(box.Text)
+                .FirstOrDefault(s => blockTypes[box] == BlockType.All || TypesOfKind.TryGetValue(s.Kind, out types) && (types & blockTypes[box]) != 0);
             if (found != null) callBack.SecurityCallBack(new EmCore.Security { EmCode = found.Code });
         }
 
         private static void Box_Disposed(object sender, EventArgs e)
         {
             boxes.Remove((TextBox)sender);
+            blockTypes.Remove((TextBox)sender);
         }
     }
 }
