@@ -121,7 +121,7 @@ namespace EmBlockMag.BlockDetails
     }
 
     /// <summary>The pick list: codes (or names) one per line; CurrentSectorView holds the data service's code, name,
-    /// publish code, category code of each found.</summary>
+    /// publish code, category code of each found in the categories LstBlockTreeListCategoryCodes names (any when none).</summary>
     public class ImportByManualControl : UserControl
     {
         private readonly TextBox codes = new TextBox { Multiline = true, Dock = DockStyle.Fill, ScrollBars = ScrollBars.Vertical };
@@ -151,10 +151,25 @@ namespace EmBlockMag.BlockDetails
                 string code = line.Trim();
                 if (code.Length == 0) continue;
                 if (MaxAddBlockElementCount > 0 && table.Rows.Count >= MaxAddBlockElementCount) break;
-                var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(code).FirstOrDefault();
+                var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(code)
+                    .FirstOrDefault(s => LstBlockTreeListCategoryCodes == null || LstBlockTreeListCategoryCodes.Any(c => Holds(c, s)));
                 if (found != null) table.Rows.Add(found.Code, found.Name, found.PublishCode, found.Category);
             }
             CurrentSectorView = table.DefaultView;
+        }
+
+        /// <summary>Whether the category holds the data set's security: the A-share ones by market and
+        /// board (GEM: Shenzhen's 300 codes), SHENZHEN_QUASH the brokers, the others the kind of their name.</summary>
+        private static bool Holds(BlockTreeListCategory category, DorsaTec.DataService.SecurityInfo s)
+        {
+            switch (category)
+            {
+                case BlockTreeListCategory.SHANGHAI_A_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SH");
+                case BlockTreeListCategory.SHENZHEN_A_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SZ") && !s.Code.StartsWith("300");
+                case BlockTreeListCategory.GEM_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SZ") && s.Code.StartsWith("300");
+                case BlockTreeListCategory.SHENZHEN_QUASH: return s.Kind == "Broker";
+                default: return s.Kind == category.ToString();
+            }
         }
     }
 
