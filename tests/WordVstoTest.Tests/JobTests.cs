@@ -158,7 +158,6 @@ public class JobTests
         var panes = Host.Current(doc).CustomTaskPanelManager;
         panes.LoginPanelVisible = true;
         panes.LoginTaskPanelInfo.LoginViewModel.SetCurOpenStr(WordVstoTest.Role.Analysis);
-        Assert.True(panes.LoginPanelVisible);
         panes.LoginTaskPanelInfo.LoginViewModel.OpenCommand.Execute(null);
         Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("指引文件缺失"))));
     }

@@ -21,7 +21,7 @@ public class SignInTests
             Assert.True(Host.WaitFor(() => addIn.HistoryViewModel.clipHistoryItems.Any(c => c.Text == "签入时复制")));
             terminal.Kill();
             terminal.WaitForExit();
-            System.Threading.Thread.Sleep(2000);
+            Assert.True(Host.WaitFor(() => !(bool)addIn.GetType().GetField("_isClipboardListening", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(addIn)));
             Host.Copy("退出后复制");
             Assert.DoesNotContain(addIn.HistoryViewModel.clipHistoryItems, c => c.Text == "退出后复制");
             Assert.Equal("开始写作\r\n", Host.Button("btnWLgoin").Label);
