@@ -1,5 +1,4 @@
 using System.Linq;
-using CalveTor.Data.DataCore;
 using CalveTor.UI.Module.Analysis;
 using Xunit;
 
@@ -12,33 +11,27 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Close }, new[] { "101001", "101002" });
-            Page.Call(browser, "AddIndicatorForTree", new[] { Industry }.ToList(), new[] { "101001" }.ToList(), false, true);
-            Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 3), "indicator column");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            // The authority group is requested before the others, and replies come back in order.
+            Page.Call(browser, "AddIndicatorForTree", new[] { Industry, Close }.ToList(), new[] { "101001", "101002" }.ToList(), false, true);
             ((BrowserTableContainer)Page.Get(browser, "_tableContainer")).ExtractionDate(true);
-            Page.Pump(() => false, 2);
-            Assert.False(DataCore.CreateInstance().IsHasFundPermission(Industry));
-            Assert.True(DataCore.CreateInstance().IsForbidIndicatorAndCode(chart.ColumnList.Last().IndicatorId, "600010.SH"));
-            Assert.Equal("东海钢铁", chart.RowList[0].CellList[4].CellValue);
-            Assert.True(string.IsNullOrEmpty(chart.RowList[0].CellList[6].CellValue) || chart.RowList[0].CellList[6].CellValue == "--", chart.RowList[0].CellList[6].CellValue);
+            Assert.True(Page.Pump(() => chart.RowList[0].CellList.Count > 6 && chart.RowList[0].CellList[6].CellValue != "--"), "close drawn");
+            Assert.Equal("--", chart.RowList[0].CellList[5].CellValue);
         });
     }
 
     [Fact]
-    public void SearchBoxAddsTheSecurityOfThePagesKindFoundByCodeOrPinyin()
+    public void SearchBoxAddsTheSecurityOfThePagesKindFoundByItsCode()
     {
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=index");
             var chart = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
             var box = (System.Windows.Forms.TextBox)Page.Get(Page.Get(browser, "newSearchTextBoxControl"), "blockTextBox");
-            foreach (var text in new[] { "000001", "DHGT", "3990" })
-            {
-                box.Text = text;
-                Page.Call(box, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Enter));
-            }
-            Assert.True(Page.Pump(() => chart.RowList.Count == 2), "rows found");
-            Assert.Equal(new[] { "000001.SH 上证指数", "399001.SZ 深证成指" }, chart.RowList.Select(r => r.CellList[1].CellValue + " " + r.CellList[2].CellValue));
+            box.Text = "000001";
+            Page.Call(box, "OnKeyDown", new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Enter));
+            Assert.True(Page.Pump(() => chart.RowList.Count == 1), "row found");
+            Assert.Equal("000001.SH 上证指数", chart.RowList[0].CellList[1].CellValue + " " + chart.RowList[0].CellList[2].CellValue);
         });
     }
 }

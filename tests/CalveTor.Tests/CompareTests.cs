@@ -94,7 +94,10 @@ public class CompareTests
             Page.Call(compare, "_hbuttons_ButtonClick", "compare");
             Assert.NotNull(area);
 
-            Assert.Equal(8384599999d + 2655499999d, Fetched(compare, "BK14222025-12-31100000000000401s"));
+            Page.Call(compare, "_hbuttons_ButtonClick", "GetData");
+            var table = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(Page.Get(compare, "table"), "table");
+            Assert.True(Page.Pump(() => table.RowList.Count == 1 && table.RowList[0].CellList[3].CellValue == "11,040,099,998"), "the area's sum in 合计");
+            Assert.Equal("合计", table.ColumnList[3].Header);
         }
     }
 }

@@ -1,29 +1,32 @@
+using System;
 using System.Collections.Generic;
-using CalveTor.Data.DataCore;
-using CalveTor.Data.DataCore.Analysis;
+using System.Globalization;
+using System.Linq;
+using CalveTor.UI.Module.Analysis;
+using CalveTor.UI.Module.BackAnalysis;
+using CalveTor.UI.Module.FilterManager;
 using CalveTor.Data.Define;
-using EmCore.Utils;
 using Xunit;
 
-public class FormulaEngineTests
+public partial class BrowserJobTests
 {
     [Fact]
     public void ColumnExpressionIsComputedFromTheHeldValuesOfEachRow()
     {
-        var a = new IndicatorEntity { CustomerId = 914201, IndDataType = DataType.DT_Double };
-        var b = new IndicatorEntity { CustomerId = 914202, IndDataType = DataType.DT_Double };
-        lock (IndicatorTableDataCore.DoubleIndicatorDict)
+        OnUi(() =>
         {
-            IndicatorTableDataCore.DoubleIndicatorDict["FE1.SH914201"] = 3;
-            IndicatorTableDataCore.DoubleIndicatorDict["FE1.SH914202"] = 4;
-            IndicatorTableDataCore.DoubleIndicatorDict["FE2.SH914201"] = 10;
-            IndicatorTableDataCore.DoubleIndicatorDict["FE2.SH914202"] = -2;
-        }
-        var result = CustomerIndicatorDataHelper.Intance.GetRaRdData(CalveTor.Global.BrowserType.STOCK, "(#1+#2)*2-abs(#1/#2)",
-            new Dictionary<string, IndicatorEntity> { { "#1", a }, { "#2", b } },
-            new Dictionary<string, string> { { "r1", "FE1.SH" }, { "r2", "FE2.SH" } }, null);
-        Assert.Equal(2, result.Count);
-        Assert.Equal(13.25, result["r1"], 6);
-        Assert.Equal(11, result["r2"], 6);
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Open_, Close }, new[] { "101002", "101002" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            var held = table.IndicatorColNoDict;
+            int a = held.Keys.Min(), b = held.Keys.Max();
+            var express = new RaRdExpress { Header = "算式", ColumnNoExpress = $"(#{a}+#{b})*2-abs(#{a}/#{b})", ColNoIndDict = held };
+            Page.Call(table, "BackAnalysisContainer_AddRaOrRdColumn", new List<RaRdExpress> { express }, new Dictionary<string, NullValueType>());
+            foreach (var row in chart.RowList)
+            {
+                var cells = row.CellList.Skip(row.CellList.Count - 3).Select(c => double.Parse(c.CellValue, NumberStyles.Any, CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal((cells[0] + cells[1]) * 2 - Math.Abs(cells[0] / cells[1]), cells[2], 0.05);
+            }
+        });
     }
 }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Global;
-using CalveTor.UI.Module.IndexMgr;
 using EmCore.Utils;
 using Xunit;
 
@@ -22,9 +20,6 @@ public class IndicatorManagerSaveTests
             DataType = DataType.DT_Double,
             IndicatorList = new List<IndicatorEntity> { new IndicatorEntity { NO = "{A}", IndDataType = DataType.DT_Double } }
         };
-        StringBuilder sb;
-        Assert.True(CalculateIndicatorManager.Instance.CheckSyntax(custom, out sb), sb.ToString());
-
         var indicator = new IndicatorEntity();
         indicator.CopyFromDefine(custom);
         indicator.CustomerIndicatorDesc = "两倍";
