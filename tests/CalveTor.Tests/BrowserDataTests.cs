@@ -44,6 +44,11 @@ public partial class BrowserJobTests
             Assert.True(Page.Pump(() => reopened.RowList.Count == 2 && reopened.RowList.All(r => r.CellList.Skip(4).All(c => c.CellValue != "--" && c.CellValue != "")), 20), "template rows");
             Assert.Equal(Rows(chart).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)),
                 Rows(reopened).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)));
+            // 模板编辑 with 钢铁 unknown from an opened 工业: the terminal's block table gives its code.
+            ((System.Collections.IDictionary)Page.Get(CalveTor.Data.DataCore.DataCore.CreateInstance(), "_blockNodeDict")).Remove("BK0001");
+            var templates = Page.Get(again, "_templateTree");
+            Page.Call(templates, "CustomIndexTree_OnNodeClickEvent", node, EventArgs.Empty);
+            Assert.Empty(Answering(() => Page.Call(templates, "_contextMenu_OnMenuItemSelected", null, "", "模板编辑")));
             CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
         });
     }

@@ -328,12 +328,13 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// Publish code (block code) of the inner code; empty when the block is unknown.
+        /// Publish code (block code) of the inner code, from the block trees received, else from
+        /// the terminal's block table; empty when the block is unknown.
         /// </summary>
         public string GetBlockPublishCodeByInnerCode(string innerCode)
         {
             NodeData node = FindBlockNode(n => n.InnerCode == innerCode || n.Id == innerCode);
-            return node == null ? string.Empty : node.Id;
+            return node == null ? CppDllimport.GetBlock(innerCode).code ?? string.Empty : node.Id;
         }
 
         /// <summary>
