@@ -62,7 +62,9 @@ public class NewBoardTests
             // 创新层 and 基础层 are picked in the layer picker: one group, so both layers' stocks.
             Click(screener, "市场分层", "全部");
             Click(screener, "市场分层", "挂牌分层");
-            foreach (var layer in new[] { new TabText { Text = "创新层", Tag = "BK0301" }, new TabText { Text = "基础层", Tag = "BK0302" } })
+            var picker = (DropNodeTemplate)Page.Get(screener, "dropIndustryTemplate");
+            Assert.True(Page.Pump(() => picker.ValueTabTextList?.Sum(t => t.ChildTabTextList.Count) == 3), "layers of 按分层");
+            foreach (var layer in picker.ValueTabTextList.Single().ChildTabTextList.Skip(1))
                 Page.Call(screener, "dropCompanyTemplate_ItemSelected", layer);
             Assert.True(Page.Pump(() => rows.Count == 2 && rows.Contains("830001.NQ") && rows.Contains("430002.NQ")), "two layers give " + rows.Count + " rows");
 

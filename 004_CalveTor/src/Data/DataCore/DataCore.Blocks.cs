@@ -199,7 +199,7 @@ namespace CalveTor.Data.DataCore
 
         /// <summary>
         /// The block trees of the categories asked ("0.D", "-100.U", "-10.C", "15"...), or the
-        /// children of ChildCategoryCode; the callback gets the nodes on a pool thread.
+        /// subtree under ChildCategoryCode; the callback gets the nodes on a pool thread.
         /// </summary>
         public void GetBlockTreeListAsync(BlockCatRequestEntity request, Action<List<NodeData>> callback)
         {
@@ -211,6 +211,8 @@ namespace CalveTor.Data.DataCore
                     ? InFilter("PARENT_CODE", new string[] { request.ChildCategoryCode })
                     : InFilter("CATEGORY", request.CategoryList ?? new List<string>());
                 List<NodeData> list = ToBlockNodes(QueryReport("RPT_BLOCK_TREE", BlockTreeColumns, filter));
+                for (List<NodeData> level = list; !string.IsNullOrEmpty(request.ChildCategoryCode) && level.Count > 0; list.AddRange(level))
+                    level = ToBlockNodes(QueryReport("RPT_BLOCK_TREE", BlockTreeColumns, InFilter("PARENT_CODE", level.Select(n => n.Id))));
                 if (callback != null)
                     callback(list);
             });
