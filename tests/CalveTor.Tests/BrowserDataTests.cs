@@ -69,14 +69,16 @@ public partial class BrowserJobTests
             // The user picks the data set's last forty trade days in the title and presses 确定.
             var closes = DailyCloses("600010.SH");
             var title = Page.Get(timeData, "timeDataTitle");
-            ((CalveTor.UI.Controls.DateChart)Page.Get(title, "startDateTimeChart")).Value = DateTime.Parse(closes.Keys.Reverse().ElementAt(39));
+            var start = (CalveTor.UI.Controls.DateChart)Page.Get(title, "startDateTimeChart");
+            start.Value = DateTime.Parse(closes.Keys.Reverse().ElementAt(39));
             ((CalveTor.UI.Controls.DateChart)Page.Get(title, "endDateTimeChart")).Value = DateTime.Parse(closes.Keys.Last());
             Page.Call(timeData, "timeDataTitle_ButtonClick", "ok", Page.Call(title, "MarketParams"));
             var sequence = (TableChart)Page.Get(timeData, "tableChart");
             Assert.True(Page.Pump(() => pending.Count == 0 && sequence.RowList.Count > 0 && sequence.RowList.All(r => !string.IsNullOrEmpty(r.CellList[2].CellValue)), 15), "sequence rows");
+            Assert.Equal(closes.Keys.Reverse().ElementAt(39), $"{start.Value:yyyy-MM-dd}");
             // The range the page asked for, from its title.
             var asked = (Dictionary<string, object>)Page.Get(timeData, "markedDict");
-            string from = (string)asked["StartDate"], to = (string)asked["EndDate"];
+            string from = (string)asked["startdate"], to = (string)asked["enddate"];
             Assert.Equal(40, closes.Keys.Count(d => string.CompareOrdinal(d, from) >= 0 && string.CompareOrdinal(d, to) <= 0));
             Assert.Equal(closes.Keys.Where(d => string.CompareOrdinal(d, from) >= 0 && string.CompareOrdinal(d, to) <= 0), sequence.CodeList);
             foreach (var r in sequence.RowList)

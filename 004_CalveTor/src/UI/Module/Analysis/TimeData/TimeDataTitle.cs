@@ -226,7 +226,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
             //周期选择控件
             comboxCycle = new ComboxExChart(ParentControl);
             // The cycle combo starts hidden. The item Ids 1 to 4 set in IniDetail are the values
-            // Marked maps from and Excute sends as "Period".
+            // Marked maps from and Excute sends as "period".
             comboxCycle.MenuItemHeight = DPIHelper.Instance.GetDPIValue(91);
             comboxCycle.VscrollBarMinHeight = DPIHelper.Instance.GetDPIValue(15);
             comboxCycle.Visible = false;
@@ -860,7 +860,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
             marketParamDict.Clear();
             financeParamDict.Clear();
             // LocalDebt sends "startmonth" and "endmonth" as yyyy-MM with no period.
-            // Other types send "StartDate", "EndDate" and "Period".
+            // Other types send "startdate", "enddate" and "period".
             if (this.browserType == BrowserType.LocalDebt)
             {
                 marketParamDict.Add("startmonth", startDateTimeChart.Value.ToString("yyyy-MM"));
@@ -868,9 +868,9 @@ namespace CalveTor.UI.Module.Analysis.TimeData
             }
             else
             {
-                marketParamDict.Add("StartDate", startDateTimeChart.Value.ToString("yyyy-MM-dd"));
-                marketParamDict.Add("EndDate", endDateTimeChart.Value.ToString("yyyy-MM-dd"));
-                marketParamDict.Add("Period", comboxCycle.SelectedItem.Id);
+                marketParamDict.Add("startdate", startDateTimeChart.Value.ToString("yyyy-MM-dd"));
+                marketParamDict.Add("enddate", endDateTimeChart.Value.ToString("yyyy-MM-dd"));
+                marketParamDict.Add("period", comboxCycle.SelectedItem.Id);
             }
             return marketParamDict;
         }
