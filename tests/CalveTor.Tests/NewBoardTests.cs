@@ -80,7 +80,7 @@ public class NewBoardTests
             Assert.True(range.Visible, "range picker closed");
             Assert.Equal("报告期", range.GetType().GetProperty("StartDateString").GetValue(range));
 
-            // Both stocks' revenue is above 1亿: the condition below it leaves no row, above it both.
+            // Both stocks' revenue is above 1亿: the condition below it leaves no row, 5 to 5亿 one.
             string date = (string)range.GetType().GetProperty("SelectedStartDataTime").GetValue(range);
             var options = (List<TabText>)range.GetType().GetProperty("ValueTabTextList").GetValue(range);
             var table = (CalveTor.UI.Module.Analysis.Table.EMTableChart)Page.Get(screener, "emTableChart");
@@ -88,8 +88,8 @@ public class NewBoardTests
             Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", options.First(o => o.Text == "1亿以下"));
             Assert.True(Page.Pump(() => shown() == 0), "below 1亿 shows " + shown() + " rows");
             Click(screener, "财务指标", "营业总收入");
-            Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", options.First(o => o.Text == "1亿以上"));
-            Assert.True(Page.Pump(() => shown() == 2), "above 1亿 shows " + shown() + " rows");
+            Page.Call(screener, "sectionTemplateForm_CustoemrSelectedFilter", date, "", new TabText { InputStartValue = "5", InputEndValue = "500000000" });
+            Assert.True(Page.Pump(() => shown() == 1), "5 to 5亿 shows " + shown() + " rows");
 
             // Saved as a condition template, the selection opens again with its layers and condition.
             var conditions = (IList)Page.Get(screener, "newBroadFilterElementList");
@@ -112,6 +112,7 @@ public class NewBoardTests
             Assert.True(save.IsSaveSucc, "template not saved");
             string id = ((BroadTemplateCategory)Page.Get(save, "selectdTemplateCategory")).CategoryID + "|" + ((BroadTemplatePlan)Page.Get(save, "broadTemplatePlan")).TemplateID + "|false";
             save.Dispose();
+            form.Dispose(); // closed first: the reopened page starts afresh
             Form again;
             object reopened = Page.Open("type=new3broad&createstock=stock&categoryId=" + id, "new3broad", out again);
             using (again)
@@ -119,7 +120,7 @@ public class NewBoardTests
                 object second = Page.Get(Screener(reopened), "newBroadSelectedStock");
                 var secondTable = (CalveTor.UI.Module.Analysis.Table.EMTableChart)Page.Get(second, "emTableChart");
                 Assert.True(Page.Pump(() => ((IList)Page.Get(second, "newBroadFilterElementList")).Count == count
-                    && secondTable.DataSource != null && secondTable.DataSource.Rows.Count == 2), "template not reopened");
+                    && secondTable.DataSource != null && secondTable.DataSource.Rows.Count == 1), "template not reopened");
             }
         }
     }

@@ -469,8 +469,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                         foreach(var item in filterIndicatorDict.Keys) {
                             foreach(NewBroadFilterElement filterElement in filterIndicatorDict[item]) {
                                 // An indicator fetched by the list request is preferred. If none
-                                // is cached, the local lookup by category code is used.
-                                IndicatorEntity indicator = iniIndicatorDict.ContainsKey(filterElement.Code) ? iniIndicatorDict[filterElement.Code] : DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(filterElement.Code, false);
+                                // is cached, the local lookup by category code, then the one the template saved.
+                                IndicatorEntity indicator = iniIndicatorDict.ContainsKey(filterElement.Code) ? iniIndicatorDict[filterElement.Code] : DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(filterElement.Code, false) ?? filterElement.Indicator;
                                 CyviRa col = Filter(indicator, item, filterElement.StartReportDate, filterElement.EndReportDate, filterElement.StartValue, filterElement.EndValue, filterElement.ShowValue, filterElement.ShowParamter);
                                 if(col == null)
                                     continue;
