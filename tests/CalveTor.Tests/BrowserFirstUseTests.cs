@@ -218,6 +218,13 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
                 {
                     if (f is CalveTor.UI.Module.Analysis.Statistics.GroupStatisticForm)
                         Page.Call(Descendants(f).OfType<ButtonControlEx>().Single(), "buttonControlExChart_ButtonClick", "ok");
+                    else if (f is CalveTor.UI.Module.IndexMgr.form.IndManageForm)
+                    {
+                        var exit = Descendants(f).OfType<UCButton>().Single(b => b.Text == "退出");
+                        Assert.True(exit.Parent.ClientRectangle.Contains(exit.Bounds), "退出 at " + exit.Bounds);
+                        exit.PerformClick();
+                        Assert.False(((EmAppBase.EMBaseForm)f).Shell.Visible);
+                    }
                     else
                         f.DialogResult = DialogResult.Cancel;
                 });

@@ -710,6 +710,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             btnValid.Location = new Point(btnCustomer.Right + top_left_day, btnCustomer.Top);
             btnSave.Location = new Point(btnValid.Right + top_left_day, btnCustomer.Top);
             btnRestore.Location = new Point(btnSave.Right + top_left_day, btnCustomer.Top);
+            btnExit.Location = new Point(panel5.Width - btnExit.Width - label1.Left, btnCustomer.Top);
             search_box_chart.ClientRectangle = new Rectangle(panl_chart.Left, panel5.Top + top_left_day + DPIHelper.Instance.GetDPIValue(4),
                 _myIndexTree.Width, DPIHelper.Instance.GetDPIValue(26));
             searchIndicatorTextBox.Location = new Point(panl_chart.Left + 1,
