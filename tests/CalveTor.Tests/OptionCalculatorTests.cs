@@ -131,6 +131,18 @@ public class OptionCalculatorTests
             Assert.Equal((net - 2.6) * call.Unit, profit.Min, 4);
             Assert.True(profit.IsPositiveInfinity);
             Assert.Equal(2.6 - net, Assert.Single(profit.BalancePointList), 6);
+
+            // 选择交易所期权: 1 typed at the 2.6 call adds its leg to the two.
+            form.BeginInvoke((Action)(() =>
+            {
+                object chart = Application.OpenForms.OfType<SelectOptionForm>().Single().SelectedOption.SelectedChart;
+                int row = ((List<string>)Page.Get(chart, "infoIdList")).IndexOf("2.6");
+                Page.Call(chart, "Table_TableMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), (int)Page.Get(chart, "excePriceColIndex") - 1, row, false);
+                ((CalveTor.UI.Controls.MyTextBox)Page.Get(chart, "num")).TextBox.Text = "1";
+                Page.Call(chart, "Chart_ButtonClick", Page.Get(chart, "btnOk"), new MouseEventArgs(MouseButtons.Left, 1, -1, -1, 0));
+            }));
+            Page.Call(strategy, "Selected");
+            Assert.Equal(new[] { "10007001.SH", "10007002.SH", "10007003.SH" }, legs.Values.Where(l => !l.IsSum).Select(l => l.Secucode).OrderBy(c => c));
         }
     }
 

@@ -32,7 +32,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
-            SelectedChart.ClientRectangle = new Rectangle(0, 0, Width, Height);
+            if (SelectedChart != null) SelectedChart.ClientRectangle = new Rectangle(0, 0, Width, Height);
             if (IsInstanceCreated)
                 InvalidateAll();
         }
