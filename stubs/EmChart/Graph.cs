@@ -12,6 +12,9 @@ namespace EmChart
 
         /// <summary>The ZedGraph object that draws this one.</summary>
         public abstract ZedGraph.GraphObj Zed { get; }
+
+        /// <summary>Where the object stands on its pane, kept with a saved chart.</summary>
+        public ZedGraph.Location Location { get { return Zed.Location; } set { Zed.Location = value; } }
     }
 
     /// <summary>A box (square or rounded) with a text.</summary>

@@ -50,12 +50,19 @@ public partial class BrowserJobTests
                     : all[BrowserType.LocalDebt].Where(i => i != null && i.Dict != null).SelectMany(i => i.Dict.Values).OfType<Template>().ToList();
             };
             var before = templates().Select(t => t.Id).ToList();
-            var shown = Answering(() => Page.Call(Page.Get(Page.Get(browser, "macroChart"), "tool"), "ButtonToolChanged", "save"));
+            var macroChart = (CalveTor.UI.ChartModel.MacroChartContainter)Page.Get(browser, "macroChart");
+            Page.Call(macroChart, "Tool_DrawCustomerShape", EmChart.Graph.CustomerShape.Shape.Text);
+            var label = pane.GraphObjList.OfType<ZedGraph.TextObj>().Single();
+            var shown = Answering(() => Page.Call(Page.Get(macroChart, "tool"), "ButtonToolChanged", "save"));
             Assert.Contains(shown, m => m.StartsWith("保存成功"));
             var saved = templates().Single(t => !before.Contains(t.Id));
             string shape = UserTemplate.Instance.GetTemplateMacroShapeData(saved.MacroDataFile);
             Assert.Contains("310000©", shape);
             Assert.Contains("440000©", shape);
+            // Reopened as the page opens a template: its settings, then the data.
+            macroChart.MacroDefalutDataOut = EmCore.JSONHelper.DeserializeObject<CalveTor.UI.ChartModel.MacroDefalutData>(shape);
+            Page.Call(browser, "HbuttonsBtnClick", "GetData");
+            Assert.True(Page.Pump(() => pane.GraphObjList.OfType<ZedGraph.TextObj>().Any(o => o != label && o.Text == "文本" && o.Location.X == label.Location.X)), "label of the reopened template");
             CollectIndicator.Intance.DeleteItem(BrowserType.LocalDebt, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
         });
     }

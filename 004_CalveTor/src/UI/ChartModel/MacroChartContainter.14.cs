@@ -217,13 +217,24 @@ namespace CalveTor.UI.ChartModel
         #region 保存、窗口
 
         /// <summary>
-        /// A copy of the settings as they are now, for saving, so later edits do not change what
-        /// was saved.
+        /// A copy of the settings as they are now, with the objects drawn on each pane, for saving,
+        /// so later edits do not change what was saved.
         /// </summary>
         public MacroDefalutData GetMacroDefaultDataSave()
         {
             MacroDefalutData data = MacroDefalutData;
-            return data == null ? null : data.Copy();
+            if (data == null) return null;
+            data = data.Copy();
+            saveDrawInfo(chartManger.MainPane, data.ChartSetInfo);
+            saveDrawInfo(chartManger.UpGraphPane, data.UpChartSetInfo);
+            saveDrawInfo(chartManger.DownGraphPane, data.DownChartSetInfo);
+            saveDrawInfo(chartManger.LeftGraphPane, data.LeftChartSetInfo);
+            saveDrawInfo(chartManger.RightGraphPane, data.RightChartSetInfo);
+            saveDrawInfo(chartManger.UpLeftGraphPane, data.UpLeftChartSetInfo);
+            saveDrawInfo(chartManger.UpRightGraphPane, data.UpRightChartSetInfo);
+            saveDrawInfo(chartManger.DownLeftGraphPane, data.DownLeftChartSetInfo);
+            saveDrawInfo(chartManger.DownRightGraphPane, data.DownRightChartSetInfo);
+            return data;
         }
 
         /// <summary>
