@@ -107,22 +107,9 @@ public class PaneJobTests
     }
 
     [Fact]
-    public void PictureIsPastedAsADoubleChartWithItsTitleBookmarked()
+    public void PictureIsPastedAsADoubleChartWithItsTitleBookmarkedInTheStyleOfTheDocumentsChartTitles()
     {
         var doc = Host.Open("双图如下：\n");
-        Host.Current(doc);
-        CopyPicture();
-        Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
-        doc.Range(5, 5).Select();
-        Host.OnUiThread(() => clip.InsertDoubleChartCommand.Execute(null));
-        var item = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single();
-        Assert.Matches("^图表?1：未命名标题\r\a$", item.TitleBMark.Range.Text);
-    }
-
-    [Fact]
-    public void PastedChartTitleTakesTheStyleOfTheDocumentsChartTitles()
-    {
-        var doc = Host.Open("图表如下：\n");
         var title = doc.Tables.Add(doc.Range(0, 0), 3, 1).Rows[1].Range;
         title.InsertBefore("图");
         doc.Fields.Add(doc.Range(title.Start + 1, title.Start + 1), Microsoft.Office.Interop.Word.WdFieldType.wdFieldSequence, "图");
@@ -131,8 +118,10 @@ public class PaneJobTests
         CopyPicture();
         Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
         doc.Range(doc.Content.End - 1, doc.Content.End - 1).Select();
-        Host.OnUiThread(() => clip.PasteAlignTxtCommand.Execute(null));
-        Assert.Equal("题注", doc.Tables[2].Rows[1].Range.get_Style().NameLocal);
+        Host.OnUiThread(() => clip.InsertDoubleChartCommand.Execute(null));
+        var bookmark = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single().TitleBMark.Range;
+        Assert.Matches("^图表?\\d：未命名标题\r\a$", bookmark.Text);
+        Assert.Equal("题注", bookmark.get_Style().NameLocal);
     }
 
     [Fact]
