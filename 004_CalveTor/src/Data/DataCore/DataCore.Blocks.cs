@@ -67,19 +67,42 @@ namespace CalveTor.Data.DataCore
             return row[column].ToString();
         }
 
+        // On a pool thread of RunAsync: the SynchronizationContext of the thread that made its request.
+        [ThreadStatic]
+        private static SynchronizationContext _replyContext;
+
         private static void RunAsync(string name, Action action)
         {
+            SynchronizationContext context = SynchronizationContext.Current;
             ThreadPool.QueueUserWorkItem(delegate
             {
-                try
-                {
-                    action();
-                }
-                catch (Exception ex)
-                {
-                    LogUtility.LogTableMessage("数据中心：" + name + " " + ex.Message + ex.StackTrace);
-                }
+                _replyContext = context;
+                Try(name, action);
             });
+        }
+
+        private static void Try(string name, Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                LogUtility.LogTableMessage("数据中心：" + name + " " + ex.Message + ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Calls the page's callback or raises its event on the thread that made the request,
+        /// posted to its SynchronizationContext as ConnectManager's replies are; here when it had none.
+        /// </summary>
+        private static void Reply(Action reply)
+        {
+            if (_replyContext == null)
+                reply();
+            else
+                _replyContext.Post(state => Try("回复", reply), null);
         }
         #endregion
 
@@ -199,7 +222,7 @@ namespace CalveTor.Data.DataCore
 
         /// <summary>
         /// The block trees of the categories asked ("0.D", "-100.U", "-10.C", "15"...), or the
-        /// subtree under ChildCategoryCode; the callback gets the nodes on a pool thread.
+        /// subtree under ChildCategoryCode; the callback gets the nodes on the thread that asked.
         /// </summary>
         public void GetBlockTreeListAsync(BlockCatRequestEntity request, Action<List<NodeData>> callback)
         {
@@ -214,7 +237,7 @@ namespace CalveTor.Data.DataCore
                 for (List<NodeData> level = list; !string.IsNullOrEmpty(request.ChildCategoryCode) && level.Count > 0; list.AddRange(level))
                     level = ToBlockNodes(QueryReport("RPT_BLOCK_TREE", BlockTreeColumns, InFilter("PARENT_CODE", level.Select(n => n.Id))));
                 if (callback != null)
-                    callback(list);
+                    Reply(delegate { callback(list); });
             });
         }
 
@@ -226,7 +249,7 @@ namespace CalveTor.Data.DataCore
                 if (cached != null && cached.Count > 0 && string.IsNullOrEmpty(request.ChildCategoryCode))
                 {
                     if (callback != null)
-                        RunAsync("板块树", delegate { callback(cached); });
+                        RunAsync("板块树", delegate { Reply(delegate { callback(cached); }); });
                     return;
                 }
             }
@@ -405,7 +428,7 @@ namespace CalveTor.Data.DataCore
         {
             if (handler == null)
                 return;
-            handler(this, new BlockElementsEventArgs { Id = id, BlockCode = blockCode, ChartId = chartId, StockList = list, PcategoryList = pcategoryList });
+            Reply(delegate { handler(this, new BlockElementsEventArgs { Id = id, BlockCode = blockCode, ChartId = chartId, StockList = list, PcategoryList = pcategoryList }); });
         }
 
         /// <summary>
@@ -454,7 +477,7 @@ namespace CalveTor.Data.DataCore
                 ht["ishasinnercode"] = true;
                 Action<TemplateBlockElementsEventArgs> handler = TemlpateBlockElementsReceived;
                 if (handler != null)
-                    handler(new TemplateBlockElementsEventArgs(chartId, ht));
+                    Reply(delegate { handler(new TemplateBlockElementsEventArgs(chartId, ht)); });
                 foreach (var kv in elements)
                     RaiseBlockElements(BlockElementsDataReceived, id, kv.Key, chartId, kv.Value, codes);
             });
@@ -500,7 +523,7 @@ namespace CalveTor.Data.DataCore
                 string filter = InFilter("BOARD_CODE", new string[] { blockCode }) + "(TRADE_DATE='" + date.ToString("yyyy-MM-dd") + "')";
                 DataTable table = QueryReport("RPT_BLOCK_ELEMENT_HISTORY", "BOARD_CODE,SECUCODE,SECURITY_NAME_ABBR,PUBLISH_CODE,CATEGORY_CODE", filter);
                 if (callback != null)
-                    callback(table, blockCode);
+                    Reply(delegate { callback(table, blockCode); });
             });
         }
 
@@ -549,7 +572,7 @@ namespace CalveTor.Data.DataCore
                     var result = new EmSerDataService.QuotoBlockElemenetResultData();
                     result.DicBlockElementsMarshal = elements;
                     if (callback != null)
-                        callback(kv.Key, result);
+                        Reply(delegate { callback(kv.Key, result); });
                 }
             });
         }

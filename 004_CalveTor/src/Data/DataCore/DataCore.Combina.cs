@@ -140,7 +140,7 @@ namespace CalveTor.Data.DataCore
                 QueryCombinaElements(new List<string>() { code }).TryGetValue(code, out list);
                 EventHandler<BlockElementsEventArgs> handler = BlockElementsDataReceived;
                 if (handler != null)
-                    handler(this, new BlockElementsEventArgs { Id = id, BlockCode = code, ChartId = chartId, StockList = list ?? new List<StockEntity>(), IsCombina = true, CombinaElmentType = nodeType });
+                    Reply(delegate { handler(this, new BlockElementsEventArgs { Id = id, BlockCode = code, ChartId = chartId, StockList = list ?? new List<StockEntity>(), IsCombina = true, CombinaElmentType = nodeType }); });
             });
         }
 

@@ -63,7 +63,7 @@ namespace CalveTor.Data.DataCore
             {
                 args.Success = true;
                 if (callback != null)
-                    RunAsync("自定义指标", delegate { callback(args); });
+                    RunAsync("自定义指标", delegate { Reply(delegate { callback(args); }); });
                 return;
             }
             IndicatorDataPacket packet = (browser_type == BrowserType.Combination || browser_type == BrowserType.Block) && idList != null

@@ -78,7 +78,7 @@ namespace CalveTor.Data.DataCore
                     string.Format("9,{0}@{1}", browserType, pathCode)))) ?? new List<NodeData>();
                 Action<SearchIndicatorResultEntity> handler = SearchIndicatorDataReceived;
                 if (handler != null)
-                    handler(result);
+                    Reply(delegate { handler(result); });
             });
         }
 
@@ -145,7 +145,7 @@ namespace CalveTor.Data.DataCore
                 args.Data = dict;
                 Action<CommonEventArgs> handler = QueryBrokerReceived;
                 if (handler != null)
-                    handler(args);
+                    Reply(delegate { handler(args); });
             });
         }
 
@@ -162,7 +162,7 @@ namespace CalveTor.Data.DataCore
                 File.Copy(filePath, target, true);
                 Action<FileUploadEventArgs> handler = PictureUploadCompleted;
                 if (handler != null)
-                    handler(new FileUploadEventArgs(id, new Uri(target).AbsoluteUri));
+                    Reply(delegate { handler(new FileUploadEventArgs(id, new Uri(target).AbsoluteUri)); });
             });
         }
 
@@ -184,7 +184,7 @@ namespace CalveTor.Data.DataCore
                         result.Add(dates[i]);
                 }
                 if (callback != null)
-                    callback(result);
+                    Reply(delegate { callback(result); });
             });
         }
 

@@ -95,8 +95,9 @@ namespace CalveTor.UI.Module.Analysis
                 if (_mainBlockTree.GetTemplateLeafData(stockCodeList, delList))
                 {
                     // The wait is limited to 5 seconds and happens only when a request was
-                    // actually issued. It blocks the calling thread while it waits.
-                    addMainBlockTreeNodesEvent.WaitOne(5000);
+                    // actually issued. The leaves' replies come on this thread: they are let in while it waits.
+                    for (DateTime end = DateTime.Now.AddSeconds(5); !addMainBlockTreeNodesEvent.WaitOne(10) && DateTime.Now < end; )
+                        System.Windows.Forms.Application.DoEvents();
                 }
 
                 // The codes are added and selected again after the leaf nodes have arrived,
