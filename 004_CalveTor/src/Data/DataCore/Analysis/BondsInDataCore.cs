@@ -20,8 +20,8 @@ namespace CalveTor.Data.DataCore.Analysis
         #region 委托事件
         public delegate void BondInDataReceiveHandler(BondInDataPacket bondInDataPacket);
         /// <summary>
-        /// Raised on a thread-pool thread after each SendRequestBondsInData. Windows Forms
-        /// subscribers must marshal to the UI thread before touching controls.
+        /// Raised after each SendRequestBondsInData on the thread that sent it, through its
+        /// SynchronizationContext as ConnectManager's replies are; on a pool thread when it had none.
         /// </summary>
         public event BondInDataReceiveHandler BondInDataReceive;
         #endregion
@@ -119,14 +119,15 @@ namespace CalveTor.Data.DataCore.Analysis
             // selected), and both would write the shared caches together.
             BondsInDataHandler bondsInDataHandler = delegate(BondInDataPacket packet) { lock (_requestLock) return GetBondsInData(packet); };
             // The delegate is passed as AsyncState so receiveData can call EndInvoke on it.
-            bondsInDataHandler.BeginInvoke(bondInDataPacket, new AsyncCallback(receiveData), bondsInDataHandler);
+            System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+            bondsInDataHandler.BeginInvoke(bondInDataPacket, ar => receiveData(ar, context), bondsInDataHandler);
         }
 
         /// <summary>
         /// 异步数据处理
         /// </summary>
         /// <param name="ar"></param>
-        private void receiveData(IAsyncResult ar)
+        private void receiveData(IAsyncResult ar, System.Threading.SynchronizationContext context)
         {
             try
             {
@@ -134,8 +135,11 @@ namespace CalveTor.Data.DataCore.Analysis
                 // If GetBondsInData threw, EndInvoke rethrows here, the event is skipped and the
                 // error is only logged. Exceptions from subscribers are logged the same way.
                 BondInDataPacket bondInDataPacket = bondsInDataHandler.EndInvoke(ar);
-                if (BondInDataReceive != null)
-                    BondInDataReceive(bondInDataPacket);
+                BondInDataReceiveHandler handler = BondInDataReceive;
+                if (handler != null && context != null)
+                    context.Post(state => handler(bondInDataPacket), null);
+                else if (handler != null)
+                    handler(bondInDataPacket);
             }
             catch (Exception ex)
             {
