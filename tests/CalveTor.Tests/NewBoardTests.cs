@@ -59,14 +59,16 @@ public class NewBoardTests
             Click(screener, "市场分层", "全部");
             Assert.True(Page.Pump(() => rows.Count == 2), "全部 gives " + rows.Count + " rows");
 
-            // 创新层 and 基础层 are picked in the layer picker: one group, so both layers' stocks.
+            // 创新层 is picked in the layer picker, then 全部 (按分层 itself) in the same group: both layers' stocks.
             Click(screener, "市场分层", "全部");
             Click(screener, "市场分层", "挂牌分层");
             var picker = (DropNodeTemplate)Page.Get(screener, "dropIndustryTemplate");
             Assert.True(Page.Pump(() => picker.ValueTabTextList?.Sum(t => t.ChildTabTextList.Count) == 3), "layers of 按分层");
-            foreach (var layer in picker.ValueTabTextList.Single().ChildTabTextList.Skip(1))
-                Page.Call(screener, "dropCompanyTemplate_ItemSelected", layer);
-            Assert.True(Page.Pump(() => rows.Count == 2 && rows.Contains("830001.NQ") && rows.Contains("430002.NQ")), "two layers give " + rows.Count + " rows");
+            var layers = picker.ValueTabTextList.Single().ChildTabTextList;
+            Page.Call(screener, "dropCompanyTemplate_ItemSelected", layers[1]);
+            Assert.True(Page.Pump(() => rows.Count == 1), "创新层 gives " + rows.Count + " rows");
+            Page.Call(screener, "dropCompanyTemplate_ItemSelected", layers[0]);
+            Assert.True(Page.Pump(() => rows.Count == 2 && rows.Contains("830001.NQ") && rows.Contains("430002.NQ")), "全部 gives " + rows.Count + " rows");
 
             // A press on 营业总收入 opens its range picker on its report date, and the press
             // closing open pickers does not close it.

@@ -344,12 +344,16 @@ namespace DorsaTec.DataService
         {
             var s = new Source();
             s.Columns.AddRange(new[] { "BOARD_CODE", "SECUCODE", "SECURITY_NAME_ABBR", "CATEGORY_CODE", "PUBLISH_CODE", "INNER_CODE", "IN_DATE" });
+            var seen = new HashSet<string>();
             foreach (SecurityInfo sec in store.Securities)
                 foreach (var kv in sec.Blocks)
                 {
                     BlockNode block;
                     var codes = new List<string> { kv.Key };
                     if (store.BlockByCode.TryGetValue(kv.Key, out block) && !string.IsNullOrEmpty(block.SecuCode) && block.SecuCode != kv.Key) codes.Add(block.SecuCode);
+                    // A catalogue (a board with no SECUCODE of its own) holds the members of the boards under it.
+                    for (BlockNode up = block; up != null && store.BlockByCode.TryGetValue(up.Parent, out up) && string.IsNullOrEmpty(up.SecuCode); )
+                        if (seen.Add(up.Code + "|" + sec.Code)) codes.Add(up.Code);
                     foreach (string code in codes)
                         s.Add(code, sec.Code, sec.Name, sec.Category, sec.PublishCode, sec.InnerCode, kv.Value == DateTime.MinValue ? "" : kv.Value.ToString("yyyy-MM-dd"));
                 }
