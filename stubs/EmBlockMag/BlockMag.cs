@@ -158,8 +158,8 @@ namespace EmBlockMag.BlockDetails
             CurrentSectorView = table.DefaultView;
         }
 
-        /// <summary>Whether the category holds the data set's security: the A-share ones by market and
-        /// board (GEM: Shenzhen's 300 codes), SHENZHEN_QUASH the brokers, the others the kind of their name.</summary>
+        /// <summary>Whether the category its callers name holds the data set's security: the A-share ones by market and
+        /// board (GEM: Shenzhen's 300 codes), SHENZHEN_QUASH the brokers.</summary>
         private static bool Holds(BlockTreeListCategory category, DorsaTec.DataService.SecurityInfo s)
         {
             switch (category)
@@ -167,8 +167,7 @@ namespace EmBlockMag.BlockDetails
                 case BlockTreeListCategory.SHANGHAI_A_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SH");
                 case BlockTreeListCategory.SHENZHEN_A_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SZ") && !s.Code.StartsWith("300");
                 case BlockTreeListCategory.GEM_STOCK: return s.Kind == "STOCK" && s.Code.EndsWith(".SZ") && s.Code.StartsWith("300");
-                case BlockTreeListCategory.SHENZHEN_QUASH: return s.Kind == "Broker";
-                default: return s.Kind == category.ToString();
+                default: return category == BlockTreeListCategory.SHENZHEN_QUASH && s.Kind == "Broker";
             }
         }
     }

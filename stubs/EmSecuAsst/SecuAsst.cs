@@ -20,20 +20,9 @@ namespace EmSecuAsst
         private static readonly Dictionary<TextBox, ISecurityCallBack> boxes = new Dictionary<TextBox, ISecurityCallBack>();
         private static readonly Dictionary<TextBox, BlockType> blockTypes = new Dictionary<TextBox, BlockType>();
 
-        /// <summary>The block types each kind of security of the data set falls in (SignalPackage: the
+        /// <summary>The data set's kind of the securities of each block type its callers pass (SignalPackage: the
         /// listed companies' stocks its parameter asks for).</summary>
-        private static readonly Dictionary<string, BlockType> TypesOfKind = new Dictionary<string, BlockType>
-        {
-            { "STOCK", BlockType.A | BlockType.B | BlockType.ST | BlockType.BreakTreatyShare | BlockType.FinancialCompare
-                | BlockType.Hsgt | BlockType.MainNew | BlockType.RecentNew | BlockType.SignalPackage },
-            { "New3Board", BlockType.B }, { "INDEX", BlockType.Index },
-            { "FUND", BlockType.Close | BlockType.LOF | BlockType.Texistopics | BlockType.BABS },
-            { "BOND", BlockType.Bond | BlockType.Convertible }, { "Option", BlockType.Option },
-            { "FUTURE", BlockType.MainSymbol | BlockType.NextMainSymbol }, { "Issuer", BlockType.Issuer },
-            { "BankFinancial", BlockType.BankFinancial }, { "BrokerageFinancial", BlockType.BrokerageFinancial },
-            { "InsuranceFinancial", BlockType.InsuranceFinancial }, { "TrustFinancial", BlockType.TrustFinancial },
-            { "SunshinePrivate", BlockType.SunshinePrivate }
-        };
+        private static readonly Dictionary<BlockType, string> KindOfType = new Dictionary<BlockType, string> { { BlockType.SignalPackage, "STOCK" } };
 
         /// <summary>Ties the box to its callback, for the block types given.</summary>
         public static void Show(TextBox box, Control owner, ISecurityCallBack callBack, Data.SecuAsstBlockType blockType)
@@ -50,9 +39,9 @@ namespace EmSecuAsst
         {
             ISecurityCallBack callBack;
             if (box == null || e.KeyCode != Keys.Enter || !boxes.TryGetValue(box, out callBack)) return;
-            BlockType types;
+            string kind;
             var found = DorsaTec.DataService.DataServer.Default.SearchSecurities(box.Text)
-                .FirstOrDefault(s => blockTypes[box] == BlockType.All || TypesOfKind.TryGetValue(s.Kind, out types) && (types & blockTypes[box]) != 0);
+                .FirstOrDefault(s => blockTypes[box] == BlockType.All || KindOfType.TryGetValue(blockTypes[box], out kind) && s.Kind == kind);
             if (found != null) callBack.SecurityCallBack(new EmCore.Security { EmCode = found.Code });
         }
 
