@@ -193,13 +193,15 @@ public partial class BrowserJobTests
             table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var shown = Answering(() => table.SaveTemplates());
             Assert.Contains(shown, m => m.StartsWith("保存成功"));
-            var saved = SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>()
-                .Single(t => t.Name == table.CurrentSheetTitle);
+            // The list on disk may be being written meanwhile (the page's sync): it is read once it is whole.
+            Func<IEnumerable<Template>> onDisk = () => SerializeFormatHelper.GetTemplate()?[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>();
+            Template saved = null;
+            Assert.True(Page.Pump(() => (saved = onDisk()?.SingleOrDefault(t => t.Name == table.CurrentSheetTitle)) != null), "template on disk");
             var data = UserTemplate.Instance.GetTemplateData(saved.DataFile, saved.IsNew, false, saved.IsFromStockFilter, saved.OldCodeFile);
             Assert.Equal(new[] { Name, Open_ }, ((List<CalveTor.Data.Define.IndicatorEntity>)data[CalveTor.Global.ModuleDataType.IndicatorEntity]).Select(i => i.IndicatorCode));
             Assert.Equal(new[] { "BK0001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
             CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
-            Assert.DoesNotContain(SerializeFormatHelper.GetTemplate()[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>(), t => t.Id == saved.Id);
+            Assert.True(Page.Pump(() => onDisk()?.All(t => t.Id != saved.Id) == true), "template deleted on disk");
         });
     }
 
