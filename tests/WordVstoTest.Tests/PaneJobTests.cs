@@ -16,8 +16,8 @@ public class PaneJobTests
 {
     static readonly Random Colours = new Random();
 
-    /// <summary>Copies a small picture, as a screenshot tool does.</summary>
-    internal static void CopyPicture()
+    /// <summary>Copies a small picture, as a screenshot tool does; with text, cells as Excel copies them.</summary>
+    internal static void CopyPicture(string cells = null)
     {
         using (var picture = new System.Drawing.Bitmap(4, 4))
         using (var png = new MemoryStream())
@@ -26,6 +26,7 @@ public class PaneJobTests
             picture.Save(png, System.Drawing.Imaging.ImageFormat.Png);
             var package = new Windows.ApplicationModel.DataTransfer.DataPackage();
             package.SetBitmap(RandomAccessStreamReference.CreateFromStream(new MemoryStream(png.ToArray()).AsRandomAccessStream()));
+            if (cells != null) { package.SetText(cells); package.SetData("XML Spreadsheet", cells); }
             Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
         }
     }
@@ -107,9 +108,11 @@ public class PaneJobTests
     }
 
     [Fact]
-    public void PictureIsPastedAsADoubleChartWithItsTitleBookmarkedInTheStyleOfTheDocumentsChartTitles()
+    public void PictureAndExcelTableArePastedAsADoubleChartWithTheirTitlesBookmarkedInTheStylesOfTheDocumentsCaptions()
     {
-        var doc = Host.Open("双图如下：\n");
+        var doc = Host.Open("表\n双图如下：\n");
+        doc.Fields.Add(doc.Range(1, 1), Microsoft.Office.Interop.Word.WdFieldType.wdFieldSequence, "表");
+        doc.Range(0, 3).set_Style("题注");
         var title = doc.Tables.Add(doc.Range(0, 0), 3, 1).Rows[1].Range;
         title.InsertBefore("图");
         doc.Fields.Add(doc.Range(title.Start + 1, title.Start + 1), Microsoft.Office.Interop.Word.WdFieldType.wdFieldSequence, "图");
@@ -119,9 +122,14 @@ public class PaneJobTests
         Host.AddIn.HistoryViewModel.AddClip(out var clip, false);
         doc.Range(doc.Content.End - 1, doc.Content.End - 1).Select();
         Host.OnUiThread(() => clip.InsertDoubleChartCommand.Execute(null));
-        var bookmark = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Single().TitleBMark.Range;
-        Assert.Matches("^图表?\\d：未命名标题\r\a$", bookmark.Text);
-        Assert.Equal("题注", bookmark.get_Style().NameLocal);
+        Host.AddIn.SetClipboardListen();
+        try { CopyPicture("收入\t8.8\r\n"); }
+        finally { Host.AddIn.StopClipboardList(); }
+        doc.Tables.Cast<Microsoft.Office.Interop.Word.Table>().Last().Rows[2].Cells[3].Range.Select();
+        Host.OnUiThread(() => Host.AddIn.HistoryViewModel.LastCipHistoryItem.InsertDoubleChartCommand.Execute(null));
+        var titles = Host.AddIn.DocumentDataManager.Current.AllAssociationViewModel.AllAssociation.Select(a => a.TitleBMark.Range).ToList();
+        Assert.Matches("^图\\d：未命名标题\r\a表\\d：未命名标题\r\a$", string.Concat(titles.Select(t => t.Text)));
+        Assert.All(titles, t => Assert.Equal("题注", t.get_Style().NameLocal));
     }
 
     [Fact]

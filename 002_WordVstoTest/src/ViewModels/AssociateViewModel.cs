@@ -252,8 +252,7 @@ namespace WordVstoTest.ViewModels
                 if (_cancelSureCommand == null)
                     _cancelSureCommand = new RelayCommand(() =>
                     {
-                        // Toggles the state: SUCCESS becomes WORN, and every other state, INIT
-                        // included, becomes SUCCESS.
+                        // Toggles the state: SUCCESS becomes WORN, and WORN becomes SUCCESS.
                         if (this.AssociateEntityItem.AssociateState == AssociateState.SUCCESS)
                             this.AssociateEntityItem.AssociateState = AssociateState.WORN;
                         else

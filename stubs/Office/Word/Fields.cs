@@ -64,19 +64,19 @@ namespace Microsoft.Office.Interop.Word
     public class Field
     {
         readonly Document _doc;
+        readonly string _code;
         internal Field(Document doc, WdFieldType type, string code, Range result)
         {
             _doc = doc;
             Type = type;
-            var codeDoc = new Document(doc.Application, "");
-            codeDoc.Body.Clear().Append(" " + code + " ");
-            Code = new Range(codeDoc, 0, codeDoc.Body.Length);
+            _code = " " + code + " ";
             Live = result;
         }
 
         internal readonly Range Live;
         public WdFieldType Type { get; }
-        public Range Code { get; }
+        /// <summary>The code, in the document just before the result (so in the field's paragraph); its text is the code, which the document's text leaves out.</summary>
+        public Range Code => new Range(_doc, Live.start, Live.start) { Shown = _code };
         public Range Result => new Range(Live.Document, Live.start, Live.end);
         internal bool IsGone => Live.start == Live.end;
 

@@ -16,6 +16,8 @@ namespace Microsoft.Office.Interop.Word
         internal int start, end;
         /// <summary>Cell contents take text inserted at their ends.</summary>
         internal bool Sticky;
+        /// <summary>Text shown instead of the document's: a field's code.</summary>
+        internal string Shown;
         Font _font;
         ParagraphFormat _format;
         Style _style;
@@ -51,7 +53,7 @@ namespace Microsoft.Office.Interop.Word
         /// </summary>
         public string Text
         {
-            get => Document.TextOf(start, end);
+            get => Shown ?? Document.TextOf(start, end);
             set
             {
                 var row = Document.TableList.SelectMany(t => t.RowList).FirstOrDefault(x => x.StartPos == start && x.EndPos == end);
