@@ -89,7 +89,7 @@ public partial class BrowserJobTests
     [Fact]
     public void EveryAssetKindFillsWithABoardsSecuritiesAndAnIndicator()
     {
-        // page, catalogue, board, its members (as the data set's securities.csv files them); issuers and
+        // page, catalogue, board, its members (as the data set's securities.csv files them), daily indicators; issuers and
         // fund managers have tests of their own
         var kinds = new[]
         {
@@ -101,18 +101,20 @@ public partial class BrowserJobTests
             new[] { "new3board", "N3B1", "BK0301", "830001.NQ" },
             new[] { "broker", "141", "BK1401", "80000001|80000002" },
             new[] { "bankfinancial", "31", "BK0305", "BF0001.BK|BR0001.ZG|IN0001.BX|TR0001.XT|SP0001.SM" },
+            new[] { "reits", "171", "171001", "508901.SH|508902.SH", Close },
         };
         OnUi(() =>
         {
             foreach (var kind in kinds)
             {
                 var browser = Open("type=browser&modType=" + kind[0]);
-                var chart = Fill(browser, kind[1], new[] { kind[2] }, new[] { Name }, new[] { "101001" });
+                var daily = kind.Skip(4).ToArray();
+                var chart = Fill(browser, kind[1], new[] { kind[2] }, daily.Prepend(Name).ToArray(), daily.Select(d => "101002").Prepend("101001").ToArray());
                 Assert.Equal(kind[3].Split('|').OrderBy(c => c), chart.CodeList.OrderBy(c => c));
                 var names = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DataService", "Data", "securities.csv"))
                     .Select(l => l.Split(',')).ToDictionary(f => f[0], f => f.Length > 1 ? f[1] : "");
                 foreach (var row in chart.RowList)
-                    Assert.Equal(names[row.CellList[1].CellValue], row.CellList.Last().CellValue);
+                    Assert.Equal(names[row.CellList[1].CellValue], row.CellList[4].CellValue);
             }
         });
     }
