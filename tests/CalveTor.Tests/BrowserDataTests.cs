@@ -45,11 +45,31 @@ public partial class BrowserJobTests
             Assert.Equal(Rows(chart).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)),
                 Rows(reopened).OrderBy(p => p.Key).Select(p => p.Key + string.Join("|", p.Value)));
             // 模板编辑 with 钢铁 unknown from an opened 工业: the terminal's block table gives its code.
-            ((System.Collections.IDictionary)Page.Get(CalveTor.Data.DataCore.DataCore.CreateInstance(), "_blockNodeDict")).Remove("BK0001");
+            ((System.Collections.IDictionary)Page.Get(CalveTor.Data.DataCore.DataCore.CreateInstance(), "_blockNodeDict")).Remove("BKI1001");
             var templates = Page.Get(again, "_templateTree");
             Page.Call(templates, "CustomIndexTree_OnNodeClickEvent", node, EventArgs.Empty);
             Assert.Empty(Answering(() => Page.Call(templates, "_contextMenu_OnMenuItemSelected", null, "", "模板编辑")));
             CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+
+            // The blocks page: a template with the row 钢铁 (its code shown) opens with it in a page where 工业 was never opened.
+            var blocks = Open("type=browser&modType=block");
+            var blockTree = (CalveTorTreeChart)Page.Get(Page.Get(blocks, "_mainBlockTree"), "_blockTree");
+            Page.Call(Page.Get(blocks, "_mainBlockTree"), "RequestCatalogLeaf", blockTree.FindNodeById("BKI1"));
+            Assert.True(Page.Pump(() => blockTree.FindNodeById("BKI1001") != null), "blocks of 工业");
+            Page.Call(blocks, "_blockContainer_OnContainerNodeDoubleClick", blockTree.FindNodeById("BKI1001"), BrowserType.Block);
+            Page.Call(blocks, "AddIndicatorForTree", new List<string> { "100000000000101" }, new List<string> { "101001" }, false, true);
+            table = (BrowserTableContainer)Page.Get(blocks, "_tableContainer");
+            table.CurrentSheetTitle = name;
+            Assert.Contains(Answering(() => table.SaveTemplates()), m => m.StartsWith("保存成功"));
+            again = Open("type=browser&modType=block");
+            Page.Call(again, "SwitchTabTree", "templateindex");
+            tree = ((CalveTor.UI.Module.Analysis.BrowserCustomIndexContainer)Page.Get(again, "_templateTree")).TreeChart;
+            saved = SerializeFormatHelper.GetTemplate()[BrowserType.Block].SelectMany(i => i.Dict.Values).OfType<Template>().Single(t => t.Name == name);
+            Assert.True(Page.Pump(() => (node = tree.FindNodeById(saved.Id)) != null), "block template in 我的模板");
+            Page.Call(again, "_customTree_OnContainerNodeDoubleClick", node, EventArgs.Empty);
+            reopened = (TableChart)Page.Get(Page.Get(again, "_tableContainer"), "tableChart");
+            Assert.True(Page.Pump(() => reopened.RowList.Count == 1 && reopened.RowList[0].CellList.Last().CellValue == "BKI1001", 20), "row 钢铁");
+            CollectIndicator.Intance.DeleteItem(BrowserType.Block, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
         });
     }
 
@@ -134,7 +154,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=issuer");
-            var chart = Fill(browser, "181", new[] { "IS0001", "IS0002" }, new[] { Name }, new[] { "101001" });
+            var chart = Fill(browser, "181", new[] { "181001", "181002" }, new[] { Name }, new[] { "101001" });
             var bonds = (TableChart)Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "bondsInChart"), "tableChart");
             string issuer = chart.SelectedCodeList.Single();
             var expected = Securities("BOND", "ORG_CODE=" + issuer);
@@ -148,8 +168,8 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=fundmanager");
-            var chart = Fill(browser, "191", new[] { "FMB001" }, new[] { Name }, new[] { "101001" });
-            Assert.Equal(Securities("FundManager", "FMB001"), chart.CodeList.OrderBy(c => c));
+            var chart = Fill(browser, "191", new[] { "191001" }, new[] { Name }, new[] { "101001" });
+            Assert.Equal(Securities("FundManager", "191001"), chart.CodeList.OrderBy(c => c));
             var table = Page.Get(browser, "_tableContainer");
             var funds = (TableChart)Page.Get(Page.Get(table, "managerChart"), "tableChart");
             foreach (var manager in chart.CodeList.ToList())
@@ -171,7 +191,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Listed, Close }, new[] { "101001", "101001", "101002" });
+            Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, Listed, Close }, new[] { "101001", "101001", "101002" });
             Page.Call(browser, "OpenUI", UIType.StockIndShape, null);
             var shape = Page.Get(Page.Get(browser, "_tableContainer"), "stockIndicatorShape");
             var items = (System.Collections.IList)Page.Get(shape, "itemList");
@@ -207,7 +227,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Shares, Close }, new[] { "101001", "101001", "101002" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, Shares, Close }, new[] { "101001", "101001", "101002" });
             Calculating("市值", "#1*#2/100000000", () => Page.Call(browser, "HbuttonsBtnClick", "IndicatorCalculation"));
             Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 4 && chart.RowList.All(r => r.CellList.Last().CellValue != "--" && r.CellList.Last().CellValue != "")), "calculated column");
             Assert.Equal("市值", chart.ColumnList.Last().Header);
@@ -254,7 +274,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High, Open_ }, new[] { "101001", "101002", "101002" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, High, Open_ }, new[] { "101001", "101002", "101002" });
             string name = "高开差" + Guid.NewGuid().ToString("N").Substring(0, 4);
             // The calculator: the formula is added and saved with 存为自定义指标 (its dialog's 保存, then 退出), then closed.
             int stage = 0;

@@ -151,7 +151,7 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         OnUi(() =>
         {
             var browser = OpenStock();
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name }, new[] { "101001" });
             var rows = new Dictionary<string, List<string>>();
             foreach (var code in new[] { Close, Volume })
             {
@@ -174,7 +174,7 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         OnUi(() =>
         {
             var browser = OpenStock();
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name }, new[] { "101001" });
             Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator", new List<string> { Close }, new List<string> { "101002" }), Confirming(new List<string>()));
             Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count(c => !c.Frozen) == 2 && Params(chart.ColumnList.Last()).Contains("不复权"))), "close added");
             chart.Property.SelectedColumn = chart.ColumnList.Last();
@@ -292,7 +292,7 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         OnUi(() =>
         {
             var browser = OpenStock();
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name, Close }, new[] { "101001", "101002" });
             ClickFirstRow(chart);
             Control loader = chart.ParentControl;
             while (!(loader is ViewLoader)) loader = loader.Parent;

@@ -87,7 +87,7 @@ public partial class BrowserJobTests
     }
 
     /// <summary>Fill with two blocks' members, their names and closes.</summary>
-    static TableChart Fill(StockBrowserContainer browser) => Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, Close }, new[] { "101001", "101002" });
+    static TableChart Fill(StockBrowserContainer browser) => Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, Close }, new[] { "101001", "101002" });
 
     /// <summary>Runs the action while answering the dialogs it opens: a name form is accepted, a message box is
     /// read and closed with Cancel; the messages shown come back.</summary>
@@ -147,7 +147,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001", "BK0004" }, new[] { Name, High }, new[] { "101001", "101002" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, High }, new[] { "101001", "101002" });
             var table = Page.Get(browser, "_tableContainer");
             var high = chart.ColumnList.Last();
             chart.Property.SelectedColumn = high;
@@ -188,7 +188,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
+            Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name, Open_ }, new[] { "101001", "101002" });
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             table.CurrentSheetTitle = "钢铁" + Guid.NewGuid().ToString("N").Substring(0, 6);
             var shown = Answering(() => table.SaveTemplates());
@@ -199,7 +199,7 @@ public partial class BrowserJobTests
             Assert.True(Page.Pump(() => (saved = onDisk()?.SingleOrDefault(t => t.Name == table.CurrentSheetTitle)) != null), "template on disk");
             var data = UserTemplate.Instance.GetTemplateData(saved.DataFile, saved.IsNew, false, saved.IsFromStockFilter, saved.OldCodeFile);
             Assert.Equal(new[] { Name, Open_ }, ((List<CalveTor.Data.Define.IndicatorEntity>)data[CalveTor.Global.ModuleDataType.IndicatorEntity]).Select(i => i.IndicatorCode));
-            Assert.Equal(new[] { "BK0001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
+            Assert.Equal(new[] { "BKI1001.BK" }, (List<string>)data[CalveTor.Global.ModuleDataType.StockCategoryCode]);
             CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
             Assert.True(Page.Pump(() => onDisk()?.All(t => t.Id != saved.Id) == true), "template deleted on disk");
         });
@@ -256,8 +256,8 @@ public partial class BrowserJobTests
             var blockContainer = Page.Get(browser, "_mainBlockTree");
             var tree = (CalveTorTreeChart)Page.Get(blockContainer, "_blockTree");
             Page.Call(blockContainer, "RequestCatalogLeaf", tree.FindNodeById("BKI1"));
-            Assert.True(Page.Pump(() => tree.FindNodeById("BK0001") != null), "blocks of BKI1");
-            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById("BK0001"), BrowserType.BLOCKSEQUENCE);
+            Assert.True(Page.Pump(() => tree.FindNodeById("BKI1001") != null), "blocks of BKI1");
+            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById("BKI1001"), BrowserType.BLOCKSEQUENCE);
             Page.Call(browser, "AddIndicatorForTree", new List<string> { Close }, new List<string> { "101002" }, false, true);
             var sequence = Page.Get(browser, "_blockSequenceBrowser");
             var table = (CalveTor.UI.Module.Analysis.Table.EMTable)Page.Get(sequence, "table");

@@ -11,7 +11,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Name }, new[] { "101001" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name }, new[] { "101001" });
             // The authority group is requested before the others, and replies come back in order.
             Page.Call(browser, "AddIndicatorForTree", new[] { Industry, Close }.ToList(), new[] { "101001", "101002" }.ToList(), false, true);
             ((BrowserTableContainer)Page.Get(browser, "_tableContainer")).ExtractionDate(true);

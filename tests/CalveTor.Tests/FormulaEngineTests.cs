@@ -16,7 +16,7 @@ public partial class BrowserJobTests
         OnUi(() =>
         {
             var browser = Open("type=browser&modType=stock");
-            var chart = Fill(browser, "BKI1", new[] { "BK0001" }, new[] { Open_, Close }, new[] { "101002", "101002" });
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Open_, Close }, new[] { "101002", "101002" });
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var held = table.IndicatorColNoDict;
             int a = held.Keys.Min(), b = held.Keys.Max();

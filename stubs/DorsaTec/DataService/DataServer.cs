@@ -270,7 +270,7 @@ namespace DorsaTec.DataService
         }
 
         /// <summary>The blocks of the code or whose name holds the text, the name met exactly first,
-        /// each with its path of codes from its root ("1/BKI1/BK0001").</summary>
+        /// each with its path of codes from its root ("1/BKI1/BKI1001").</summary>
         public List<KeyValuePair<BlockNode, string>> SearchBlocks(string text)
         {
             text = (text ?? string.Empty).Trim();
