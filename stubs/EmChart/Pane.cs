@@ -131,6 +131,12 @@ namespace EmChart.ChartControl
     {
         /// <summary>Where the second pane of a double chart stands.</summary>
         public enum GraphPanePostion { main, left, up, upLeft }
+
+        /// <summary>No zoom or pan by dragging: ZedGraph draws its zoom frame with gdi32's CreatePen, which Mono has not.</summary>
+        public ZedGraphControl()
+        {
+            IsEnableHZoom = IsEnableVZoom = IsEnableHPan = IsEnableVPan = false;
+        }
     }
 
     /// <summary>One series of a chart: which column it draws, how, and where.</summary>

@@ -75,6 +75,8 @@ namespace EmGraph.EMChart
         {
             GraphPane.Border.IsVisible = false;
             GraphPane.Legend.Position = ZedGraph.LegendPos.Top;
+            // No zoom or pan by dragging: ZedGraph draws its zoom frame with gdi32's CreatePen, which Mono has not.
+            IsEnableHZoom = IsEnableVZoom = IsEnableHPan = IsEnableVPan = false;
         }
 
         public List<SeriesInfo> SeriesInfos { get; set; }

@@ -155,10 +155,23 @@ public partial class BrowserJobTests
         {
             var browser = Open("type=browser&modType=issuer");
             var chart = Fill(browser, "181", new[] { "181001", "181002" }, new[] { Name }, new[] { "101001" });
-            var bonds = (TableChart)Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "bondsInChart"), "tableChart");
+            var bondsIn = Page.Get(Page.Get(browser, "_tableContainer"), "bondsInChart");
+            var bonds = (TableChart)Page.Get(bondsIn, "tableChart");
             string issuer = chart.SelectedCodeList.Single();
             var expected = Securities("BOND", "ORG_CODE=" + issuer);
             Assert.True(Page.Pump(() => bonds.RowList.Select(r => r.CellList[1].CellValue).OrderBy(c => c).SequenceEqual(expected)), "债券一览 of " + issuer);
+
+            // CFETS估值 from the valuation menu draws the selected bond's CFETS valuation (the data set's closes).
+            var title = Page.Get(bondsIn, "bondsInTitle");
+            var cfets = ((CalveTor.UI.Controls.BC.DropContextMenu)Page.Get(title, "select_menu")).ItemList.Single(i => i.Name == "CFETSValuation");
+            Page.Call(title, "Select_menu_SelectedItemChanged", cfets);
+            var closes = DailyCloses(bonds.SelectedCodeList.Single());
+            var control = ((EmChart.ChartControl.EmChart)Page.Get(bondsIn, "emChart")).Chart;
+            Func<ZedGraph.IPointList> points = () => control.GraphPane.CurveList.Single(c => c.Label.Text == "CFETS估值").Points;
+            Assert.True(Page.Pump(() => points().Count > 0 && Enumerable.Range(0, points().Count).All(i =>
+                closes[control.GraphPane.XAxis.Scale.TextLabels[i]] == points()[i].Y)), "CFETS估值 of " + bonds.SelectedCodeList[0]);
+            // A drag on the chart leaves the page running.
+            Page.Drag(control);
         });
     }
 

@@ -45,6 +45,11 @@ public class CompareTests
             Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
                 new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
             Assert.Equal(12239995354d, Fetched(compare, "600010.SH2025-12-31100000000000401"));
+            // 显示图形 shows the chart; a drag on it leaves the page running.
+            Page.Call(compare, "_hbuttons_ButtonClick", "stock_ind_shape");
+            var shape = (EmGraph.EMChart.EMChart)Page.Get(Page.Get(Page.Get(compare, "table"), "emChart"), "emChart");
+            Assert.True(Page.Pump(() => shape.Visible && shape.GraphPane.CurveList.Count > 0), "显示图形");
+            Page.Drag(shape);
         }
     }
 

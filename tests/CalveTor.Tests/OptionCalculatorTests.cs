@@ -37,6 +37,14 @@ static class Page
         throw new MissingMethodException(o.GetType().Name, name);
     }
 
+    /// <summary>A drag with the left button from the control's middle down to the right, as the mouse makes it.</summary>
+    public static void Drag(Control c)
+    {
+        Call(c, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, c.Width / 2, c.Height / 2, 0));
+        Call(c, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, c.Width / 2 + 40, c.Height / 2 + 20, 0));
+        Call(c, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, c.Width / 2 + 40, c.Height / 2 + 20, 0));
+    }
+
     public static bool Pump(Func<bool> done, int seconds = 20)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);

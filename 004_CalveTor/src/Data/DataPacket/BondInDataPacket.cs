@@ -15,8 +15,7 @@ namespace CalveTor.Data.DataPacket
 
         /// <summary>
         /// ResultData is copied with DataTable.Copy, structure and rows together, so editing the
-        /// clone leaves the original untouched. isValueData is not copied, so the clone starts with
-        /// false.
+        /// clone leaves the original untouched.
         /// </summary>
         public object Clone()
         {
@@ -27,6 +26,7 @@ namespace CalveTor.Data.DataPacket
             inPacket.Start = this.Start;
             inPacket.End = this.End;
             inPacket.SecCode = this.SecCode;
+            inPacket.isValueData = this.isValueData;
             return inPacket;
         }
     }
