@@ -139,6 +139,28 @@ public partial class BrowserJobTests
         });
     }
 
+    [Fact]
+    public void CombinationPageListsTheUsersPortfoliosWithTheirValues()
+    {
+        // The user's list, group → folder → portfolio; the data set holds securities for 12 and 13.
+        string list = Path.Combine(EmAppBase.Authentication.UserInfoDir, "portfolios.json");
+        File.WriteAllText(list, "[{id:1,name:'我管理的组合'},{id:10,name:'我的组合',parentId:1},{id:12,name:'稳健组合',parentId:10,nodeType:1},{id:13,name:'成长组合',parentId:10,nodeType:1}]");
+        try
+        {
+            OnUi(() =>
+            {
+                var browser = Open("type=browser&modType=combination");
+                var chart = Fill(browser, "1", new[] { "10" }, new[] { Name, Close }, new[] { "101001", "101002" }, BrowserType.Combination);
+                // code and name from the list, 证券简称 and 收盘价 from the data service
+                Assert.True(Page.Pump(() => chart.RowList.Select(r => r.CellList[2].CellValue + r.CellList[3].CellValue + r.CellList[5].CellValue).SequenceEqual(new[] { "12稳健组合稳健组合", "13成长组合成长组合" })
+                    && chart.RowList.All(r => double.TryParse(r.CellList[6].CellValue, out _)), 20), "portfolio rows");
+                var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
+                Assert.Equal(new[] { "10" }, tree.GetChildNodes("1").Select(n => n.Id));
+            });
+        }
+        finally { File.Delete(list); }
+    }
+
     /// <summary>The codes of the data set's securities of the kind whose boards or attributes (key=value) hold the text.</summary>
     static string[] Securities(string kind, string text)
     {

@@ -64,7 +64,7 @@ public partial class BrowserJobTests
     }
 
     /// <summary>Double-clicks the blocks (opening their catalogue first), adds the indicators, extracts the data.</summary>
-    static TableChart Fill(StockBrowserContainer browser, string catalogue, string[] blocks, string[] indicators, string[] categories)
+    static TableChart Fill(StockBrowserContainer browser, string catalogue, string[] blocks, string[] indicators, string[] categories, BrowserType kind = BrowserType.STOCK)
     {
         var blockContainer = Page.Get(browser, "_mainBlockTree");
         var tree = (CalveTorTreeChart)Page.Get(blockContainer, "_blockTree");
@@ -75,7 +75,7 @@ public partial class BrowserJobTests
         foreach (var block in blocks)
         {
             int rows = chart.RowList.Count;
-            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), BrowserType.STOCK);
+            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), kind);
             Assert.True(Page.Pump(() => chart.RowList.Count > rows), "members of " + block);
             ((CalveTor.UI.Controls.CheckBoxExChart)Page.Get(browser, "_cbAddCurrentPage")).IsChecked = true;
         }

@@ -298,7 +298,7 @@ namespace DorsaTec.DataService
 
         #region indicator values
         /// <summary>The codes of the request with their category: "$secucode=1:A,B#2:C", a plain
-        /// list, or "$publishcode=..." for blocks.</summary>
+        /// list, or "$publishcode=..." for blocks; the portfolios of "$-combina" as "id-level".</summary>
         private static List<KeyValuePair<string, string>> Codes(IndicatorRequest req)
         {
             var list = new List<KeyValuePair<string, string>>();
@@ -315,7 +315,7 @@ namespace DorsaTec.DataService
                 int colon = group.IndexOf(':');
                 string category = colon > 0 ? group.Substring(0, colon) : "0";
                 foreach (string code in (colon > 0 ? group.Substring(colon + 1) : group).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
-                    list.Add(new KeyValuePair<string, string>(category, code.Trim()));
+                    list.Add(new KeyValuePair<string, string>(category, req.Command == "combina" ? code.Split('-')[0].Trim() : code.Trim()));
             }
             return list;
         }
@@ -346,7 +346,7 @@ namespace DorsaTec.DataService
                 var table = new ReplyWriter.Table(d.Value["TableName"], "SECUCODE");
                 table.Columns.Add(new KeyValuePair<string, byte>(d.Value["TableName"], d.Key.WireType));
                 foreach (var code in codes.Where(c => Known(c.Value)))
-                    table.Rows.Add(new[] { code.Value, values.Evaluate(code.Value, d.Key, d.Value, null) });
+                    table.Rows.Add(new[] { code.Value, values.Evaluate(code.Value, d.Key, d.Value, null, PortfolioUser(req)) });
                 tables.Add(table);
             }
             return ReplyWriter.Write(tables);
@@ -358,6 +358,14 @@ namespace DorsaTec.DataService
         {
             int type;
             return int.TryParse(req.Header("authorityType"), out type) && type > 0;
+        }
+
+        /// <summary>The user whose portfolios the codes of a "$-combina" request are (userid, on its last
+        /// indicator line); null for other requests.</summary>
+        private static string PortfolioUser(IndicatorRequest req)
+        {
+            string user;
+            return req.Command != "combina" ? null : req.Lines.Count > 0 && req.Lines[req.Lines.Count - 1].TryGetValue("userid", out user) ? user : "";
         }
 
         private bool Known(string code)
@@ -410,7 +418,7 @@ namespace DorsaTec.DataService
                 foreach (var d in defs)
                     foreach (DateTime date in dates)
                     {
-                        object v = values.Evaluate(code.Value, d.Key, d.Value, d.Key.Kind == "info" || d.Key.Kind == "quote" ? (DateTime?)null : date);
+                        object v = values.Evaluate(code.Value, d.Key, d.Value, d.Key.Kind == "info" || d.Key.Kind == "quote" ? (DateTime?)null : date, PortfolioUser(req));
                         row.Add(v is DateTime ? ((DateTime)v).ToString("yyyy-MM-dd") : v);
                     }
                 table.Rows.Add(row.ToArray());

@@ -1,7 +1,8 @@
 // Stand-in for the terminal's data server (part of DorsaTec.DataService): the data set the server
 // answers from, read from the files shipped in the Data folder beside this assembly (or the folder
 // the setting EmDataServiceData names): securities, daily prices, report-period values, quote
-// snapshot fields, trade dates, SHIBOR rates, block tree, indicator catalogue and fixed reports.
+// snapshot fields, trade dates, SHIBOR rates, block tree, indicator catalogue and fixed reports; the
+// names of a user's portfolios from the user's list in the terminal folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -278,6 +279,16 @@ namespace DorsaTec.DataService
                 if (string.Equals(b.SecuCode, code, StringComparison.OrdinalIgnoreCase) || (b.PublishCode != 0 && b.PublishCode.ToString() == code))
                     return b;
             return null;
+        }
+
+        /// <summary>The name of the user's portfolio in the list the terminal shows the user: portfolios.json
+        /// in the user's folder of the terminal (EmTerminalHome, else "terminal" beside the program).</summary>
+        public string PortfolioName(string user, string id)
+        {
+            string home = Environment.GetEnvironmentVariable("EmTerminalHome");
+            string file = Path.Combine(string.IsNullOrEmpty(home) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal") : home, "users", user, "portfolios.json");
+            JToken entry = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(t => (string)t["id"] == id) : null;
+            return entry == null ? null : (string)entry["name"];
         }
 
         /// <summary>Whether the code names a portfolio of the holdings report.</summary>

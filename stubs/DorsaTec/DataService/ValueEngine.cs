@@ -190,17 +190,19 @@ namespace DorsaTec.DataService
 
         #region values
         /// <summary>The value of the indicator for the code: double (NaN when missing), string (null
-        /// when missing) or DateTime? by its type. at overrides the indicator's date parameter.</summary>
-        public object Evaluate(string code, IndicatorDef ind, IDictionary<string, string> p, DateTime? at)
+        /// when missing) or DateTime? by its type. at overrides the indicator's date parameter.
+        /// With user (a "$-combina" request) the code is the id of one of the user's portfolios, not a
+        /// security's or block's, and its name is the one of the user's list.</summary>
+        public object Evaluate(string code, IndicatorDef ind, IDictionary<string, string> p, DateTime? at, string user = null)
         {
-            SecurityInfo sec;
-            store.ByCode.TryGetValue(code ?? "", out sec);
-            BlockNode block = sec == null ? store.FindBlock(code) : null;
+            SecurityInfo sec = null;
+            if (user == null) store.ByCode.TryGetValue(code ?? "", out sec);
+            BlockNode block = sec == null && user == null ? store.FindBlock(code) : null;
             bool portfolio = sec == null && block == null && store.IsPortfolio(code);
             object value;
             switch (ind.Kind)
             {
-                case "info": value = Info(sec, block, code, ind.Field); break;
+                case "info": value = portfolio && user != null && ind.Field == "NAME" ? store.PortfolioName(user, code) : Info(sec, block, code, ind.Field); break;
                 case "daily": value = DailyValue(Series(sec, block, portfolio, code), sec, ind.Field, at ?? ParamDate(p, sec, "TradeDate", "EndDate", "Date")); break;
                 case "range": value = RangeValue(Series(sec, block, portfolio, code), sec, ind.Field, ParamDate(p, sec, "StartDate"), at ?? ParamDate(p, sec, "EndDate")); break;
                 case "report": value = sec == null ? double.NaN : (object)ReportValue(sec, ind.Field, at ?? ReportDate(p, sec), ReportType(p)); break;

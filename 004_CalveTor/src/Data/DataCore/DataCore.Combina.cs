@@ -81,11 +81,11 @@ namespace CalveTor.Data.DataCore
                 node.ParentId = entry.parentId.ToString();
                 node.Name = entry.name;
                 node.InnerCode = node.Id;
+                node.code = node.Id;
                 node.IsCombina = true;
                 node.Info = entry.nodeType.ToString();
                 node.NodeType = (PortfolioNodeType)(int)entry.nodeType;
                 node.IsCatalog = portfolioList.Any(p => p != null && p.parentId == entry.id);
-                node.HasLeaf = node.IsCatalog;
                 list.Add(node);
             }
             return list;
