@@ -102,9 +102,17 @@ namespace DorsaTec
             {
                 string root = Environment.GetEnvironmentVariable("EmUserFileStore");
                 if (!string.IsNullOrEmpty(root)) return root;
+                return Path.Combine(TerminalHome, "userfiles");
+            }
+        }
+
+        /// <summary>The terminal folder: the setting EmTerminalHome, else "terminal" beside the program.</summary>
+        internal static string TerminalHome
+        {
+            get
+            {
                 string home = Environment.GetEnvironmentVariable("EmTerminalHome");
-                if (string.IsNullOrEmpty(home)) home = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal");
-                return Path.Combine(home, "userfiles");
+                return string.IsNullOrEmpty(home) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal") : home;
             }
         }
 

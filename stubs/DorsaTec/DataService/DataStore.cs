@@ -285,8 +285,7 @@ namespace DorsaTec.DataService
         /// in the user's folder of the terminal (EmTerminalHome, else "terminal" beside the program).</summary>
         public string PortfolioName(string user, string id)
         {
-            string home = Environment.GetEnvironmentVariable("EmTerminalHome");
-            string file = Path.Combine(string.IsNullOrEmpty(home) ? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "terminal") : home, "users", user, "portfolios.json");
+            string file = Path.Combine(UserFileStore.TerminalHome, "users", user, "portfolios.json");
             JToken entry = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(t => (string)t["id"] == id) : null;
             return entry == null ? null : (string)entry["name"];
         }
