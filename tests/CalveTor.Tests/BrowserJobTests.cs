@@ -142,6 +142,36 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void UsingDefaultParametersAddsTheCloseAtTheSavedDate()
+    {
+        OnUi(() =>
+        {
+            // 保存为默认参数 saved the close's date; the cache is read from the file anew, as after a restart.
+            CalveTor.ParameterForm.CommonControlFun.UpdateParameteCaches("TradeDate535", "2026-12-10");
+            CalveTor.ParameterForm.CommonControlFun.SaveParameteCaches();
+            CalveTor.ParameterForm.CommonControlFun.ParameteCaches = null;
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name }, new[] { "101001" });
+            var useDefaults = new CalveTor.UI.Controls.BC.Item { Name = "default" };
+            Page.Call(browser, "_hbuttons_DropContextMenuSelectedItem", useDefaults);
+            try
+            {
+                Page.Call(browser, "AddIndicatorForTree", new List<string> { Close }, new List<string> { "101002" }, true, false);
+                Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 2 && chart.RowList[0].CellList.Last().CellValue != "--"), "close drawn");
+                Assert.Contains(chart.ColumnList.Last().ParamContext, p => p.Contains("2026-12-10"));
+                Assert.Equal(2.91, double.Parse(chart.RowList[0].CellList.Last().CellValue), 2);
+                Assert.Equal("2026-12-10", CalveTor.ParameterForm.CommonControlFun.FindParameteCache("TradeDate535"));
+            }
+            finally
+            {
+                Page.Call(browser, "_hbuttons_DropContextMenuSelectedItem", useDefaults);
+                CalveTor.ParameterForm.CommonControlFun.ParameteCaches.Remove("TradeDate535");
+                CalveTor.ParameterForm.CommonControlFun.SaveParameteCaches();
+            }
+        });
+    }
+
+    [Fact]
     public void ColumnFilterMenuKeepsOnlyTheRowsMeetingTheCondition()
     {
         OnUi(() =>

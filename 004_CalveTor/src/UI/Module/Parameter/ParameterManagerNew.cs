@@ -194,7 +194,7 @@ namespace CalveTor.UI.Module.Parameter
         }
 
         /// <summary>
-        /// 参数编辑之前更新参数缓存
+        /// 参数编辑之前由参数缓存更新指标参数
         /// </summary>
         /// <param name="indicatorEntity"></param>
         /// <returns></returns>
@@ -206,7 +206,7 @@ namespace CalveTor.UI.Module.Parameter
             }
 
             List<ParamterObject> lstObj = indicatorEntity.ParameterList;
-            CommonControlFun.UpdateCacheParamterObject(lstObj);
+            CommonControlFun.UpdateSystemCustomDefaultParamterobject(lstObj);
             indicatorEntity.Parameters = JSONHelper.SerializeObject(lstObj);
             return indicatorEntity;
 
