@@ -331,6 +331,14 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
             Assert.True(menu != null && menu.Visible, "the column's filter menu is open");
             // A number column's menu: the items it shows hold N个最大值.
             var items = Page.Get(menu, "columnDrapDownMenu");
+            // The 分布图 area, which the chart leaves to the background under it, is painted, not left as it was.
+            var map = (CalveTor.UI.Base.ChartBase)Page.Get(items, "menuMap");
+            var area = (System.Drawing.Rectangle)Page.Get(map, "map_rect");
+            using (var image = new System.Drawing.Bitmap(map.Right, map.Bottom))
+            {
+                using (var g = System.Drawing.Graphics.FromImage(image)) map.ChartDrawBk(g);
+                Assert.Equal(255, image.GetPixel(area.Left + area.Width / 2, area.Top + 2).A);
+            }
             var largest = ((CalveTor.UI.Controls.BC.MenuItem)Page.Get(items, "mItem")).ItemList.Single(i => i.MenuItemMode.ToString() == "TenMax");
             Assert.Equal(new[] { "TopBotttomForm" }, Meeting(1, () => Page.Call(items, "mItem_SelectedItemChanged", largest),
                 f => { ((TopBotttomForm)f).TextValue = "1"; Page.Call(Descendants(f).OfType<ButtonControlEx>().Single(), "buttonControlExChart_ButtonClick", "ok"); }));

@@ -162,8 +162,8 @@ namespace CalveTor.UI.Base
         public bool IsSaveImg { get; set; }
 
         /// <summary>
-        /// Fill of the saved background image before the background is drawn on it; the host's
-        /// back colour when not set.
+        /// Fill under a chart that stands on its host, and of the saved background image, before
+        /// the background is drawn on it; the host's back colour when not set.
         /// </summary>
         public Brush BaseChartBackgroundBrush { get; set; }
 
@@ -270,8 +270,20 @@ namespace CalveTor.UI.Base
             }
         }
 
+        /// <summary>
+        /// A chart that stands on its host, not on another chart, first fills its rectangle with
+        /// BaseChartBackgroundBrush, or the host's back colour when none is set, as a control paints
+        /// its background; the host's buffer is not cleared between paints.
+        /// </summary>
         public virtual void DrawBackground(Graphics graphics)
         {
+            if (ParentChartBase != null || ParentControl == null)
+                return;
+            if (BaseChartBackgroundBrush != null)
+                graphics.FillRectangle(BaseChartBackgroundBrush, ClientRectangle);
+            else
+                using (Brush brush = new SolidBrush(ParentControl.BackColor))
+                    graphics.FillRectangle(brush, ClientRectangle);
         }
 
         public virtual void DrawForeground(Graphics graphics)
