@@ -347,4 +347,41 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
                 "rows kept: " + string.Join(",", chart.RowList.Select(r => r.CellList.Last().CellValue)));
         });
     }
+
+    [Fact]
+    public void FilterNullTestsKeepTheRowsWithOrWithoutAValue()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser);
+            // The low on a trade date before the data set's first daily row: no row has a value.
+            Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000203" }, new List<string> { "101002" }), Confirming(new List<string>(), f =>
+            {
+                Descendants(f).OfType<DateTimePicker>().Single().Value = new DateTime(2025, 9, 30);
+                Descendants(f).OfType<CheckBox>().Single(c => c.Text == "保存为默认参数").Checked = false;
+            }));
+            Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count(c => !c.Frozen) == 3 && chart.RowList.All(r => r.CellList.Last().CellValue == "--"))), "low without value");
+            Page.Call(browser, "HbuttonsBtnClick", "DataFilter");
+            var filter = (CalveTor.UI.Module.FilterManager.FilterUIChart)Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "backAnalysisContainer"), "filterUiChart");
+            var messages = new List<string>();
+            // The operator picked in the row's 运算符 cell, then 执行: the codes kept.
+            Action<string, string, string[]> run = (no, operate, kept) =>
+            {
+                var rows = (List<CalveTor.UI.Module.Analysis.Table.GarmeRia>)Page.Get(filter, "rowList");
+                int at = rows.FindIndex(r => r.CellList[1].CellValue == no);
+                Assert.True(Page.Pump(() => rows[at].CellList[4].TextRect.Width > 0), "conditions drawn");
+                var cell = rows[at].CellList[4].TextRect;
+                Page.Call(filter, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell.Left + 5, cell.Top + 5, 0), 4, at, "", false);
+                var menu = (DropContextMenu)Page.Get(filter, "operateMenu");
+                Page.Call(filter, "operateMenu_SelectedItemChanged", menu.ItemList.Single(i => i.ItemText == operate));
+                messages.AddRange(Answering(() => filter.ExcuteNew(CalveTor.Global.BrowserType.STOCK)));
+                Assert.True(Page.Pump(() => chart.RowList.Select(r => r.CellList[1].CellValue).SequenceEqual(kept)), no + " " + operate + ": " + string.Join(",", messages));
+            };
+            run("#2", "不等于空值", new[] { "600010.SH", "300750.SZ" });
+            run("#3", "不等于空值", new string[0]);
+            run("#3", "等于空值", new[] { "600010.SH", "300750.SZ" });
+            Assert.Empty(messages);
+        });
+    }
 }

@@ -381,7 +381,7 @@ namespace CalveTor.Data.DataCore
                 if (!filterDict.TryGetValue(m.Value, out filter) || string.IsNullOrEmpty(filter.Operation))
                     return m.Value;
                 double number;
-                string value = double.TryParse(filter.OperationValue, out number) ? filter.OperationValue : "'" + filter.OperationValue + "'";
+                string value = double.TryParse(filter.OperationValue, out number) || filter.OperationValue == double.MinValue.ToString() || filter.OperationValue.StartsWith("'") ? filter.OperationValue : "'" + filter.OperationValue + "'";
                 return "(" + m.Value + " " + filter.Operation + " " + value + ")";
             });
         }
@@ -409,8 +409,7 @@ namespace CalveTor.Data.DataCore
                     if (filter.Indicator == null || string.IsNullOrEmpty(filter.No))
                         continue;
                     string value = IndicatorText(code, filter.Indicator);
-                    if (value != null)
-                        row[filter.No] = value;
+                    row[filter.No] = value ?? (IsNumberType(filter.Indicator.IndDataType) ? double.MinValue.ToString() : "--");
                 }
                 if (expressionTree.Matching(row, filterDict))
                     result.Add(id);
