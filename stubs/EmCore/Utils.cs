@@ -21,7 +21,7 @@ namespace EmCore.Utils
         DEC_BOND_NET_PRICE, DEC_BOND_NET_PRICE_ROGINAL,
         Pct, Currency, Lot, Pips, Font,
         BOOL, Logical,
-        DATE, DT_Date, DateTime, TIME, Time,
+        DT_Date, DateTime, TIME, Time,
         DATATYPE_BINARY, DATATYPE_BOOL, DATATYPE_BYTE, DATATYPE_DATETIME, DATATYPE_DECIMAL, DATATYPE_DOUBLE,
         DATATYPE_FLOAT, DATATYPE_INT8, DATATYPE_INT16, DATATYPE_INT32, DATATYPE_INT64, DATATYPE_STRING,
         DATATYPE_UINT16, DATATYPE_UINT32, DATATYPE_UINT64, DATATYPE_USHORTDATE,
@@ -33,15 +33,16 @@ namespace EmCore.Utils
         REAL, REAL_FOUR, REAL_ONE, REAL_SEVEN, REAL_THREE, REAL_TWO, SHARE, SHORT, SHORTDATE, STOCK_ALL_DATE,
         STOCK_CODE_SETCODE, STR, StringType, Symbol, TIMESTAMP, TIMETZ, TINYINT, TP_INT64, TimeSpan,
         UINT, UINT64, Unknown, Year, date, number, text, UInt, ULong, UshortDate, Indicator_MixType, BP, PPM, PPB,
-        百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期, 日期格式YYYYMM, 是否, 未分类,
+        百分比, 万分比, 日期差, 工作日天数, 日历日天数, 日期格式YYYYMM, 是否,
         字符型, 单精度浮点型, 双精度浮点型, 无符号整数, 布尔实型, Number, NumberList,
         // The same types under the names of callers of different generations: the table aligns String
         // columns left, the indicator shape skips Character and Date columns, the browser's calculation
         // list takes DEC_SINGLE, the column filter reads DOUBLE (its menu 小数 and 整数), the formula engine DT_Double, DT_Date and
-        // DT_Int. The filter engine reads the names ToString gives (STRING, DOUBLE, DATETIME, Long, any
-        // case); under Mono that is the name the order below puts first in its group.
+        // DT_Int, the column menus and the condition panel 日期 and DATE (dates) and 未分类 (text). The filter engine reads
+        // the names ToString gives (STRING, DOUBLE, DATETIME, Long, any case); under Mono that is the name its binary
+        // search over the names sorted by value meets, which hangs on the order below (this one gives those four).
         Character = STRING, String = STRING, DOUBLE = DT_Double, DEC_SINGLE = DT_Double, Double = DT_Double,
-        DATETIME = DT_Date, Date = DT_Date, Long = DT_Int, 小数 = DT_Double, 整数 = DT_Int
+        DATETIME = DT_Date, Date = DT_Date, Long = DT_Int, 小数 = DT_Double, 整数 = DT_Int, DATE = DT_Date, 未分类 = STRING, 日期 = DT_Date
     }
 
     /// <summary>Whether a column's values run over time (its IsTemporalSeq code), and by which calendar.</summary>

@@ -384,4 +384,45 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
             Assert.Empty(messages);
         });
     }
+
+    [Fact]
+    public void DateAndTextColumnsOfferTheirOperatorsAndTheirConditionsKeepTheirRows()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001", "BKI1004" }, new[] { Name, Listed }, new[] { "101001", "101001" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            // The date column's header filter opens the date menu.
+            Page.Call(table, "ShowColFilterMenu", chart.ColumnList.Last(), new System.Drawing.Point(700, 100));
+            var menu = (Form)Page.Get(table, "mForms");
+            Assert.Contains("今年以来", ((CalveTor.UI.Controls.BC.MenuItem)Page.Get(Page.Get(menu, "columnDrapDownMenu"), "mItem")).ItemList.Select(i => i.ItemText));
+            menu.Visible = false;
+            // 条件选股: a row's operator cell offers its operators; the one picked opens its value editor, a click beside
+            // it commits the value, 执行 keeps the rows meeting it; the operator is then cleared.
+            Page.Call(browser, "OpenUI", CalveTor.Global.UIType.Filter, null);
+            var panel = Page.Get(Page.Get(table, "backAnalysisContainer"), "filterUiChart");
+            var operators = (DropContextMenu)Page.Get(panel, "operateMenu");
+            Func<int, System.Drawing.Rectangle> cell = row => ((CalveTor.UI.Module.Analysis.Table.GarmeRia)((IList)Page.Get(panel, "rowList"))[row]).CellList[4].TextRect;
+            Assert.True(Page.Pump(Settled(() => cell(1).Width > 0)), "condition rows drawn");
+            Action<int> click = row => Page.Call(panel, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, cell(row).X + 5, cell(row).Y + 5, 0), 4, row, "", false);
+            Action<int, string, Action<Control>, string> condition = (row, op, value, kept) =>
+            {
+                click(row);
+                Page.Call(panel, "operateMenu_SelectedItemChanged", operators.ItemList.Single(i => i.ItemText == op));
+                value((Control)Page.Get(panel, row == 0 ? "textBox" : "emBeweenControl"));
+                Page.Call(panel, "CloseControl", new System.Drawing.Point(-50, -50), false);
+                System.Threading.Thread.Sleep(100); // 执行 takes no second click within 80 ms
+                Page.Call(panel, "btnExtuce_ButtonClick", Page.Get(panel, "btnExtuce"), null);
+                Assert.True(Page.Pump(Settled(() => string.Join(",", chart.CodeList) == kept)), op + " keeps " + string.Join(",", chart.CodeList));
+                click(row);
+                Page.Call(panel, "operateMenu_SelectedItemChanged", operators.ItemList[0]);
+            };
+            // A date is picked from the date box's calendar.
+            Action<Control, string, string> date = (editor, box, text) => Page.Call(Page.Get(Page.Get(editor, box), "dateTimeChart"), "monthCalendarDrop_MonthCalendarSelected", DateTime.Parse(text));
+            condition(0, "包含", c => c.Text = "电", "300750.SZ");
+            condition(1, ">=", c => date(c, "startTimeControl", "2010-01-01"), "300750.SZ");
+            condition(1, "介于（区间）", c => { date(c, "startTimeControl", "2000-01-01"); date(c, "endTimeControl", "2010-12-31"); }, "600010.SH");
+        });
+    }
 }

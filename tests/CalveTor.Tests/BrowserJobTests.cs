@@ -213,6 +213,26 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void SortingByADateColumnFollowsTheDates()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            // 000651.SZ listed 1996-11-18, 430002.NQ 2014-01-24: by month and day the later one comes first.
+            var chart = Fill(browser, "BKI3", new[] { "BKI3003", "BKI3006" }, new[] { Name, Listed }, new[] { "101001", "101001" });
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            var listed = chart.ColumnList.Last();
+            foreach (var asc in new[] { true, false })
+            {
+                listed.IsAsc = asc;
+                table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, listed);
+                Page.Call(table, "SortColumn", listed, 0);
+                Assert.True(Page.Pump(() => chart.CodeList[0] == (asc ? "000651.SZ" : "430002.NQ")), "sorted " + (asc ? "up" : "down"));
+            }
+        });
+    }
+
+    [Fact]
     public void SavedTemplateIsKeptOnDiskWithItsSheetUntilDeleted()
     {
         OnUi(() =>

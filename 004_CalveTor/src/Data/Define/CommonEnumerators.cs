@@ -283,7 +283,6 @@ namespace CalveTor.Data.Define
                 case DataType.DATATYPE_INT64:
                 case DataType.DATATYPE_UINT64:
                     return typeof(long);
-                case DataType.DATE:
                 case DataType.DT_Date:
                 case DataType.DateTime:
                 case DataType.DATATYPE_DATETIME:

@@ -40,8 +40,8 @@ namespace CalveTor.Data.DataCore.Analysis
         /// <summary>
         /// Stores one parsed indicator table: column 0 holds the codes, every other column is named
         /// by the customer id the packet sent as $TableName; key = code + column name. Numeric
-        /// columns go to DoubleIndicatorDict, the others to StrIndicatorDict; an empty cell removes
-        /// the entry.
+        /// columns go to DoubleIndicatorDict, the others to StrIndicatorDict (dates as yyyy-MM-dd,
+        /// which sorts and compares as the date); an empty cell removes the entry.
         /// </summary>
         public static void SaveIndicatorTable(DataTable table)
         {
@@ -64,7 +64,7 @@ namespace CalveTor.Data.DataCore.Analysis
                         else if (IsNumeric(column.DataType))
                             DoubleIndicatorDict[key] = Convert.ToDouble(value);
                         else
-                            StrIndicatorDict[key] = value.ToString();
+                            StrIndicatorDict[key] = value is DateTime ? ((DateTime)value).ToString("yyyy-MM-dd") : value.ToString();
                     }
                 }
             }

@@ -956,7 +956,6 @@ namespace CalveTor.UI.Module.FilterManager
                                         operateValueDict[column.ColumnNumber] = sFilter.OperationValue;
                                     break;
                                 case DataType.DATETIME:
-                                case DataType.DATE:
                                     if (sFilter.OperationValue.Trim('\'') == DateTime.MinValue.ToString("yyyy-MM-dd"))
                                     {
                                         operateDict[column.ColumnNumber] = sFilter.Operation == "<>" ? str_nonull : str_null;
@@ -1665,7 +1664,6 @@ namespace CalveTor.UI.Module.FilterManager
                             switch (c.DataType)
                             {
                                 case DataType.DATETIME:
-                                case DataType.DATE:
                                     filterValue = DateTime.MinValue.ToString("yyyy-MM-dd");
                                     break;
                                 case DataType.STRING:
@@ -2276,7 +2274,6 @@ namespace CalveTor.UI.Module.FilterManager
                             header = ParameterManagerNew.Intance.GetShowParam(c.Header, c.ParamContext);
                         itemList.Add(CreateItem(header, "ci_" + c.ColumnNumber));
                         break;
-                    case DataType.DATE:
                     case DataType.DATETIME:
                         if (!isDateTime) break;
                         string headerDate = c.Header;
