@@ -196,13 +196,7 @@ public partial class BrowserJobTests
             var chart = Fill(browser);
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
             var close = chart.ColumnList.Last();
-            foreach (var asc in new[] { false, true })
-            {
-                close.IsAsc = asc;
-                table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, close);
-                Page.Call(table, "SortColumn", close, 0);
-                Assert.True(Page.Pump(() => chart.CodeList[0] == (asc ? "600010.SH" : "300750.SZ")), "sorted " + (asc ? "up" : "down"));
-            }
+            SortsBothWays(table, chart, close, "600010.SH", "300750.SZ");
             var messages = Answering(() => table.ExportExcel(false, false));
             Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
             chart.Property.SelectedColumn = close;
@@ -221,15 +215,20 @@ public partial class BrowserJobTests
             // 000651.SZ listed 1996-11-18, 430002.NQ 2014-01-24: by month and day the later one comes first.
             var chart = Fill(browser, "BKI3", new[] { "BKI3003", "BKI3006" }, new[] { Name, Listed }, new[] { "101001", "101001" });
             var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
-            var listed = chart.ColumnList.Last();
-            foreach (var asc in new[] { true, false })
-            {
-                listed.IsAsc = asc;
-                table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, listed);
-                Page.Call(table, "SortColumn", listed, 0);
-                Assert.True(Page.Pump(() => chart.CodeList[0] == (asc ? "000651.SZ" : "430002.NQ")), "sorted " + (asc ? "up" : "down"));
-            }
+            SortsBothWays(table, chart, chart.ColumnList.Last(), "000651.SZ", "430002.NQ");
         });
+    }
+
+    /// <summary>Sorts by the column down, then up, as its header does: the first row is the code given for each.</summary>
+    static void SortsBothWays(BrowserTableContainer table, TableChart chart, CalveTor.UI.Module.Analysis.Table.CyviRa column, string firstUp, string firstDown)
+    {
+        foreach (var asc in new[] { false, true })
+        {
+            column.IsAsc = asc;
+            table.GetType().GetField("sortCol", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(table, column);
+            Page.Call(table, "SortColumn", column, 0);
+            Assert.True(Page.Pump(() => chart.CodeList[0] == (asc ? firstUp : firstDown)), "sorted " + (asc ? "up" : "down"));
+        }
     }
 
     [Fact]
