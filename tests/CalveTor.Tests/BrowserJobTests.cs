@@ -142,6 +142,22 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void SystemBlockAddsItsMembersAndATopFolderNothing()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
+            var chart = (TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+            foreach (var block in new[] { "0.D", "001002.D" })
+                Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.FindNodeById(block), BrowserType.STOCK);
+            Assert.True(Page.Pump(() => chart.RowList.Count > 0), "members of 上证A股");
+            Assert.False(Page.Pump(() => chart.RowList.Count != 2, 2), "rows of 系统板块");
+            Assert.Equal(new[] { "600010.SH", "600036.SH" }, Rows(chart).Keys);
+        });
+    }
+
+    [Fact]
     public void UsingDefaultParametersAddsTheCloseAtTheSavedDate()
     {
         OnUi(() =>

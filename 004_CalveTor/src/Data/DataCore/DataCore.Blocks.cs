@@ -309,13 +309,14 @@ namespace CalveTor.Data.DataCore
         }
 
         /// <summary>
-        /// True for the user's own blocks: the ".U" category and every node received under it.
+        /// True for the lists whose members are asked by the list's own code: the ".D", ".U" and ".C"
+        /// codes (系统板块, 我的板块, 条件选股) and every node received under the user's own blocks.
         /// </summary>
         public bool IsSelf(string id)
         {
             if (string.IsNullOrEmpty(id))
                 return false;
-            if (id.EndsWith(".U"))
+            if (id.EndsWith(".D") || id.EndsWith(".U") || id.EndsWith(".C"))
                 return true;
             lock (_blockNodeDict)
                 return _selfBlockIdSet.Contains(id);
