@@ -268,12 +268,16 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
             var box = (Control)Page.Get(sheet, "_txtBox");
             Assert.True(box.Visible && box.Focused, "rename box shown");
             // The keys typed next go to the box, not to the closed menu (Mono's keyboard capture).
-            Assert.Null(typeof(Application).GetField("keyboard_capture", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+            var capture = typeof(Application).GetField("keyboard_capture", BindingFlags.NonPublic | BindingFlags.Static);
+            Assert.Null(capture.GetValue(null));
             box.Text = "银行观察";
             // A click beside the box commits the name.
             Page.Call(sheet.ParentControl, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rect.Right + 200, rect.Top + 5, 0));
             Assert.False(box.Visible);
             Assert.Equal("银行观察", tab.Caption);
+            // Opened again, the menu takes the keyboard, by which Mono closes it on Escape or a click outside.
+            Press(sheet, rect.Left + 5, rect.Top + 5, MouseButtons.Right);
+            Assert.Same(Page.Get(menu, "opupInfoTipHost"), capture.GetValue(null));
             menu.Dispose();
         });
     }

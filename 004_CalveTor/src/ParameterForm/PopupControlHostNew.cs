@@ -83,10 +83,11 @@ namespace CalveTor.ParameterForm
         void PopupControlHostNew_Closed(object sender, ToolStripDropDownClosedEventArgs e)
         {
             IsShowing = false;
-            // Mono leaves the keyboard captured by a closed drop-down, so the keys typed next (as
-            // into the box that 重命名 opens) went to the hidden drop-down: closing hands them back.
-            FieldInfo capture = typeof(Application).GetField("keyboard_capture", BindingFlags.NonPublic | BindingFlags.Static);
-            if (capture != null && capture.GetValue(null) == this) capture.SetValue(null, null);
+            // Mono leaves a drop-down closed by Close() keyboard-active: it kept the keys typed next
+            // (as into the box that 重命名 opens), and its next Show took no keyboard, so Escape and an
+            // outside click no longer closed it. Closing clears that state, which frees the keyboard.
+            PropertyInfo active = typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (active != null) active.SetValue(this, false, null);
             // PopupClosed is raised with a null sender and null args, so handlers must not use
             // either.
             if (PopupClosed != null)
