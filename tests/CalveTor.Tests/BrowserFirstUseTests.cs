@@ -195,6 +195,39 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
     }
 
     [Fact]
+    public void RepeatInsertingTheCloseAtAnotherDateKeepsTheColumnItCameFrom()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser);
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            chart.Property.SelectedColumn = chart.ColumnList.Last();
+            Meeting(1, () => Page.Call(table, "tableRightMenu_MenuItemClick", CalveTor.UI.Module.Analysis.Table.TableContextMenu.MenuItemMode.RepeatInsertIndicator, false),
+                Confirming(new List<string>(), f =>
+                {
+                    Descendants(f).OfType<DateTimePicker>().Single().Value = new DateTime(2026, 12, 7);
+                    Descendants(f).OfType<CheckBox>().Single(c => c.Text == "保存为默认参数").Checked = false;
+                }));
+            // Each close column, in order: its date (the first one's is 最新, 2026-12-11) and its values, after 提取数据.
+            Func<string> closes = () => string.Join(" ", chart.ColumnList.Where(c => !c.Frozen).Skip(1).Select(c => (Params(c).Contains("2026-12-07") ? "07:" : "11:")
+                + string.Join(",", chart.RowList.Select(r => r.CellList[chart.ColumnList.IndexOf(c)].CellValue))));
+            foreach (var expected in new[] { "11:3.0400,242.1700 07:2.9500,261.2200", "07:2.9500,261.2200 11:3.0400,242.1700" })
+            {
+                if (expected.StartsWith("07"))
+                    Meeting(1, () => table.IndicatorSort(), f =>
+                    {
+                        var sort = (CalveTor.UI.Module.Analysis.CenterControl.IndicatorSortForm)f;
+                        sort.ColList = new[] { sort.ColList[0], sort.ColList[2], sort.ColList[1] }.ToList();
+                        f.DialogResult = DialogResult.OK;
+                    });
+                table.ExtractionDate(true);
+                Assert.True(Page.Pump(Settled(() => closes() == expected)), "closes: " + closes());
+            }
+        });
+    }
+
+    [Fact]
     public void EachToolbarDropDownOpensWithItsFirstRowAndDoesItsItem()
     {
         OnUi(() =>

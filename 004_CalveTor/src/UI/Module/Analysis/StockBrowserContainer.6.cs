@@ -532,7 +532,7 @@ namespace CalveTor.UI.Module.Analysis
         /// <param name="indicatorId"></param>
         private void _tableContainer_RepeatInsertIndicatorEvent(int indicatorId)
         {
-            Data.Define.IndicatorEntity indEntity = Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(indicatorId, false);
+            Data.Define.IndicatorEntity indEntity = Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(indicatorId, true);
             if (indEntity == null) return;
             // The entity is marked as inserted again so AfterReceivedIndicatorEntity treats it as
             // a repeat insert rather than a new one.
