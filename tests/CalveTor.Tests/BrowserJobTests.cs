@@ -158,6 +158,23 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void BlockSavedAsUserBlockShowsUnderMyBlocksWithItsMembers()
+    {
+        OnUi(() =>
+        {
+            // 保存为板块's 确定, then a new start, which asks the block tree again.
+            EmBlockMag.Comm.UserBlock.Add("测试板块", new[] { "000651.SZ", "300750.SZ" }, null);
+            CalveTor.Data.DataCore.Analysis.IndicatorDataCore.SetBlockCategoryValue(BrowserType.STOCK, null);
+            var browser = Open("type=browser&modType=stock");
+            var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
+            var chart = (TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+            Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.GetChildNodes("-100.U").Single(n => n.Text == "测试板块"), BrowserType.STOCK);
+            Assert.True(Page.Pump(() => chart.RowList.Count == 2), "members of 测试板块");
+            Assert.Equal(new[] { "000651.SZ", "300750.SZ" }, Rows(chart).Keys);
+        });
+    }
+
+    [Fact]
     public void UsingDefaultParametersAddsTheCloseAtTheSavedDate()
     {
         OnUi(() =>

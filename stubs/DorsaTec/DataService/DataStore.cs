@@ -2,7 +2,7 @@
 // answers from, read from the files shipped in the Data folder beside this assembly (or the folder
 // the setting EmDataServiceData names): securities, daily prices, report-period values, quote
 // snapshot fields, trade dates, SHIBOR rates, block tree, indicator catalogue and fixed reports; the
-// names of a user's portfolios from the user's list in the terminal folder.
+// names of a user's portfolios and the user's own blocks from the user's lists in the terminal folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -288,6 +288,24 @@ namespace DorsaTec.DataService
             string file = Path.Combine(UserFileStore.TerminalHome, "users", user, "portfolios.json");
             JToken entry = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)).FirstOrDefault(t => (string)t["id"] == id) : null;
             return entry == null ? null : (string)entry["name"];
+        }
+
+        /// <summary>The user's own blocks under 我的板块 (-100.U) with their codes, from the list the block manager keeps by
+        /// name in the user's folder of the terminal (userblocks.json; the user is the setting EmUserID, else localuser).
+        /// A block named as one of the data set's under 我的板块 (自选股) is that one; another is numbered by its place.</summary>
+        public List<KeyValuePair<BlockNode, List<string>>> UserBlocks()
+        {
+            string file = Path.Combine(UserFileStore.TerminalHome, "users", Environment.GetEnvironmentVariable("EmUserID") ?? "localuser", "userblocks.json");
+            var list = new List<KeyValuePair<BlockNode, List<string>>>();
+            JArray blocks = File.Exists(file) ? JArray.Parse(File.ReadAllText(file)) : new JArray();
+            for (int i = 0; i < blocks.Count; i++)
+            {
+                string name = (string)blocks[i]["Name"], code = string.Format("U{0:D5}.U", 100 + i);
+                BlockNode node = Blocks.FirstOrDefault(b => b.Parent == "-100.U" && b.Name == name)
+                    ?? new BlockNode { Code = code, Name = name, Parent = "-100.U", SecuCode = code, TypeCode = "0", Category = "-100.U" };
+                list.Add(new KeyValuePair<BlockNode, List<string>>(node, blocks[i]["Codes"].ToObject<List<string>>()));
+            }
+            return list;
         }
 
         /// <summary>Whether the code names a portfolio of the holdings report.</summary>

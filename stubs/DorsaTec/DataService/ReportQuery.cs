@@ -334,12 +334,15 @@ namespace DorsaTec.DataService
                 bool underLazy = !string.IsNullOrEmpty(b.Parent) && store.BlockByCode.TryGetValue(b.Parent, out parent) && parent.Lazy;
                 s.Add(b.Name, b.Code, string.IsNullOrEmpty(b.Parent) ? "0" : b.Parent, b.Lazy ? "1" : "0", b.SecuCode, b.TypeCode, b.Category, b.PublishCode == 0 ? "" : b.PublishCode.ToString(), b.Explain, underLazy ? "" : b.Category);
             }
+            // The user's own blocks under 我的板块.
+            foreach (BlockNode b in store.UserBlocks().Select(u => u.Key).Where(b => !store.BlockByCode.ContainsKey(b.Code)))
+                s.Add(b.Name, b.Code, b.Parent, "0", b.SecuCode, b.TypeCode, b.Category, "", "", b.Category);
             s.Aliases["CATEGORY"] = "CATEGORY_EAGER";
             return s;
         }
 
-        /// <summary>Block members, under the block's board code and under its inner code;
-        /// TRADE_DATE selects the members on that date.</summary>
+        /// <summary>Block members, under the block's board code and under its inner code, and the
+        /// user's own blocks' codes; TRADE_DATE selects the members on that date.</summary>
         private Source BlockElements()
         {
             var s = new Source();
@@ -356,6 +359,14 @@ namespace DorsaTec.DataService
                         if (seen.Add(up.Code + "|" + sec.Code)) codes.Add(up.Code);
                     foreach (string code in codes)
                         s.Add(code, sec.Code, sec.Name, sec.Category, sec.PublishCode, sec.InnerCode, kv.Value == DateTime.MinValue ? "" : kv.Value.ToString("yyyy-MM-dd"));
+                }
+            // The user's own blocks: their codes, added to the members a block of the data set has.
+            foreach (var user in store.UserBlocks())
+                foreach (string code in user.Value)
+                {
+                    SecurityInfo sec;
+                    if (store.ByCode.TryGetValue(code, out sec) && !sec.Blocks.ContainsKey(user.Key.Code))
+                        s.Add(user.Key.Code, sec.Code, sec.Name, sec.Category, sec.PublishCode, sec.InnerCode, "");
                 }
             int inDate = s.Index("IN_DATE");
             s.Special["TRADE_DATE"] = (row, op, values) => row[inDate].Length == 0 || Compare(row[inDate], values[0]) <= 0;
