@@ -315,6 +315,27 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         });
     }
 
+    [Fact]
+    public void RowMenuInvertsTheTicksUnderTheNameOfThatCall()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser);
+            ClickFirstRow(chart);
+            Action<string> pick = text =>
+            {
+                Page.Call(chart.ParentControl, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, chart.Left + 60, chart.Top + chart.Property.HeadHeight + 5, 0));
+                var menu = Page.Get(Page.Get(Page.Get(browser, "_tableContainer"), "tableRightMenu"), "dropContextMenu");
+                Page.Call(menu, "dropDownItemControl_SelectedItemChanged", ((MenuControl)Page.Get(menu, "dropDownItemControl")).ItemList.Single(i => i.ItemText == text));
+            };
+            pick("只勾选选中行");
+            // The item calls what the statistics panel names 全部反选: the unticked row is ticked, the ticked one not.
+            pick("全部反选");
+            Assert.Equal(new[] { "300750.SZ" }, chart.CheckedCodeList);
+        });
+    }
+
     /// <summary>Holds Ctrl down or lets it go, as the keyboard reports it to the page (Control.ModifierKeys).</summary>
     static void HoldControl(bool down)
     {

@@ -99,7 +99,7 @@ namespace CalveTor.UI.Module.Analysis.Table
                 AddLine(list);
             }
             list.Add(CreateItem(MenuItemMode.AllSelected, "全部勾选"));
-            list.Add(CreateItem(MenuItemMode.AllNoSelected, "全部剔除"));
+            list.Add(CreateItem(MenuItemMode.AllNoSelected, "全部反选"));
             list.Add(CreateItem(MenuItemMode.CheckSelectedRows, "只勾选选中行"));
             list.Add(CreateItem(MenuItemMode.CheckNoSelectedRows, "只勾选未选中行"));
             list.Add(CreateItem(MenuItemMode.UpEliminate, "剔除以上"));
