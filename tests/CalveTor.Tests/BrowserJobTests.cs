@@ -265,6 +265,32 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void AddingToSelfSelectedStocksPutsTheRowsUnderThatBlockOnce()
+    {
+        OnUi(() =>
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(EmAppBase.Authentication.UserInfoDir, "userblocks.json"));
+            var browser = Open("type=browser&modType=stock");
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            var chart = Fill(browser, "BKI3", new[] { "BKI3003" }, new[] { Name }, new[] { "101001" });
+            ClickFirstRow(chart);
+            // 加入自选股 on 000651.SZ, twice; then 自选股 in a new page holds it once beside its members.
+            for (int i = 0; i < 2; i++)
+            {
+                Page.Call(table, "ShowRightMenu", null, System.Drawing.Point.Empty);
+                var menu = Page.Get(Page.Get(table, "tableRightMenu"), "dropContextMenu");
+                Page.Call(menu, "dropDownItemControl_SelectedItemChanged", ((CalveTor.UI.Controls.BC.DropContextMenu)menu).ItemList.Single(t => t.ItemText == "加入自选股"));
+            }
+            var again = Open("type=browser&modType=stock");
+            var rows = (TableChart)Page.Get(Page.Get(again, "_tableContainer"), "tableChart");
+            Page.Call(again, "_blockContainer_OnContainerNodeDoubleClick", ((CalveTorTreeChart)Page.Get(Page.Get(again, "_mainBlockTree"), "_blockTree")).FindNodeById("U00001.U"), BrowserType.STOCK);
+            Assert.True(Page.Pump(() => rows.RowList.Count > 0), "members of 自选股");
+            Assert.False(Page.Pump(() => rows.RowList.Count != 3, 2), "rows of 自选股");
+            Assert.Equal(new[] { "600010.SH", "600036.SH", "000651.SZ" }, Rows(rows).Keys);
+        });
+    }
+
+    [Fact]
     public void SavedTemplateIsKeptOnDiskWithItsSheetUntilDeleted()
     {
         OnUi(() =>

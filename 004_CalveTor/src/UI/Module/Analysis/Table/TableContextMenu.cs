@@ -22,8 +22,8 @@ namespace CalveTor.UI.Module.Analysis.Table
 
         public event MenuItemClickChanged MenuItemClick;
         /// <summary>
-        /// Raised with the id of the self-selected list the rows go to; an empty id is the
-        /// default list.
+        /// Raised with the id of the user's block the rows go to: 自选股, the block the item names
+        /// (the block manager knows a user block by its name).
         /// </summary>
         public event Add_ClickHandler Add_Click;
         public event MenuItemClickHandler BlockSequenceClick;
@@ -185,7 +185,7 @@ namespace CalveTor.UI.Module.Analysis.Table
                 return;
             }
             if (item.MenuItemMode == MenuItemMode.AddSelf && Add_Click != null)
-                Add_Click(string.Empty);
+                Add_Click("自选股");
             if (MenuItemClick != null)
                 MenuItemClick(item.MenuItemMode, isCollect);
         }
