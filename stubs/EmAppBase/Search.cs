@@ -18,7 +18,7 @@ namespace EmAppBase
 
     public delegate void SearchIndicatorCallBack(string label, string name, string path, string pathCode, string topicIndicator, string typeName, string url);
 
-    /// <summary>Indicator search: Enter gives the callback the indicator of the code or name typed, its code as the path.</summary>
+    /// <summary>Indicator search: Enter gives the callback the indicator of the code or name typed, its category code as the path.</summary>
     public class SearchIndicatorTextBox : TextBox
     {
         private SearchIndicatorCallBack callBack;
@@ -47,8 +47,10 @@ namespace EmAppBase
             string text = Text.Trim();
             if (e.KeyCode != Keys.Enter || callBack == null) return;
             var found = DorsaTec.DataService.DataServer.Default.SearchIndicators(text).FirstOrDefault();
+            // The path is the indicator's category code in the tree of the browser the search type is set for.
+            string browser = !string.IsNullOrEmpty(ParentCode) ? "" : SearchType == "001001001" ? "STOCK" : SearchType == "002001001" ? "BOND" : SearchType == "005001001" ? "FUND" : "";
             if (found != null)
-                callBack(found.Name, found.Name, string.Empty, found.Code, string.Empty, SearchType ?? string.Empty, string.Empty);
+                callBack(found.Name, found.Name, string.Empty, DorsaTec.DataService.IndicatorService.Root(browser, found.Quote) + found.Code, string.Empty, SearchType ?? string.Empty, string.Empty);
         }
     }
 

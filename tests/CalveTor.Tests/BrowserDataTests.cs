@@ -304,6 +304,34 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void CollectedCloseIsFiledUnderTheStockCollectionAddedFromThereAndUncollected()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var indicators = (BrowserIndexContainer)Page.Get(browser, "_mainIndexTree");
+            Func<CalveTor.UI.Module.Analysis.Tree.TreeNode, CalveTor.UI.Module.Analysis.Tree.TreeNode> close = n => n?.ChildNodes.Cast<CalveTor.UI.Module.Analysis.Tree.TreeNode>().FirstOrDefault(c => c.Text == "收盘价");
+            string daily = ((System.Collections.IEnumerable)Page.Get(indicators.TreeChart, "_rootNodes")).Cast<CalveTor.UI.Module.Analysis.Tree.TreeNode>().First(n => n.Text == "日行情").Id;
+            indicators.OnNodeExpanding(indicators.TreeChart.FindNodeById(daily), null);
+            Assert.True(Page.Pump(() => close(indicators.TreeChart.FindNodeById(daily)) != null), "日行情 opened");
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { close(indicators.TreeChart.FindNodeById(daily)).Id }, new[] { daily });
+            // 收藏指标 on the column from the tree; 取消收藏 on the one 我的指标 adds.
+            foreach (bool collect in new[] { true, false })
+            {
+                chart.Property.SelectedColumn = chart.ColumnList.Last();
+                Page.Call(Page.Get(browser, "_tableContainer"), "tableRightMenu_MenuItemClick", CalveTor.UI.Module.Analysis.Table.TableContextMenu.MenuItemMode.CollectIndicator, collect);
+                Assert.Equal(collect, CollectIndicator.Intance.IsIndicatorExist(BrowserType.STOCK, CollectIndicatorConst.GuPiao_HuShen_Id, "收盘价"));
+                if (!collect) break;
+                Page.Call(browser, "SwitchTabTree", "myindex");
+                Func<CalveTor.UI.Module.Analysis.Tree.TreeNode> filed = () => close(((BrowserCustomIndexContainer)Page.Get(browser, "_customTree")).TreeChart.FindNodeById(CollectIndicatorConst.GuPiao_HuShen_Id.ToString()));
+                Assert.True(Page.Pump(() => filed() != null), "收盘价 under 沪深股票指标收藏");
+                Meeting(1, () => Page.Call(browser, "_customTree_OnContainerNodeDoubleClick", filed(), EventArgs.Empty), Confirming(new List<string>()));
+                Assert.True(Page.Pump(() => chart.ColumnList.Count(c => !c.Frozen) == 2), "收盘价 added from 我的指标");
+            }
+        });
+    }
+
+    [Fact]
     public void CustomIndicatorIsSavedUnderMyIndicatorsUsedAsAColumnAndDeleted()
     {
         OnUi(() =>

@@ -61,6 +61,40 @@ namespace DorsaTec.DataService
             return store.Catalogs.FirstOrDefault(c => (string)c["code"] == code);
         }
 
+        /// <summary>The root of the market the page files an indicator of the browser's tree by when it is
+        /// collected (CollectIndicator.GetNodeId: stocks 101001, their real-time quotes 106006, bonds 103001,
+        /// funds 102001); none in other trees. The catalogues and indicators of such a tree have their codes
+        /// under it as category codes, in the tree and in the definitions.</summary>
+        public static string Root(string browser, bool quote)
+        {
+            switch (browser)
+            {
+                case "STOCK": return quote ? "106006" : "101001";
+                case "BOND": return "103001";
+                case "FUND": return "102001";
+                default: return string.Empty;
+            }
+        }
+
+        /// <summary>The category code of a catalogue in the browser's tree (a catalogue of quotes is under their root).</summary>
+        private string CatalogCode(string browser, string code)
+        {
+            return Root(browser, Indicators.Values.Any(i => i.Catalog == code && i.Quote)) + code;
+        }
+
+        /// <summary>The catalogue code of a category code, with or without its market root.</summary>
+        private string Plain(string code)
+        {
+            return Catalog(code) == null && code.Length > 6 && Catalog(code.Substring(6)) != null ? code.Substring(6) : code;
+        }
+
+        /// <summary>The indicator of a category code, or of its own code.</summary>
+        private IndicatorDef Find(string code)
+        {
+            IndicatorDef ind;
+            return Indicators.TryGetValue(code, out ind) || code.Length > 6 && Indicators.TryGetValue(code.Substring(6), out ind) ? ind : null;
+        }
+
         public byte[] Answer(string command)
         {
             int comma = command.IndexOf(',');
@@ -115,6 +149,7 @@ namespace DorsaTec.DataService
         /// no parent, whatever the root's id.</summary>
         private Dictionary<string, object> Children(string browser, string node, bool catalogsOnly, string parentShown)
         {
+            node = Plain(node);
             bool root = Catalog(node) == null;
             var children = new List<Dictionary<string, object>>();
             int order = 0;
@@ -122,11 +157,11 @@ namespace DorsaTec.DataService
             {
                 string parent = (string)c["parent"];
                 if (!ForBrowser(c, browser) || (root ? parent.Length > 0 : parent != node)) continue;
-                children.Add(Node((string)c["code"], parentShown, (string)c["name"], ++order, true, null, null));
+                children.Add(Node(CatalogCode(browser, (string)c["code"]), parentShown, (string)c["name"], ++order, true, null, null));
             }
             if (!catalogsOnly && !root)
                 foreach (IndicatorDef ind in Indicators.Values.Where(i => i.Catalog == node))
-                    children.Add(Node(ind.Code, parentShown, ind.Name, ++order, false, ind.Code, TypeName(ind.Type)));
+                    children.Add(Node(Root(browser, ind.Quote) + ind.Code, parentShown, ind.Name, ++order, false, ind.Code, TypeName(ind.Type)));
             return new Dictionary<string, object> { { "PCATEGORYCODE", parentShown }, { "Children", children } };
         }
 
@@ -176,8 +211,8 @@ namespace DorsaTec.DataService
             foreach (string code in codes.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 var path = new List<string>();
-                IndicatorDef ind;
-                string current = Indicators.TryGetValue(code, out ind) ? ind.Catalog : code;
+                IndicatorDef ind = Find(code);
+                string current = ind != null ? ind.Catalog : Plain(code);
                 while (!string.IsNullOrEmpty(current) && Catalog(current) != null)
                 {
                     path.Insert(0, current);
@@ -186,7 +221,7 @@ namespace DorsaTec.DataService
                 if (path.Count == 0 || !ForBrowser(Catalog(path[0]), browser)) continue;
                 if (done.Add("")) list.Add(Children(browser, string.Empty, true, "0"));
                 foreach (string node in path)
-                    if (done.Add(node)) list.Add(Children(browser, node, false, node));
+                    if (done.Add(node)) list.Add(Children(browser, node, false, CatalogCode(browser, node)));
             }
             return list;
         }
@@ -195,15 +230,18 @@ namespace DorsaTec.DataService
         private Dictionary<string, object> Entity(string item)
         {
             string[] parts = item.Split('@');
-            IndicatorDef ind;
-            if (!Indicators.TryGetValue(parts[0], out ind)) return null;
+            IndicatorDef ind = Find(parts[0]);
+            if (ind == null) return null;
             string parent = parts.Length > 1 ? parts[1] : ind.Catalog;
+            // Asked by its own code (我的指标 asks so, with the catalogue it was collected from), the
+            // indicator takes the market root of that catalogue.
+            string category = parts[0] != ind.Code ? parts[0] : parent.Substring(0, parent.Length - Plain(parent).Length) + ind.Code;
             JToken catalog = Catalog(ind.Catalog);
             JToken unit = ind.Params.FirstOrDefault(x => (string)x["Type"] == "261");
             return new Dictionary<string, object>
             {
                 { "CustomerId", 0 }, { "ID", long.Parse(ind.Code) }, { "IndicatorCode", ind.Code }, { "IndicatorName", ind.Name },
-                { "CategoryName", ind.Name }, { "CategoryCode", ind.Code }, { "PCategoryCode", parent },
+                { "CategoryName", ind.Name }, { "CategoryCode", category }, { "PCategoryCode", parent },
                 { "IndicatorType", ind.Quote ? 1 : 0 }, { "IndDataType", EntityType(ind.Type) },
                 { "IndicatorDesc", ind.Desc + (catalog == null ? "" : "（" + (string)catalog["name"] + "）") },
                 { "FieldName", ind.Field }, { "EMFunction", ind.Code }, { "TraceBackType", ind.Seq == 2 ? "0002" : "0001" },
