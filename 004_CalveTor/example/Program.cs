@@ -75,21 +75,11 @@ class Host : IApp
                 string key = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
                 loader.Parameters[key] = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1));
             }
-        Form form = new Form();
+        PageForm form = new PageForm();
         form.Text = title;
         form.Size = new Size(1280, 800);
         form.Controls.Add(loader);
-        // The terminal hands the page each key pressed in its window first (the key alone: the
-        // page reads the modifiers held), as ViewLoader.ProcessKeyPreview does for its own keys;
-        // keys typed into a text box are the box's.
-        form.KeyPreview = true;
-        form.KeyDown += delegate (object sender, KeyEventArgs e)
-        {
-            Control focused = form;
-            while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null)
-                focused = ((ContainerControl)focused).ActiveControl;
-            if (!(focused is TextBoxBase)) e.Handled = loader.ProcessGlobeCmdKey(e.KeyCode);
-        };
+        form.Loader = loader;
         form.Shown += delegate { loader.RaiseLoadIn(); };
         form.FormClosed += delegate { loader.RaiseLoadOut(); };
         if (MainForm == null) MainForm = form;
@@ -99,5 +89,22 @@ class Host : IApp
     public DialogResult ShowMessageBox(string title, string text, MessageBoxButtonType buttons, MessageBoxFormType formType)
     {
         return MessageBox.Show(MainForm, text, title);
+    }
+}
+
+/// <summary>A page's window.</summary>
+class PageForm : Form
+{
+    public ViewLoader Loader;
+
+    /// <summary>
+    /// The terminal hands the page each key pressed in its window first, arrow keys too (the key
+    /// alone: the page reads the modifiers held), as ViewLoader.ProcessKeyPreview does for its own
+    /// keys; keys typed into a text box are the box's.
+    /// </summary>
+    protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+    {
+        if (!(Control.FromHandle(msg.HWnd) is TextBoxBase) && Loader.ProcessGlobeCmdKey(keyData & Keys.KeyCode)) return true;
+        return base.ProcessCmdKey(ref msg, keyData);
     }
 }

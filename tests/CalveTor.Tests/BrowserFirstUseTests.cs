@@ -344,23 +344,30 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
         keys[(int)Keys.ControlKey] = (byte)(down ? 0x80 : 0);
     }
 
+    /// <summary>A key pressed on the control, as the window's message loop takes it: its window's command and dialog
+    /// keys first, then the control's own handling.</summary>
+    static void Key(Control c, Keys key)
+    {
+        var m = Message.Create(c.Handle, 0x100, (IntPtr)(int)key, IntPtr.Zero);
+        if (c.PreProcessControlMessage(ref m) != PreProcessControlState.MessageProcessed) Page.Call(c, "WndProc", m);
+    }
+
     [Fact]
-    public void CtrlCOnTheTableAnswersTheExportRefusal()
+    public void KeysOnTheTableMoveTheRowAndCtrlCAnswersTheExportRefusal()
     {
         OnUi(() =>
         {
             var browser = OpenStock();
-            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name, Close }, new[] { "101001", "101002" });
+            var chart = Fill(browser, "21", new[] { "BK0101", "BK0102" }, new[] { Name }, new[] { "101001" });
             ClickFirstRow(chart);
-            Control loader = chart.ParentControl;
-            while (!(loader is ViewLoader)) loader = loader.Parent;
+            Control page = chart.ParentControl;
+            // The host hands the page the keys pressed in its window, arrow keys too: each moves the row once.
+            Key(page, Keys.Down);
+            Assert.Equal(new[] { chart.RowList[1].CellList[1].CellValue }, chart.SelectedCodeList);
+            Key(page, Keys.Up);
+            Assert.Equal(new[] { chart.RowList[0].CellList[1].CellValue }, chart.SelectedCodeList);
             HoldControl(true);
-            try
-            {
-                // The host hands the page the key pressed, as the example's window does.
-                var messages = Answering(() => ((ViewLoader)loader).ProcessGlobeCmdKey(Keys.C));
-                Assert.Equal(new[] { "当前仅支持机构用户导出" }, messages);
-            }
+            try { Assert.Equal(new[] { "当前仅支持机构用户导出" }, Answering(() => Key(page, Keys.C))); }
             finally { HoldControl(false); }
         });
     }

@@ -59,16 +59,10 @@ static class Page
     /// <summary>The page's container of the given id, from a window that shows EM://stockdatacenter?query.</summary>
     public static object Open(string query, string containerId, out Form form)
     {
-        var loader = new ViewLoader { Dock = DockStyle.Fill };
-        foreach (string pair in query.Split('&'))
-        {
-            int eq = pair.IndexOf('=');
-            loader.Parameters[pair.Substring(0, eq)] = pair.Substring(eq + 1);
-        }
-        form = new Form { Width = 1280, Height = 800 };
-        form.Controls.Add(loader);
+        // The example host's window for the address.
+        form = (Form)Call(Activator.CreateInstance(Type.GetType("Host, CalveTorExample")), "Open", "数据中心", "EM://stockdatacenter?" + query);
         form.Show();
-        loader.RaiseLoadIn();
+        var loader = form.Controls[0];
         object container = null;
         Pump(() =>
         {
