@@ -101,7 +101,8 @@ public partial class BrowserJobTests
             {
                 if (f is CalveTor.UI.Module.FilterManager.FilterForm.SaveModelForm)
                     f.DialogResult = DialogResult.OK;
-                else if (f is CalveTor.UI.Controls.MessageBoxEx)
+                // A box answered but not yet closed by its loop is counted once.
+                else if (f is CalveTor.UI.Controls.MessageBoxEx && f.DialogResult == DialogResult.None)
                 {
                     messages.Add(string.Concat(Texts(f)));
                     f.DialogResult = DialogResult.Cancel;
