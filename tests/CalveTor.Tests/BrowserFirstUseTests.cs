@@ -217,8 +217,14 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
                 if (expected.StartsWith("07"))
                     Meeting(1, () => table.IndicatorSort(), f =>
                     {
-                        var sort = (CalveTor.UI.Module.Analysis.CenterControl.IndicatorSortForm)f;
-                        sort.ColList = new[] { sort.ColList[0], sort.ColList[2], sort.ColList[1] }.ToList();
+                        // The third row is clicked, then 上移 right of the list, within the window.
+                        var form = Descendants(f).OfType<CtrlCommon>().Single();
+                        var box = (ChartBase)Page.Get(form, "sortContainer");
+                        var row = ((TableChart)Page.Get(box, "table")).RowList[2].CellList[2].TextRect;
+                        var up = ((ChartBase)Page.Get(box, "btnUp")).ClientRectangle;
+                        Assert.True(f.ClientRectangle.Contains(up), "上移 at " + up);
+                        foreach (var e in new[] { new MouseEventArgs(MouseButtons.Left, 1, row.Left + 5, row.Top + 5, 0), new MouseEventArgs(MouseButtons.Left, 1, up.Left + 5, up.Top + 5, 0) })
+                            foreach (var m in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" }) Page.Call(form, m, e);
                         f.DialogResult = DialogResult.OK;
                     });
                 table.ExtractionDate(true);

@@ -22,7 +22,7 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.StartPosition = FormStartPosition.CenterScreen;
-            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(420), DPIHelper.Instance.GetDPIValueFix(440));
+            this.ClientSize = new Size(DPIHelper.Instance.GetDPIValue(602), DPIHelper.Instance.GetDPIValueFix(440));
             sortUserForm = new IndicatorSortUserForm();
             sortUserForm.Dock = DockStyle.Fill;
             sortUserForm.CloseEvent += sortUserForm_CloseEvent;
