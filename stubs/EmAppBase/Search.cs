@@ -48,7 +48,7 @@ namespace EmAppBase
             if (e.KeyCode != Keys.Enter || callBack == null) return;
             var found = DorsaTec.DataService.DataServer.Default.SearchIndicators(text).FirstOrDefault();
             // The path is the indicator's category code in the tree of the browser the search type is set for.
-            string browser = !string.IsNullOrEmpty(ParentCode) ? "" : SearchType == "001001001" ? "STOCK" : SearchType == "002001001" ? "BOND" : SearchType == "005001001" ? "FUND" : "";
+            string browser = !string.IsNullOrEmpty(ParentCode) ? "" : SearchType == "001001001" ? "STOCK" : SearchType == "002001001" ? "BOND" : SearchType == "005001001" ? "FUND" : SearchType == "012001007" ? "FinancialCompare" : "";
             if (found != null)
                 callBack(found.Name, found.Name, string.Empty, DorsaTec.DataService.IndicatorService.Root(browser, found.Quote) + found.Code, string.Empty, SearchType ?? string.Empty, string.Empty);
         }

@@ -37,9 +37,9 @@ public class CompareTests
             // 财务数据 opens on its statements; 利润表 opens on its indicators.
             var tree = (BrowserIndexContainer)Page.Get(compare, "_mainIndexTree");
             TreeNode statement = null, revenue = null;
-            Assert.True(Page.Pump(() => (statement = tree.TreeChart.FindNodeById("10100401")) != null), "财务数据 has no statements");
+            Assert.True(Page.Pump(() => (statement = tree.TreeChart.FindNodeById("10100110100401")) != null), "财务数据 has no statements");
             tree.OnNodeExpanding(statement, null);
-            Assert.True(Page.Pump(() => (revenue = tree.TreeChart.FindNodeById("100000000000401")) != null), "利润表 has no indicators");
+            Assert.True(Page.Pump(() => (revenue = tree.TreeChart.FindNodeById("101001100000000000401")) != null), "利润表 has no indicators");
             Page.Call(compare, "_mainIndexTree_OnContainerNodeDoubleClick", revenue, null);
             Added(compare, 1);
             Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
@@ -50,6 +50,39 @@ public class CompareTests
             var shape = (EmGraph.EMChart.EMChart)Page.Get(Page.Get(Page.Get(compare, "table"), "emChart"), "emChart");
             Assert.True(Page.Pump(() => shape.Visible && shape.GraphPane.CurveList.Count > 0), "显示图形");
             Page.Drag(shape);
+        }
+    }
+
+    [Fact]
+    public void CollectedReportIndicatorsAreFiledUnderTheStockCollectionAddedFromThereAndUncollected()
+    {
+        Form form;
+        object compare = Page.Open("type=FinacialCompare", "FinacialCompare", out form);
+        using (form)
+        {
+            var tree = (BrowserIndexContainer)Page.Get(compare, "_mainIndexTree");
+            System.Func<System.Collections.IEnumerable, string, TreeNode> named = (nodes, name) => nodes?.Cast<TreeNode>().FirstOrDefault(n => n.Text == name);
+            TreeNode statement = null;
+            Assert.True(Page.Pump(() => (statement = named(named((System.Collections.IEnumerable)Page.Get(tree.TreeChart, "_rootNodes"), "财务数据")?.ChildNodes, "利润表")) != null), "财务数据 has no statements");
+            tree.OnNodeExpanding(statement, null);
+            Assert.True(Page.Pump(() => statement.ChildNodes.Count == 3), "利润表 has no indicators");
+            // 收藏指标 on 营业总收入 and 净利润 files both under 沪深股票指标收藏.
+            var custom = ((BrowserCustomIndexContainer)Page.Get(compare, "_customTree")).TreeChart;
+            System.Func<string, TreeNode> filed = name => named(custom.FindNodeById(CollectIndicatorConst.Financial_Id.ToString()).ChildNodes, name);
+            foreach (TreeNode node in statement.ChildNodes.Cast<TreeNode>().Take(2).ToList())
+            {
+                Page.Call(compare, "_mainIndexTree_OnCollect", new List<TreeNode> { node });
+                Assert.True(Page.Pump(() => filed(node.Text) != null), node.Text + " under 沪深股票指标收藏");
+            }
+            // A double-click on 净利润 there adds it as the tree does; 取消收藏 takes 营业总收入 out.
+            Page.Call(compare, "_customTree_OnContainerNodeDoubleClick", filed("净利润"), System.EventArgs.Empty);
+            Added(compare, 1);
+            Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
+                new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
+            Assert.Equal(864517320d, Fetched(compare, "600010.SH2025-12-31100000000000402"));
+            Page.Call(compare, "_customTree_OnCancelCollect", new List<TreeNode> { filed("营业总收入") });
+            Assert.True(Page.Pump(() => filed("营业总收入") == null && filed("净利润") != null), "营业总收入 uncollected");
+            Page.Call(compare, "_customTree_OnCancelCollect", new List<TreeNode> { filed("净利润") });
         }
     }
 

@@ -63,8 +63,8 @@ namespace DorsaTec.DataService
 
         /// <summary>The root of the market the page files an indicator of the browser's tree by when it is
         /// collected (CollectIndicator.GetNodeId: stocks 101001, their real-time quotes 106006, bonds 103001,
-        /// funds 102001); none in other trees. The catalogues and indicators of such a tree have their codes
-        /// under it as category codes, in the tree and in the definitions.</summary>
+        /// funds 102001, the financial compare's stock data 101001); none in other trees. The catalogues and
+        /// indicators of such a tree have their codes under it as category codes, in the tree and in the definitions.</summary>
         public static string Root(string browser, bool quote)
         {
             switch (browser)
@@ -72,6 +72,7 @@ namespace DorsaTec.DataService
                 case "STOCK": return quote ? "106006" : "101001";
                 case "BOND": return "103001";
                 case "FUND": return "102001";
+                case "FinancialCompare": return "101001";
                 default: return string.Empty;
             }
         }
