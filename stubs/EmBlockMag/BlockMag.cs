@@ -58,7 +58,8 @@ namespace EmBlockMag.Comm
         {
             var blocks = ReadAll();
             var block = blocks.FirstOrDefault(b => b.Name == name);
-            if (block == null)
+            bool made = block == null;
+            if (made)
             {
                 block = new UserBlock { Name = name, Codes = new List<string>() };
                 blocks.Add(block);
@@ -67,6 +68,10 @@ namespace EmBlockMag.Comm
             foreach (string code in codes ?? new List<string>())
                 if (!block.Codes.Contains(code)) block.Codes.Add(code);
             WriteAll(blocks);
+            // The terminal's block service tells the pages: a block made changes the block tree, codes added its members.
+            var service = ServiceHelper.GetService<EmBlockService.IBlockService>() as EmBlockService.LocalBlockService;
+            if (made) service?.RaiseBlockTreeUpdated(name, "", "");
+            else service?.RaiseBlockElementUpdated(name, block.Codes, new List<string>());
         }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for the terminal's EmBlockService library: the host's push of block changes. Nothing
-// on this machine changes blocks behind the page, so a push comes only when the host calls
-// RaiseBlockTreeUpdated or RaiseBlockElementUpdated.
+// Stand-in for the terminal's EmBlockService library: the host's push of block changes. A push
+// comes when the block manager stand-in (EmBlockMag's UserBlock) changes the user's blocks, or the
+// host calls RaiseBlockTreeUpdated or RaiseBlockElementUpdated.
 using System.Collections.Generic;
 
 namespace EmBlockService

@@ -163,12 +163,16 @@ public partial class BrowserJobTests
     {
         OnUi(() =>
         {
-            // 保存为板块's 确定, then a new start, which asks the block tree again.
-            EmBlockMag.Comm.UserBlock.Add("测试板块", new[] { "000651.SZ", "300750.SZ" }, null);
-            CalveTor.Data.DataCore.Analysis.IndicatorDataCore.SetBlockCategoryValue(BrowserType.STOCK, null);
+            // The user's blocks removed (as the block manager does, with its push), then 保存为板块's 确定 on an open page.
+            System.IO.File.Delete(System.IO.Path.Combine(EmAppBase.Authentication.UserInfoDir, "userblocks.json"));
+            ((EmBlockService.LocalBlockService)EmAppBase.ServiceHelper.GetService<EmBlockService.IBlockService>()).RaiseBlockTreeUpdated("", "", "测试板块");
             var browser = Open("type=browser&modType=stock");
             var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
             var chart = (TableChart)Page.Get(Page.Get(browser, "_tableContainer"), "tableChart");
+            Func<bool> shown = () => tree.GetChildNodes("-100.U").Any(n => n.Text == "测试板块");
+            Assert.False(shown());
+            EmBlockMag.Comm.UserBlock.Add("测试板块", new[] { "000651.SZ", "300750.SZ" }, null);
+            Assert.True(Page.Pump(shown), "测试板块 under 我的板块 without a new start");
             Page.Call(browser, "_blockContainer_OnContainerNodeDoubleClick", tree.GetChildNodes("-100.U").Single(n => n.Text == "测试板块"), BrowserType.STOCK);
             Assert.True(Page.Pump(() => chart.RowList.Count == 2), "members of 测试板块");
             Assert.Equal(new[] { "000651.SZ", "300750.SZ" }, Rows(chart).Keys);

@@ -43,6 +43,12 @@ namespace CalveTor.Data.DataCore
         private DataCore()
         {
             IniDeplace();
+            // The block service's push of a changed block tree makes the trees kept per browser stale: the page's reload asks anew.
+            EmAppBase.ServiceHelper.GetService<EmBlockService.IBlockService>().OnBlockTreeUpdated += delegate
+            {
+                foreach (BrowserType browser in Enum.GetValues(typeof(BrowserType)))
+                    IndicatorDataCore.SetBlockCategoryValue(browser, null);
+            };
         }
 
         public static DataCore CreateInstance()
