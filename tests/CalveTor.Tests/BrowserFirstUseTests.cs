@@ -195,6 +195,27 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
     }
 
     [Fact]
+    public void IntervalHighOverThePreviousTradeDaysEndsAtTheEndDate()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "0.D", new[] { "001001.D" }, new[] { Name }, new[] { "101001" });
+            Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000302" }, new List<string> { "101003" }), Confirming(new List<string>(), f =>
+            {
+                // 起始日期 前5个交易日, 截止日期 2026-12-10: the trade days 2026-12-04..12-10.
+                Descendants(f).OfType<RadioButton>().Single(r => r.Text == "前").Checked = true;
+                var end = Rows(f).Single(c => c.DataType.Description == "截止日期");
+                Descendants(end).OfType<RadioButton>().Single(r => r.Text == "").Checked = true;
+                Descendants(end).OfType<DateTimePicker>().Single().Value = new DateTime(2026, 12, 10);
+                Descendants(f).OfType<CheckBox>().Single(c => c.Text == "保存为默认参数").Checked = false;
+            }));
+            Func<string> highs = () => string.Join(",", chart.RowList.Select(r => r.CellList.Last().CellValue));
+            Assert.True(Page.Pump(Settled(() => highs() == "3.0200,37.3000,40.2800,269.5600")), "highs: " + highs());
+        });
+    }
+
+    [Fact]
     public void RepeatInsertingTheCloseAtAnotherDateKeepsTheColumnItCameFrom()
     {
         OnUi(() =>

@@ -116,8 +116,9 @@ namespace DorsaTec.DataService
         /// <summary>A date parameter: a date, or the codes the page sends for the latest trade date
         /// (N), the one before (P, EP), the listing date (S), period starts and ends (YS, MS, WS, YE,
         /// ME, WE, HYS, HYE), spans back from the latest (E1W, E3M, E1Y, B6M...) and report periods
-        /// (TY1..TY3, LY1..LY4). "Latest" is the last trade date of the data set.</summary>
-        public DateTime? ResolveDate(string text, SecurityInfo sec)
+        /// (TY1..TY3, LY1..LY4), and the first of the N trade days ending on end (NP5: the last five
+        /// to end, or to the latest). "Latest" is the last trade date of the data set.</summary>
+        public DateTime? ResolveDate(string text, SecurityInfo sec, DateTime? end = null)
         {
             DateTime last = store.LastDate;
             if (string.IsNullOrEmpty(text)) return last;
@@ -141,6 +142,12 @@ namespace DorsaTec.DataService
                 case "WE": return LastTradeOnOrBefore(last.AddDays(-(((int)last.DayOfWeek + 6) % 7) - 1));
                 case "HYS": return FirstTradeOnOrAfter(new DateTime(last.Year, 7, 1));
                 case "HYE": return FirstTradeOnOrAfter(new DateTime(last.Year - 1, 1, 1));
+            }
+            int days;
+            if (code.StartsWith("NP") && int.TryParse(code.Substring(2), out days))
+            {
+                int first = store.Calendar.IndexOf(LastTradeOnOrBefore(end ?? last)) - days + 1;
+                return first < store.Calendar.Count ? store.Calendar[Math.Max(0, first)] : (DateTime?)null;
             }
             if ((code.StartsWith("TY") || code.StartsWith("LY")) && code.Length == 3 && char.IsDigit(code[2]))
             {
@@ -204,7 +211,11 @@ namespace DorsaTec.DataService
             {
                 case "info": value = portfolio && user != null && ind.Field == "NAME" ? store.PortfolioName(user, code) : Info(sec, block, code, ind.Field); break;
                 case "daily": value = DailyValue(Series(sec, block, portfolio, code), sec, ind.Field, at ?? ParamDate(p, sec, "TradeDate", "EndDate", "Date")); break;
-                case "range": value = RangeValue(Series(sec, block, portfolio, code), sec, ind.Field, ParamDate(p, sec, "StartDate"), at ?? ParamDate(p, sec, "EndDate")); break;
+                case "range":
+                    DateTime? end = at ?? ParamDate(p, sec, "EndDate");
+                    string start = null;
+                    if (p != null) p.TryGetValue("StartDate", out start);
+                    value = RangeValue(Series(sec, block, portfolio, code), sec, ind.Field, ResolveDate(start, sec, end), end); break;
                 case "report": value = sec == null ? double.NaN : (object)ReportValue(sec, ind.Field, at ?? ReportDate(p, sec), ReportType(p)); break;
                 case "quote": value = QuoteValue(sec, block, portfolio, code, ind.Field); break;
                 case "block": value = BlockValue(block != null ? block.Code : code, ind.Field, at ?? ParamDate(p, sec, "TradeDate", "EndDate")); break;
