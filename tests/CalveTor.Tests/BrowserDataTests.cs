@@ -242,7 +242,7 @@ public partial class BrowserJobTests
         var timer = new Timer { Interval = 100 };
         timer.Tick += delegate
         {
-            foreach (var form in Application.OpenForms.OfType<CalveTor.UI.Module.IndexMgr.form.IndicatorCalculatorForm>().Where(f => f.Visible).ToList())
+            foreach (var form in Application.OpenForms.OfType<CalveTor.UI.Module.IndexMgr.form.IndicatorCalculatorForm>().Where(f => f.Visible && f.DialogResult == DialogResult.None).ToList())
             {
                 var calculator = Page.Get(form, "_indicatorCalculatorUserControl");
                 ((Control)Page.Get(calculator, "txt_name")).Text = name;
