@@ -169,6 +169,30 @@ public partial class BrowserJobTests : IClassFixture<OpenWindowsDisposed>
     }
 
     [Fact]
+    public void AChosenReportPeriodIsShownInTheHeaderWithItsValue()
+    {
+        OnUi(() =>
+        {
+            var browser = OpenStock();
+            var chart = Fill(browser, "BKI1", new[] { "BKI1001" }, new[] { Name }, new[] { "101001" });
+            foreach (var day in new[] { new DateTime(2025, 12, 31), new DateTime(2025, 9, 30) })
+            {
+                int columns = chart.ColumnList.Count;
+                Meeting(1, () => Page.Call(browser, "_mainIndexTree_OnAddIndicator", new List<string> { "100000000000402" }, new List<string> { "10100401" }),
+                    Confirming(new List<string>(), f =>
+                    {
+                        Descendants(f).OfType<DateTimePicker>().Single().Value = day;
+                        Descendants(f).OfType<CheckBox>().Single(c => c.Text == "保存为默认参数").Checked = false;
+                    }));
+                Assert.True(Page.Pump(Settled(() => chart.ColumnList.Count == columns + 1 && IsNumber(chart.RowList[0].CellList.Last().CellValue))), "净利润 at " + day);
+            }
+            // 净利润 of 600010.SH: each header names its own report period.
+            Assert.Equal(new[] { "[报告期]2025-12-31 864517320", "[报告期]2025-09-30 654080246" }, chart.ColumnList.Skip(chart.ColumnList.Count - 2)
+                .Select(c => Params(c).Split('|').Single(p => p.StartsWith("[报告期]")) + " " + double.Parse(chart.RowList[0].CellList[chart.ColumnList.IndexOf(c)].CellValue.Replace(",", ""))));
+        });
+    }
+
+    [Fact]
     public void EditingAParameterFromTheToolbarRewritesTheColumn()
     {
         OnUi(() =>

@@ -416,9 +416,9 @@ namespace DorsaTec.DataService
             Dictionary<int, Dictionary<DateTime, Dictionary<string, string>>> byType;
             Dictionary<DateTime, Dictionary<string, string>> byDate;
             Dictionary<string, string> values;
-            // A period after the data set's last day is answered with the latest report on or before it.
+            // A day that ends no period (as the screener's date picker gives) is answered with the latest report on or before it.
             if (date == null || !store.Finance.TryGetValue(sec.Code, out byType) || !byType.TryGetValue(type, out byDate)
-                || !byDate.TryGetValue(date.Value > store.LastDate ? byDate.Keys.Where(d => d <= date.Value).DefaultIfEmpty(date.Value).Max() : date.Value, out values))
+                || !byDate.TryGetValue(byDate.Keys.Where(d => d <= date.Value).DefaultIfEmpty(date.Value).Max(), out values))
                 return field == "NOTICE_DATE" ? null : (object)double.NaN;
             switch (field)
             {
