@@ -32,8 +32,11 @@ public static class Program
             }, out _);
             var button = (RibbonToggleButton)ribbon.AllControls().Single(c => c.Name == args[1]);
             Console.WriteLine($"click {button.Name} ({button.Label.Trim()})" + (button.Enabled ? "" : ": the button is disabled, Word ignores the click"));
+            var signIn = ribbon.AllControls().Where(c => c.Name == "btnWLgoin" || c.Name == "btnCLogin").ToList();
+            bool clickable = button.Enabled;
             button.PerformClick();
-            for (int i = 0; i < 200 && _messages == 0 && button.Enabled; i++) Thread.Sleep(100);
+            // A sign-in disables both sign-in buttons until it is over (a refusal enables them after its message box).
+            for (int i = 0; clickable && i < 200 && (_messages == 0 && button.Enabled || !signIn.All(c => c.Enabled)); i++) Thread.Sleep(100);
             Thread.Sleep(1000);
             Console.WriteLine($"document {doc.Name}: {doc.Content.Text.Length} characters");
             foreach (Word.Bookmark b in doc.Bookmarks) Console.WriteLine($"bookmark {b.Name}: {b.Range.Text}");
