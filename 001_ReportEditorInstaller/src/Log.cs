@@ -63,6 +63,10 @@ namespace ReportEditorInstaller
                         XmlConfigurator.Configure(fi);
                         File.Delete(strTempFile);
                     }
+                    else
+                    {
+                        XmlConfigurator.Configure(fi);
+                    }
                 }
                 catch
                 {
@@ -75,7 +79,7 @@ namespace ReportEditorInstaller
                 XmlConfigurator.Configure(fi);
             }
             this.log = LogManager.GetLogger(this.strLogName);
-            string _content = File.ReadAllText(xmlPath);
+            string _content = File.Exists(xmlPath) ? File.ReadAllText(xmlPath) : string.Empty;
         }
 
         /// <summary>
