@@ -24,8 +24,8 @@ namespace WordVstoTest
             {
                 if (_titleKeys == null)
                 {
-                    // ToDictionary throws if two ids share the same title bookmark name.
-                    _titleKeys = IDTitleBookmarks.ToDictionary(u => u.Value, u => u.Key);
+                    // When two ids share the same title bookmark name, the later id is kept.
+                    _titleKeys = IDTitleBookmarks.GroupBy(u => u.Value).ToDictionary(g => g.Key, g => g.Last().Key);
                 }
                 return _titleKeys;
             }
