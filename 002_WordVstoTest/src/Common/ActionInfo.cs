@@ -117,8 +117,9 @@ namespace WordVstoTest.Common
                 }
                 finally
                 {
-                    // Frees the slot even when the action threw.
-                    this.Action = null;
+                    // Frees the slot even when the action threw, unless it is already bound to a newer action.
+                    if (this.Action == action)
+                        this.Action = null;
                 }
             }, TaskCreationOptions.LongRunning);
             Task timeOutTask = Task.Factory.StartNew(() =>
