@@ -56,6 +56,10 @@ namespace WordVstoTest.Common
                     Globals.ThisAddIn.CustomTaskPanes.RemoveAt(i);
                 }
             }
+            ClipboradTaskPanelInfo = null;
+            AssociationTaskPanelInfo = null;
+            DocRecordTaskPanelInfo = null;
+            CheckViewTaskPanelInfo = null;
         }
 
         private void CreateViewPanels(Microsoft.Office.Interop.Word.Window Wn)
