@@ -245,6 +245,7 @@ namespace WordVstoTest.Common
             catch (System.Exception ex)
             {
                 LogHelper.Info(String.Format("SaveAssociate exception：{0}", ex));
+                throw;
             }
         }
 
