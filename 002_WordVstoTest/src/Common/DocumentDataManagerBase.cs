@@ -117,7 +117,7 @@ namespace WordVstoTest.Common
             // Returns false only when the key already equals the current one and a record is
             // loaded; true means the current record changed or was created.
             var key = GetKey(Doc, Wn);
-            if (key.Equals(CurrentDocId) && Current != null)
+            if (key.Equals(CurrentDocId) && Current != null && DocumentDatas.ContainsKey(key))
             {
                 return false;
             }
