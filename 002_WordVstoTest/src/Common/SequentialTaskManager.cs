@@ -26,6 +26,11 @@ namespace WordVstoTest.Common
         /// </summary>
         private BindOutTimeActionInfo Current = new BindOutTimeActionInfo();
 
+        /// <summary>
+        /// Serialises the idle check, dequeue and bind in PopTask across threads.
+        /// </summary>
+        private readonly object _popLock = new object();
+
         public SequentialTaskManager(string taskManagerName)
         {
             _TaskManagerName = taskManagerName;
@@ -41,13 +46,14 @@ namespace WordVstoTest.Common
         {
             // Starts the next action only when the slot is idle; otherwise the completion or
             // timeout handler pulls it later.
+            lock (_popLock)
             if (Current.IsCompleted && ActionQueue.Count() > 0)
             {
                 ActionInfo action;
                 if (ActionQueue.TryDequeue(out action))
                 {
-                    // Re-checked after dequeue because another thread may have bound an action in
-                    // between. If so, the dequeued action is dropped, not requeued.
+                    // Re-checked after dequeue; the lock keeps another thread from binding an
+                    // action in between. If bound, the dequeued action is dropped, not requeued.
                     if (Current.IsCompleted)
                     {
                         Current.BindActionInfo(action);
