@@ -142,7 +142,16 @@ namespace WordVstoTest.Entity
         void OnAsyncMessageReceived(IAsyncResult result)
         {
             var p_State = (IPCData)result.AsyncState;
-            int iBytesReceived = p_State.Pipe.EndRead(result);
+            int iBytesReceived;
+            try
+            {
+                iBytesReceived = p_State.Pipe.EndRead(result);
+            }
+            catch (Exception)
+            {
+                // A closed or broken pipe is handled like an end of stream.
+                iBytesReceived = 0;
+            }
 
             // Zero bytes means the server closed its end; the following BeginRead then sees the
             // closed pipe and raises Disconnect.
