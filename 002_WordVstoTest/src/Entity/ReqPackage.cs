@@ -115,9 +115,8 @@ namespace WordVstoTest.Entity
             {
                 return true;
             }
-            // Takes up to the full declared length instead of the remaining amount, so the body
-            // can go past PackageLength and then never match.
-            var length = Math.Min(this.Header.PackageLength, data.Length);
+            // Takes just enough bytes to reach PackageLength; the rest stay in data.
+            var length = Math.Min(this.Header.PackageLength - this.Body.Length, data.Length);
             var body = new byte[this.Body.Length + length];
             Array.Copy(this.Body, 0, body, 0, this.Body.Length);
             Array.Copy(data, 0, body, this.Body.Length, length);
