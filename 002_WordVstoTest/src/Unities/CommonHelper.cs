@@ -110,7 +110,8 @@ namespace WordVstoTest.Unities
 
         /// <summary>
         /// Loads an image fully into memory, then shrinks it when it is larger than maxWidth by
-        /// maxHeight. For example, 480x160 against 240x160 gives factors 0.5 and 1.0. baseSource
+        /// maxHeight. For example, 480x160 against 240x160 gives factors 0.5 and 1.0, and the
+        /// smaller one, 0.5, is applied to both sides. baseSource
         /// always receives the full-size bitmap.
         /// </summary>
         public static BitmapSource ConvertStreamToBitmapSource(Stream stream, out BitmapSource baseSource, int maxWidth = 240, int maxHeight = 160)
@@ -140,7 +141,7 @@ namespace WordVstoTest.Unities
             baseSource = bms;
             if (needResizeFlag)
             {
-                bitmap = resize_image(bms, originWith, originHeight);
+                bitmap = resize_image(bms, scale, scale);
             }
             // Round-tripping through BMP with OnLoad gives a bitmap that does not depend on the
             // transformed source.
@@ -492,15 +493,15 @@ namespace WordVstoTest.Unities
             {
                 string tempPath = string.Empty;
                 // An empty TempFilePath on the passed entity gets a new GUID. The path is built
-                // from the entity's value, while the separator trimming below works on the
-                // add-in's global config.
+                // from the entity's value, and the separator trimming below works on that same
+                // value.
                 if (string.IsNullOrEmpty(configInfoEntity.TempFilePath))
                 {
                     configInfoEntity.TempFilePath = Guid.NewGuid().ToString();
                 }
-                else if (Globals.ThisAddIn.ConfigInfo.TempFilePath.Contains("\\") || Globals.ThisAddIn.ConfigInfo.TempFilePath.Contains("/"))
+                else if (configInfoEntity.TempFilePath.Contains("\\") || configInfoEntity.TempFilePath.Contains("/"))
                 {
-                    Globals.ThisAddIn.ConfigInfo.TempFilePath = Globals.ThisAddIn.ConfigInfo.TempFilePath.Split('/', '\\')[Globals.ThisAddIn.ConfigInfo.TempFilePath.Split('/', '\\').Length - 1];
+                    configInfoEntity.TempFilePath = configInfoEntity.TempFilePath.Split('/', '\\')[configInfoEntity.TempFilePath.Split('/', '\\').Length - 1];
                 }
                 tempPath = Path.Combine(RootPath, "temp", "wordvsto", configInfoEntity.TempFilePath);
                 // Passing isCreate as false only computes the path, so callers can check for a
@@ -529,6 +530,7 @@ namespace WordVstoTest.Unities
                 return result;
             }
 
+            result = true;
             string goalPath = string.Empty;
             if (items != null && items.Count > 0)
             {
@@ -554,11 +556,16 @@ namespace WordVstoTest.Unities
                                         {
                                             sourceInfo.FileCopyPath = goalPath;
                                         }
+                                        else
+                                        {
+                                            result = false;
+                                        }
                                     }
                                 }
                                 catch (Exception ex)
                                 {
                                     LogHelper.Info(string.Format("CopyAllTempFiles source：{0}, goal：{1} Exception：{2}", sourceInfo.FileCopyPath, goalPath, ex));
+                                    result = false;
                                 }
                             }
                         }
