@@ -343,7 +343,7 @@ namespace WordVstoTest.Unities
                         visibleApp = (Excel.Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                     }
                     // Alerts are off while the workbook is opened so that prompts cannot block the
-                    // call. They are turned back on at the end of the try.
+                    // call. They are turned back on before the instance is released.
                     visibleApp.DisplayAlerts = false;
                     visibleApp.Visible = true;
                     Microsoft.Office.Interop.Excel.Workbook thisWorkbook = visibleApp.Workbooks.Open(excelPath,
@@ -416,6 +416,7 @@ namespace WordVstoTest.Unities
                     // finalized.
                     if (visibleApp != null && visibleApp.Workbooks != null)
                     {
+                        visibleApp.DisplayAlerts = true;
                         foreach (Excel.Workbook openedWorkbook in visibleApp.Workbooks)
                         {
                             Marshal.FinalReleaseComObject(openedWorkbook);
