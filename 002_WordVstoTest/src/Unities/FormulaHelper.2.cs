@@ -451,7 +451,7 @@ namespace WordVstoTest.Unities
 
     public class RegionRepeateHelper
     {
-        private const string pattern = @"([a-zA-Z]{1,3})([0-9]{0,3}):([a-zA-Z]{1,3})([0-9]{0,3})";
+        private const string pattern = @"([a-zA-Z]{1,3})([0-9]*):([a-zA-Z]{1,3})([0-9]*)";
         private const string RepeateChart = "#";
         private Dictionary<string, Tuple<string, string>> _dic = new Dictionary<string, Tuple<string, string>>();
 
@@ -537,10 +537,10 @@ namespace WordVstoTest.Unities
     public class RegionRepeateOnSameSheetHelper
     {
         /// <summary>
-        /// The row part allows at most 3 digits, so a range ending at row 1000 or higher is only
-        /// matched in part.
+        /// The row part allows any number of digits, so a range ending at row 1000 or higher is
+        /// matched whole.
         /// </summary>
-        private const string pattern = @"([a-zA-Z]{1,3})([0-9]{0,3}):([a-zA-Z]{1,3})([0-9]{0,3})";
+        private const string pattern = @"([a-zA-Z]{1,3})([0-9]*):([a-zA-Z]{1,3})([0-9]*)";
         private const string RepeateChart = "#";
         private Dictionary<string, Tuple<string, string>> _dic = new Dictionary<string, Tuple<string, string>>();
 
@@ -640,7 +640,7 @@ namespace WordVstoTest.Unities
         /// Catches names written just before "(", and only those that also look like a cell address
         /// are hidden behind "#&amp;F&amp;n#" keys.
         /// </summary>
-        private const string pattern = @"([A-Za-z_\d+]+)\(";
+        private const string pattern = @"([A-Za-z_\d]+)\(";
         private const string RepeateChart = "#";
 
         private Dictionary<string, string> _dic = new Dictionary<string, string>();
@@ -710,7 +710,7 @@ namespace WordVstoTest.Unities
         /// <summary>
         /// Matches at most 10 characters between the markers, with an optional comma before them.
         /// </summary>
-        private string pattern = ",{0,1}" + CellRangeChangeHelper.RepeatChar + ".{1,10}" + CellRangeChangeHelper.RepeatChar;
+        private string pattern = ",{0,1}" + CellRangeChangeHelper.RepeatChar + ".{1,10}?" + CellRangeChangeHelper.RepeatChar;
         public RepeatUnHaveDataCellHelper()
         {
             regex = new Regex(pattern);
