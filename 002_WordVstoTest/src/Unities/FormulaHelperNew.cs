@@ -147,7 +147,7 @@ namespace WordVstoTest.Unities
 
             // Group 2 is the name before "!". The active sheet is added first, so any other name
             // makes the count exceed 1.
-            Regex regex = new Regex(@"(\(|\+|\-|\=|\*|\/)?([\u4e00-\u9fa5\w]*)!");
+            Regex regex = new Regex(@"(\(|\+|\-|\=|\*|\/)?('(?:[^']|'')+'|[\u4e00-\u9fa5\w]*)!");
             Regex otherFileRegex = new Regex(@"'(.*xla)'");
 
             if (!string.IsNullOrEmpty(activeSheetName))
@@ -163,9 +163,18 @@ namespace WordVstoTest.Unities
                     MatchCollection matchs = regex.Matches(x.CellFormula);
                     foreach (Match item in matchs)
                     {
-                        if (!string.IsNullOrEmpty(item.Groups[2].Value))
+                        string name = item.Groups[2].Value;
+                        if (name.StartsWith("'"))
                         {
-                            sheetName.TryAdd(item.Groups[2].Value, true);
+                            if (otherFileRegex.IsMatch(name))
+                            {
+                                continue;
+                            }
+                            name = name.Substring(1, name.Length - 2).Replace("''", "'");
+                        }
+                        if (!string.IsNullOrEmpty(name))
+                        {
+                            sheetName.TryAdd(name, true);
                         }
                     }
                     // Any other sheet name found turns off formula keeping for the whole
@@ -279,15 +288,19 @@ namespace WordVstoTest.Unities
                 // Ranges found here were already confirmed to lie inside the selection.
                 if (Data.IntersectRangeCache.ContainsKey(x))
                 {
-                    result = true;
                     return;
                 }
 
                 var r2 = application.Intersect(range1, _usedCellRange);
+                if (r2 == null)
+                {
+                    result = false;
+                    return;
+                }
                 var r3 = application.Intersect(r2, _selectCellRange);
                 // Equal addresses mean the part of the referenced range inside the used range is
                 // wholly within the selection.
-                if (r2.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value] == r3.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value])
+                if (r3 != null && r2.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value] == r3.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value])
                 {
                     Data.IntersectRangeCache.Add(x, r2.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value]);
                 }
@@ -321,11 +334,11 @@ namespace WordVstoTest.Unities
     {
         /// <summary>
         /// Matches row ranges such as "3:5" and column or cell ranges such as "A:C" or "A1:B20". It
-        /// allows at most three letters and three digits per side.
+        /// allows at most three letters and any number of digits per side.
         /// </summary>
-        private const string pattern = @"[0-9]{1,3}:[0-9]{1,3}|[a-zA-Z]{1,3}[0-9]{0,3}:[a-zA-Z]{1,3}[0-9]{0,3}";
+        private const string pattern = @"[0-9]+:[0-9]+|[a-zA-Z]{1,3}[0-9]*:[a-zA-Z]{1,3}[0-9]*";
 
-        Regex regex = new Regex(@"[0-9]{1,3}:[0-9]{1,3}|[a-zA-Z]{1,3}[0-9]{0,3}:[a-zA-Z]{1,3}[0-9]{0,3}");
+        Regex regex = new Regex(@"[0-9]+:[0-9]+|[a-zA-Z]{1,3}[0-9]*:[a-zA-Z]{1,3}[0-9]*");
        
         public FormulaRegionHelper()
         {

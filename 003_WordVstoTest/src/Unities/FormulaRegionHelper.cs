@@ -9,11 +9,10 @@ namespace WordVstoTest.Unities
     public class FormulaRegionHelper
     {
         /// <summary>
-        /// This matches whole-row forms like 3:7 and column or cell forms like A1:C3. Row and
-        /// column parts are capped at three digits and three letters, so references beyond row 999
-        /// are matched only partly or not at all.
+        /// This matches whole-row forms like 3:7 and column or cell forms like A1:C3. Column parts
+        /// are capped at three letters; row parts take any number of digits.
         /// </summary>
-        private const string pattern = "[0-9]{1,3}:[0-9]{1,3}|[a-zA-Z]{1,3}[0-9]{0,3}:[a-zA-Z]{1,3}[0-9]{0,3}";
+        private const string pattern = "[0-9]+:[0-9]+|[a-zA-Z]{1,3}[0-9]*:[a-zA-Z]{1,3}[0-9]*";
         private Regex regex = new Regex(pattern);
 
         public List<string> MatchAndChangeInput(string input)
