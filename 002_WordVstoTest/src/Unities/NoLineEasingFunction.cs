@@ -7,8 +7,7 @@ namespace WordVstoTest.Unities
     {
         protected override System.Windows.Freezable CreateInstanceCore()
         {
-            EasingMode = EasingMode.EaseInOut;
-            return this;
+            return new NoLineEasingFunction { EasingMode = EasingMode.EaseInOut };
         }
 
         protected override double EaseInCore(double normalizedTime)
