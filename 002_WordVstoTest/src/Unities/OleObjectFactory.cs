@@ -36,10 +36,9 @@ namespace WordVstoTest.Unities
             {
                 // The file-backed image is disposed when this block ends, so the file is not held
                 // open; IncoImage is built from the PNG bytes instead.
-                using (var ms = ToStream(image, System.Drawing.Imaging.ImageFormat.Png))
-                {
-                    IncoImage= System.Drawing.Image.FromStream(ms);
-                }
+                // The stream stays open for the lifetime of IncoImage, which reads from it.
+                var ms = ToStream(image, System.Drawing.Imaging.ImageFormat.Png);
+                IncoImage= System.Drawing.Image.FromStream(ms);
             }
         }
 
