@@ -184,8 +184,8 @@ namespace WordVstoTest.Unities
                         try {
                             saveworkbook.CalculateAllValue();
                             // Office 15.0 gets the 2013 file format; every other version gets the
-                            // 2016 format. A failure to save is only logged, so outPath may not
-                            // exist when this method returns.
+                            // 2016 format. A failure to save is logged and then rethrown to the
+                            // caller.
                             if (GenerateDraftToExcel.ExcelVersion == "15.0") {
                                 saveworkbook.SaveToFile(outPath, ExcelVersion.Version2013);
                             } else {
@@ -193,6 +193,7 @@ namespace WordVstoTest.Unities
                             }
                         } catch (Exception xe) {
                             LogHelper.Info($"saveworkbook.SaveToFile(outPath, ExcelVersion.Version2016) exception：{xe}");
+                            throw;
                         }
                         // tempFileDic is only replaced with the collected map after the save has
                         // been attempted. If anything earlier throws, the caller is left with the
