@@ -1199,13 +1199,25 @@ namespace WordVstoTest.Unities
 
                 // The HTML load runs on a separate STA thread, and Join blocks the caller until
                 // loading finishes, so saving never starts on a partly loaded document.
+                Exception loadError = null;
                 System.Threading.Thread t = new System.Threading.Thread(() =>
                 {
-                    doc.LoadFromHTML(url, false, false, false, setting);
+                    try
+                    {
+                        doc.LoadFromHTML(url, false, false, false, setting);
+                    }
+                    catch (Exception loadEx)
+                    {
+                        loadError = loadEx;
+                    }
                 });
                 t.SetApartmentState(System.Threading.ApartmentState.STA);
                 t.Start();
                 t.Join();
+                if (loadError != null)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(loadError).Throw();
+                }
                 doc.SaveToFile(filePath);
                 doc.Dispose();
                 doc.Close();
