@@ -85,7 +85,7 @@ namespace WordVstoTest.Unities
                         // One formula sheet is shared by every object with the same sheet name and
                         // content hash. isNew tells whether this call created it and so must fill
                         // it.
-                        using (Worksheet localfosmulaSheet = generateLinkSheeetHelper.CreateFormulaLinkDataSheet(info.SheetName, info.SheetContentHashCode, out isNew))
+                        Worksheet localfosmulaSheet = generateLinkSheeetHelper.CreateFormulaLinkDataSheet(info.SheetName, info.SheetContentHashCode, out isNew);
                         {
                             Tuple<string, int> cellsKey = new Tuple<string, int>(info.SheetName, info.SheetContentHashCode);
                             HashSet<string> mergedCells = generateLinkSheeetHelper.CreateOrGetFormulaCells(cellsKey);
@@ -368,8 +368,9 @@ namespace WordVstoTest.Unities
             // A workbook that is already loaded is never reloaded.
             if(this.Workbook == null && !string.IsNullOrEmpty(this.FilePath) && File.Exists(this.FilePath))
             {
-                this.Workbook = SpireGenerateHelper.CreateWorkBook();
-                this.Workbook.LoadFromFile(this.FilePath);
+                Workbook book = SpireGenerateHelper.CreateWorkBook();
+                book.LoadFromFile(this.FilePath);
+                this.Workbook = book;
                 return;
             }
             if (this.Workbook == null)
