@@ -151,6 +151,10 @@ namespace WordVstoTest.ViewModels
                 catch (Exception ex)
                 {
                     LogHelper.Error($"RefreshPageNo Exception: {ex}");
+                    Globals.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        RefreshPageEnable = true;
+                    }));
                 }
                 // The earlier selection is put back after the re-sort, which also raises
                 // DgSelectItemChange again.
