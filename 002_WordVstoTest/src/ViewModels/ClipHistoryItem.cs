@@ -600,7 +600,7 @@ namespace WordVstoTest.ViewModels
 
                                         #region 设置BookMark信息
 
-                                        range = Globals.ThisAddIn.Application.Selection.Range;
+                                        range = table != null ? Globals.ThisAddIn.Application.Selection.Range : Globals.ThisAddIn.Application.ActiveDocument.Range(RangeStart, Globals.ThisAddIn.Application.Selection.Range.End);
                                         // The Ticks suffix keeps bookmark names unique across
                                         // repeated pastes.
                                         info.BMark = range.Bookmarks.Add("embookmark" + DateTime.Now.Ticks.ToString(), range);
