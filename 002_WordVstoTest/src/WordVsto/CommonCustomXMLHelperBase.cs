@@ -91,12 +91,6 @@ namespace WordVstoTest.WordVsto
 
             SaveInitXmlDocument(newDoc, data);
 
-            if (removeFlag)
-            {
-                // The old part is deleted only after SaveInitXmlDocument has succeeded. If
-                // serialization throws first, the previous data is kept.
-                part.Delete();
-            }
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Indent = true; 
 
@@ -109,8 +103,23 @@ namespace WordVstoTest.WordVsto
             // The part is added empty, its XML is loaded afterwards, and its new id is recorded so
             // later loads can find it.
             CustomXMLPart newPart = parts.Add("", Type.Missing);
-            newPart.LoadXML(xml);
+            try
+            {
+                newPart.LoadXML(xml);
+            }
+            catch
+            {
+                newPart.Delete();
+                throw;
+            }
             CustomXMLHelper.SetId(CustomPartId, newPart.Id, activedoument);
+
+            if (removeFlag)
+            {
+                // The old part is deleted only after the new part has been added and loaded. If
+                // anything throws first, the previous data is kept.
+                part.Delete();
+            }
 
             saveFlag = true;
 

@@ -221,8 +221,8 @@ namespace WordVstoTest.WordVsto
             }
         }
         /// <summary>
-        /// Rebuilds the whole part from Images, deletes the old part, adds the new one and records
-        /// its id. IsChanged stays set if any step throws, so a later call tries again.
+        /// Rebuilds the whole part from Images, adds the new one, records its id and then deletes
+        /// the old part. IsChanged stays set if any step throws, so a later call tries again.
         /// </summary>
         public void SaveToCustomXML(Document doc)
         {
@@ -255,13 +255,6 @@ namespace WordVstoTest.WordVsto
                     item.InnerText = serializeCommonInfo;
                     ((XmlNode)node).AppendChild(item);
                 });
-                if (deleteOld)
-                {
-                    // The old part is deleted before the new one is added; a failure between the
-                    // two leaves the document with no image part.
-                    tuple.Delete();
-                }
-
                 var xms = new System.Xml.XmlWriterSettings();
                 xms.Indent = true;
                 var sb = new System.Text.StringBuilder();
@@ -276,6 +269,12 @@ namespace WordVstoTest.WordVsto
                 var newCustomXMLPart = mainDocCopy.Add("");
                 newCustomXMLPart.LoadXML(resStr);
                 CustomXMLHelper.SetId(CustomPartId, newCustomXMLPart.Id, doc);
+                if (deleteOld)
+                {
+                    // The old part is deleted only after the new one has been added and loaded,
+                    // so a failure before that keeps the previous images.
+                    tuple.Delete();
+                }
                 LogHelper.Info($"SaveToCustomXML ImageSource Success！");
                 IsChanged = false;
             }
