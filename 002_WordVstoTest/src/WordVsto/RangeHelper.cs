@@ -13,6 +13,8 @@ namespace WordVstoTest.WordVsto
 
         private int _cacheCount = 0;
 
+        private string _cacheText = null;
+
         private AllAssociationViewModel _parent;
 
         private SpeedMatchUserAssociationRangeInfo _speedMatchUserAssociationRangeInfo = new SpeedMatchUserAssociationRangeInfo();
@@ -29,9 +31,9 @@ namespace WordVstoTest.WordVsto
         {
             var doc = Globals.ThisAddIn.Application.ActiveDocument;
             var end = doc.Range().End;
-            // The cache is rebuilt only when the document length or the item count changes; an
-            // edit that keeps both the same leaves stale positions.
-            if (_cacheEnd == end && _cacheCount == _parent.AllAssociation.Count())
+            var text = doc.Range().Text;
+            // The cache is rebuilt when the document length, its text or the item count changes.
+            if (_cacheEnd == end && _cacheCount == _parent.AllAssociation.Count() && string.Equals(_cacheText, text, StringComparison.Ordinal))
             {
                 return;
             }
@@ -50,6 +52,7 @@ namespace WordVstoTest.WordVsto
             _cacheCount = _parent.AllAssociation.Count();
 
             _cacheEnd = end;
+            _cacheText = text;
         }
         
         //匹配用户手插三表和三表中是否有其他关联项 已经确保只能是用户手插三表

@@ -24,7 +24,7 @@ namespace WordVstoTest.WordVsto
         public UserAssociationRangeInfo(AssociateEntityItem item)
         {
             // Positions are copied when the object is built and go stale if the document is
-            // edited; RangeHelper.Init rebuilds them only when the length or count changes.
+            // edited; RangeHelper.Init rebuilds them only when the length, text or count changes.
             RangeStart = item.BMark.Range.Start;
             RangeEnd = item.BMark.Range.End;
             AssociationId = item.ID;
