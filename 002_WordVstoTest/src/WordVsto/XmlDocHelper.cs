@@ -129,7 +129,7 @@ namespace WordVstoTest.WordVsto
         }
         /// <summary>
         /// On success the loaded part replaces Images, LoadedImageKey and Dic and clears IsChanged.
-        /// ImageKey only grows, so keys from an earlier document are kept. When the part is
+        /// Loading only adds to ImageKey, so keys from an earlier document are kept. When the part is
         /// missing, nothing changes.
         /// </summary>
         public void LoadFromCustomXML(Document doc)
@@ -188,14 +188,19 @@ namespace WordVstoTest.WordVsto
                 var sourceInfoList = allAssociation.SelectMany(x => x.AssociateFiles).GroupBy(x => x.ID).Select(x => x.Key).ToList();
                 var ll = ImageKey.ToList();
                 // Except is lazy and unUseKey is enumerated again in RemoveAll, so every image
-                // checks against the full sequence; ImageKey is not updated here, so removed or
-                // added keys stay out of step with it.
+                // checks against the full sequence; ImageKey and Dic are updated here for removed
+                // and added keys.
                 var unUseKey = ll.Except(sourceInfoList);
                 List<string> noneImagekey = sourceInfoList.Except(ll).ToList();
                 if (unUseKey.Count() > 0)
                 {
                     IsChanged = true;
                     Images.RemoveAll(x => unUseKey.Contains(x.ClipItemId));
+                    foreach (var key in unUseKey)
+                    {
+                        ImageKey.Remove(key);
+                        Dic.Remove(key);
+                    }
 
                 }
                 if (noneImagekey.Count() > 0)
@@ -212,6 +217,8 @@ namespace WordVstoTest.WordVsto
 
                         }
                         Images.Add(info);
+                        ImageKey.Add(key);
+                        Dic[key] = info;
                     });
                 }
             }
