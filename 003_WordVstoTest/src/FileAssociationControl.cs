@@ -67,10 +67,16 @@ namespace WordVstoTest
 			process.WaitForInputIdle();
 			IntPtr intPtr = process.MainWindowHandle;
 			// MainWindowHandle stays zero until the started process has created its main window,
-			// so this loop spins until that happens.
-			while (intPtr == IntPtr.Zero)
+			// so this loop polls until that happens or the process exits.
+			while (intPtr == IntPtr.Zero && !process.HasExited)
 			{
+				Thread.Sleep(100);
+				process.Refresh();
 				intPtr = process.MainWindowHandle;
+			}
+			if (intPtr == IntPtr.Zero)
+			{
+				return;
 			}
 			// The handle is read again after a pause because the main window can change once
 			// startup settles.
@@ -337,7 +343,10 @@ namespace WordVstoTest
 			else
 			{
 				Switch(true);
-				InitData(AssociationInfoEntity.ID);
+				if (AssociationInfoEntity != null)
+				{
+					InitData(AssociationInfoEntity.ID);
+				}
 			}
 		}
 
@@ -620,8 +629,22 @@ namespace WordVstoTest
 					Marshal.ReleaseComObject(worksheet);
 					_newExcelApp.DisplayAlerts = true;
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					if (_newExcelApp != null)
+					{
+						try
+						{
+							_newExcelApp.DisplayAlerts = true;
+							_newExcelApp.Quit();
+							Marshal.ReleaseComObject(_newExcelApp);
+						}
+						catch (Exception)
+						{
+						}
+						_newExcelApp = null;
+					}
+					MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				}
 				finally
 				{
