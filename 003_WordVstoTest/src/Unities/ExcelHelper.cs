@@ -368,6 +368,12 @@ namespace WordVstoTest.Unities
                     // workbooks stay open in Excel. GC.Collect then finalizes leftover wrappers.
                     if (targetApp != null)
                     {
+                        try
+                        {
+                            targetApp.DisplayAlerts = true;
+                        }
+                        catch (Exception)
+                        { }
                         if (targetApp.Workbooks != null)
                         {
                             foreach (object workbook in targetApp.Workbooks)
@@ -376,6 +382,10 @@ namespace WordVstoTest.Unities
                             }
                         }
                         Marshal.FinalReleaseComObject(targetApp);
+                        if (ReferenceEquals(excelApp, targetApp))
+                        {
+                            excelApp = null;
+                        }
                         GC.Collect();
                     }
 
