@@ -179,7 +179,7 @@ namespace WordVstoTest.Unities
             ConcurrentDictionary<string, bool> fileDic = new ConcurrentDictionary<string, bool>();
             // Group 2 holds the sheet name before "!", which may include CJK characters. Any name
             // other than the active sheet pushes the count above one.
-            Regex regex = new Regex(@"(\(|\+|\-|\=|\*|\/)?([\u4e00-\u9fa5\w]*)!");
+            Regex regex = new Regex(@"(\(|\+|\-|\=|\*|\/)?('(?:[^']|'')+'|[\u4e00-\u9fa5\w]*)!");
             Regex otherFileRegex = new Regex(@"'(.*xla)'");
             // When activeSheetName is empty, a single foreign sheet still passes, because the
             // check only trips after a second name appears.
@@ -195,9 +195,18 @@ namespace WordVstoTest.Unities
                     var match = regex.Matches(x.CellFormula);
                     foreach (Match m in match)
                     {
-                        if (!string.IsNullOrEmpty(m.Groups[2].Value))
+                        string name = m.Groups[2].Value;
+                        if (name.StartsWith("'"))
                         {
-                            sheetName.TryAdd(m.Groups[2].Value, true);
+                            if (otherFileRegex.IsMatch(name))
+                            {
+                                continue;
+                            }
+                            name = name.Substring(1, name.Length - 2).Replace("''", "'");
+                        }
+                        if (!string.IsNullOrEmpty(name))
+                        {
+                            sheetName.TryAdd(name, true);
                         }
                     }
 
@@ -315,16 +324,16 @@ namespace WordVstoTest.Unities
                 CommonHelper.UnionDataRange(application, ref dataRange, x, ref range);
                 if (Data.IntersectRangeCache.ContainsKey(x))
                 {
-                    result = true;
+                    result = result;
                     return;
                 }
 
                 var intersectRange = application.Intersect(range, _usedCellRange);
-                Range tr = application.Intersect(intersectRange, _selectCellRange);
+                Range tr = intersectRange == null ? null : application.Intersect(intersectRange, _selectCellRange);
                 // A referenced area counts as inside only when its used portion is the same as
                 // that portion clipped to the selection. Only areas that pass are cached, so a
                 // cache hit always means inside.
-                if (intersectRange.AddressLocal == tr.AddressLocal)
+                if (intersectRange != null && tr != null && intersectRange.AddressLocal == tr.AddressLocal)
                 {
                     Data.IntersectRangeCache.Add(x, intersectRange.AddressLocal);
                     result = result;
