@@ -41,7 +41,7 @@ namespace WordVstoTest.Unities
     public class CellRangeChangeHelper
     {
         // 用于匹配公式中的范围部分，例如 "A1:B2"
-        private const string pattern = @"[a-zA-Z]{1,3}[0-9]+";
+        private const string pattern = @"[a-zA-Z]{1,3}[0-9]+(:[a-zA-Z]{1,3}[0-9]+)?";
         private Regex regex = new Regex(pattern);
         public const string RepeatChar = "~";
 
@@ -126,7 +126,7 @@ namespace WordVstoTest.Unities
     public class RegionRepeateHelper
     {
         // 定义用于匹配类似 "A1:B2" 这样的单元格区域的正则表达式
-        private const string pattern = @"([a-zA-Z]{1,3})([0-9]{0,3}):([a-zA-Z]{1,3})([0-9]{0,3})";
+        private const string pattern = @"([a-zA-Z]{1,3})([0-9]*):([a-zA-Z]{1,3})([0-9]*)";
         private const string RepeateChart = "#";
         public const string SheetChart = "@sheetName@";
         private string GetKey(int num)
@@ -238,7 +238,7 @@ namespace WordVstoTest.Unities
     public class RegionRepeateOnSameSheetHelper
     {
         // 定义用于匹配类似 "A1:B2" 这样的单元格区域的正则表达式
-        private const string pattern = @"([a-zA-Z]{1,3})([0-9]{0,3}):([a-zA-Z]{1,3})([0-9]{0,3})";
+        private const string pattern = @"([a-zA-Z]{1,3})([0-9]*):([a-zA-Z]{1,3})([0-9]*)";
         private const string RepeateChart = "#";
         public const string SheetChart = "@sheetName@";
         private string GetKey(int num)
@@ -355,7 +355,7 @@ namespace WordVstoTest.Unities
     public class FunctionRepeateHelper
     {
         // 定义用于匹配函数名称（后接左括号）的正则表达式
-        private const string pattern = @"([A-Za-z_\d+]+)\(";
+        private const string pattern = @"([A-Za-z_\d]+)\(";
         private const string RepeateChart = "#";
         private string GetFunctionKey(int num)
         {
@@ -453,7 +453,7 @@ namespace WordVstoTest.Unities
     public class RepeatUnHaveDataCellHelper
     {
         private System.Text.RegularExpressions.Regex regex;
-        private string pattern = @",{0,1}" + CellRangeChangeHelper.RepeatChar + @".{1,10}" + CellRangeChangeHelper.RepeatChar;
+        private string pattern = @",{0,1}" + CellRangeChangeHelper.RepeatChar + @".{1,10}?" + CellRangeChangeHelper.RepeatChar;
         public RepeatUnHaveDataCellHelper()
         {
             regex = new System.Text.RegularExpressions.Regex(pattern);
