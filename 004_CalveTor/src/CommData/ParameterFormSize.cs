@@ -640,7 +640,7 @@ namespace CalveTor.CommData
                 CalveTor.Entity2.ParameterType ptx = paraHelper.GetParameterTypeXmlByTpye(type);
 
                 //指数的参数略过
-                if (ptx != null && ptx.FORMTYPE == "INDEX")
+                if (ptx == null || ptx.FORMTYPE == "INDEX")
                 {
                     return null;
                 }
