@@ -529,9 +529,9 @@ namespace CalveTor.CommData
             if (type != "")
             {
                 CalveTor.Entity2.ParameterType para = parameterTypeHelper.GetParameterTypeXmlByTpye(type);
-                // INDEX types get no control. The rest of the method assumes that para is
-                // non-null.
-                if (para != null && para.FORMTYPE == "INDEX")
+                // INDEX types and types without a definition get no control. The rest of the
+                // method assumes that para is non-null.
+                if (para == null || para.FORMTYPE == "INDEX")
                 {
                     return null;
                 }
