@@ -62,6 +62,8 @@ namespace CalveTor.Data.DataCore.Analysis
         private static Dictionary<string, string> IssuerCodeNameDic = new Dictionary<string, string>();
         //中债权限数据
         private static Dictionary<string, bool> chinaNationalDebtDic = new Dictionary<string, bool>();
+        //缓存同步锁
+        private static readonly object _cacheLock = new object();
         #endregion
         #endregion
         #region 属性
@@ -424,6 +426,7 @@ namespace CalveTor.Data.DataCore.Analysis
                     iDic = EmAppBase.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, secuCodeList.Count - i * (int)count), EmAppBase.BaseConstEnum.ZzAuthResponseType.containExpired);
                 else
                     iDic = EmAppBase.AuthenticationV2.ZzBySecucodesAuthority(secuCodeList.GetRange(i * (int)count, (int)count), EmAppBase.BaseConstEnum.ZzAuthResponseType.containExpired);
+                lock (_cacheLock)
                 if (iDic != null)
                 {
                     foreach (KeyValuePair<string, bool> j in iDic)
@@ -442,6 +445,7 @@ namespace CalveTor.Data.DataCore.Analysis
         /// </summary>
         public bool IshasZhongZhaiQX(string secuCode)
         {
+            lock (_cacheLock)
             if (!string.IsNullOrEmpty(secuCode) && chinaNationalDebtDic.ContainsKey(secuCode))
                 return chinaNationalDebtDic[secuCode];
             return false;
