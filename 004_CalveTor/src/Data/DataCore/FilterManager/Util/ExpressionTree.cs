@@ -493,6 +493,10 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
             {
                 sb.Insert(0, "左括号和右括号数量不同" + Environment.NewLine);
             }
+            if (sb.Length > 0)
+            {
+                throw new Exception(sb.ToString());
+            }
         }
         /// <summary>
         /// 获取表达式的标记 不容错
@@ -4645,7 +4649,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                             else if (btempDate1 && btempDate2)
                             {
                                 result = (leftTime - rightTime).TotalDays.ToString();
-                                resultType = "DATETIME";
+                                resultType = "DECIMAL";
                             }
                             break;
                         case "*":
