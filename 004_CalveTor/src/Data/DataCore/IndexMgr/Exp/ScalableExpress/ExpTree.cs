@@ -2116,6 +2116,8 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                                 }
                             case EmCore.Utils.DataType.DT_Int:
                             case EmCore.Utils.DataType.DT_Long:
+                            case EmCore.Utils.DataType.DT_Short:
+                            case EmCore.Utils.DataType.DT_Float:
                             case EmCore.Utils.DataType.DT_Double:
                                 {
                                     result.type = ParaType.NUM;
