@@ -1224,10 +1224,10 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                 {
                     returnPara.type = ParaType.NUM;
 
-                    // A negative base is raised by its absolute value and the sign is put back on
-                    // the result for any exponent. For example, -8 ^ (1/3) gives -2 instead of
-                    // NaN, and -2 ^ 2 gives -4. The result uses plain ToString, not "F10".
-                    if (doubleLeft < 0)
+                    // A negative base with a non-integer exponent is raised by its absolute value
+                    // and the sign is put back on the result. For example, -8 ^ (1/3) gives -2
+                    // instead of NaN, and -2 ^ 2 gives 4. The result uses plain ToString, not "F10".
+                    if (doubleLeft < 0 && doubleRight != Math.Floor(doubleRight))
                         returnPara.value = (-Math.Pow(-doubleLeft, doubleRight)).ToString();
                     else
                         returnPara.value = Math.Pow(doubleLeft, doubleRight).ToString();
@@ -1246,7 +1246,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                             tmpvalueDict[tmpkeystr] = double.MinValue;
                         else
                         {
-                            if (left < 0)
+                            if (left < 0 && doubleRight != Math.Floor(doubleRight))
                                 tmpvalueDict[tmpkeystr] = -Math.Pow(-left, doubleRight);
                             else
                                 tmpvalueDict[tmpkeystr] = Math.Pow(left, doubleRight);
