@@ -64,7 +64,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                     result.type = ParaType.NUM;
                     result.value = Math.Max(par0, par1).ToString();
                 }
-                if (pars[0].valueDict != null && pars[0].valueDict.Count > 0)
+                if (pars[0].valueDict != null && pars[0].valueDict.Count > 0 && pars[1].valueDict != null)
                 {
                     Dictionary<string, double> dict = new Dictionary<string, double>();
 
