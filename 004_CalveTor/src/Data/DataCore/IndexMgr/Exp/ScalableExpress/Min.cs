@@ -52,6 +52,9 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                         string temp = key.Substring(0, 10);
                         par0 = pars[0].valueDict[key];
 
+                        if (pars[1].valueDict == null)
+                            break;
+
                         foreach (string otherKey in pars[1].valueDict.Keys)
                         {
                             if (otherKey.StartsWith(temp))
