@@ -124,6 +124,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                             {
                                 result.type = ParaType.ERROR;
                                 result.value = "负数只能开奇数根";
+                                break;
                             }
 
                         }
@@ -133,7 +134,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                             {
                                 result.type = ParaType.ERROR;
                                 result.value = "零不能开负根";
-
+                                break;
                             }
                             else
                             {
