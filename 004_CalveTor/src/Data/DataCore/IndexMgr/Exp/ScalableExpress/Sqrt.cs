@@ -57,6 +57,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                 if (pars[0].valueDict != null && pars[0].valueDict.Count > 0)
                 {
                     Dictionary<string, double> dict = new Dictionary<string, double>();
+                    bool negative = false;
 
                     foreach (string key in pars[0].valueDict.Keys)
                     {
@@ -67,6 +68,7 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                             dict[temp] = double.MinValue;
                         else if (par0 < 0.0)
                         {
+                            negative = true;
                             result.type = ParaType.ERROR;
                             result.value = "负数不能开平方";
                         }
@@ -76,7 +78,8 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                     }
 
                     result.valueDict = dict;
-                    result.type = ParaType.NUM;
+                    if (!negative)
+                        result.type = ParaType.NUM;
                 }
 
                 #endregion
