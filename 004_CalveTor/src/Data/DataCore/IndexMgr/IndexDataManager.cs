@@ -517,6 +517,17 @@ namespace CalveTor.Data.DataCore.IndexMgr
 						IsCatalog = true,
 						Info = CollectIndicator.IndicatorType.CollectIndicator.ToString(),
 					};
+					nodeData.Name = CollectIndicator.Intance.GetNodeName(browserType, 6);
+					nodeData.Mark = CollectIndicator.Intance.GetNodeId(browserType, "102012");
+					nodeData.Id = nodeData.Mark.ToString() ?? "";
+					nodeDatas.Add(nodeData);
+
+					nodeData = new NodeData()
+					{
+						ParentId = "0",
+						IsCatalog = true,
+						Info = CollectIndicator.IndicatorType.CollectIndicator.ToString(),
+					};
 					nodeData.Name = CollectIndicator.Intance.GetNodeName(browserType, 1);
 					nodeData.Mark = CollectIndicator.Intance.GetNodeId(browserType, "102002");
 					nodeData.Id = nodeData.Mark.ToString() ?? "";
@@ -848,8 +859,7 @@ namespace CalveTor.Data.DataCore.IndexMgr
 			if (CollectIndicator.Intance.IsCatelogExist(browserType, indicatorType, itemType, pId, frm.CatalogName))
 			{
 				MessageHelper.MessageShow("提示", "目录名称重复！");
-				AddCatalog(browserType, itemType, pId, frm.CatalogName, true);
-				return false;
+				return AddCatalog(browserType, itemType, pId, frm.CatalogName, true);
 			}
 			CollectIndicator.Intance.Add(browserType, itemType, pId, frm.CatalogName);
 			// The local change is made before the upload, so the sync sends the new state.
@@ -992,9 +1002,9 @@ namespace CalveTor.Data.DataCore.IndexMgr
 				if (oldName != frm.ModelName && CollectIndicator.Intance.IsTemplateExist(browserType, frm.ModelName, out obj, "4"))
 				{
 					MessageHelper.MessageShow("提示", "模版名称重复！");
-					EditTemplateName(browserType, itemType, id, templateName, frm.ModelName, true);
+					string newId = EditTemplateName(browserType, itemType, id, templateName, frm.ModelDes, true);
 					oldName = "";
-					return "";
+					return newId;
 				}
 				oldName = "";
 				object dest = CollectIndicator.Intance.EditItem(browserType, CollectIndicator.IndicatorType.Template, itemType.ToString() ?? "", id, templateName, frm.ModelName, frm.ModelDes);
