@@ -195,15 +195,15 @@ namespace CalveTor.Data.DataPacket
                         string indicatorId = colName.Replace(date, "");                        
                         bool huanBi = false;
                         bool average = false;
-                        if (indicatorId.EndsWith(intH))
+                        if (!String.IsNullOrEmpty(inddPrefix) && indicatorId.EndsWith(intH))
                         {
                             huanBi = true;
-                            indicatorId = indicatorId.Replace(intH, "");
+                            indicatorId = indicatorId.Substring(0, indicatorId.Length - intH.Length);
                         }
-                        if (indicatorId.EndsWith(intA))
+                        if (!String.IsNullOrEmpty(inddPrefix) && indicatorId.EndsWith(intA))
                         {
                             average = true;
-                            indicatorId = indicatorId.Replace(intA, "");
+                            indicatorId = indicatorId.Substring(0, indicatorId.Length - intA.Length);
                         }
                         foreach (DataRow dr in dt.Rows)
                         {
@@ -284,7 +284,7 @@ namespace CalveTor.Data.DataPacket
             foreach (string k in indIdDict.Keys)
             {
                 string interKey = reportDate + k;
-                formula = formula.Replace(k, interKey);
+                formula = formula.Replace("[" + k + "]", "[" + interKey + "]");
                 string interUniqueId = "$#" + interKey + "=" + this.IndicatorParam(indIdDict[k],reportDate);
                 sb.AppendLine(interUniqueId);
             }
