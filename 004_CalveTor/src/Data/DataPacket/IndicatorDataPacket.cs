@@ -513,20 +513,20 @@ namespace CalveTor.Data.DataPacket
                             drResult[colName] = longValue;
                         break;
                     case DataType.UShort:
-                        // UShort and UInt are read as signed values of the same width, and their
-                        // sentinels are checked against the signed limits.
-                        short ushortValue = br.ReadInt16();
-                        if (ushortValue != short.MinValue && ushortValue != short.MaxValue)
+                        // UShort, UInt and ULong are read as unsigned values of the same width, and
+                        // only their MaxValue marks a missing value.
+                        ushort ushortValue = br.ReadUInt16();
+                        if (ushortValue != ushort.MaxValue)
                             drResult[colName] = ushortValue;
                         break;
                     case DataType.UInt:
-                        int uintValue = br.ReadInt32();
-                        if (uintValue != int.MinValue && uintValue != int.MaxValue)
+                        uint uintValue = br.ReadUInt32();
+                        if (uintValue != uint.MaxValue)
                             drResult[colName] = uintValue;
                         break;
                     case DataType.ULong:
-                        long ulongValue = br.ReadInt64();
-                        if (ulongValue != long.MinValue && ulongValue != long.MaxValue)
+                        ulong ulongValue = br.ReadUInt64();
+                        if (ulongValue != ulong.MaxValue)
                             drResult[colName] = ulongValue;
                         break;
                     case DataType.DateTime:
