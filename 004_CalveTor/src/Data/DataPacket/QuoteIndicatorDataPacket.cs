@@ -38,6 +38,7 @@ namespace CalveTor.Data.DataPacket
     /// and DataTimer_Elapsed drains it.
     /// </summary>
     List<string> msgKeyList;
+    private readonly object syncRoot = new object();
     private Timer dataTimer;
     private int refreshType;
 
@@ -118,83 +119,91 @@ namespace CalveTor.Data.DataPacket
         // Snapshot and clear the queue, so keys signalled during this tick are handled on the next
         // one.
         List<string> tmpMsgKeyList = new List<string>();
-        tmpMsgKeyList.AddRange(msgKeyList);
-        msgKeyList.Clear();
+        lock (syncRoot)
+        {
+          tmpMsgKeyList.AddRange(msgKeyList);
+          msgKeyList.Clear();
+        }
 
         #region  保存修改
         Dictionary<uint, List<int>> chartIdModifyIndIdDict = new Dictionary<uint, List<int>>();
         List<string> updateStockIndCodeList = new List<string>();
-        foreach (string msgKey in tmpMsgKeyList)
+        lock (syncRoot)
         {
-          Dictionary<int, StockEntity> stockDict = msgInnerCodeStockDict[msgKey];
-
-          List<int> innerCodeList = new List<int>(stockDict.Count);
-          foreach (int innerCode in stockDict.Keys)
+          foreach (string msgKey in tmpMsgKeyList)
           {
-            innerCodeList.Add(innerCode);
-          }
+            Dictionary<int, StockEntity> stockDict = msgInnerCodeStockDict[msgKey];
 
-          List<string> indCodeList = msgIdIndCodeDict[msgKey];
-          var dataDict = quoteApi.GetData(innerCodeList, indCodeList);
-
-          List<int> mIndIdList = new List<int>();
-          foreach (var innerCode in dataDict.Keys)
-          {
-            if (!stockDict.ContainsKey(innerCode))
-              continue;
-            StockEntity stockEntity = stockDict[innerCode];
-            foreach (var indData in dataDict[innerCode])
+            List<int> innerCodeList = new List<int>(stockDict.Count);
+            foreach (int innerCode in stockDict.Keys)
             {
-              if (indCodeIdDict == null || !indCodeIdDict.ContainsKey(indData.Key))
+              innerCodeList.Add(innerCode);
+            }
+
+            List<string> indCodeList = msgIdIndCodeDict[msgKey];
+            var dataDict = quoteApi.GetData(innerCodeList, indCodeList);
+
+            List<int> mIndIdList = new List<int>();
+            foreach (var innerCode in dataDict.Keys)
+            {
+              if (!stockDict.ContainsKey(innerCode))
                 continue;
-              string f10Key = stockEntity.StockCode + indData.Key;
-              // MinValue and MaxValue mean "no value", so any cached entry for that stock and
-              // indicator is dropped.
-              if (indData.Value != Double.MinValue && indData.Value != Double.MaxValue)
+              StockEntity stockEntity = stockDict[innerCode];
+              foreach (var indData in dataDict[innerCode])
               {
-                // A key is reported as updated only when it was already cached with a different
-                // value. A first arrival is stored but not listed.
-                if (IndicatorTableDataCore.DoubleIndicatorDict.ContainsKey(f10Key))
+                if (indCodeIdDict == null || !indCodeIdDict.ContainsKey(indData.Key))
+                  continue;
+                if (!mIndIdList.Contains(indCodeIdDict[indData.Key]))
+                  mIndIdList.Add(indCodeIdDict[indData.Key]);
+                string f10Key = stockEntity.StockCode + indData.Key;
+                // MinValue and MaxValue mean "no value", so any cached entry for that stock and
+                // indicator is dropped.
+                if (indData.Value != Double.MinValue && indData.Value != Double.MaxValue)
                 {
-                  if (IndicatorTableDataCore.DoubleIndicatorDict[f10Key] != indData.Value)
+                  // A key is reported as updated only when it was already cached with a different
+                  // value. A first arrival is stored but not listed.
+                  if (IndicatorTableDataCore.DoubleIndicatorDict.ContainsKey(f10Key))
                   {
-                    updateStockIndCodeList.Add(f10Key);
+                    if (IndicatorTableDataCore.DoubleIndicatorDict[f10Key] != indData.Value)
+                    {
+                      updateStockIndCodeList.Add(f10Key);
+                    }
                   }
+                  IndicatorTableDataCore.DoubleIndicatorDict[f10Key] = indData.Value;
                 }
-                IndicatorTableDataCore.DoubleIndicatorDict[f10Key] = indData.Value;
-              }
-              else
-              {
-                if (IndicatorTableDataCore.DoubleIndicatorDict.ContainsKey(f10Key))
-                  IndicatorTableDataCore.DoubleIndicatorDict.Remove(f10Key);
+                else
+                {
+                  if (IndicatorTableDataCore.DoubleIndicatorDict.ContainsKey(f10Key))
+                    IndicatorTableDataCore.DoubleIndicatorDict.Remove(f10Key);
+                }
               }
             }
-          }
-          dataDict.Clear();
+            dataDict.Clear();
 
-          // Returning here ends the whole tick. Remaining snapshot keys and all notifications are
-          // skipped, but the finally block still runs.
-          if (chartIdMsgIdDict == null || !chartIdMsgIdDict.ContainsKey(msgKey))
-            return;
+            // Returning here ends the whole tick. Remaining snapshot keys and all notifications are
+            // skipped, but the finally block still runs.
+            if (chartIdMsgIdDict == null || !chartIdMsgIdDict.ContainsKey(msgKey))
+              return;
 
-          uint chartId = chartIdMsgIdDict[msgKey];
+            uint chartId = chartIdMsgIdDict[msgKey];
 
-          if (chartIdModifyIndIdDict.ContainsKey(chartId))
-          {
-            chartIdModifyIndIdDict[chartId].AddRange(mIndIdList);
-          }
-          else
-          {
-            chartIdModifyIndIdDict[chartId] = mIndIdList;
-          }
-
-          // Once a batch has delivered data, its message ids leave the pending list.
-          if (guidMsgIdDict != null && guidMsgIdDict.ContainsKey(msgKey))
-          {
-            List<int> tmpMsgIdList = guidMsgIdDict[msgKey];
-            foreach (int msgId in tmpMsgIdList)
+            if (chartIdModifyIndIdDict.ContainsKey(chartId))
             {
-              reqSumMsgIdList.Remove(msgId);
+              chartIdModifyIndIdDict[chartId].AddRange(mIndIdList);
+            }
+            else
+            {
+              chartIdModifyIndIdDict[chartId] = mIndIdList;
+            }
+
+            // Once a batch has delivered data, its message ids leave the pending list.
+            if (guidMsgIdDict != null && guidMsgIdDict.ContainsKey(msgKey))
+            {
+              List<int> tmpMsgIdList = guidMsgIdDict[msgKey];
+              foreach (int msgId in tmpMsgIdList)
+              {
+                reqSumMsgIdList.Remove(msgId);
+              }
             }
           }
         }
@@ -278,12 +287,11 @@ namespace CalveTor.Data.DataPacket
     /// <param name="chartId"></param>
     public void Request(Dictionary<int, StockEntity> stockDict, List<IndicatorEntity> indList, uint chartId)
     {
+      lock (syncRoot)
       try
       {
-        // Clearing pending ids and cancelling this chart's earlier batches first means only the
-        // new batches are tracked.
-        reqSumMsgIdList.Clear();
-
+        // Cancelling this chart's earlier batches first also drops their pending ids, while other
+        // charts' pending ids stay tracked.
         CancelRequest(chartId);
 
         List<int> innerCodeList = new List<int>();
@@ -292,9 +300,10 @@ namespace CalveTor.Data.DataPacket
           innerCodeList.Add(innerCode);
         }
 
-        // Replaced on every request, so only codes from the latest request pass the filter in
+        // Kept across requests, so codes from every chart's request pass the filter in
         // DataTimer_Elapsed.
-        indCodeIdDict = new Dictionary<string, int>();
+        if (indCodeIdDict == null)
+          indCodeIdDict = new Dictionary<string, int>();
         List<string> indCodeList = new List<string>();
         // Ceiling of Count / 40. The value is below 1 only for an empty list, which still sends
         // one request with no codes.
@@ -365,20 +374,23 @@ namespace CalveTor.Data.DataPacket
     /// </summary>
     public void Request(List<string> indicatorCodeList, List<int> innerCodeList, uint chartId)
     {
-      reqSumMsgIdList.Clear();
+      lock (syncRoot)
+      {
+        reqSumMsgIdList.Clear();
 
-      CancelRequest(chartId);
+        CancelRequest(chartId);
 
-      List<int> msgIdList = quoteApi.Request(innerCodeList, indicatorCodeList);
+        List<int> msgIdList = quoteApi.Request(innerCodeList, indicatorCodeList);
 
-      reqSumMsgIdList.AddRange(msgIdList);
+        reqSumMsgIdList.AddRange(msgIdList);
 
-      string key = Guid.NewGuid().ToString();
+        string key = Guid.NewGuid().ToString();
 
-      guidMsgIdDict[key] = msgIdList;
-      msgIdIndCodeDict[key] = indicatorCodeList;
-      msgInnerCodeStockDict[key] = new Dictionary<int, StockEntity>();
-      chartIdMsgIdDict[key] = chartId;
+        guidMsgIdDict[key] = msgIdList;
+        msgIdIndCodeDict[key] = indicatorCodeList;
+        msgInnerCodeStockDict[key] = new Dictionary<int, StockEntity>();
+        chartIdMsgIdDict[key] = chartId;
+      }
     }
     public Dictionary<int, List<KeyValuePair<string, double>>> GetData(List<string> indicatorCodeList, List<int> innerCodeList)
     {
@@ -389,6 +401,7 @@ namespace CalveTor.Data.DataPacket
     /// </summary>
     public void CancelRequest(uint chartId)
     {
+      lock (syncRoot)
       try
       {
         if (chartIdMsgIdDict == null || chartIdMsgIdDict.Count == 0)
@@ -412,6 +425,7 @@ namespace CalveTor.Data.DataPacket
           return;
 
         quoteApi.CancleRequest(msgIdList);
+        reqSumMsgIdList.RemoveAll(msgIdList.Contains);
 
         foreach (string tmpMsgKey in tmpMsgKeyList)
         {
@@ -439,18 +453,23 @@ namespace CalveTor.Data.DataPacket
         if (msgInnerCodeStockDict == null || guidMsgIdDict == null)
           return;
 
-        foreach (string msgIdKey in guidMsgIdDict.Keys)
+        bool queued = false;
+        lock (syncRoot)
         {
-          if (!guidMsgIdDict[msgIdKey].Contains(msgId))
-            continue;
-          if (!msgKeyList.Contains(msgIdKey))
+          foreach (string msgIdKey in guidMsgIdDict.Keys)
           {
-            msgKeyList.Add(msgIdKey);
-            if (ApiReceiveQuoteData != null)
-              ApiReceiveQuoteData(msgId);
-            return;
+            if (!guidMsgIdDict[msgIdKey].Contains(msgId))
+              continue;
+            if (!msgKeyList.Contains(msgIdKey))
+            {
+              msgKeyList.Add(msgIdKey);
+              queued = true;
+              break;
+            }
           }
         }
+        if (queued && ApiReceiveQuoteData != null)
+          ApiReceiveQuoteData(msgId);
       }
       catch (Exception ex)
       {
