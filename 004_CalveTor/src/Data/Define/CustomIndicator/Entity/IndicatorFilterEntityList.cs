@@ -13,7 +13,9 @@ namespace CalveTor.Data.Define.CustomIndicator.Entity
     [Serializable]
     public class IndicatorFilterEntityList : CollectionBase, IBindingList
     {
+        [NonSerialized]
         private DeleteListOne deleteListOneHandler;
+        [NonSerialized]
         private ListChangedEventHandler listChangedHandler;
 
         /// <summary>
@@ -204,6 +206,16 @@ namespace CalveTor.Data.Define.CustomIndicator.Entity
         protected override void OnInsertComplete(int index, object value)
         {
             this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+        }
+
+        protected override void OnClearComplete()
+        {
+            this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+        }
+
+        protected override void OnSetComplete(int index, object oldValue, object newValue)
+        {
+            this.OnListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
         }
 
         public void AddIndex(PropertyDescriptor pd)
