@@ -207,9 +207,9 @@ namespace CalveTor.DataInterface
                             #region 比较指标板块筛选
                             if (filterHelper.FilterDict != null && filterHelper.FilterDict.ContainsKey(sFilter.CompareIndicatorNo))
                             {
-                                // The compare entry in FilterDict takes the CustomerId of the main
-                                // indicator indEntity, not of comparehIndEntity.
-                                filterHelper.FilterDict[sFilter.CompareIndicatorNo].Indicator.CustomerId = indEntity.CustomerId;
+                                // The compare entry in FilterDict takes the CustomerId of the
+                                // compare indicator comparehIndEntity.
+                                filterHelper.FilterDict[sFilter.CompareIndicatorNo].Indicator.CustomerId = comparehIndEntity.CustomerId;
                                 if (filterHelper.FilterDict[sFilter.CompareIndicatorNo].Indicator.CustomIndicator != null)
                                     foreach (IndicatorEntity item in filterHelper.FilterDict[sFilter.CompareIndicatorNo].Indicator.CustomIndicator.IndicatorList)
                                     {
