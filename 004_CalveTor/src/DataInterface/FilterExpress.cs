@@ -16,6 +16,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace CalveTor.DataInterface
 {
@@ -674,9 +675,9 @@ namespace CalveTor.DataInterface
                         {
                             string colNo = "#" + no.ToString();
                             // Column numbers in a ranking expression are bracketed for the
-                            // terminal; Replace also hits longer numbers that start with the same
-                            // digits, e.g. "#1" inside "#12".
-                            if (raDyn.Contains(colNo)) raDyn = raDyn.Replace(colNo, "[" + colNo + "]");
+                            // terminal; a number followed by further digits, e.g. "#1" inside
+                            // "#12", is left alone.
+                            if (raDyn.Contains(colNo)) raDyn = Regex.Replace(raDyn, Regex.Escape(colNo) + @"(?!\d)", "[" + colNo + "]");
                             if (addColNoList.Contains(colNo))
                                 continue;
 
@@ -1054,7 +1055,7 @@ namespace CalveTor.DataInterface
                             {
                                 Mark symbol = markList[i - 1];
                                 //判断等于时以函数IsNull([ROE.R.P.DEDUCTED]) IsNotNull([ROE.R.P.DEDUCTED])
-                                if (i > 1 && markList[i - 1].Type() == MarkType.LRP && markList[i - 2].Type() == MarkType.ALGEBRA)
+                                if (i > 1 && markList[i - 1].Type() == MarkType.OPER && markList[i - 2].Type() == MarkType.ALGEBRA)
                                 {
                                     string value = markList[i - 2].Value();
                                     if (symbol.Value() == "=")
