@@ -2368,7 +2368,7 @@ namespace CalveTor.DataInterface
                         UpdateStockCodeAndInnerCode(dict, "200022.SZ", "201872.SZ", "招港B", 1001711099);
                         UpdateStockCodeAndInnerCode(dict, "000043.SZ", "001914.SZ", "招商积余", 1002079228);
                         #endregion
-                        return context;
+                        return Convert.ToBase64String(SerializeFormatHelper.GetBuffer(ht));
                     }
                 }
             }
