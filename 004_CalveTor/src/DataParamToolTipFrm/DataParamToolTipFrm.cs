@@ -62,10 +62,10 @@ namespace CalveTor.DataParamToolTipFrm
             this.SuspendLayout();
             this.lblDESC.Text = content;
             this.Text = indicatorName;
-            // The height is recomputed from the panel on each call. The width is increased by 20
-            // relative to its current value.
+            // The height is recomputed from the panel on each call. The width is set 20 wider
+            // than the panel width the label was sized from.
             this.Height = 24 + this.pnlTop.Height;
-            this.Width += 20;
+            this.Width = this.lblDESC.Width + 10 + 20;
 
             this.ResumeLayout();
             this.PerformLayout();
