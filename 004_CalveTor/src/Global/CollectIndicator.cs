@@ -2276,11 +2276,10 @@ namespace CalveTor.Global
                         Hashtable templateDataFile = new Hashtable();
                         if (itemTemplateDict != null && itemTemplateDict.ContainsKey(item.Id))
                         {
-                            string dataFile = Guid.NewGuid().ToString();
                             List<Hashtable> templateList = itemTemplateDict[item.Id];
-                            if (templateList.Count > 0)
+                            foreach (Hashtable tempHash in templateList)
                             {
-                                Hashtable tempHash = templateList[templateList.Count - 1];
+                                string dataFile = Guid.NewGuid().ToString();
                                 if (tempHash.Contains("exporttemplate"))
                                 {
                                     if (tempHash["exporttemplate"] is Template)
@@ -2426,7 +2425,11 @@ namespace CalveTor.Global
                 BrowserType inBrowser = (BrowserType)indHash["browserType"];
 
                 List<IndicatorEntity> indList = new List<IndicatorEntity>();
-                if (indHash.ContainsKey("indicator"))
+                if (indHash["indicator"] is IndicatorEntity)
+                {
+                    indList.Add(indHash["indicator"] as IndicatorEntity);
+                }
+                else if (indHash.ContainsKey("indicator"))
                 {
                     indList = indHash["indicator"] as List<IndicatorEntity>;
                 }
@@ -3422,6 +3425,8 @@ namespace CalveTor.Global
                 = SerializeFormatHelper.GetOldCustomerIndicator();
             foreach (var outBrowserType in oldIndDict.Keys)
             {
+                if (!customerIndicatorDict.ContainsKey(outBrowserType))
+                    continue;
                 List<CollectIndicatorItem> itemList = customerIndicatorDict[outBrowserType];
                 CollectIndicatorItem cateItem = null;
                 foreach (var item in itemList)
