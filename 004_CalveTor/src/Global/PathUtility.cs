@@ -20,7 +20,7 @@ namespace CalveTor.Global
         /// <summary>
         /// 根路径
         /// </summary>
-        private static string _rootPath = _app.BinDir.Substring(0, ServiceHelper.GetService<IApp>().BinDir.Length - 5);
+        private static string _rootPath = _app != null ? _app.BinDir.Substring(0, ServiceHelper.GetService<IApp>().BinDir.Length - 5) : null;
 
         /// <summary>
         /// 数据路径
