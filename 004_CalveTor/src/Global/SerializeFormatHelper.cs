@@ -549,7 +549,7 @@ namespace CalveTor.Global
                     }
                     if (!string.IsNullOrEmpty(customerIndicator.FutureIndexData))
                     {
-                        dic[BrowserType.STOCK] = GetCustomerEntityList(customerIndicator.FutureIndexData);
+                        dic[BrowserType.FUTURE] = GetCustomerEntityList(customerIndicator.FutureIndexData);
                     }
                 }
                 
@@ -834,7 +834,7 @@ namespace CalveTor.Global
             bool isShow = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("sequceMsg", "show", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!String.IsNullOrEmpty(sb.ToString()))
                     isShow = Convert.ToBoolean(sb.ToString());
@@ -873,7 +873,7 @@ namespace CalveTor.Global
             bool isShow = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("guide_home_page", "guide_home", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (String.IsNullOrEmpty(sb.ToString()))
                     isShow = true;
@@ -912,7 +912,7 @@ namespace CalveTor.Global
             int deplace = -1;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("deplace", "no", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                 {
@@ -953,7 +953,7 @@ namespace CalveTor.Global
             int fpre = 0;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("quoteType", "quotetype", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     int.TryParse(sb.ToString(), out fpre);
@@ -1039,7 +1039,7 @@ namespace CalveTor.Global
             var bl = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("blockcrossmarked", "crossmarked", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     bool.TryParse(sb.ToString(),out bl);
@@ -1060,7 +1060,7 @@ namespace CalveTor.Global
             int no = 0;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("cy", "no", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     int.TryParse(sb.ToString(), out no);
@@ -1082,7 +1082,7 @@ namespace CalveTor.Global
             bool isHideParam = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("hideparam", "hide", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!String.IsNullOrEmpty(sb.ToString()))
                     bool.TryParse(sb.ToString(), out isHideParam);
@@ -1103,7 +1103,7 @@ namespace CalveTor.Global
             bool isShow = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("LocalDebetDrawState", "isFill", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     bool.TryParse(sb.ToString(), out isShow);
@@ -1142,7 +1142,7 @@ namespace CalveTor.Global
             int width = 0;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("LocalDebetSaveImageSize", "localDebetImageWidth", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     int.TryParse(sb.ToString(), out width);
@@ -1180,7 +1180,7 @@ namespace CalveTor.Global
             int height = 0;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("LocalDebetSaveImageSize", "localDebetImageHeight", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     int.TryParse(sb.ToString(), out height);
@@ -1218,7 +1218,7 @@ namespace CalveTor.Global
             bool isSallow = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("isSallowparam", "isSallow", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!String.IsNullOrEmpty(sb.ToString()))
                     bool.TryParse(sb.ToString(), out isSallow);
@@ -1255,7 +1255,7 @@ namespace CalveTor.Global
             bool isDefualtParam = false;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("defualtparam", "defualt", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!String.IsNullOrEmpty(sb.ToString()))
                     isDefualtParam = Convert.ToBoolean(sb.ToString());
@@ -1292,7 +1292,7 @@ namespace CalveTor.Global
             bool isShowParamName = true;
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("showparamname", "showname", "", sb, 255, PathUtility.UserShowInfoPath);
                 if (!String.IsNullOrEmpty(sb.ToString()))
                     isShowParamName = Convert.ToBoolean(sb.ToString());
@@ -1321,7 +1321,7 @@ namespace CalveTor.Global
             string value = "";
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(255);
                 GetPrivateProfileString("showparamname", key, "", sb, 255, PathUtility.UserShowInfoPath);
                 value = sb.ToString();
             }
@@ -2122,7 +2122,7 @@ namespace CalveTor.Global
                             str = reader.ReadLine();
                             string tempString = str.Replace("<categoryname>", "").Replace("</categoryname>", "");
                             if (!string.IsNullOrEmpty(tempString))
-                                tempString = StringToEsc(tempString);
+                                tempString = ESCToString(tempString);
                             broadTemplateCategory.CategoryName = tempString;
                             str = reader.ReadLine();
                             broadTemplateCategory.UserID = str.Replace("<userid>", "").Replace("</userid>", "");
@@ -2159,7 +2159,7 @@ namespace CalveTor.Global
                                     //名称
                                     string tieleString = str.Replace("<name>", "").Replace("</name>", "");
                                     if (!string.IsNullOrEmpty(tieleString))
-                                        tieleString = StringToEsc(tieleString);
+                                        tieleString = ESCToString(tieleString);
                                     broadTemplatePlan.TemplateName = tieleString;
                                     str = reader.ReadLine();
                                     broadTemplatePlan.PicUrl = str.Replace("<picture>", "").Replace("</picture>", "");
@@ -2425,7 +2425,7 @@ namespace CalveTor.Global
             string result = "";
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(100);
                 GetPrivateProfileString("style", "style", "", sb, 100, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     result = sb.ToString();
@@ -2463,7 +2463,7 @@ namespace CalveTor.Global
             string result = "";
             try
             {
-                StringBuilder sb = new StringBuilder();
+                StringBuilder sb = new StringBuilder(100);
                 GetPrivateProfileString("monty", "monty", "", sb, 100, PathUtility.UserShowInfoPath);
                 if (!string.IsNullOrEmpty(sb.ToString()))
                     result = sb.ToString();
