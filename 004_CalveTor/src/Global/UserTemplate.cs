@@ -158,8 +158,8 @@ namespace CalveTor.Global
                     doc.Load(path);
                     XmlNode root = doc.DocumentElement;
                     // Each section name may appear only once. A repeated section makes
-                    // Dictionary.Add throw; the catch logs it and the partly filled dictionary is
-                    // returned and stays cached.
+                    // Dictionary.Add throw; the catch logs it and clears the partly filled
+                    // dictionary, so the next call loads again.
                     foreach (XmlNode node in root.ChildNodes)
                     {
                         switch (node.Name.ToUpper())
@@ -234,8 +234,9 @@ namespace CalveTor.Global
             catch (Exception ex)
             {
                 // On failure the error is logged and whatever was loaded before the exception is
-                // still returned and cached.
+                // discarded, so an empty dictionary is returned and the next call loads again.
                 LogUtility.LogTableMessage("用户模板(旧版数据浏览器)：" + ex.Message + ex.StackTrace);
+                dicModule.Clear();
             }
             return dicModule;
 
@@ -757,7 +758,7 @@ namespace CalveTor.Global
             if (isBlock) return;
             StringBuilder sb = new StringBuilder();
             // All six sections are always written, empty ones included, in this fixed order.
-            // BLOCKSEQUENCE is not among them, and the Block list is what goes into BlockModules.
+            // The BLOCKSEQUENCE list is what goes into BlockModules.
             sb.Append("<?xml version=\"1.0\" encoding=\"utf-8\" ?>\r\n");
             sb.Append("<AnalysisModules>\r\n");
             sb.Append("<StockModules>\r\n");
@@ -777,8 +778,8 @@ namespace CalveTor.Global
                 WriterTemplate(dicModule[BrowserType.FUTURE], ref sb);
             sb.Append("</FutureModules>\r\n");
             sb.Append("<BlockModules>\r\n");
-            if (dicModule.ContainsKey(BrowserType.Block))
-                WriterTemplate(dicModule[BrowserType.Block], ref sb);
+            if (dicModule.ContainsKey(BrowserType.BLOCKSEQUENCE))
+                WriterTemplate(dicModule[BrowserType.BLOCKSEQUENCE], ref sb);
             sb.Append("</BlockModules>\r\n");
             sb.Append("<IndexModules>\r\n");
             if (dicModule.ContainsKey(BrowserType.INDEX))
