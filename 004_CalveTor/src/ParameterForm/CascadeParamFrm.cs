@@ -67,8 +67,8 @@ namespace CalveTor.ParameterForm
                         }
                     }
                 }
-            } else {
-                // Throws if comboBoxFirst has no items.
+            } else if (comboBoxFirst.Items.Count > 0) {
+                // Only selects when comboBoxFirst has items.
                 comboBoxFirst.SelectedIndex = 0; //下拉菜单选中第一个选项
             }
         }
@@ -113,7 +113,11 @@ namespace CalveTor.ParameterForm
                 foreach (DropDownItem key in dict.Keys) {
                     comboBoxFirst.Items.Add(key);
                 }
+                var presetValue = this.DataType.DefaultValue;
                 comboBoxFirst.SelectedIndex = 0;//下拉菜单选中第一个选项  
+                if (presetValue != null && presetValue.ToString().Length > 0) {
+                    this.DataType.DefaultValue = presetValue;
+                }
             }
 
             // With fewer than two captions the designer labels stay.

@@ -126,10 +126,9 @@ namespace CalveTor.ParameterForm
                     }
                 }
             }
-            else
+            else if (comboBoxFirst.Items.Count > 0)
             {
-                // Setting index 0 on an empty box throws, so this path expects at least one
-                // first-level entry.
+                // Only selects when comboBoxFirst has items.
                 comboBoxFirst.SelectedIndex = 0;
             }
 
