@@ -27,6 +27,7 @@ namespace CalveTor.ParameterForm
             InitializeComponent();
             this.comboBoxFirst.MouseUp += new MouseEventHandler(comboBoxFirst_MouseUp);
             this.comboBoxFirst.KeyDown += new KeyEventHandler(comboBoxFirst_KeyDown);
+            this.comboBoxFirst.SelectedIndexChanged += new EventHandler(comboBoxFirst_SelectedIndexChanged);
             // The second box reuses the first box's MouseUp handler, so releasing the mouse on
             // either box moves focus to the confirm button. Only the first box reacts to Return.
             this.comboBoxSecond.MouseUp += new MouseEventHandler(comboBoxFirst_MouseUp);
@@ -93,6 +94,7 @@ namespace CalveTor.ParameterForm
 
         private void CascadeParamFrm_Load(object sender, EventArgs e)
         {
+            this.comboBoxSecond.SelectedIndexChanged += new EventHandler(comboBoxSecond_SelectedIndexChanged);
             InitializeAllData();
         }
         /// <summary>
