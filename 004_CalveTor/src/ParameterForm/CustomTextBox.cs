@@ -207,11 +207,12 @@ namespace CalveTor.ParameterForm
         /// <param name="text">The text.</param>
         protected void FormatingWrite(string text)
         {
-            // decimal.Parse uses the current culture and throws FormatException on text that is
-            // not a number, such as a lone "-".
+            // decimal.TryParse uses the current culture. Text that is not a number, such as a
+            // lone "-", is written unformatted.
+            decimal number;
             if (this.displayFormat != null && 0 < this.displayFormat.Length &&
-                text != null && 0 < text.Length) {
-                base.Text = string.Format(this.displayFormat, decimal.Parse(text));
+                text != null && 0 < text.Length && decimal.TryParse(text, out number)) {
+                base.Text = string.Format(this.displayFormat, number);
             } else {
                 base.Text = text;
             }
