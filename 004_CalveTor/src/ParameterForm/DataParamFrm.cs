@@ -165,12 +165,14 @@ namespace CalveTor.ParameterForm
                             objMultiReportList = new List<ParamterObject>();
                         }
 
-                        // TryParse writes 0 to its out value when it fails, so an unparsable year
-                        // becomes 0, not the current year. An end year below the begin year yields
-                        // no entries.
+                        // An unparsable year keeps the current year. An end year below the begin
+                        // year yields no entries.
                         int beginYear = DateTime.Now.Year, endYear = DateTime.Now.Year;
-                        int.TryParse(reportItem.BeginYear, out beginYear);
-                        int.TryParse(reportItem.EndYear, out endYear);
+                        int parsedYear;
+                        if (int.TryParse(reportItem.BeginYear, out parsedYear))
+                            beginYear = parsedYear;
+                        if (int.TryParse(reportItem.EndYear, out parsedYear))
+                            endYear = parsedYear;
                         // One entry per year and chosen quarter, years outer: 2020 to 2021 with Q1
                         // and Q4 gives 2020 Q1, 2020 Q4, 2021 Q1, 2021 Q4.
                         for (int j = beginYear; j <= endYear; j++)
