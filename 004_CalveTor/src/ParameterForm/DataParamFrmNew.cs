@@ -256,8 +256,8 @@ namespace CalveTor.ParameterForm
                         //拆成多个参数,根据起始年份等拆分           
                         int year = DateTime.Now.Year;
                         int endYear = DateTime.Now.Year;
-                        int.TryParse(refItem.BeginYear, out year);
-                        int.TryParse(refItem.EndYear, out endYear);
+                        if (!int.TryParse(refItem.BeginYear, out year)) year = DateTime.Now.Year;
+                        if (!int.TryParse(refItem.EndYear, out endYear)) endYear = DateTime.Now.Year;
                         for (int j = year; j <= endYear; j++)
                         {
 
