@@ -83,7 +83,7 @@ namespace CalveTor.ParameterForm
         {
             // DefaultValue may hold a DateTime or a string, so it is turned into text before
             // parsing. If it does not parse, the date box keeps its current value.
-            string sdefaultDate = DataType.DefaultValue.ToString();
+            string sdefaultDate = Convert.ToString(DataType.DefaultValue);
             DateTime reportTime = DateTime.Now;
             if (DateTime.TryParse(sdefaultDate, out reportTime))
             {
