@@ -120,11 +120,11 @@ namespace CalveTor.ParameterForm
             for (int j = 0; j < keys.Count; j++)
             {
                 var dr = dt.NewRow();
-                // Assumes one combos entry per key; combos[j] throws KeyNotFoundException when an
-                // option table was empty.
-                ComboBox lbl = combos[j];
+                // A key with no combos entry (empty option table) keeps an empty Value.
+                ComboBox lbl;
+                combos.TryGetValue(j, out lbl);
                 dr[0] = keys[j];
-                if (lbl.SelectedItem != null)
+                if (lbl != null && lbl.SelectedItem != null)
                 {
                     dr[1] = (lbl.SelectedItem as DropDownItem).Value;
                 }
@@ -205,9 +205,16 @@ namespace CalveTor.ParameterForm
                         if (combos.ContainsKey(i))
                         {
                             ComboBox cbl = combos[i];
-                            // Sets the edit text, not the selected item; names[i] is matched to
+                            // Selects the item whose Value matches; names[i] is matched to
                             // combos[i] by position alone.
-                            cbl.SelectedText = names[i].Value;
+                            foreach (DropDownItem item in cbl.Items)
+                            {
+                                if (item.Value == names[i].Value)
+                                {
+                                    cbl.SelectedItem = item;
+                                    break;
+                                }
+                            }
                         }
                     }
                 }
