@@ -53,7 +53,7 @@ namespace CalveTor.ParameterForm.Office
                     }
                 }
             }
-            else
+            else if (comboBoxFirst.Items.Count > 0)
             {
                 comboBoxFirst.SelectedIndex = 0;
             }
@@ -114,7 +114,9 @@ namespace CalveTor.ParameterForm.Office
                 {
                     comboBoxFirst.Items.Add(item);
                 }
+                var savedDefault = DataType.DefaultValue;
                 comboBoxFirst.SelectedIndex = 0;
+                DataType.DefaultValue = savedDefault;
             }
             // With fewer than two captions, the designer labels stay.
             if (captions != null && captions.Length >= 2)
