@@ -247,12 +247,13 @@ namespace CalveTor.ParameterForm.Office
         }
 
         /// <summary>
-        /// Only DataType.DefaultValue changes here; DefaultValue.Value updates only when the text
-        /// box radio button is checked.
+        /// Only DataType.DefaultValue changes here, and only while the text box radio button is
+        /// checked.
         /// </summary>
         private void txtReportDate_TextChanged(object sender, EventArgs e)
         {
-            DataType.DefaultValue = txtReportDate.Text;
+            if (rbnTextboxValue.Checked)
+                DataType.DefaultValue = txtReportDate.Text;
             if (_chengedEvent != null)
                 _chengedEvent(sender, e);
         }
