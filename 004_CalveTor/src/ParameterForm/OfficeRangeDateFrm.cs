@@ -138,7 +138,9 @@ namespace CalveTor.ParameterForm
                 this.cbList.Items.AddRange(this.DropDownItemList.ToArray());
                 // The first item is selected before matching, so a default with no matching item
                 // leaves item 0 selected.
+                var storedDefault = this.DataType.DefaultValue;
                 this.cbList.SelectedIndex = 0;
+                this.DataType.DefaultValue = storedDefault;
 
                 string defaultType = this.DataType.Type;
                 if (this.DataType.DefaultValue != null)
