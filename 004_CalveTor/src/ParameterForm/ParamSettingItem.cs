@@ -139,7 +139,10 @@ namespace CalveTor.ParameterForm
                         }
                         int startYear = DateTime.Now.Year;
                         int endYear = DateTime.Now.Year;
-                        int.TryParse(date.BeginYear, out startYear);
+                        if (!int.TryParse(date.BeginYear, out startYear))
+                        {
+                            startYear = DateTime.Now.Year;
+                        }
                         int.TryParse(date.EndYear, out endYear);
                         // Expands year by year, then quarter by quarter in selection order. Two
                         // years with quarters one and four give four parameters: year 1 Q1, year 1
