@@ -20,6 +20,7 @@ namespace CalveTor.ParameterForm
         private static ParameterTypeHelper paraTypeHelper = new ParameterTypeHelper();
 
         private bool isApple = false;
+        private bool paramsValid = true;
         private FrmDataParamUC firstUc = null;
         public delegate void ApplyAfterUpdateDataTypeHandler(FrmDataParamUC paramUc);
         public event ApplyAfterUpdateDataTypeHandler ApplyAfterUpdateDataType;
@@ -251,27 +252,30 @@ namespace CalveTor.ParameterForm
         }
 
         /// <summary>
-        /// The parameters are saved before the dialog closes, and the indicators are pushed to the
-        /// chart after Close returns.
+        /// The parameters are saved and the indicators are pushed to the chart before the dialog
+        /// closes. The dialog stays open when the parameters are not valid.
         /// </summary>
         private void btnConfirm_Click(object sender, EventArgs e)
         {
             SaveParamList();
+            UpdateIndicator();
+            if (!paramsValid) return;
             DialogResult = DialogResult.OK;
             Close();
-            UpdateIndicator();
         }
         /// <summary>
         /// 更新指标属性
         /// </summary>
         private void UpdateIndicator()
         {
+            if (!paramsValid) return;
             List<IndicatorEntityEx> list = new List<IndicatorEntityEx>();
             foreach (ParamSettingItem item in items)
             {
                 // This fills MultiReportList or FirstDayMultiReportList from the editor's current
                 // values before they are read below.
                 Test(item.FrmDataParamUC.CurrentList, item);
+                if (!paramsValid) return;
 
                 if (item.MultiReportList != null && item.MultiReportList.Count > 0)
                 {
@@ -291,9 +295,9 @@ namespace CalveTor.ParameterForm
                             item.FrmDataParamUC.CurrentList.Insert(i, para);
                         }
                         IndicatorEntityEx indicatorEntityEx = new IndicatorEntityEx();
-                        indicatorEntityEx.IndicatorIndex = list.Count == 0 ? item.IndicatorIndex : -1;
-                        // Only the very first entry added to the list keeps its indicator index,
-                        // and every later expanded entry gets -1. So one period expansion becomes
+                        indicatorEntityEx.IndicatorIndex = para == item.MultiReportList[0] ? item.IndicatorIndex : -1;
+                        // Only each item's first expanded entry keeps its indicator index, and
+                        // every later expanded entry of that item gets -1. So one period expansion becomes
                         // one existing indicator plus new ones appended after it.
                         indicatorEntityEx.CustomerIndicatorEntity = DataCore.CreateInstance().GetIndicatorEntityByCustomerId(item.CustomerIndicatorId, true);
                         // The parameters are serialized right away, so every entry captures the
@@ -339,6 +343,7 @@ namespace CalveTor.ParameterForm
                         IApp app = ServiceHelper.GetService<IApp>();
                         app.ShowMessageBox("提示", "至少选择一个报告期");
                         DialogResult = System.Windows.Forms.DialogResult.None;
+                        paramsValid = false;
                         return;
                     }
                     if (res == null)
@@ -347,9 +352,9 @@ namespace CalveTor.ParameterForm
                     }
                     int startYear = DateTime.Now.Year;
                     int endYear = DateTime.Now.Year;
-                    // When TryParse fails, its out value becomes 0, which overwrites the
-                    // current-year start set above.
-                    int.TryParse(reportDateItem.BeginYear, out startYear);
+                    // When TryParse fails for the begin year, the start falls back to the
+                    // current year.
+                    if (!int.TryParse(reportDateItem.BeginYear, out startYear)) startYear = DateTime.Now.Year;
                     int.TryParse(reportDateItem.EndYear, out endYear);
                     // The years are inclusive at both ends. When the begin year is after the end
                     // year, nothing is added, but MultiReportList is still set to the empty list.
@@ -396,6 +401,7 @@ namespace CalveTor.ParameterForm
                         IApp app = ServiceHelper.GetService<IApp>();
                         app.ShowMessageBox("提示", "至少选择一个报告期");
                         DialogResult = System.Windows.Forms.DialogResult.None;
+                        paramsValid = false;
                         return;
                     }
                     if (res2 == null) res2 = new List<ParamterObject>();
@@ -474,6 +480,7 @@ namespace CalveTor.ParameterForm
         private void SaveParamList()
         {
             items.Clear();
+            paramsValid = true;
 
             ParamSettingItem Activeitem = paramList.SelectedItem as ParamSettingItem;//获取当前选中指标
             foreach (object i in paramList.Items)
@@ -489,6 +496,7 @@ namespace CalveTor.ParameterForm
                             bool success = item.SaveParameter();
                             if (!success)
                             {
+                                paramsValid = false;
                                 return;
                             }
                             items.Add(item);
