@@ -147,10 +147,8 @@ namespace CalveTor.ParameterForm
                     {
                         string[] values = value.Split(new string[] { "-" }, StringSplitOptions.RemoveEmptyEntries);
                         chMulti.Checked = true;
-                        DateTime start = DateTime.Now;
-                        DateTime.TryParse(values[0], out start);
-                        DateTime end = DateTime.Now;
-                        DateTime.TryParse(values[1], out end);
+                        DateTime start = ParseRangeText(values[0]);
+                        DateTime end = ParseRangeText(values[1]);
                         dateTimeStart.Value = start;
                         dateTimeEnd.Value = end;
                     }
@@ -179,6 +177,15 @@ namespace CalveTor.ParameterForm
             {
                 LogUtility.LogTableMessage("数据中心：" + ex.Message + ex.StackTrace);
             }
+        }
+
+        private static DateTime ParseRangeText(string text)
+        {
+            DateTime result;
+            if (DateTime.TryParse(text, out result)) return result;
+            int year;
+            if (int.TryParse(text.Trim(), out year) && year >= 1 && year <= 9999) return new DateTime(year, 1, 1);
+            return DateTime.Now;
         }
 
         /// <summary>
