@@ -86,11 +86,11 @@ namespace CalveTor.ParameterForm
             {
                 switch (sTemp.Length)
                 {
-                    // A 9-character value is read as a 5-character year part followed by a
-                    // 4-character quarter name; any other length leaves both parts empty and
-                    // nothing is preselected.
+                    // A 9-character value is read as a 4-digit year and the year character,
+                    // followed by a 4-character quarter name; any other length leaves both parts
+                    // empty and nothing is preselected.
                     case 9:
-                        year = sTemp.Substring(0, 5);
+                        year = sTemp.Substring(0, 4);
                         quarter = sTemp.Substring(5, 4);
                         switch (quarter)
                         {
