@@ -296,7 +296,7 @@ namespace CalveTor.ParameterForm
         {
             OperatorRefreceInfoList();
             String values = DataType.DefaultValue.ToString();
-            if (dateDefaultValue.IndexOf(",") != -1)
+            if (DateDefaultValue.IndexOf(",") != -1)
             {
                 values = dateDefaultValue.Substring(0, dateDefaultValue.IndexOf(","));
             }
