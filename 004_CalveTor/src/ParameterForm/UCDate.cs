@@ -541,7 +541,7 @@ namespace CalveTor.ParameterForm
                 {
                     var year = DateTime.Now.Year;
                     int.TryParse(yyyy, out year);
-                    if (isSetMinDate)
+                    if (isSetMinDate && yyyy.Length == 4)
                     {
                         if (year < minDateTime.Year)
                         {
@@ -549,7 +549,7 @@ namespace CalveTor.ParameterForm
                             yyyy = year.ToString();
                         }
                     }
-                    if (yyyy.Length == 4)
+                    if (yyyy.Length == 4 && year > 0)
                         Value = new DateTime(year, this.Value.Month, Math.Min(this.Value.Day, DateTime.DaysInMonth(year, this.Value.Month)));
 
                     if (mm.Length == 2)
@@ -646,7 +646,7 @@ namespace CalveTor.ParameterForm
                     UpdateDateTime();
                 }
             }
-            if (!this.IsShowDay)
+            else if (!this.IsShowDay)
             {
                 if (isUpAction)
                 {
