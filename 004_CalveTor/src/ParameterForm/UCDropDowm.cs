@@ -148,13 +148,18 @@ namespace CalveTor.ParameterForm
                     Close();
                     break;
                 case Keys.Up:
-                    // The highlight index is moved here but not clamped, so it can go below -1 or
-                    // past the last item; DrawItem then highlights no row.
-                    _MouseIndex--;
+                    // The highlight index is moved here (from the selected row when none is
+                    // highlighted), kept within the items, and the selection follows it so the
+                    // highlighted row is the selected one.
+                    _MouseIndex = Math.Min(Math.Max((_MouseIndex < 0 ? ListBox.SelectedIndex : _MouseIndex) - 1, 0), ListBox.Items.Count - 1);
+                    ListBox.SelectedIndex = _MouseIndex;
+                    e.Handled = true;
                     ListBox.Invalidate();
                     break;
                 case Keys.Down:
-                    _MouseIndex++;
+                    _MouseIndex = Math.Min((_MouseIndex < 0 ? ListBox.SelectedIndex : _MouseIndex) + 1, ListBox.Items.Count - 1);
+                    ListBox.SelectedIndex = _MouseIndex;
+                    e.Handled = true;
                     ListBox.Invalidate();
                     break;
             }
