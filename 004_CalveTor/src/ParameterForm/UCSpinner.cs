@@ -74,11 +74,16 @@ namespace CalveTor.ParameterForm
                 _graphics.Dispose();
                 _graphics = null;
             }
+            if (_targetGraphics != null)
+            {
+                _targetGraphics.Dispose();
+                _targetGraphics = null;
+            }
         }
 
         /// <summary>
-        /// The images and the font are first created here, at Load. OnSizeChanged reads _ImgUp, so
-        /// it must not run before Load.
+        /// The images and the font are first created here, at Load. OnSizeChanged skips the layout
+        /// until then, so Load runs it once they exist.
         /// </summary>
         void UCComboBox_Load(object sender, EventArgs e)
         {
@@ -98,6 +103,7 @@ namespace CalveTor.ParameterForm
 
             _Font9 = new Font("微软雅黑", 9.57f, FontStyle.Regular);
 
+            OnSizeChanged(EventArgs.Empty);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -153,11 +159,16 @@ namespace CalveTor.ParameterForm
         private void ClearCacheKey()
         {
             // Four typed digits are applied as a year, keeping the month and clamping the day. For
-            // example, Feb 29 with 2023 typed becomes Feb 28, 2023. Fewer digits are discarded.
+            // example, Feb 29 with 2023 typed becomes Feb 28, 2023. Fewer digits, or 0000, are discarded.
             if (yyyy != null && yyyy.Length == 4)
             {
                 Int32 year = int.Parse(yyyy);
                 yyyy = string.Empty;
+                if (year < 1)
+                {
+                    this.Invalidate();
+                    return;
+                }
                 Int32 usedays = DateTime.DaysInMonth(year, Value.Month);
 
                 if (usedays < Value.Day)
@@ -256,6 +267,7 @@ namespace CalveTor.ParameterForm
         private System.Drawing.BufferedGraphicsContext _contextGraphics;
         private System.Drawing.BufferedGraphics _bufferedGraphics;
         private Graphics _graphics;
+        private Graphics _targetGraphics;
         /// <summary>
         /// 控件大小发生变化
         /// </summary>
@@ -271,18 +283,22 @@ namespace CalveTor.ParameterForm
             {
                 _graphics.Dispose();
                 _bufferedGraphics.Dispose();
+                _targetGraphics.Dispose();
                 _graphics = null;
             }
 
             _contextGraphics = BufferedGraphicsManager.Current;
             // The buffer is tied to a Graphics for this size; it is re-created on every resize and
             // the old one is released first.
-            _bufferedGraphics = _contextGraphics.Allocate(this.CreateGraphics(),
+            _targetGraphics = this.CreateGraphics();
+            _bufferedGraphics = _contextGraphics.Allocate(_targetGraphics,
                 this.ClientRectangle);
             _graphics = _bufferedGraphics.Graphics;
 
             _graphics.SetClip(new Rectangle(this.ClientRectangle.X, this.ClientRectangle.Y, this.ClientRectangle.Width, this.ClientRectangle.Height));
             _graphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighSpeed;
+
+            if (_ImgUp == null || _ImgDwon == null || _Font9 == null) return;
 
             imgRecUp = new Rectangle(this.ClientRectangle.Right - _ImgUp.Width - 5, this.ClientRectangle.Top + 1, _ImgUp.Width, this.ClientRectangle.Height / 2);
             imgRecDown = new Rectangle(this.ClientRectangle.Right - _ImgDwon.Width - 5, this.ClientRectangle.Top + this.ClientRectangle.Height / 2 + 1, _ImgDwon.Width, this.ClientRectangle.Height / 2);
