@@ -165,7 +165,8 @@ namespace CalveTor.ParameterFormNew
                         MultiReportLists = new List<ParamterObject>();
 
                     int iBeginYear = DateTime.Now.Year, iEndYear = DateTime.Now.Year;
-                    Int32.TryParse(repotDate.BeginYear, out iBeginYear);
+                    if (!Int32.TryParse(repotDate.BeginYear, out iBeginYear))
+                        iBeginYear = DateTime.Now.Year;
                     Int32.TryParse(repotDate.EndYear, out iEndYear);
                     // The year range is inclusive. The output is ordered by year, then by the
                     // selection order of the quarters. For example, 2020 to 2022 with QuarterOne
