@@ -30,6 +30,7 @@ namespace CalveTor.ParameterFormNew
         private ParamIn Param;
         private ToolTip toolTip;
         private bool isBatchEdit;
+        private bool saveFailed;
         private int maxWith;
         private int maxHeight;
         private int MinHeight = DPIHelper.Instance.GetDPIValue(301);
@@ -288,7 +289,7 @@ namespace CalveTor.ParameterFormNew
             rdSingleModify.Location = new Point(DPIHelper.Instance.GetDPIValue(26), DPIHelper.Instance.GetDPIValue(20));
             rdMultiModify.Location = new Point(rdSingleModify.Right + DPIHelper.Instance.GetDPIValue(ctrlSpace * 4), rdSingleModify.Top);
 
-            panel1.Location = new Point(0, this.Bottom - DPIHelper.Instance.GetDPIValue(35));
+            panel1.Location = new Point(0, this.Height - DPIHelper.Instance.GetDPIValue(35));
             btnConfirm.Size = new Size(DPIHelper.Instance.GetDPIValue(60), DPIHelper.Instance.GetDPIValue(24));
             btnClose.Size = btnConfirm.Size;
             btnApply.Size = btnConfirm.Size;
@@ -646,8 +647,9 @@ namespace CalveTor.ParameterFormNew
         private void btnConfirm_Click(object sender, EventArgs e)
         {
             //如果是单选切换滚动栏，数据缺失，保存当前在界面输入的数据
-            this.DialogResult = DialogResult.OK;
             SaveAndUpdateData();
+            if (!saveFailed)
+                this.DialogResult = DialogResult.OK;
         }
         /// <summary>
         /// Expands a multi-period parameter into one ParamterObject per period. An empty period
@@ -673,12 +675,14 @@ namespace CalveTor.ParameterFormNew
                     }
                     if (multiList == null)
                         multiList = new List<CalveTor.Data.Define.CustomIndicator.Entity.ParamterObject>();
-                    // Current year is only a fallback; TryParse writes 0 on failure, so an
-                    // unparsable year becomes 0, not the current year.
+                    // Current year is only a fallback; an unparsable year becomes the current
+                    // year.
                     int beginYear = System.DateTime.Now.Year;
                     int endYear = System.DateTime.Now.Year;
-                    int.TryParse(date.BeginYear, out beginYear);
-                    int.TryParse(date.EndYear, out endYear);
+                    if (!int.TryParse(date.BeginYear, out beginYear))
+                        beginYear = System.DateTime.Now.Year;
+                    if (!int.TryParse(date.EndYear, out endYear))
+                        endYear = System.DateTime.Now.Year;
 
                     // Example: BeginYear 2020, EndYear 2021 with quarters one and three gives four
                     // entries in year-then-quarter order: 2020Q1, 2020Q3, 2021Q1, 2021Q3.
@@ -809,6 +813,7 @@ namespace CalveTor.ParameterFormNew
                     BuildMutiReports(tmList, item);
                     if (item.MultiReportList != null && item.MultiReportList.Count > 0)
                     {
+                        bool isFirstPeriod = true;
                         foreach (CalveTor.Data.Define.CustomIndicator.Entity.ParamterObject tmPara in item.MultiReportList)
                         {
                             //多报告期新构造的指标参数
@@ -820,8 +825,9 @@ namespace CalveTor.ParameterFormNew
                                 tmList.Insert(j, tmPara);
                             }
                             IndicatorEntityEx indicatorInfo = new IndicatorEntityEx();
-                            // Only the first new entity keeps the original index; the rest get -1.
-                            indicatorInfo.IndicatorIndex = (newEntityList.Count == 0 ? item.IndicatorIndex : -1);
+                            // Only the first period of each item keeps its original index; the rest get -1.
+                            indicatorInfo.IndicatorIndex = (isFirstPeriod ? item.IndicatorIndex : -1);
+                            isFirstPeriod = false;
                             indicatorInfo.CustomerIndicatorEntity = CalveTor.Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(item.CustomerIndicatorId, true);
                             // The custom entity is fetched anew for each period so every entity
                             // gets its own serialized parameters.
@@ -874,10 +880,11 @@ namespace CalveTor.ParameterFormNew
         private void SaveParamList()
         {
             Items.Clear();
+            saveFailed = false;
             ParamSettingItem selectedParamSettingItem = paramList.SelectedItem as ParamSettingItem;
             // Indexes into this list are compared with IndicatorEntity.ParameterList by the same
             // index k, so the two lists must have equal length and order.
-            List<CalveTor.Data.Define.CustomIndicator.Entity.ParamterObject> selectedParamterList = selectedParamSettingItem.FrmDataParamUC.CurrentList;           
+            List<CalveTor.Data.Define.CustomIndicator.Entity.ParamterObject> selectedParamterList = selectedParamSettingItem == null ? new List<CalveTor.Data.Define.CustomIndicator.Entity.ParamterObject>() : selectedParamSettingItem.FrmDataParamUC.CurrentList;
             List<string> ModifiedTypeList = new List<string>();
             for (int k = 0; k < selectedParamterList.Count; k++)
             {
@@ -887,7 +894,7 @@ namespace CalveTor.ParameterFormNew
                 {
                     continue;
                 }
-                else if (selectedParamterList[k].DefaultValue != selectedParamSettingItem.IndicatorEntity.ParameterList[k].DefaultValue)
+                else if (!object.Equals(selectedParamterList[k].DefaultValue, selectedParamSettingItem.IndicatorEntity.ParameterList[k].DefaultValue))
                 {
                     ModifiedTypeList.Add(selectedParamSettingItem.IndicatorEntity.ParameterList[k].Type);
                 }
@@ -958,6 +965,7 @@ namespace CalveTor.ParameterFormNew
                                     // With one selection a failed save stops the whole pass, which
                                     // also skips SaveParameteCaches at the end.
                                     bool ret = item.SaveParameter();
+                                    saveFailed = !ret;
                                     if (!ret)
                                         return;                                 
                                     Items.Add(item);
