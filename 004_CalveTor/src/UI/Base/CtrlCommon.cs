@@ -826,7 +826,7 @@ namespace CalveTor.UI.Base
                         int param = (int) message.LParam;
                         int x = param & 0xFFFF;
                         int y = param >> 16;
-                        int param2 = (int) message.WParam;
+                        int param2 = (int) message.WParam.ToInt64();
                         // High word of wParam is the signed wheel delta, for example 120 or -120
                         // per notch.
                         int wheelDelta = param2 >> 16;
