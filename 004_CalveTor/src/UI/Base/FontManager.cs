@@ -127,8 +127,8 @@ namespace CalveTor.UI.Base
             public SizeF SzMicFont10B;
 
             /// <summary>
-            /// The cache is keyed by text only: the first font used to measure a string decides the
-            /// size stored for it, and later calls with another font get that same size back.
+            /// The cache is keyed by text together with the font's name, size, unit and style, so
+            /// each font gets its own measured size for the same string.
             /// </summary>
             public Dictionary<string, SizeF> dicSizeF = new Dictionary<string, SizeF>();
             /// <summary>
@@ -204,8 +204,7 @@ namespace CalveTor.UI.Base
             {
                 try
                 {
-                    // Null or empty text always yields a zero size, stored under the key "|". A
-                    // real "|" string therefore also reads 0x0 once this entry exists.
+                    // Null or empty text always yields a zero size, stored under the key "|".
                     if (string.IsNullOrEmpty(testChar))
                     {
                         if (!dicSizeF.ContainsKey("|"))
@@ -215,20 +214,19 @@ namespace CalveTor.UI.Base
                         return dicSizeF["|"];
                     }
 
-                    // A cache hit returns before the font is looked at, so a null font is allowed
-                    // here.
-                    if (dicSizeF.ContainsKey(testChar)) return dicSizeF[testChar];
                     // A null font falls back to the theme's Font10. If Font10 is also null (a
-                    // non-"em" plan or a failed init), MeasureString throws and the catch returns
-                    // 0x0.
+                    // non-"em" plan or a failed init), building the key throws and the catch
+                    // returns 0x0.
                     if (font == null) font = this.Font10;
+                    string key = testChar + "|" + font.Name + "|" + font.Size + "|" + font.Unit + "|" + font.Style;
+                    if (dicSizeF.ContainsKey(key)) return dicSizeF[key];
                     using (Image imgTest = new Bitmap(100, 100))
                     using (Graphics g = Graphics.FromImage(imgTest))
                     {
                         // Every new string adds an entry. Entries are never removed, so the cache
                         // grows with the number of distinct strings measured.
-                        dicSizeF[testChar] = g.MeasureString(testChar, font);
-                        return dicSizeF[testChar];
+                        dicSizeF[key] = g.MeasureString(testChar, font);
+                        return dicSizeF[key];
                     }
                 }
                 catch {}
