@@ -216,9 +216,9 @@ namespace CalveTor.UI.Base
                     this._views[this._currentViewId].IsInstanceCreated = false;
                     this._views[this._currentViewId].Active = false;
                 }
-                // The timer is disposed here but not set to null. A later ViewChange calls Start
-                // on the disposed timer.
-                _TimerDelayLoad.Dispose();
+                // The timer is only stopped here. A later ViewChange starts it again, and it is
+                // disposed together with the control.
+                _TimerDelayLoad.Stop();
                 _active = false;
             }
             catch (Exception ex)
