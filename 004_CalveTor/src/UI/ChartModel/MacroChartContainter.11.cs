@@ -732,14 +732,13 @@ namespace CalveTor.UI.ChartModel
                                 int count = singleChartSet.IndicatorItemList.Count;
                                 for (int i = 0; i < count; i++)
                                 {
-                                    // All items are unchecked first. count is at least 1 here, so
-                                    // every one of these comparisons is false. Then item i alone
+                                    // All items are unchecked first on every pane. Then item i alone
                                     // is re-checked on pane i, giving indicator 0 in the upper
                                     // left, 1 in the upper right, and so on.
-                                    upLeftChartSet.IndicatorItemList[i].Checked = count < 1; // 重新赋值,保持单图和单双则四图指标一致;
-                                    upRightChartSet.IndicatorItemList[i].Checked = count < 2;
-                                    downLeftChartSet.IndicatorItemList[i].Checked = count < 3;
-                                    downRightChartSet.IndicatorItemList[i].Checked = count < 4;
+                                    upLeftChartSet.IndicatorItemList[i].Checked = false; // 重新赋值,保持单图和单双则四图指标一致;
+                                    upRightChartSet.IndicatorItemList[i].Checked = false;
+                                    downLeftChartSet.IndicatorItemList[i].Checked = false;
+                                    downRightChartSet.IndicatorItemList[i].Checked = false;
 
                                     MacroRightChart_IndicatorCheckedChanged(upLeftChartSet.IndicatorItemList[i], upLeftChartSet, chartManger.UpLeftGraphPane, chartManger.PanlSeriesInfoDict[PanelLoc.UpLeftSide], macroDefalutData.UpLeftChartSetInfo, chartManger.CustomerUpLeftColors);
 
