@@ -554,6 +554,7 @@ namespace CalveTor.UI.ChartModel
                 Charts.Remove(downRightChartSet);
 
             int top = 0;
+            if (macroDefalutData != null)
             switch (macroDefalutData.DoubleChartType)
             {
                 case DoubleChartType.None:
