@@ -762,14 +762,13 @@ namespace CalveTor.UI.ChartModel
                 // replies from other requesters on the shared ConnectManager do not enter
                 // quoteList.
                 if (!_quoteSeriesIdList.Contains(e.DataPacket.MsgId)) return;
-                // A failed packet is never removed from _quoteSeriesIdList, so the count never
-                // reaches zero and nothing is drawn until a new request set replaces the list.
-                if (e.Success)
+                // A failed packet's id is removed from _quoteSeriesIdList as well, but only
+                // successful packets are stored in quoteList.
                 {
                     // The add to quoteList happens outside lockQuoteList, while only the removal
                     // of the id is locked; this handler can therefore be entered on whatever
                     // thread raises DataPacketReceived.
-                    quoteList.Add(e.DataPacket as QuoteSeriesDataPacket);
+                    if (e.Success) quoteList.Add(e.DataPacket as QuoteSeriesDataPacket);
                     lock (lockQuoteList)
                     {
                         _quoteSeriesIdList.Remove(e.DataPacket.MsgId);
