@@ -639,6 +639,7 @@ namespace CalveTor.UI.ChartModel
             string id = GetId();
             if (ShowDataType == ShowDataType.CROSSSINGTCU)
             {
+                if (!setInfo.CrossIndiatorSetInfoDict.ContainsKey(id)) return;
                 switch (index)
                 {
                     case 0:
@@ -661,6 +662,7 @@ namespace CalveTor.UI.ChartModel
             }
             else
             {
+                if (!setInfo.IndiatorSetInfoDict.ContainsKey(id)) return;
                 switch (index)
                 {
                     case 0:
@@ -909,7 +911,8 @@ namespace CalveTor.UI.ChartModel
                                     // raising XYAxisChanged.
                                     if (setInfo.CrossIndiatorSetInfoDict.Count > 0 && setInfo.CrossIndiatorSetInfoDict.ContainsKey(id_) && setInfo.CrossIndiatorSetInfoDict[id_].IsY2Axis)
                                         return;
-                                    setInfo.CrossIndiatorSetInfoDict[GetId()].IsY2Axis = true;
+                                    if (setInfo.CrossIndiatorSetInfoDict.ContainsKey(id_))
+                                        setInfo.CrossIndiatorSetInfoDict[GetId()].IsY2Axis = true;
                                 }
                             }
                             else
@@ -919,7 +922,8 @@ namespace CalveTor.UI.ChartModel
                                     string id_ = GetId();
                                     if (setInfo.IndiatorSetInfoDict.Count > 0 && setInfo.IndiatorSetInfoDict.ContainsKey(id_) && setInfo.IndiatorSetInfoDict[id_].IsY2Axis)
                                         return;
-                                    setInfo.IndiatorSetInfoDict[GetId()].IsY2Axis = true;
+                                    if (setInfo.IndiatorSetInfoDict.ContainsKey(id_))
+                                        setInfo.IndiatorSetInfoDict[GetId()].IsY2Axis = true;
                                 }
                             }
 
