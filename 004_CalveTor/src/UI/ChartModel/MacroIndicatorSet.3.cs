@@ -332,7 +332,7 @@ namespace CalveTor.UI.ChartModel
         {
             if (ShowDataType == ShowDataType.Cross)
             {
-                string selectId = SelectedNode != null ? SelectedNode.Text : "";
+                string selectId = SelectedNode != null ? SelectedNode.Id : "";
 
                 if (!setInfo.CrossIndiatorSetInfoDict.ContainsKey(selectId))
                     return;
