@@ -361,11 +361,11 @@ namespace CalveTor.UI.CommonChart
                 if (_currentId == value) return;
                 var itemCount = _itemList.Count;
                 // The value "add" selects the last sheet, which sits just before the add button:
-                // _currentIndex is set to Count-1 while the id comes from Count-2.
+                // _currentIndex and the id both come from Count-3.
                 if (value == "add")
                 {
-                    _currentIndex = itemCount - 1;
-                    _currentId = _itemList[itemCount - 2].Id;
+                    _currentIndex = itemCount - 3;
+                    _currentId = _itemList[itemCount - 3].Id;
                     if (SelectChanged != null) SelectChanged(_currentId);
                     return;
                 }
@@ -973,11 +973,11 @@ namespace CalveTor.UI.CommonChart
                             // is derived from the caption instead.
                             var w = item.ClientRectangle.Width <= 0 ? GetItemWidth(item) : item.ClientRectangle.Width;
                             count -= w;//减去最后一个
+                            _lastIndex = i - 1;
                             if (count < leftWidth)
                             {
                                 break;
                             }
-                            _lastIndex = i - 1;
                         }
                         if (count > leftWidth)
                         {
