@@ -147,6 +147,7 @@ namespace CalveTor.UI.CommonChart
                 {
                     base.OnMouseMove(sender, e);
                     this.InvalidateRegion(this);
+                    this.movingID = -1;
                     for (int i = 0; i < this._itemList.Count; i++)
                     {
                         HtabItem item = this._itemList[i];
@@ -156,8 +157,8 @@ namespace CalveTor.UI.CommonChart
                             break;
                         }
                     }
-                    // This check reads movingID, not a fresh match, so ShowErrorInfo is raised on
-                    // every move while movingID is 0 or more.
+                    // This check reads movingID as set by the loop above, so ShowErrorInfo is raised
+                    // on every move while the mouse is over an error icon.
                     if (this.movingID >= 0)
                     {
                         this.InvalidateRegion(this);
