@@ -172,9 +172,11 @@ namespace CalveTor.UI.CommonChart
                     position = 0;
                 if (position > 100)
                     position = 100;
-                // Only the text is updated here; the bar and handle are positioned from position
-                // on the next size change. If the text box echoes this value, the equality check
-                // in its handler stops it.
+                // The bar, handle and text are all updated here. If the text box echoes this
+                // value, the equality check in its handler stops it.
+                posRect = new Rectangle(posRect.Left, posRect.Top, (int)GetWidth(position), posRect.Height);
+                sliderRect = new Rectangle(posRect.Right, sliderRect.Top, sliderRect.Width, sliderRect.Height);
+                InvalidateRegion(this);//invalidate client area
                 textBoxChart.Text = position.ToString();
             }
             get
