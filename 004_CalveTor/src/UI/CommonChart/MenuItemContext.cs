@@ -25,7 +25,7 @@ namespace CalveTor.UI.CommonChart
         /// <summary>
         /// 菜单是否现在列表
         /// </summary>
-        private bool[] _enableList = new bool[10];
+        private bool[] _enableList = new bool[0];
 
         /// <summary>
         /// 标记
