@@ -78,17 +78,18 @@ namespace CalveTor.UI.CommonChart
             // With isRest false, a null argument makes AddRange throw.
             if (isRest)
             {
-                // Clear runs on the old list before it is swapped out, so any other holder of that
-                // old list also sees it emptied.
-                _itemList.Clear();
+                // Clear runs on the old list before it is swapped out, unless it is the same list,
+                // so any other holder of that old list also sees it emptied.
+                if (!ReferenceEquals(_itemList, item))
+                    _itemList.Clear();
                 _itemList = item;
             }
             else
             {
-                // Row rectangles are only laid out in OnSizeChanged, so newly added items stay at
-                // empty rectangles and cannot be hit until the next resize.
+                // Row rectangles are laid out below and again on every resize.
                 _itemList.AddRange(item);
             }
+            LayoutItems();
         }
         /// <summary>
         /// 背景Brush
@@ -114,6 +115,14 @@ namespace CalveTor.UI.CommonChart
         protected override void OnSizeChanged(EventArgs e)
         {
             base.OnSizeChanged(e);
+            LayoutItems();
+        }
+
+        /// <summary>
+        /// 计算每一行的区域
+        /// </summary>
+        private void LayoutItems()
+        {
             if (_itemList != null)
             {
                 // The byte counter wraps after 255 and would never end the loop with 256 or more
