@@ -219,14 +219,14 @@ namespace CalveTor.UI.Controls.BC
         /// </summary>
         public System.Drawing.SolidBrush SelectedFontBrush
         {
-            // Both accessors of this property go through the menu control's FontBrush.
+            // Both accessors of this property go through the menu control's SelectedFontBrush.
             get
             {
-                return dropDownItemControl.FontBrush;
+                return dropDownItemControl.SelectedFontBrush;
             }
             set
             {
-                dropDownItemControl.FontBrush = value;
+                dropDownItemControl.SelectedFontBrush = value;
             }
         }
         /// <summary>
