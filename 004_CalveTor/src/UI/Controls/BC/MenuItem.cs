@@ -58,6 +58,15 @@ namespace CalveTor.UI.Controls.BC
         #region 滚动条移动后
         void vScrollBar_PositionChanged(int pos)
         {
+            if (IsItemImage)
+            {
+                if (ItemImageList == null || ItemImageList.Count == 0) return;
+                vsMovingHeight = pos * ItemImageList[0].Height;
+                startIndex = pos;
+                lastIndex = pos + MenuItemHeight / ItemImageList[0].Height;
+                InvalidateRegion(this);
+                return;
+            }
             if (itemList.Count == 0) return;
 
             // The scroll position counts rows, not pixels, and assumes every row is as tall as the
@@ -1076,8 +1085,8 @@ namespace CalveTor.UI.Controls.BC
             else
             {
                 // The first key press only selects row 0, without moving or repainting. The key
-                // itself is ignored. An empty list throws here.
-                if (selectedItem == null) selectedItem = itemList[0];
+                // itself is ignored. An empty list leaves nothing selected.
+                if (selectedItem == null) { if (itemList.Count > 0) selectedItem = itemList[0]; }
                 else
                 {
                     // If selectedItem is not in the list, navigation starts from row 0.
@@ -1100,7 +1109,7 @@ namespace CalveTor.UI.Controls.BC
                             else
                             {
                                 index++;
-                                if (itemList[index].Item_Type == Item.ItemType.Line) index++;
+                                if (itemList[index].Item_Type == Item.ItemType.Line) index = index == itemList.Count - 1 ? 0 : index + 1;
                             }
                             break;
                         case Keys.Up:
@@ -1111,7 +1120,7 @@ namespace CalveTor.UI.Controls.BC
                             else
                             {
                                 index--;
-                                if (itemList[index].Item_Type == Item.ItemType.Line) index--;
+                                if (itemList[index].Item_Type == Item.ItemType.Line) index = index == 0 ? itemList.Count - 1 : index - 1;
                             }
                             break;
                     }
