@@ -235,7 +235,7 @@ namespace CalveTor.UI.Controls.BC
                     int width = IsShowChildChart ? rect.Width + Padding : 0;
                     if (left + width > leftWidth + Left)
                     {
-                        left = Padding;
+                        left = Left + Padding;
                         top += minHeight;
                         height += minHeight;
                         // The reported panel height grows by one row per wrap but stops at
