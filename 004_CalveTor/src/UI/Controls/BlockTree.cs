@@ -1085,7 +1085,7 @@ namespace CalveTor.UI.Controls {
                 // The buttons are right-aligned, with clear at the far right and select-all just
                 // to its left, and both are centred vertically in the strip. This uses BackImage,
                 // so the image must be non-null when the size changes.
-                btnClear.ClientRectangle = new Rectangle(this.Right - width - 1, (panelHeight - height) / 2, width, IsPanlVisble ? height : 0);
+                btnClear.ClientRectangle = new Rectangle(this.Width - width - 1, (panelHeight - height) / 2, width, IsPanlVisble ? height : 0);
                 width = DPIHelper.Instance.GetDPIValue(btnAllChecked.BackImage.Width);
                 height = DPIHelper.Instance.GetDPIValue(btnAllChecked.BackImage.Height);
                 btnAllChecked.ClientRectangle = new Rectangle(btnClear.Left - width, (panelHeight - height) / 2, width, IsPanlVisble ? height : 0);
