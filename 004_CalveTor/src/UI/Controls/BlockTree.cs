@@ -481,10 +481,9 @@ namespace CalveTor.UI.Controls {
             if (isChecked) {
                 // When the table shows check boxes only on chosen nodes, a node is checked only if
                 // it shows a box, either through IsShowCheckBox or by being a key in
-                // NodeIdShowCheckedBox. That key only needs to be present; its value is not read
-                // here.
+                // NodeIdShowCheckedBox with a true value.
                 if (table.Property.IsCustomerShowCheckedBox) {
-                    if (!checkedIdList.Contains(node.Id) && (node.IsShowCheckBox || NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(node.Id)))
+                    if (!checkedIdList.Contains(node.Id) && (node.IsShowCheckBox || NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(node.Id) && NodeIdShowCheckedBox[node.Id]))
                         checkedIdList.Add(node.Id);
                 } else {
                     if (!this.checkedIdList.Contains(node.Id))
@@ -652,8 +651,7 @@ namespace CalveTor.UI.Controls {
                 this.rows[i].CellList[2].IsShowButton = this.nodeDict[id].IsShowButton;
                 this.rows[i].CellList[2].CellFont = this.cellFont;
                 // A node gets a check box when IsShowCheckBox is set, or when NodeIdShowCheckedBox
-                // holds true for its id. Here the value counts, not just the key, unlike the check
-                // in CheckedStatus.
+                // holds true for its id, as in CheckedStatus.
                 this.rows[i].CellList[2].IsShowCheckedBox = this.nodeDict[id].IsShowCheckBox || (NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(id) && this.NodeIdShowCheckedBox[id]);
                 this.rows[i].CellList[2].ArrowPadding = this.ArrowPadding;
                 this.rows[i].CellList[2].CheckBoxPadding = this.CheckBoxPadding;

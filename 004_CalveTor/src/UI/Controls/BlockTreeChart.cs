@@ -314,12 +314,12 @@ namespace CalveTor.UI.Controls
             if (isChecked)
             {
                 // With custom check boxes, a node is added only when it shows a box, either by its
-                // own flag or through NodeIdShowCheckedBox. The dictionary test here checks only
-                // that the key exists, while FillData also needs its value to be true.
+                // own flag or through NodeIdShowCheckedBox. As in FillData, the dictionary test
+                // here needs the key to exist and its value to be true.
                 if (table.Property.IsCustomerShowCheckedBox)
                 {
                     //不是每个节点都显示多选框
-                    if (!checkedIdList.Contains(node.Id) && (node.IsShowCheckBox || (NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(node.Id))))
+                    if (!checkedIdList.Contains(node.Id) && (node.IsShowCheckBox || (NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(node.Id) && NodeIdShowCheckedBox[node.Id])))
                     {
                         this.checkedIdList.Add(node.Id);
                         idList.Add(node.Id);
@@ -510,7 +510,7 @@ namespace CalveTor.UI.Controls
                 row.CellList[2].Level = node.Depth;
                 row.CellList[2].IsShowButton = node.IsShowButton;
                 row.CellList[2].CellFont = cellFont;
-                // Unlike CheckedStatus, an entry in NodeIdShowCheckedBox shows a box here only
+                // As in CheckedStatus, an entry in NodeIdShowCheckedBox shows a box here only
                 // when its value is true.
                 row.CellList[2].IsShowCheckedBox = node.IsShowCheckBox || ( NodeIdShowCheckedBox != null && NodeIdShowCheckedBox.ContainsKey(id ) && NodeIdShowCheckedBox[id] );
                 row.CellList[2].ArrowPadding = ArrowPadding;
