@@ -220,8 +220,8 @@ namespace CalveTor.UI.Controls
                 {
                     int top = FilterContext != null && FilterContext.Contains("%") ? Top + 1 : strRect.Top;
                     // The filter box starts halfway into the period box, and its width runs from
-                    // the caption's end to the icon, which is zero size if no icon was set.
-                    contRect = new Rectangle(reportRect.Right - reportWidth / 2, top, IconRect.Left - strRect.Right, Height);
+                    // the caption's end to the icon, or to the right edge if no icon was set.
+                    contRect = new Rectangle(reportRect.Right - reportWidth / 2, top, (Icon == null ? Right : IconRect.Left) - strRect.Right, Height);
                 }
             }
             else
