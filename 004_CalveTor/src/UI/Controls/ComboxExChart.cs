@@ -212,7 +212,7 @@ namespace CalveTor.UI.Controls
         {
             if (i < 0 || i >= ItemList.Count)
                 return;
-            drop_context_menu_SelectedItemChanged(ItemList[i]);
+            drop_context_menu.SelectedItem = ItemList[i];
         }
 
         public void FixItem(int index)
