@@ -344,10 +344,13 @@ namespace CalveTor.UI.Controls
                         graphics.FillRectangle(BrushManager.Brush_0_120_215, this.yearRect);
                     if (isMonthDown)
                         graphics.FillRectangle(BrushManager.Brush_0_120_215, this.monthRect);
+                    if (isDayDown)
+                        graphics.FillRectangle(BrushManager.Brush_0_120_215, this.dayRect);
                     graphics.DrawString(year, FontHelper.GetCurrentFont(), GetFontBrush(isYearDown), this.yearRect, StringFormatManager.StringFormat_VCenter_HLeft);
                     graphics.DrawString(strSplit, FontHelper.GetCurrentFont(), BrushManager.Brush_56_56_56, lineRect, StringFormatManager.StringFormat_VCenter_HCenter);
                     graphics.DrawString(month, FontHelper.GetCurrentFont(), GetFontBrush(isMonthDown), this.monthRect, StringFormatManager.StringFormat_VCenter_HCenter);
                     graphics.DrawString(strSplit, FontHelper.GetCurrentFont(), BrushManager.Brush_56_56_56, lineRect1, StringFormatManager.StringFormat_VCenter_HCenter);
+                    graphics.DrawString(day, FontHelper.GetCurrentFont(), GetFontBrush(isDayDown), this.dayRect, StringFormatManager.StringFormat_VCenter_HCenter);
                     break;
 
             }
@@ -590,9 +593,15 @@ namespace CalveTor.UI.Controls
             // Returns true only when at least one typed segment was committed, so callers raise
             // ValueChanged only on real changes. All three buffers are always emptied.
             bool isValueChanged = false;
-            // Typed year text is committed only once it has four digits and is not zero. Shorter
-            // or zero input is discarded by the reset below.
-            if (yyyy.Length == 4 && int.Parse(yyyy) != 0)
+            bool isTime = dateTimeType == DateTimeType.TimeMin || dateTimeType == DateTimeType.TimeMinSecond;
+            if (isTime && yyyy.Length > 0)
+            {
+                Value = Value.AddHours(int.Parse(yyyy) - Value.Hour);
+                isValueChanged = true;
+            }
+            // In date modes, typed year text is committed only once it has four digits and is not
+            // zero. Shorter or zero input is discarded by the reset below.
+            else if (yyyy.Length == 4 && int.Parse(yyyy) != 0)
             {
                 int t = int.Parse(yyyy);
                 // The day is clamped to the target month's length. For example, Feb 29 2024 with
@@ -612,9 +621,14 @@ namespace CalveTor.UI.Controls
             // The buffer is cleared even when the commit is skipped, so partial input such as "20"
             // is dropped rather than carried over to the next segment.
             yyyy = "";
-            // Typed month text is committed when it is non-empty and not zero. A value that
-            // DaysInMonth or DateTime rejects (above 12) throws here.
-            if (mm.Length > 0 && int.Parse(mm) != 0)
+            if (isTime && mm.Length > 0)
+            {
+                Value = Value.AddMinutes(int.Parse(mm) - Value.Minute);
+                isValueChanged = true;
+            }
+            // In date modes, typed month text is committed when it is non-empty and not zero. A
+            // value that DaysInMonth or DateTime rejects (above 12) throws here.
+            else if (mm.Length > 0 && int.Parse(mm) != 0)
             {
                 int year = int.Parse(mm);
                 // The local is named year but holds the typed month number. It is only used to
@@ -633,7 +647,12 @@ namespace CalveTor.UI.Controls
             mm = "";
             // Typed day text is applied after year and month, so it is clamped against the month
             // just committed. For example, "31" typed while the month is April becomes 30.
-            if (dd.Length > 0 && int.Parse(dd) != 0)
+            if (isTime && dd.Length > 0)
+            {
+                Value = Value.AddSeconds(int.Parse(dd) - Value.Second);
+                isValueChanged = true;
+            }
+            else if (dd.Length > 0 && int.Parse(dd) != 0)
             {
                 int td = int.Parse(dd);
                 int daysM = DateTime.DaysInMonth(Value.Year, Value.Month);
