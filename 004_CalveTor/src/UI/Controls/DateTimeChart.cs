@@ -28,7 +28,7 @@ namespace CalveTor.UI.Controls
             {
                 // This clamps the day to the month's length before a DateTime is built. For
                 // example, day 31 with month 2 of 2023 becomes 28.
-                MonthDays();
+                if (dateTimeType != DateTimeType.TimeMinSecond && dateTimeType != DateTimeType.TimeMin) MonthDays();
                 switch (dateTimeType)
                 {
                     case DateTimeType.DateTime:
@@ -259,6 +259,7 @@ namespace CalveTor.UI.Controls
         {
             if (txtBox.Visible)
             {
+                DateTime oldValue = Value;
                 switch (e.KeyCode)
                 {
                     // Tab and Right move one part forward and wrap from the last part back to the
@@ -310,6 +311,7 @@ namespace CalveTor.UI.Controls
                                 break;
                         }
                         InvalidateRegion(this);
+                        if (ValueChanged != null && oldValue != Value) ValueChanged(Value);
                         return;
                     // Left moves one part backward, again wrapping around.
                     case Keys.Left:
@@ -356,6 +358,7 @@ namespace CalveTor.UI.Controls
                                 break;
                         }
                         InvalidateRegion(this);
+                        if (ValueChanged != null && oldValue != Value) ValueChanged(Value);
                         return;
                     case Keys.Up:
                         ModifyValue();
@@ -407,6 +410,7 @@ namespace CalveTor.UI.Controls
                             }
                         }
                         InvalidateRegion(this);
+                        if (ValueChanged != null && oldValue != Value) ValueChanged(Value);
                         return;
                     case Keys.Down:
                         ModifyValue();
@@ -451,6 +455,7 @@ namespace CalveTor.UI.Controls
                             }
                         }
                         InvalidateRegion(this);
+                        if (ValueChanged != null && oldValue != Value) ValueChanged(Value);
                         break;
                 }
             }
@@ -494,7 +499,7 @@ namespace CalveTor.UI.Controls
             {
                 // The text is lowercased before the remove, so the filtered character is matched
                 // only in its lowercase form.
-                txtBox.Text = txtBox.Text.ToLower().Replace(strTxtKeyDown, "");
+                txtBox.Text = txtBox.Text.ToLower().Replace(strTxtKeyDown.ToLower(), "");
             }
             else
             {
@@ -624,11 +629,13 @@ namespace CalveTor.UI.Controls
             else if (monthRect.Contains(txtBox.Location))
             {
                 if (!string.IsNullOrEmpty(txtBox.Text)) month = Convert.ToInt32(txtBox.Text);
+                if (month == 0 && dateTimeType == DateTimeType.DateTime) month = 1;
                 txtBox.Visible = false;
             }
             else if (dayRect.Contains(txtBox.Location))
             {
                 if (!string.IsNullOrEmpty(txtBox.Text)) day = Convert.ToInt32(txtBox.Text);
+                if (day == 0 && dateTimeType == DateTimeType.DateTime) day = 1;
                 txtBox.Visible = false;
             }
             else
@@ -636,7 +643,7 @@ namespace CalveTor.UI.Controls
                 txtBox.Visible = false;
             }
             // The day is clamped afterwards, because a month or year change can shorten the month.
-            MonthDays();
+            if (dateTimeType != DateTimeType.TimeMinSecond && dateTimeType != DateTimeType.TimeMin) MonthDays();
         }
 
         /// <summary>
