@@ -39,14 +39,20 @@ namespace CalveTor.UI.Controls
                 if (g == null) 
                     return;
                 string text = value;
-                // Measuring needs the Graphics captured during painting.
-                SizeF ByteMesSize = g.MeasureString(text, FontManager.CurrentFont.Font9);
+                // Measuring uses a short-lived Graphics of its own.
+                SizeF ByteMesSize;
+                using (Bitmap bmp = new Bitmap(1, 1))
+                using (Graphics mg = Graphics.FromImage(bmp))
+                {
+                    ByteMesSize = mg.MeasureString(text, FontManager.CurrentFont.Font9);
+                }
                 if (ByteMesSize.Width > Width)
                 {
                     int len = (int)ByteMesSize.Width / Width;
+                    int perLine = (int)(text.Length * Width / ByteMesSize.Width);
                     for (int i = len; i > 0; i--)
                     {
-                        text = text.Insert(len * Width, "\r\n");
+                        text = text.Insert(i * perLine, "\r\n");
                     }
                 }
                 InvalidateRegion(this);
