@@ -572,7 +572,7 @@ namespace CalveTor.UI.Controls
                             // The Shift range is anchored on the first item in the selection list,
                             // not the last clicked one. The range only grows; items outside it
                             // stay selected.
-                            int start = GetItemIndex(selectdItemList[0]);
+                            int start = selectdItemList.Count > 0 ? GetItemIndex(selectdItemList[0]) : GetItemIndex(item);
                             int end = GetItemIndex(item);
                             // The two ends are swapped so the loop always runs upward, for example
                             // from 7 to 3 becomes 3 to 7.
@@ -748,9 +748,9 @@ namespace CalveTor.UI.Controls
                                     return;
                                 }
                             }
-                            // The category takes the item's text as it was before the edit is
-                            // copied in below.
-                            category.CategoryName = selectedItem.ItemText;
+                            // The category takes the edited text, the same text that is copied
+                            // to the item below.
+                            category.CategoryName = textBoxChart.Text;
                         }
 
                         // Collapsing the editor to an empty rectangle is what marks editing as
@@ -1206,6 +1206,8 @@ namespace CalveTor.UI.Controls
             {
                 bool isCheckedChanged = false;
                 Item noRadioSelectedItem = this.selectedItem;
+                Item oldRadioItem = radioItem;
+                bool isOldSelectedChecked = noRadioSelectedItem != null && noRadioSelectedItem.Checked;
                 if (listBoxType == ListBoxType.RadioButton)
                 {
                     if (radioItem != null)
@@ -1235,8 +1237,8 @@ namespace CalveTor.UI.Controls
                             }
                         }
                     }
-                    // The radio item is recorded before the veto. A rejected change therefore
-                    // leaves it pointing at an unchecked item.
+                    // The radio item is recorded before the veto. A rejected change restores the
+                    // previous radio item and its check.
                     radioItem = item;
  
                     if (BeforeCheckedChanged != null)
@@ -1245,6 +1247,11 @@ namespace CalveTor.UI.Controls
                         bool ret = BeforeCheckedChanged(item, true);
                         if (!ret)
                         {
+                            if (noRadioSelectedItem != null)
+                                noRadioSelectedItem.Checked = isOldSelectedChecked;
+                            radioItem = oldRadioItem;
+                            if (oldRadioItem != null)
+                                oldRadioItem.Checked = true;
                             InvalidateRegion(this);
                             return;
                         }
