@@ -205,9 +205,9 @@ namespace CalveTor.UI.Controls
         {
             int height = DPIHelper.Instance.GetDPIValue(1);
             this.numericUpDown.Location = new Point(Left + 2, Top + (Height - numericUpDown.Height) / 2 + 3);
-            // With the button shown the editor spans almost the full width; otherwise its width is
-            // reduced by the image width, so Button_Image must not be null in that case.
-            this.numericUpDown.Width = IsShowButton ? Width - height - 2 : Width - Button_Image.Width;
+            // With the button shown its width is reduced by the image width; otherwise the editor
+            // spans almost the full width.
+            this.numericUpDown.Width = IsShowButton && Button_Image != null ? Width - Button_Image.Width : Width - height - 2;
         }
 
         public override void Dispose()
