@@ -154,8 +154,6 @@ namespace CalveTor.UI.Controls
                 }
                 if (indicatorList != null)
                 {
-                    indicatorList.Clear();
-                    indicatorList.TrimExcess();
                     indicatorList = null;
                 }
                 // The dictionary is replaced rather than cleared, so the caller's dictionary keeps
