@@ -136,7 +136,7 @@ namespace CalveTor.UI.Controls
         /// </summary>
         public void SetData(List<Item> itemList, List<Item> indicatorItemList, Dictionary<string, FilterItem> filterItemDict, string searchText)
         {
-            this.indicatorList = indicatorItemList;
+            this.indicatorList = indicatorItemList != null ? new List<Item>(indicatorItemList) : null;
             this.filterItemDict = filterItemDict;
             listControl.SetItemList(itemList, searchText);
         }
