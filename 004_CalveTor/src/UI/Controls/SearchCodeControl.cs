@@ -116,9 +116,9 @@ namespace CalveTor.UI.Controls
         {
             base.OnSizeChanged(e);
             textBoxChart.ClientRectangle = new Rectangle(0, 1, this.Width - DPIHelper.Instance.GetDPIValue(1), this.Height - DPIHelper.Instance.GetDPIValue(2));
-            // x is a fixed 3 pixels while y and the size scale with DPI; y comes from this.Top,
-            // the control's position in its parent, not 0.
-            newSearchTextBoxControl.Location = new Point(3, this.Top - DPIHelper.Instance.GetDPIValue(3));
+            // x is a fixed 3 pixels while y and the size scale with DPI; y is measured from the
+            // control's own top, leaving the same margin above the box as below it.
+            newSearchTextBoxControl.Location = new Point(3, DPIHelper.Instance.GetDPIValue(2));
             newSearchTextBoxControl.Size = new Size(this.Width - DPIHelper.Instance.GetDPIValue(6), this.Height > 0 ? this.Height - DPIHelper.Instance.GetDPIValue(4) : 0);
         }
         /// <summary>
