@@ -467,9 +467,9 @@ namespace CalveTor.UI.Controls
             if (isLoading) return;
             TextBoxVisible(e.Location);
             int space = DPIHelper.Instance.GetDPIValue(6);//间隔
-            // The press hit area is the full-height strip at the right edge, as wide as the icon
-            // plus one gap, not just imageRect.
-            isMouseMown = new Rectangle(this.Right - space - Normal_Image.Width, this.Top, space + Normal_Image.Width, this.Height).Contains(e.Location);
+            // The press hit area is the strip at the right edge of the search row, as wide as the
+            // icon plus one gap, not just imageRect.
+            isMouseMown = new Rectangle(this.Right - space - Normal_Image.Width, searchRect.Top, space + Normal_Image.Width, searchRect.Height).Contains(e.Location);
             InvalidateRegion(this);
         }
         /// <summary>
