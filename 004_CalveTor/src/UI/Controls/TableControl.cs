@@ -269,9 +269,8 @@ namespace CalveTor.UI.Controls
                         if (table.Rows[rowIndex].IsDateTime)
                         {
                             DateTime dt = DateTime.Now;
-                            // A value that cannot be parsed sets dt to DateTime.MinValue, because
-                            // TryParse assigns that on failure.
-                            if (!String.IsNullOrEmpty(str)) DateTime.TryParse(str, out dt);
+                            // A value that cannot be parsed leaves the picker at the current time.
+                            if (!String.IsNullOrEmpty(str) && !DateTime.TryParse(str, out dt)) dt = DateTime.Now;
                             date_time_picker.Value = dt;
                             date_time_picker.Visible = true;
                             date_time_picker.Size = new Size(
@@ -634,8 +633,8 @@ namespace CalveTor.UI.Controls
                     {
                         if (!string.IsNullOrEmpty(text_box.Text.Trim()))
                             table_chart.Refresh();
-                        // Clearing Text happens while the box is still visible, so Tag may still
-                        // name a cell and TextChanged may write an empty value into it.
+                        // Tag is cleared before Text, so TextChanged writes nothing into a cell.
+                        text_box.Tag = null;
                         text_box.Text = "";
                         text_box.Visible = false;
                     }
