@@ -32,8 +32,8 @@ namespace CalveTor.UI.Controls
         /// Row and column of the cell last clicked; -1 means none, and the edit-commit logic relies
         /// on that.
         /// </summary>
-        private int curRowIndex;
-        private int curColIndex;
+        private int curRowIndex = -1;
+        private int curColIndex = -1;
         private System.ComponentModel.IContainer components = null;
         #endregion
 
@@ -271,7 +271,7 @@ namespace CalveTor.UI.Controls
                         {
                             DateTime dt = DateTime.Now;
                             // A missing or unparsable value falls back to now.
-                            if (!string.IsNullOrEmpty(value2)) DateTime.TryParse(value2, out dt);
+                            if (!string.IsNullOrEmpty(value2) && !DateTime.TryParse(value2, out dt)) dt = DateTime.Now;
                             date_time_picker.Value = dt;
                             date_time_picker.Visible = true;
                             date_time_picker.Size = new Size(tableChart.ColumnList[colIndex].Width, tableChart.Property.RowHeight);
