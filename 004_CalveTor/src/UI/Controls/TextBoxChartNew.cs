@@ -179,9 +179,12 @@ namespace CalveTor.UI.Controls
             try
             {
                 setTextPropertyHandler = new SetTextPropertyHandler(SetTextProperty);
-                // Invoke marshals to the thread that owns the TextBox; if its handle has not been
-                // created yet it throws, and the failure is only logged.
-                textBox.Invoke(setTextPropertyHandler);
+                // Invoke marshals to the thread that owns the TextBox; when no marshalling is
+                // needed, or its handle has not been created yet, the layout is applied directly.
+                if (textBox.InvokeRequired)
+                    textBox.Invoke(setTextPropertyHandler);
+                else
+                    SetTextProperty();
             }
             catch (Exception ex)
             {
