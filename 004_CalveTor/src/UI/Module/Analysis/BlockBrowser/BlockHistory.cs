@@ -764,7 +764,7 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                 }
                 if (iscontinue)
                 {
-                    if (refInd.Count > 0 || cusInds.Count > 0 || sysInds.Count > 0)
+                    if (refInd.Count > 0 || sysInds.Count > 0)
                     {
                         RequestIndData(sysInds, cusInds, refInd);
                         // Returns without filling, because FillData runs when each data packet
@@ -885,8 +885,8 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                             continue;
                         }
                         HideHistory(code);
-                        // Returns at once, so the other codes in the dictionary are not processed.
-                        return isOverTop;
+                        // Stops here, so the later codes in the dictionary are not processed.
+                        break;
                     }
                     // Counts pending tabs too. For example, four open plus two pending is six, so
                     // a seventh code is refused.
@@ -1226,9 +1226,9 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
                         string reportingPeriod = blockHistoryTool.CurrentDateTime.ToString("yyyy-MM-dd");
                         foreach (TabPage tbPage in tabPageChart.TabPages)
                         {
-                            // This test uses ".D" and ".U", unlike the "D", "U" and "C" suffix
-                            // test used elsewhere.
-                            if (tbPage.Id.EndsWith(".D") || tbPage.Id.EndsWith(".U")) continue;
+                            // This test uses the same "D", "U" and "C" suffix test used
+                            // elsewhere.
+                            if (tbPage.Id.EndsWith("D") || tbPage.Id.EndsWith("U") || tbPage.Id.EndsWith("C")) continue;
                             tbPage.DateTime = reportingPeriod;
                             if (dict.ContainsKey(tbPage.Id) && dict[tbPage.Id].ContainsKey(reportingPeriod))
                             {
