@@ -1338,7 +1338,7 @@ namespace CalveTor.UI.Module.Analysis.BlockSequenceBrowser
                         table.MergeColumnList.ForEach(t =>
                         {
                             if (t.MergeColumnCount > 0)
-                                t.MergeColumnCount = indicatorIdList.Count;
+                                t.MergeColumnCount = indicatorList.Count;
                         });
                         break;
                 }
@@ -1579,7 +1579,7 @@ namespace CalveTor.UI.Module.Analysis.BlockSequenceBrowser
                     if (string.IsNullOrEmpty(col.OutId) || !delDict.ContainsKey(col.OutId))
                         continue;
 
-                    if (indicatorIdList.Count == table.Columns.Count - 1)
+                    if (indicatorList.Count == table.Columns.Count - 1)
                     {
                         col.OutId = "";
                         if (mergeColumnStyle == MergeColumnStyle.DateTimeBlockIndicator)
