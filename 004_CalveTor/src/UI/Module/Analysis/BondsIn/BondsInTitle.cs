@@ -444,6 +444,9 @@ namespace CalveTor.UI.Module.Analysis.BondsIn
                 case "cancel":
                     export_expand_menu_SelectedItemChanged(item);
                     break;
+                case "ok":
+                    Excute();
+                    break;
                 default:
                     Select_menu_SelectedItemChanged(item);
                     break;
