@@ -615,21 +615,23 @@ namespace CalveTor.UI.Module.Analysis
                //展开板块节点
                 if (treeNodeForBlock != null)
                 {
+                    bool requested = false;
                     if (nodeQueueList != null && nodeQueueList.Count > 0)
                     {
                         var newNode = nodeQueueList.Dequeue();
                         bool nodeSign = (!newNode.IsGetDataBrefore && newNode.HasLeaf);
                         // Skips queued nodes that have been loaded since they were queued. If
-                        // every node is skipped, the last one is still passed on, and
-                        // RequestCatalogLeaf sends nothing for a node that is already loaded.
+                        // every node is skipped, nothing is requested and the chain ends below.
                         while (!nodeSign && nodeQueueList.Count > 0)
                         {
                             newNode = nodeQueueList.Dequeue();
                             nodeSign = (!newNode.IsGetDataBrefore && newNode.HasLeaf);
                         }
-                        RequestCatalogLeaf(newNode);
+                        requested = nodeSign;
+                        if (requested)
+                            RequestCatalogLeaf(newNode);
                     }
-                    else
+                    if (!requested)
                     {
                         if (isMoreRequest)
                         {
