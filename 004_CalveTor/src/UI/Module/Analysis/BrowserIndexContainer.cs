@@ -34,6 +34,7 @@ namespace CalveTor.UI.Module.Analysis
         public delegate void LoadTreeComplete();
         private LoadTreeComplete doLoadTreeComplete = null;
         private object loadObj = new object();
+        private object categoryMsgIdLock = new object();
 
         #endregion
         #region 外部访问接口、属性
@@ -339,11 +340,14 @@ namespace CalveTor.UI.Module.Analysis
                     case RequestType.IndicatorCategory:
                         {
                             //指标分类数据
-                            if (e.DataPacket == null || !this.categoryMsgIdList.Contains(e.DataPacket.MsgId))
-                                return;
+                            lock (categoryMsgIdLock)
+                            {
+                                if (e.DataPacket == null || !this.categoryMsgIdList.Contains(e.DataPacket.MsgId))
+                                    return;
+                                categoryMsgIdList.Remove(e.DataPacket.MsgId);
+                            }
                             // The packet is only a signal here. The category list is read back
                             // from DataCore, which is expected to hold it by now.
-                            categoryMsgIdList.Remove(e.DataPacket.MsgId);
                             List<NodeData> dataPacket = CalveTor.Data.DataCore.DataCore.CreateInstance().GetCategoryList(_currentBrowserType);
                             if (dataPacket != null)
                             {
@@ -455,7 +459,10 @@ namespace CalveTor.UI.Module.Analysis
                 IndicatorCategoryDataPacket dataPacket = new IndicatorCategoryDataPacket(_currentBrowserType, _IndexTree.RootNodeParentId);
                 // Recorded before sending so the reply can be matched even if it arrives
                 // immediately.
-                categoryMsgIdList.Add(dataPacket.MsgId);
+                lock (categoryMsgIdLock)
+                {
+                    categoryMsgIdList.Add(dataPacket.MsgId);
+                }
                 //发送请求
                 CalveTor.Data.ConnectManager.ConnectManager.CreateInstance().Request(dataPacket);
             }
