@@ -88,15 +88,21 @@ namespace CalveTor.UI.Module.Analysis
                     Data.DataCore.DataCore.CreateInstance().OperatorCustomerIndicatorData(this.browserMode, cusIndList, this.GetAllRequestCode(), nodeDict, selfDict);
                     if (colIndex.Count > 0)
                     {
-                        // Runs on a thread-pool thread, so filling, sorting and FillData here
-                        // happen off the UI thread; the columns to fill were captured in
-                        // colIndexList before queuing.
-                        this.FillCusIndicatorData(colIndex, cusIndList);
-                        if (tempCol != null)
+                        // Filling, sorting and FillData are posted back to the UI thread; the
+                        // columns to fill were captured in colIndexList before queuing. A page
+                        // closed meanwhile has no host or handle left, and nothing is filled.
+                        Control host = this.ParentControl;
+                        if (host == null || host.IsDisposed || !host.IsHandleCreated) return;
+                        host.BeginInvoke(new MethodInvoker(() =>
                         {
-                            this.SortColumn(tempCol, index);
-                            this.FillData(true, false);
-                        }
+                            if (this.tableChart == null) return;
+                            this.FillCusIndicatorData(colIndex, cusIndList);
+                            if (tempCol != null)
+                            {
+                                this.SortColumn(tempCol, index);
+                                this.FillData(true, false);
+                            }
+                        }));
                     }
                 });
             }
