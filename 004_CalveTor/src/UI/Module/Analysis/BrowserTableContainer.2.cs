@@ -77,8 +77,8 @@ namespace CalveTor.UI.Module.Analysis
                     column.DataType = DataType.STRING;
                     column.IndicatorId = CalveTor.Global.IndicatorDefine.STOCKNAME;
                     this.frozenColumnWidth += column.Width;
-                    // The block case adds the table here and again after the switch, so Charts
-                    // gets tableChart twice in this mode.
+                    // The block case adds the table here, so the add after the switch skips
+                    // this mode.
                     this.Charts.Add(this.tableChart);
                     break;
                 case BrowserType.Combination:
@@ -165,7 +165,7 @@ namespace CalveTor.UI.Module.Analysis
                     break;
             }
 
-            this.Charts.Add(this.tableChart);
+            if (this.browserMode != BrowserType.Block) this.Charts.Add(this.tableChart);
 
             //事件处理
             this.tableChart.FillDataChanged += new TableChart.FillDataChangedHandler(TableChart_FillDataChanged);
@@ -484,8 +484,8 @@ namespace CalveTor.UI.Module.Analysis
             {
                 // The frozen columns come first, so the right edge of the last frozen header is
                 // where the data headers begin; a double click to its left edits nothing. With
-                // zero frozen columns this index would be -1.
-                if (e.Location.X >= tableChart.ColumnList[this.frozenColumnCount - 1].HeaderRect.Right) //表头参数修改快捷入口
+                // zero frozen columns no header edit is offered.
+                if (this.frozenColumnCount > 0 && e.Location.X >= tableChart.ColumnList[this.frozenColumnCount - 1].HeaderRect.Right) //表头参数修改快捷入口
                 {
                     // Parameter editing needs an indicator column. No selection, or a backtest
                     // column, has no entry in indicatorColNoDict.
