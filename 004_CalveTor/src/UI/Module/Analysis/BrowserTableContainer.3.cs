@@ -293,7 +293,7 @@ namespace CalveTor.UI.Module.Analysis
                     // In LocalDebt mode, clicking the same header cycles through ascending,
                     // descending and unsorted. The first click sets sortCount to 1, the second to
                     // 2, and the third clears the sort here.
-                    if (sortCount >= 2 && browserMode == BrowserType.LocalDebt)
+                    if (sortCount >= 2 && browserMode == BrowserType.LocalDebt && column == sortCol && column.HeaderRect.Contains(e.Location))
                     {
                         sortCol.IsSort = false;
                         sortCount = 0;
