@@ -710,6 +710,7 @@ namespace CalveTor.UI.Module.Analysis
                 IndicatorEntity indicator = indicatorList[index];
                 int key = indicator.FilterKey;
                 CyviRa col = this.AddIndicator(indicator, false, isFormTemplate);
+                if (col == null) continue;
                 // Maps the filter key to the new column number. A repeated key keeps the last
                 // column.
                 filterKeyColNoDict[key] = col.ColumnNumber;
