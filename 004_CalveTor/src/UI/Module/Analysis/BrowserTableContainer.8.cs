@@ -51,9 +51,9 @@ namespace CalveTor.UI.Module.Analysis
                             foreach (int num2 in delColNoList)
                             {
                                 // A column matches when its expression text holds "#" plus the
-                                // number. The first match ends the inner loop, so each column is
-                                // recorded at most once.
-                                if (!tag.ColumnNoExpress.Contains("#" + num2.ToString()))
+                                // number, not followed by another digit. The first match ends the
+                                // inner loop, so each column is recorded at most once.
+                                if (!ContainsColumnNo(tag.ColumnNoExpress, num2))
                                 {
                                     continue;
                                 }
@@ -115,6 +115,22 @@ namespace CalveTor.UI.Module.Analysis
                 LogUtility.LogTableMessage("数据中心：" + exception.Message + exception.StackTrace);
                 return list;
             }
+        }
+
+        private static bool ContainsColumnNo(string express, int colNo)
+        {
+            string token = "#" + colNo.ToString();
+            int index = express.IndexOf(token, StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                int end = index + token.Length;
+                if ((end >= express.Length) || !char.IsDigit(express[end]))
+                {
+                    return true;
+                }
+                index = express.IndexOf(token, end, StringComparison.Ordinal);
+            }
+            return false;
         }
 
         /// <summary>
