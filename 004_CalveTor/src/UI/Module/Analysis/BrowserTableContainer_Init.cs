@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using EmCore.Utils;
@@ -186,17 +187,17 @@ namespace CalveTor.UI.Module.Analysis
                 {
                     if (rrExpress.ColNoIndDict != null && rrExpress.ColNoIndDict.ContainsKey(oldColNo))
                     {
+                        var colInd = rrExpress.ColNoIndDict[oldColNo];
                         rrExpress.ColNoIndDict.Remove(oldColNo);
-                        // The column is re-keyed with a null value, so any indicator previously
-                        // stored for the old column number is lost here.
-                        rrExpress.ColNoIndDict[colNumber] = null;
+                        // The indicator stored for the old column number moves to the new column.
+                        rrExpress.ColNoIndDict[colNumber] = colInd;
                         isRankFilter = true;
 
                         if (rrExpress.ColumnNoExpress.Contains(oldColumnNo))
                         {
-                            // String.Replace rewrites every occurrence. For example, "#1" also
-                            // matches inside "#12" and turns it into "#512" when colNumber is 5.
-                            rrExpress.ColumnNoExpress = rrExpress.ColumnNoExpress.Replace(oldColumnNo, "#" + colNumber);
+                            // Only whole column references are rewritten, so "#1" does not
+                            // match inside "#12".
+                            rrExpress.ColumnNoExpress = Regex.Replace(rrExpress.ColumnNoExpress, Regex.Escape(oldColumnNo) + @"(?!\d)", "#" + colNumber);
                         }
                     }
                 }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using EmAppBase;
 using EmCore;
@@ -318,9 +319,9 @@ namespace CalveTor.UI.Module.BackAnalysis
                             foreach (int colNoKey in raRdExpress.ColNoIndDict.Keys)
                             {
                                 string colNo = "#" + colNoKey.ToString();
-                                // Replace with the bare "#n" also hits longer numbers with the
-                                // same prefix. For example, "#1" inside "#12" becomes "[#1]2".
-                                if (colNoExpress.Contains(colNo)) colNoExpress = colNoExpress.Replace(colNo, "["+colNo+"]");
+                                // A number followed by further digits, e.g. "#1" inside "#12",
+                                // is left alone.
+                                if (colNoExpress.Contains(colNo)) colNoExpress = Regex.Replace(colNoExpress, Regex.Escape(colNo) + @"(?!\d)", "[" + colNo + "]");
                                 if (addColNoList.Contains(colNo)) continue;
                                 IndicatorEntity indicator = table.IndicatorColNoDict[colNoKey];
                                 bool isSucceed = Command(indicator, colNo, addColNoList, ref addIndicatorList, ref sbBody1, ref sbBody, ref sbIndCode, guid);

@@ -979,7 +979,7 @@ namespace CalveTor.UI.Module.BackAnalysis
                             if (colNoExpress.Contains(temp2) && colNoAndRowNoDict.ContainsKey(colNo))
                             {
                                 isHaveValue = true;
-                                colNoExpress = colNoExpress.Replace(temp2, colNoAndRowNoDict[colNo]);
+                                colNoExpress = System.Text.RegularExpressions.Regex.Replace(colNoExpress, System.Text.RegularExpressions.Regex.Escape(temp2) + @"(?!\d)", colNoAndRowNoDict[colNo]);
                             }
                         }
                         if (!isHaveValue)
