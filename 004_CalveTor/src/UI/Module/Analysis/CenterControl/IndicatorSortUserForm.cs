@@ -359,6 +359,7 @@ namespace CalveTor.UI.Module.Analysis.CenterControl
                     else
                         rowList[i].CellList[3].CellValue = "";
                     //单位
+                    rowList[i].CellList[4].CellValue = "";
                     if (column.ParamContext != null && column.ParamContext.Count > 0)
                     {
                         // Only the first entry with the unit tag is used, with the tag removed.
