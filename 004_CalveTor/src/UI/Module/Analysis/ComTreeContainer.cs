@@ -218,13 +218,13 @@ namespace CalveTor.UI.Module.Analysis
                     if (nodeData.IsCatalog)
                     {
                         // A catalog seen for the first time is registered as collapsed. A known
-                        // one takes its cached state, which is how folders stay open across
-                        // reloads.
+                        // one takes its cached state when the cache is requested, which is how
+                        // folders stay open across reloads.
                         if (!_dicNodeExpandStatus.ContainsKey(nodeData.Id))
                         {
                             _dicNodeExpandStatus.Add(nodeData.Id, false);
                         }
-                        else
+                        else if (bUseNodeStatusCache)
                         {
                             nodeData.IsExpanding = _dicNodeExpandStatus[nodeData.Id];
                         }
