@@ -527,10 +527,10 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 {
                     rbChart.Checked = true;
                     result = true;
-                    // Calls the unit handler directly with the new state, so the unit is applied
-                    // to the selected or all indicators as soon as the matching radio is checked
-                    // here.
-                    Rb_CheckedChanged(rbChart.ID, result);
+                    // Clears the other unit radios so only the matching one stays checked; the
+                    // displayed unit is only shown here and no indicator unit is rewritten.
+                    if (pinlvList != null)
+                        pinlvList.ForEach(t => { if (t != rbChart && t.Checked) t.Checked = false; });
                 }
             }
             else
