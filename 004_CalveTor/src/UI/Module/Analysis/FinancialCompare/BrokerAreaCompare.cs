@@ -365,16 +365,18 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
             get { return this.filterList; }
             // The incoming items are copied into this form's own list rather than kept as the
             // caller's list, so later adds and deletes here do not change the caller's list. A
-            // null value leaves an empty list. This setter does not fill idNameDict, so items set
-            // here are not covered by the duplicate check in BlockTree_AddNode.
+            // null value leaves an empty list. This setter also fills idNameDict, so items set
+            // here are covered by the duplicate check in BlockTree_AddNode.
             set
             {
                 if (filterList == null)
                     filterList = new List<CalveTor.UI.Controls.BC.Item>();
                 if (filterList != null)
                     filterList.Clear();
+                idNameDict.Clear();
                 if (value != null)
                     filterList.AddRange(value);
+                filterList.ForEach(t => idNameDict[t.Name] = t.ItemText);
 
                 this.listBox.ListControl.ItemList = filterList;
                 // The first row is selected, or none when the list is empty.
