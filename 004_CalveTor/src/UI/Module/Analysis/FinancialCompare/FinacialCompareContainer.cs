@@ -591,8 +591,10 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 else
                     table.QuarterSelected = reportDateUI.QuarterSelected;
                 // table.OpenTemplate returns the template's currency. An empty result keeps the
-                // button unchanged below, but still replaces the field money.
-                money = table.OpenTemplate(ht);
+                // current currency in both the button and the field money.
+                string templateMoney = table.OpenTemplate(ht);
+                if (!string.IsNullOrEmpty(templateMoney))
+                    money = templateMoney;
                 table.TimeSpan = ht.ContainsKey("TimeSpan") ? ht["TimeSpan"].ToString() : "";
                 // A template without a TimeSpan is given a span inferred from its dates. Otherwise
                 // its own span is shown as stored.
