@@ -3740,9 +3740,9 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                         fieldDoubleList.Add(new CalveTor.Data.DataCore.Analysis.Entity.FieldValueEntity<double>(douValue == double.MinValue ? 0 : douValue, reportDate));
                     }
                     ReportDateList.Clear();
-                    // ReportDateList gets a new list object, so table.CodeList still holds the old
-                    // one until the layout is rebuilt.
-                    ReportDateList = GetDoubleSortResult(sortCol.IsAsc, fieldDoubleList);
+                    // The sorted dates go back into the same list object, which table.CodeList
+                    // also holds in S3.
+                    ReportDateList.AddRange(GetDoubleSortResult(sortCol.IsAsc, fieldDoubleList));
                 }
                 else
                 {
@@ -3753,7 +3753,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                         fieldStringList.Add(new CalveTor.Data.DataCore.Analysis.Entity.FieldValueEntity<string>(value, reportDate));
                     }
                     ReportDateList.Clear();
-                    ReportDateList = GetDoubleSortResult(sortCol.IsAsc, fieldStringList);
+                    ReportDateList.AddRange(GetDoubleSortResult(sortCol.IsAsc, fieldStringList));
                 }
             }
         }
@@ -3832,8 +3832,9 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 string stockName = "";
                 string code = table.CodeList[i];
                 string blockCode = "";
-                // For block rows indicatorName is replaced by the statistic name below, and the
-                // new name carries over to the later rows of the loop.
+                // For block rows indicatorName is replaced by the statistic name below; it is
+                // reset to the column header at the start of each row.
+                indicatorName = sortCol.Header;
                 bool isStyle4NoPeriod = indicatorName != "本期数据";
                 if (code.Contains("."))
                 {
@@ -4209,30 +4210,28 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                                         if (code.StartsWith(item.Name))
                                         {
                                             if (code.EndsWith("合计"))
-                                                header = item.ItemText + "合计";
+                                                header2 = "s";
                                             if (code.EndsWith("平均"))
-                                                header = item.ItemText + "平均";
+                                                header2 = "a";
                                             if (code.EndsWith("占比"))
-                                                header = item.ItemText + "占比";
+                                                header2 = "r";
                                             if (code.EndsWith("排名"))
-                                                header = item.ItemText + "排名";
+                                                header2 = "ra";
                                             block_id = item.Name;
-                                            header2 = item.Name;
+                                            if (col.Header == "本期数据")
+                                                header = GetHeader(col.Header, code);
                                             break;
                                         }
                                     }
                                 }
-                                if (header != "本期数据")
-                                {
-                                    isStyle4NoPeriod = true;
-                                }
+                                isStyle4NoPeriod = col.Header != "本期数据";
                                 break;
                         }
                         pos++;
 
 
-                        // Scaling here divides every value by the unit, including percent columns,
-                        // unlike the grid and the export.
+                        // Percent-like results (growth rates, shares, ranks) are not divided by
+                        // the unit, as in the grid and the export.
                         double unitValue = this.indicatorUnitValueDict[indicatorCode];
                         string strFormat = indicatorFormat[indicatorCode];
 
@@ -4244,7 +4243,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                         }
                         else
                         {
-                            if (unitValue == 1 || unitValue == 0)
+                            if (unitValue == 1 || unitValue == 0 || IsOriginalData(header, header2))
                             {
                                 value = douValue;
                             }
