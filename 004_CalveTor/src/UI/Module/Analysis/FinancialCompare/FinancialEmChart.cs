@@ -524,17 +524,17 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 filterItemList = value;
                 if (filterItemList == null) filterItemList = new List<Item>();
                 int newCount = 0;
-                // Each enabled block option counts once here, not once per block as in StockList.
-                // This can give a different multi-select result for several blocks.
+                // Each enabled block option counts once per block, as in StockList.
                 if (filterItemList.Count > 0 && isShowBlockCompare)
                 {
-                    if (BlockSumChecked) newCount++;
-                    if (BlockAvgChecked) newCount++;
-                    if (BlockRateChecked) newCount++;
-                    if (BlockRankingChecked) newCount++;
+                    if (BlockSumChecked) newCount += filterItemList.Count;
+                    if (BlockAvgChecked) newCount += filterItemList.Count;
+                    if (BlockRateChecked) newCount += filterItemList.Count;
+                    if (BlockRankingChecked) newCount += filterItemList.Count;
                 }
                 if (_stockList != null) newCount += _stockList.Count;
                 listControlChart.IsMultiSelectd = newCount < 2;
+                emChart.ChartType = newCount > 1 ? ChartType.BarHorizontal : ChartType.Line;
                 if (listControlChart.IsMultiSelectd)
                 {
                     if (filterItemList.Count == 0)
@@ -1433,11 +1433,14 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
             if (value != double.MinValue)
             {
                 double result = value;
-                // Growth rates ("ssr", "shr", "sbr") are ratios, so they skip unit scaling. A unit
+                // Growth rates ("ssr", "shr", "sbr"), shares and rankings are not amounts, so they
+                // skip unit scaling. A unit
                 // of 0 or 1 is also skipped, which avoids dividing by zero. Example: with unit
                 // 10000, a value of 1500000 becomes 150.
                 if ((unit == 1 || unit == 0) ||
-                    ((type == "ssr") || (type == "shr")) || (type == "sbr"))
+                    ((type == "ssr") || (type == "shr")) || (type == "sbr") ||
+                    (type == "r") || (type == "ra") ||
+                    (string.IsNullOrEmpty(type) && (blockType == "r" || blockType == "ra")))
                 {
                     result = value;
                 }
