@@ -772,6 +772,8 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 // the annual checkbox checked.
                 if (!checkFour.IsChecked)
                     checkFour.IsChecked = true;
+                if (!rbFiveYear.Checked)
+                    rbFiveYear.Checked = true;
                 RbThreeYear_CheckedChanged("five", true);
                 foreach (GarmeRia item in table.Rows)
                 {
