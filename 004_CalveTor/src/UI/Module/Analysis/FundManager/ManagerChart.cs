@@ -1156,7 +1156,7 @@ namespace CalveTor.UI.Module.Analysis.FundManager
                     saveFileDialog.Filter = "Image Files|*.jpg;*.jpeg;*.jpe";//保存文件的格式
                     // The default file name combines the selected fund code with the selected
                     // chart type.
-                    saveFileDialog.FileName = slectedFundDetail.Code + "_"+managerTitle.IndSelectedType+".jpg";
+                    saveFileDialog.FileName = slectedFundDetail?.Code + "_"+managerTitle.IndSelectedType+".jpg";
                     if (saveFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         if (!string.IsNullOrEmpty(saveFileDialog.FileName))
@@ -1274,7 +1274,7 @@ namespace CalveTor.UI.Module.Analysis.FundManager
                                 stockCodeList.AddRange(fundDetail.StockCodeList);
 
                             tableChart.CodeList = stockCodeList;
-                            tableChart.RowCount = fundDetail.StockCodeList.Count;
+                            tableChart.RowCount = stockCodeList.Count;
                             tableChart.SetHScrollBar(false);
                             if (stockCodeList != null && stockCodeList.Count > 0)
                             {
@@ -1611,7 +1611,7 @@ namespace CalveTor.UI.Module.Analysis.FundManager
                     int ySize = hsplit1.DrapSplit(e.Y);
                     // The table height is limited to at least 60 DPI-scaled pixels and at most the
                     // chart area minus 40, so neither pane collapses.
-                    tableHeight += ySize;
+                    tableHeight = (tableHeight > 0 ? tableHeight : tableChart.Height) + ySize;
                     int minTableHeight = DPIHelper.Instance.GetDPIValue(60);
                     if (tableHeight < minTableHeight)
                         tableHeight = minTableHeight;
