@@ -171,9 +171,8 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
             var y = 2;
 
             List<string> idList = new List<string>();
-            // Only checked ids are compared here. An unchecked box whose id left infoDict stays in
-            // the panel.
-            foreach (string key in this.checkedInfoDict.Keys)
+            // Every box id is compared here, checked or not.
+            foreach (string key in this.checkBoxIdDict.Keys)
             {
                 if (!infoDict.ContainsKey(key))
                     idList.Add(key);
@@ -187,9 +186,8 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                 if (info.IsSum)
                     continue;
 
-                // Known checked ids only get their caption refreshed. An id that exists but is
-                // unchecked falls into the else branch and is checked again.
-                if (this.checkedInfoDict.ContainsKey(info.Id))
+                // Known ids only get their caption refreshed, whether checked or not.
+                if (this.checkBoxIdDict.ContainsKey(info.Id))
                 {
                     //检查名称是否发生了更改
                     if (this.checkBoxIdDict[info.Id].Caption != info.DisplayName)
