@@ -1217,6 +1217,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                         if (bedore_Date == double.MinValue)
                         {
                             bedore_Date = min;
+                            dateDict[bedore_Date] = new List<OptionInfo> { info };
                         }
                         else
                         {
@@ -1801,6 +1802,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
             if (TemplateChanged != null)
             {
                 bool isOk = TemplateChanged(optionTemplate, false);
+                if (!isOk) isModify = true;
                 // Non-short-circuit &. Both sides are plain bools, so the result matches &&.
                 if (isOk & isShowInfo)
                 {
@@ -2133,6 +2135,12 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
             else
             {
                 IniInterestRate();
+                foreach (Item item in interstItemList)
+                {
+                    if (item.ItemText != rate) continue;
+                    info.InterestRateValue = item.Data;
+                    break;
+                }
             }
         }
         
@@ -3009,7 +3017,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                 {
                     RequestQuoteData();
                 }
-                else
+                else if (price != double.MinValue)
                 {
                     // The first price update after opening a template is skipped, so the saved
                     // template price is kept.
