@@ -539,6 +539,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
             // Break-even points are shown only when all legs share the same date. This has to be
             // decided before ProfitData, which reads isShowBalance.
             isShowBalance = true;
+            if (infoDict != null)
             foreach (string key in infoDict.Keys)
             {
                 OptionInfo tmpOptionInfo = infoDict[key];
@@ -1073,7 +1074,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                 OptionInfo optionInfo = optionInfoDict[di];
                 OptionRiskIndicatorInfo indicatorInfo = DataCore.CreateInstance().GetOptionRiskIndicatorData(optionInfo.Id);
                 // Legs without indicator data add nothing, and they do not count as the first leg.
-                if (indicatorInfo == null)
+                if (indicatorInfo == null || indicatorInfo.RiskIndicatorDataList == null)
                     continue;
 
                 foreach (OptionRiskIndicatorData riskIndicatorData in indicatorInfo.RiskIndicatorDataList)

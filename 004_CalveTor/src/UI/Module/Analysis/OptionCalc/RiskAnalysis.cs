@@ -148,7 +148,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                     foreach (string key in optionInfoDict.Keys)
                     {
                         OptionRiskIndicatorInfo indInfo = DataCore.CreateInstance().GetOptionRiskIndicatorData(key);
-                        if (indInfo == null)
+                        if (indInfo == null || indInfo.RiskIndicatorDataList == null)
                             continue;
                         available = true;
                         foreach (OptionRiskIndicatorData indData in indInfo.RiskIndicatorDataList)
@@ -180,7 +180,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                     foreach (string key in optionInfoDict.Keys)//单个期权
                     {
                         OptionRiskIndicatorInfo indInfo = DataCore.CreateInstance().GetOptionRiskIndicatorData(key);
-                        if (indInfo == null)
+                        if (indInfo == null || indInfo.RiskIndicatorDataList == null)
                             continue;
                         available = true;
                         Dictionary<double, double> dict = new Dictionary<double, double>();
