@@ -480,14 +480,14 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
         /// </summary>
         public Dictionary<string, OptionInfo> GetOptionInfoList()
         {
-            // Entries whose count went negative through netting in SetContract are turned into
-            // sells with a positive lot count before being returned.
+            // Entries whose count went negative through netting in SetContract take the opposite
+            // direction with a positive lot count before being returned.
             foreach (string key in selectedDataDict.Keys)
             {
                 OptionInfo info = selectedDataDict[key];
                 if (info.ShouCount >= 0)
                     continue;
-                info.BuySellType = BuySell.Sell;
+                info.BuySellType = info.BuySellType == BuySell.Buy ? BuySell.Sell : BuySell.Buy;
                 info.ShouCount = Math.Abs(info.ShouCount);
             }
             return selectedDataDict;
