@@ -157,6 +157,7 @@ namespace CalveTor.UI.Module.Analysis.SearchControl
         {
 
             this.Controls.Add(search_indicator_text_box);
+            this.OnSizeChanged(EventArgs.Empty);
             IniSearchBox();
         }
 
