@@ -637,6 +637,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                 case "del":
                     if (listControlEx.ListControl.SelectedItem != null) {
                         this.itemList.Remove(listControlEx.ListControl.SelectedItem);
+                        isAddOther = false;
                         // After a delete, the selection moves to the first remaining item, or to
                         // null when the list is empty.
                         listControlEx.ListControl.SelectedItem = this.itemList.Count > 0 ? this.itemList[0] : null;
@@ -647,6 +648,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     return;
                 case "clear":
                     this.itemList.Clear();
+                    isAddOther = false;
                     listControlEx.ListControl.ItemList = this.itemList;
                     return;
                 default:
@@ -759,6 +761,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
             // spans the date pickers from the first to the last value.
             set {
                 stockValueList = value;
+                isAddOther = false;
                 if (this.itemList.Count > 0) {
                     this.itemList.Clear();
                     listControlEx.ListControl.ItemList = this.itemList;
@@ -873,7 +876,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                                     this.IsMore = true;
                                     break;
                                 }
-                                while (start < end)//先保证起始位置小于结束位置
+                                while (start.Year <= end.Year)//先保证起始位置小于结束位置
                                 {
                                     if (flag) { //第一次需要判断月是第几个月
                                         flag = false;
@@ -1001,13 +1004,13 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     // from itemList.
                     if (this.listControlEx.ListControl.ItemList == null || this.listControlEx.ListControl.ItemList.Count == 0)
                         return list;
+                    isAddOther = false;
                     foreach (Item item in this.listControlEx.ListControl.ItemList) {
                         // An item with no Tag, or with the text 所有其他, produces no dated range. It
                         // only turns on the trailing "rest" bucket.
                         if (item.Tag == null || item.ItemText == "所有其他") {
-                            // isAddOther is a field, not a local. Once set here it stays true
-                            // across later reads until an add in button_Click sets it back to
-                            // false.
+                            // isAddOther is a field, not a local. It is reset before the scan,
+                            // so it reflects only the current items.
                             isAddOther = true;
                             continue;
 
