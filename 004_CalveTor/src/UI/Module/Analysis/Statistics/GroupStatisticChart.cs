@@ -856,17 +856,17 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     {
                         indicatorColumn = col.OutId + "_rard";
                     }
-                    // Columns with nothing in the data table are skipped without moving cellIndex,
-                    // so later values shift left into its cell.
+                    // Columns with nothing in the data table still take their cell, so later
+                    // values stay under their own headers.
+                    cellIndex++;
                     if (!groupDataTable.Columns.Contains(indicatorColumn))
                         continue;
 
-                    cellIndex++;
                     rowIndex = firstRowIndex;
                     //指标是否为Double
                     bool isDouble = FunctionHelper.IsDouble(col.DataType);
 
-                    for (int i = 0; i < rowCount; i++)
+                    for (int i = 0; i < rowCount && i < rowList.Count; i++)
                     {
                         // 列指标
                         string indicatorValue = groupDataTable.Rows[rowIndex][indicatorColumn].ToString();
