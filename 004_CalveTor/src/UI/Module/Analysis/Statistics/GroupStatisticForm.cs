@@ -121,6 +121,9 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     formatList = new List<string>(0);
                 if (indList == null)
                     indList = new List<IndicatorEntity>(0);
+                typeList.Clear();
+                formatList.Clear();
+                indList.Clear();
                 var weightList = new List<Item>();
                 // For each column, typeList, formatList and indList each get one entry in key
                 // order, so they stay index-aligned with one another. indIdList instead holds each
