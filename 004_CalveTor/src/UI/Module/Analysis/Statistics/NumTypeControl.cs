@@ -332,6 +332,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
             {
                 // An empty custom list returns an empty result, and no catch-all entry is added
                 // even if one was pending.
+                isAddOther = false;
                 if (listControlEx.ListControl.ItemList == null || listControlEx.ListControl.ItemList.Count == 0) return rangeEntityList;
                 foreach (Item item in listControlEx.ListControl.ItemList)
                 {
@@ -460,6 +461,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     if (listControlEx.ListControl.SelectedItem != null)
                     {
                         itemList.Remove(listControlEx.ListControl.SelectedItem);
+                        isAddOther = false;
                         // After a deletion, the selection moves to the first remaining item, or to
                         // none when the list is empty.
                         listControlEx.ListControl.SelectedItem = itemList.Count > 0 ? itemList[0] : null;
@@ -468,6 +470,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     break;
                 case "clear":
                     itemList.Clear();
+                    isAddOther = false;
                     listControlEx.ListControl.SelectedItem = null;
                     listControlEx.ListControl.ItemList = itemList;
                     break;
@@ -516,6 +519,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
             set
             {
                 stockValueList = value;
+                isAddOther = false;
                 if (itemList.Count > 0)
                 {
                     itemList.Clear();
