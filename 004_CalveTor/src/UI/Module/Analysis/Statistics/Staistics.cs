@@ -325,13 +325,13 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                     double minAboveZero = 0;
                     double middle = 0;
                     double vari;
+                    bool seeded = false;
 
                     foreach (double vv in list)
                     {
-                        // Max and min are seeded from the first nonzero value and then compared on
+                        // Max and min are seeded from the first value and then compared on
                         // every value.
-                        if (max == 0) max = vv;
-                        if (min == 0) min = vv;
+                        if (!seeded) { max = vv; min = vv; seeded = true; }
                         if (max < vv) max = vv;
                         if(min>vv) min=vv;
                         // Smallest positive value stays 0 when the column has no positive value.
