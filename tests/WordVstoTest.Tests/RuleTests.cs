@@ -63,5 +63,12 @@ public class RuleTests
         Assert.True(read.ReadPackage(ref rest));
         Assert.Equal(3, read.Header.Business);
         Assert.Equal(bytes, rest);
+        var split = new ReqPackage();
+        var head = bytes.Take(13).ToArray();
+        Assert.False(split.ReadPackage(ref head));
+        rest = bytes.Skip(13).Concat(bytes).ToArray();
+        Assert.True(split.ReadPackage(ref rest));
+        Assert.Equal(package.Body, split.Body);
+        Assert.Equal(bytes, rest);
     }
 }
