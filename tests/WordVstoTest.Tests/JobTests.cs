@@ -114,11 +114,15 @@ public class JobTests
         Assert.True(Host.WaitFor(() => clip.ImageSource != null, 10));
         Host.AddIn.AssociateViewModel.AddCutCommand.Execute(null);
         doc.Save();
+        doc.Save();
         doc.Close();
         var again = Host.Word.Documents.Open(doc.FullName);
         var item = Host.Current(again).AllAssociationViewModel.AllAssociation.Single();
         Assert.Equal("31.2%", item.BKRange.Text);
         Assert.IsAssignableFrom<System.Windows.Media.Imaging.BitmapSource>(item.AssociateFiles.Single(f => f.ID == clip.Guid).CustomData);
+        var images = new CustomImageHelper();
+        images.LoadFromCustomXML(again);
+        Assert.Single(images.Images, i => i.ClipItemId == clip.Guid);
     }
 
     [Fact]
