@@ -133,4 +133,25 @@ public class DialogControlTests
             Assert.Equal("ok", pressed);
         }
     }
+
+    [Fact]
+    public void IndicatorSortShowsEachRowsOwnUnitAfterAMove()
+    {
+        using (var form = new CalveTor.UI.Module.Analysis.CenterControl.IndicatorSortForm())
+        {
+            var close = new CalveTor.UI.Module.Analysis.Table.CyviRa { ColumnNumber = 1, Header = "收盘价", ParamContext = new List<string> { "[单位]元" } };
+            var change = new CalveTor.UI.Module.Analysis.Table.CyviRa { ColumnNumber = 2, Header = "涨跌幅" };
+            form.ColList = new List<CalveTor.UI.Module.Analysis.Table.CyviRa> { close, change };
+            var sort = Page.Get(Page.Get(form, "sortUserForm"), "sortContainer");
+            // The user drags 涨跌幅 onto the first row.
+            Page.Call(sort, "Table_DropRowSwap", 1, 0);
+            var rows = (List<CalveTor.UI.Module.Analysis.Table.GarmeRia>)Page.Get(sort, "rowList");
+            Assert.Equal(new[] { "涨跌幅", "收盘价" }, rows.Take(2).Select(r => r.CellList[2].CellValue));
+            Assert.Equal(new[] { "", "元" }, rows.Take(2).Select(r => r.CellList[4].CellValue));
+            // Then back down onto the last row: the table hands a downward drop the slot after the row.
+            Page.Call(sort, "Table_DropRowSwap", 0, 2);
+            Assert.Equal(new[] { "收盘价", "涨跌幅" }, rows.Take(2).Select(r => r.CellList[2].CellValue));
+            Assert.Equal(new[] { "元", "" }, rows.Take(2).Select(r => r.CellList[4].CellValue));
+        }
+    }
 }
