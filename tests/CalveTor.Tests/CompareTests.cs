@@ -45,6 +45,13 @@ public class CompareTests
             Page.Call(Page.Get(compare, "comBlock"), "SecuAsst_AddBlockEvent",
                 new StockEntity { StockCode = "600010.SH", StockName = "东海钢铁", CategoryCode = 1, PublishCode = 1000001001, InnerCode = "1000001001" });
             Assert.Equal(12239995354d, Fetched(compare, "600010.SH2025-12-31100000000000401"));
+            // In the 报告期 style a click on the data header sorts the report dates; the rows stay.
+            object financial = Page.Get(compare, "table");
+            var grid = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(financial, "table");
+            Page.Call(financial, "SwapStyle", "s3", false);
+            var header = grid.ColumnList.Last().HeaderRect;
+            Page.Call(financial, "Table_TableMouseUp", new MouseEventArgs(MouseButtons.Left, 1, header.Left + 2, header.Top + 2, 0), grid.ColumnList.Count - 1, -1, false);
+            Assert.Equal(new[] { "2025-12-31" }, grid.CodeList);
             // 显示图形 shows the chart; a drag on it leaves the page running.
             Page.Call(compare, "_hbuttons_ButtonClick", "stock_ind_shape");
             var shape = (EmGraph.EMChart.EMChart)Page.Get(Page.Get(Page.Get(compare, "table"), "emChart"), "emChart");
