@@ -182,6 +182,25 @@ public class OptionCalculatorTests
     }
 
     [Fact]
+    public void StartDayTypedInTheDateBoxIsTakenWhenTabLeavesIt()
+    {
+        Form form;
+        OptionInfo leg;
+        object strategy = OpenCalculator(out form, out leg);
+        using (form)
+        {
+            // 起始日期: the day part is typed over and Tab moves on to the year, as a user edits it.
+            var start = (CalveTor.UI.Controls.DateTimeChart)Page.Get(strategy, "dateTimeChart");
+            DateTime typed = start.Value.AddDays(start.Value.Day > 1 ? -1 : 1);
+            var box = (TextBox)Page.Get(start, "txtBox");
+            Page.Call(start, "ShowDay");
+            box.Text = typed.ToString("dd");
+            Page.Call(start, "txtBox_KeyDown", box, new KeyEventArgs(Keys.Tab));
+            Assert.Equal(typed, (DateTime)Page.Get(strategy, "curStartDateTime"));
+        }
+    }
+
+    [Fact]
     public void StrategySavedAsTemplateIsListedWhenTheCalculatorOpensAgain()
     {
         string name = "策略" + Guid.NewGuid().ToString("N").Substring(0, 6);
