@@ -111,7 +111,7 @@ public class OptionCalculatorTests
         object strategy = OpenCalculator(out form, out call);
         using (form)
         {
-            // Buy the 2.7 call, sell the 2.6 put of the same expiry.
+            // Buy the 2.6 call, sell the 2.6 put of the same expiry.
             Page.Call(strategy, "AddNew");
             var legs = (Dictionary<string, OptionInfo>)Page.Get(strategy, "optionInfoDict");
             OptionInfo put = legs.Values.Single(l => !l.IsSum && l != call);
@@ -122,6 +122,8 @@ public class OptionCalculatorTests
             object analysis = Page.Get(Page.Get(strategy, "optionAnysis"), "profitAnaly");
             Profit profit = null;
             Assert.True(Page.Pump(() => (profit = (Profit)Page.Get(analysis, "curProFit")) != null && profit.EndProfit.Count > 0));
+            // The default leg is the call of the nearest expiry whose strike is nearest the close.
+            Assert.StartsWith("10007001", call.Secucode);
             Assert.StartsWith("10007002", put.Secucode);
 
             var rows = (List<string>)Page.Get(analysis, "idList");
@@ -134,11 +136,11 @@ public class OptionCalculatorTests
             Assert.True(profit.IsPositiveInfinity);
             Assert.Equal(2.6 - net, Assert.Single(profit.BalancePointList), 6);
 
-            // 选择交易所期权: 1 typed at the 2.6 call adds its leg to the two.
+            // 选择交易所期权: 1 typed at the 2.7 call adds its leg to the two.
             form.BeginInvoke((Action)(() =>
             {
                 object chart = Application.OpenForms.OfType<SelectOptionForm>().Single().SelectedOption.SelectedChart;
-                int row = ((List<string>)Page.Get(chart, "infoIdList")).IndexOf("2.6");
+                int row = ((List<string>)Page.Get(chart, "infoIdList")).IndexOf("2.7");
                 Page.Call(chart, "Table_TableMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), (int)Page.Get(chart, "excePriceColIndex") - 1, row, false);
                 ((CalveTor.UI.Controls.MyTextBox)Page.Get(chart, "num")).TextBox.Text = "1";
                 Page.Call(chart, "Chart_ButtonClick", Page.Get(chart, "btnOk"), new MouseEventArgs(MouseButtons.Left, 1, -1, -1, 0));
