@@ -361,6 +361,35 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void NumberGroupStatisticsDropTheRestGroupOnceItsItemIsDeleted()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            Fill(browser);
+            // The equal-step default asks whether to cut it to 300 groups; that question is declined.
+            Answering(() => Page.Call(browser, "OpenGroupStatisticForm", null, false, CalveTor.Data.Define.CommonEnumerators.StatisticDataType.Number));
+            var form = (Form)Page.Get(browser, "groupStatisticForm");
+            var num = Page.Get(form, "numTypeControl");
+            // 自定义: the user adds 最小值~10 and 所有其他, then selects 所有其他 and deletes it with the dialog's buttons.
+            ((RadioButton)Page.Get(num, "rb2")).Checked = true;
+            Func<string, object> button = name => Page.Get(Page.Get(num, name), "button_ex");
+            ((NumericUpDown)Page.Get(num, "numTypeMinTo")).Text = "10";
+            Page.Call(num, "button_Click", button("button"), EventArgs.Empty);
+            ((RadioButton)Page.Get(num, "rbTypeOther")).Checked = true;
+            Page.Call(num, "button_Click", button("button"), EventArgs.Empty);
+            var list = ((CalveTor.UI.Controls.ListControlEx)Page.Get(num, "listControlEx")).ListControl;
+            Assert.Equal(2, list.ItemList.Count);
+            list.SelectedItem = list.ItemList.Last();
+            Page.Call(num, "button_Click", button("delButton"), EventArgs.Empty);
+            var args = new object[] { null };
+            var ranges = (List<CalveTor.Data.DataCore.Analysis.Entity.RangeEntity>)Page.Call(num, "GetRangeEntityFilter", args);
+            Assert.False(Assert.Single(ranges).IsOther);
+            form.Dispose();
+        });
+    }
+
+    [Fact]
     public void BlockSequenceShowsTheBlockIndicatorByDate()
     {
         OnUi(() =>
