@@ -49,6 +49,47 @@ public class ParameterEditorTests
         Assert.Equal(DateTime.Today.Year + "-03-31", editor.DefaultValue.Value);
     }
 
+    [Fact]
+    public void YearRangeEditorRestoresAStoredRange()
+    {
+        var param = new ParamterObject { DefaultValue = "2015-2020" };
+        var editor = new RangeDateFrm();
+        editor.InitializeData(param, new System.Collections.Generic.List<CalveTor.Entity.DropDownItem> { new CalveTor.Entity.DropDownItem { Name = "2020年", Value = "2020" } });
+        using (var form = new Form())
+        {
+            form.Controls.Add(editor);
+            form.Show();
+            Application.DoEvents();
+            Assert.Equal(2015, Field<DateTimePicker>(editor, "dateTimeStart").Value.Year);
+            Assert.Equal(2020, Field<DateTimePicker>(editor, "dateTimeEnd").Value.Year);
+        }
+    }
+
+    [Fact]
+    public void CascadeEditorRestoresAndStoresTheChosenEntry()
+    {
+        var a = new CalveTor.Entity.DropDownItem { Name = "A", Value = "A" };
+        var b = new CalveTor.Entity.DropDownItem { Name = "B", Value = "B" };
+        var dict = new System.Collections.Generic.Dictionary<CalveTor.Entity.DropDownItem, System.Collections.Generic.List<CalveTor.Entity.DropDownItem>>
+        {
+            { a, new System.Collections.Generic.List<CalveTor.Entity.DropDownItem> { new CalveTor.Entity.DropDownItem { Name = "a1", Value = "a1" } } },
+            { b, new System.Collections.Generic.List<CalveTor.Entity.DropDownItem> { new CalveTor.Entity.DropDownItem { Name = "b1", Value = "b1" }, new CalveTor.Entity.DropDownItem { Name = "b2", Value = "b2" } } },
+        };
+        var param = new ParamterObject { DefaultValue = "b2" };
+        var editor = new CascadeParamFrmNew();
+        editor.InitializeData(param, dict, null);
+        using (var form = new Form())
+        {
+            form.Controls.Add(editor);
+            form.Show();
+            Application.DoEvents();
+            Assert.Equal("b2", (Field<ComboBox>(editor, "comboBoxSecond").SelectedItem as CalveTor.Entity.DropDownItem).Value);
+            Field<ComboBox>(editor, "comboBoxFirst").SelectedItem = a;
+            Application.DoEvents();
+        }
+        Assert.Equal("a1", param.DefaultValue);
+    }
+
     [Theory]
     [InlineData("CalveTor.TimeParameter.GetLastYear()", true)]
     [InlineData("CalveTor.TimeParameter.NoSuchPreset", false)]
