@@ -26,6 +26,7 @@ public class IndicatorFormulaTests
         string msg;
         Assert.True(Check("({A}+{B})*2-abs({A}/{B})", out msg, DataType.DT_Double, DataType.DT_Double), msg);
         Assert.True(Check("max({A},{B})+round({A},2)", out msg, DataType.DT_Double, DataType.DT_Double), msg);
+        Assert.True(Check("({A}-{B})*2", out msg, DataType.DT_Float, DataType.DT_Short), msg);
     }
 
     [Theory]
