@@ -21,11 +21,13 @@ public partial class BrowserJobTests
             var held = table.IndicatorColNoDict;
             int a = held.Keys.Min(), b = held.Keys.Max();
             var express = new RaRdExpress { Header = "算式", ColumnNoExpress = $"(#{a}+#{b})*2-abs(#{a}/#{b})", ColNoIndDict = held };
-            Page.Call(table, "BackAnalysisContainer_AddRaOrRdColumn", new List<RaRdExpress> { express }, new Dictionary<string, NullValueType>());
+            var square = new RaRdExpress { Header = "平方", ColumnNoExpress = $"(#{a}-#{b}*2)^2", ColNoIndDict = held };
+            Page.Call(table, "BackAnalysisContainer_AddRaOrRdColumn", new List<RaRdExpress> { express, square }, new Dictionary<string, NullValueType>());
             foreach (var row in chart.RowList)
             {
-                var cells = row.CellList.Skip(row.CellList.Count - 3).Select(c => double.Parse(c.CellValue, NumberStyles.Any, CultureInfo.InvariantCulture)).ToArray();
+                var cells = row.CellList.Skip(row.CellList.Count - 4).Select(c => double.Parse(c.CellValue, NumberStyles.Any, CultureInfo.InvariantCulture)).ToArray();
                 Assert.Equal((cells[0] + cells[1]) * 2 - Math.Abs(cells[0] / cells[1]), cells[2], 0.05);
+                Assert.InRange(cells[3] / Math.Pow(cells[0] - cells[1] * 2, 2), 0.99, 1.01);
             }
         });
     }
