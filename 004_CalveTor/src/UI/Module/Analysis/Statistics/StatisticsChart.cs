@@ -1243,7 +1243,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
 
 
             // Ctrl+A selects every visible row and is not passed on to StaticalKeyDown.
-            if ((Control.ModifierKeys == Keys.Control) && (e.KeyData == Keys.A))
+            if ((Control.ModifierKeys == Keys.Control) && (e.KeyCode == Keys.A))
             {
                 if (table == null) return result;
 
