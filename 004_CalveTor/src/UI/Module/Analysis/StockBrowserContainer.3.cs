@@ -804,7 +804,7 @@ namespace CalveTor.UI.Module.Analysis
                     quoteIndCodeNoDict[newInd.IndicatorCode]=newInd.NO;
                 }
                 //dbc=1 本身有子对象特殊处理
-                if (subIndicator.CustomIndicator != null &&  subIndicator.CustomIndicator.IndicatorList.Count>0)
+                if (subIndicator.CustomIndicator != null && subIndicator.CustomIndicator.IndicatorList != null && subIndicator.CustomIndicator.IndicatorList.Count>0)
                 {
                     SetIndicatorId(subIndicator.CustomIndicator.IndicatorList);
                 }
