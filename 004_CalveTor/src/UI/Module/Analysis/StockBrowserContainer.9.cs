@@ -240,10 +240,10 @@ namespace CalveTor.UI.Module.Analysis
                                 List<IndicatorEntity> indList = new List<IndicatorEntity>();
                                 foreach (string s in arrayTemp)
                                 {
-                                    // Convert.ToInt32 throws on any part that is not a number.
-                                    // That throw happens on the pool thread, outside the
-                                    // constructor's try/catch, so it is not logged there.
-                                    int i = System.Convert.ToInt32(s);
+                                    // A part that is not a number is skipped.
+                                    int i;
+                                    if (!int.TryParse(s, out i))
+                                        continue;
                                     IndicatorEntity indicatorEntity = DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(i, false);
                                     if (indicatorEntity != null)
                                         indList.Add(indicatorEntity);
