@@ -105,8 +105,9 @@ namespace CalveTor.UI.Module.Analysis.Table
                                 // The range runs between the positions of the previous and the new
                                 // selected column, whichever way they are ordered. Example:
                                 // previous at 5 and new at 2 selects columns 2 to 5.
-                                var index = GetColumnIndex(selectedColumn.ColumnNumber);
+                                var index = selectedColumn != null ? GetColumnIndex(selectedColumn.ColumnNumber) : -1;
                                 var currentIndex = GetColumnIndex(value.ColumnNumber);
+                                if (index < 0) index = currentIndex;
                                 var belowIndex = index;
                                 var upIndex = currentIndex;
 
