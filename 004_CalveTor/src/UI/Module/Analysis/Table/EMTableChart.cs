@@ -2772,9 +2772,10 @@ namespace CalveTor.UI.Module.Analysis.Table
                         bool isVisible = true;
                         SetChildStatus(cell, selectedColIndex, isExpand, isVisible);
 
-                        if (table.Columns[0].ColumnType == ColumnMode.NumberColumn)
+                        int treeRowIndex = table.GetRowIndex(row.RowNumber);
+                        if (table.Columns[0].ColumnType == ColumnMode.NumberColumn && treeRowIndex > -1)
                         {
-                            UpdateNum(selectedRowIndex, int.Parse(table.Rows[selectedRowIndex].CellList[0].CellValue));
+                            UpdateNum(treeRowIndex, int.Parse(table.Rows[treeRowIndex].CellList[0].CellValue));
                         }
                         int count = 0;
                         // Later rows are shifted by whole row heights so their hit rectangles
