@@ -604,7 +604,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                         {
                             var col = tableChart.ColumnList[colIndex];
 
-                            if (col.Frozen || !IsOperateCol(col)) continue;
+                            if (col.Frozen || !IsOperateCol(col) || col.Width == 0) continue;
 
                             if (col.Tag is RaRdExpress)
                             {
@@ -1196,15 +1196,15 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     statisticsChart.EmTableRowToDataRow(dataTable);
 
                 // Combination and Block export by comCodeList, and other views by stockCodeList.
-                // Only the right-click export gathers rank values, and every collected code must
-                // have a value in colNoRaRdDataDict for its column, or the indexer throws.
+                // Only the right-click export gathers rank values, and a code with no value in
+                // colNoRaRdDataDict for a rank column is skipped for that column.
                 foreach (string code in (browserMode == BrowserType.Combination || browserMode == BrowserType.Block) ? comCodeList : stockCodeList)
                 {
                     if (isExportExcelFuntion) continue;
                     rardColNoList.ForEach(t =>
                     {
                         int colNo = tableChart.ColumnList[t].ColumnNumber;
-                        if (colNoRaRdDataDict != null && colNoRaRdDataDict.ContainsKey(colNo))
+                        if (colNoRaRdDataDict != null && colNoRaRdDataDict.ContainsKey(colNo) && colNoRaRdDataDict[colNo].ContainsKey(code))
                         {
                             if (rardDataDcit.ContainsKey(rardDict[t]))
                             {
@@ -1334,8 +1334,10 @@ namespace CalveTor.UI.Module.Analysis.TableNew
 
                             if (col.Selected)
                             {
-                                tableChart.Property.SelectedColumnList.Add(col);
-                                tableChart.Property.SelectedColumnIndexList.Add(curColIndex);
+                                if (!tableChart.Property.SelectedColumnList.Contains(col))
+                                    tableChart.Property.SelectedColumnList.Add(col);
+                                if (!tableChart.Property.SelectedColumnIndexList.Contains(curColIndex))
+                                    tableChart.Property.SelectedColumnIndexList.Add(curColIndex);
                             }
                             else
                             {
@@ -1371,7 +1373,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     }
                     break;
                 case Keys.Shift://shift
-                    if (tableChart.Property.SelctedColumnIndex > -1 && tableChart.Property.IsMultiSelectColumn)
+                    if (curColIndex > -1 && tableChart.Property.SelctedColumnIndex > -1 && tableChart.Property.IsMultiSelectColumn)
                     {
                         // A Shift-click selects the range between the current column and the
                         // clicked one, including both ends, in either direction. Columns that are
@@ -1472,9 +1474,9 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                         int to = rowIndex;
                         // A Shift selection is anchored at the first code that was selected, and
                         // it covers the anchor's position in allCodeList through rowIndex,
-                        // including both ends. This requires selectedCodeList to be non-empty. If
-                        // the anchor is not found, the selection is left cleared.
-                        string tempCode = selectedCodeList[0];
+                        // including both ends. With nothing selected, the clicked code is the
+                        // anchor. If the anchor is not found, the selection is left cleared.
+                        string tempCode = selectedCodeList.Count > 0 ? selectedCodeList[0] : curCode;
                         selectedCodeList.Clear();
                         for (int i = 0; i < allCodeList.Count; i++)
                         {
@@ -1618,7 +1620,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     LogUtility.LogTableMessage("数据中心：保存模板：" + template.Name + "--" + template.DataFile + " " + browserMode.ToString());
 
                     // These views skip the dynamic stock-pick offer and return the template id.
-                    // The branch for a new template returns guid while it is still "".
+                    // The branch for a new template does the same.
                     if (browserMode == BrowserType.Block || browserMode == BrowserType.Combination ||
                         browserMode == BrowserType.Broker || browserMode == BrowserType.Issuer || browserMode == BrowserType.FundManager || browserMode == BrowserType.LocalDebt)
                     {
@@ -1669,6 +1671,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     }
 
                     UpDownFile.Intance.UpLoadTemplateSingle(template);
+                    guid = template.Id;
                     LogUtility.LogTableMessage("数据中心：保存模板：" + template.Name + "--" + template.DataFile + " " + browserMode.ToString());
                     if (browserMode == BrowserType.Block || browserMode == BrowserType.Combination
                         || browserMode == BrowserType.Broker || browserMode == BrowserType.Issuer || browserMode == BrowserType.FundManager || browserMode == BrowserType.LocalDebt)
