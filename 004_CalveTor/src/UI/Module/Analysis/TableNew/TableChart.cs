@@ -3423,7 +3423,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     lastRowIndex = index + 1;
                     // Jumping below the window aligns the bottom, e.g. index 50, page 10 gives
                     // rows 41 to 51, clamped at the end.
-                    if (lastRowIndex >= rowCount) lastRowIndex = rowCount - 1;
+                    if (lastRowIndex > rowCount) lastRowIndex = rowCount;
                     firstRowIndex = lastRowIndex - pageSize;
                     if (firstRowIndex < 0) firstRowIndex = 0;
                     vsMovingWitdh = firstRowIndex * property.RowHeight;
@@ -3459,7 +3459,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                 // leaving blank rows.
                 if (lastRowIndex >= rowCount)
                 {
-                    lastRowIndex = rowCount - 1;
+                    lastRowIndex = rowCount;
                     firstRowIndex = lastRowIndex - pageSize;
                     if (firstRowIndex < 0) firstRowIndex = 0;
                 }
