@@ -207,13 +207,13 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                 if (selectedColumn != null)
                 {
                     selectedColumn.Selected = false;
-                    if (selectedColumnIndexList != null)
+                    if (selctedColumnList != null)
                         selctedColumnList.Remove(selectedColumn);
 
                 }
                 // Assigning the same column again clears its flag and then sets it again. The
-                // column is added to the list once more, so it can appear in SelectedColumnList
-                // twice.
+                // column is removed from the list and added back, so it appears in
+                // SelectedColumnList once.
                 selectedColumn = value;
                 if (selectedColumn != null)
                     selectedColumn.Selected = true;
