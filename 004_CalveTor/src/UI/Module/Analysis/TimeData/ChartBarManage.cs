@@ -281,14 +281,14 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                 case "line":
                     barChart.Selected = false;
                     restoreChart.Selected = false;
+                    yChart.Selected = false;
                     break;
                 case "bar":
                     lintChart.Selected = false;
                     restoreChart.Selected = false;
+                    yChart.Selected = false;
                     break;
-                // Unlike the line and bar cases, this case also clears the xy button's peers in
-                // full. Line and bar do not clear yChart, so an earlier xy selection stays set
-                // when line or bar is clicked.
+                // Like the line and bar cases, this case clears the xy button's peers in full.
                 case "xy":
                     lintChart.Selected = false;
                     barChart.Selected = false;
