@@ -106,6 +106,8 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                         ChartType chartType = item.ItemText == "折线图" ? ChartType.LineChart : ChartType.BarChart;
                         if (seriesInfoList[index].ChartType != chartType)
                             chartTypeDict[index] = chartType;
+                        else
+                            chartTypeDict.Remove(index);
                         break;
                     default:
                         break;
