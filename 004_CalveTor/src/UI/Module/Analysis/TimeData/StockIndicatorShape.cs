@@ -624,9 +624,8 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                 //表格上自增加的新列，第一次为默认勾选第一个,默认加上折线图
                 if (listCheckIsNull)
                 {
-                    // Checks itemList[0] but builds the series from the newly added item. When the
-                    // list was empty before this add, they are the same item.
-                    itemList[0].Checked = true;
+                    // Checks the newly added item and builds its series from the same item.
+                    item.Checked = true;
                     leftColorIndexList.Sort();
                     // Assumes the pool is not empty. That holds when nothing is checked, because
                     // every delete returns its index to the pool.
