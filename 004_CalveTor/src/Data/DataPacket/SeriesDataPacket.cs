@@ -271,6 +271,12 @@ namespace CalveTor.Data.DataPacket
         {
             RequestId = RequestType.FinanceSeriesData;
         }
+
+        public FinanceSeriesDataPacket(CommonEnumerators.IndicatorRequestType requestDataType, List<string> combinaIdList, List<int> customerIndicatorIdList, BrowserType browserType)
+            : base(requestDataType, null, combinaIdList, customerIndicatorIdList, browserType)
+        {
+            RequestId = RequestType.FinanceSeriesData;
+        }
     }
 
     /// <summary>

@@ -1668,10 +1668,13 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                                 isHasShowData = DataCore.CreateInstance().IsFibbenShowData(this.browserMode, TableContainer.BlockDict[outId]);
                             }
                             List<double> valueList = seriesDataPacket.GetValueList(outId, col.IndicatorId, dateTimeList, isHasShowData);
-                            // Columns without aligned data add no cell, so later values shift left
-                            // in that row.
+                            // Columns without aligned data add an empty cell, so later values stay
+                            // under their headers.
                             if (dateTimeList.Count != valueList.Count)
+                            {
+                                data = data + "\t";
                                 continue;
+                            }
                             // Missing values copy as "0.0000", while export leaves them blank.
                             if(valueList[rowIndex] == double.MaxValue)
                                 data = data + "0.0000" + "\t";
@@ -1723,7 +1726,10 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                             }
 
                             if (dateTimeList.Count != valueList.Count)
+                            {
+                                data = data + "\t";
                                 continue;
+                            }
                             if (valueList[rowIndex] == double.MaxValue)
                                 data = data + "0.0000" + "\t";
                             else
@@ -3038,7 +3044,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                         ConnectManager.CreateInstance().Request(quoteData);
                         break;
                     case SequenceType.FinanceSequence:
-                        FinanceSeriesDataPacket fData = new FinanceSeriesDataPacket(IndicatorRequestType.Fun, stockList, indicatorIdList,this.browserMode);
+                        FinanceSeriesDataPacket fData = browserMode == BrowserType.Combination ? new FinanceSeriesDataPacket(IndicatorRequestType.Combina, combinaIdList, indicatorIdList, this.browserMode) : new FinanceSeriesDataPacket(IndicatorRequestType.Fun, stockList, indicatorIdList, this.browserMode);
                         _finaceSeriesIdList.Add(fData.MsgId);
                         fData.ParamDictionary = this.sequenceDict;
                         ConnectManager.CreateInstance().Request(fData);
