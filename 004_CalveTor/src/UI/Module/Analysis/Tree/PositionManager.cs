@@ -218,7 +218,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
         internal TreeNode GetNodeByPoint(int y)
         {
             y = y + this._scrollY;
-            if (y > this._totalHeight || y < 0 || this._orderedNodes.Count == 0)
+            if (this._orderedNodes == null || y > this._totalHeight || y < 0 || this._orderedNodes.Count == 0)
             {
                 return null;
             }
