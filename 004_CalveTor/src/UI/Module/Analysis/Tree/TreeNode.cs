@@ -872,17 +872,16 @@ namespace CalveTor.UI.Module.Analysis.Tree {
 		}
 		
 		/// <summary>
-		/// Compares the cached _depth field, not Depth. While it is still null the comparison is
-		/// false and this node is returned. When it passes, the parameterless overload climbs all
-		/// the way to the top rather than stopping at depth.
+		/// Compares Depth, computing it when not yet cached, and climbs one parent at a time
+		/// until it reaches a node whose depth is not greater than depth.
 		/// </summary>
 		public TreeNode FindMyRootNode(int depth)
 		{
             try
             {
-                if (BrotherNodes != null && BrotherNodes.ParentNode != null && this._depth > depth)
+                if (BrotherNodes != null && BrotherNodes.ParentNode != null && this.Depth > depth)
                 {
-                    return BrotherNodes.ParentNode.FindMyRootNode();
+                    return BrotherNodes.ParentNode.FindMyRootNode(depth);
                 }
 
                 return this;
