@@ -229,6 +229,12 @@ namespace CalveTor.UI.Module.Analysis.Tree {
                                 if (findNode != null)
                                     return findNode;
                             }
+                            else
+                            {
+                                TreeNode findNode = DfsTreeNode(child, id, pid);
+                                if (findNode != null && findNode != child)
+                                    return findNode;
+                            }
                         }
                         else
                         {
