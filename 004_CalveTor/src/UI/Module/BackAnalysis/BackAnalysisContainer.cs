@@ -807,6 +807,7 @@ namespace CalveTor.UI.Module.BackAnalysis
                     condition.Dispose();
                     condition = null;
                 }
+                BackTestAnalysis.GetFilter -= BackTestAnalysis_GetFilter;
                 filterUiChart = null;
                 backTestAnalysis = null;
                 filterCommunity = null;

@@ -186,7 +186,8 @@ namespace CalveTor.UI.Module.BackAnalysis
                     Dictionary<string, StockFilter> retDictFilter = new Dictionary<string, StockFilter>();
                     if (GetFilter != null)
                     {
-                        retDictFilter = GetFilter();
+                        foreach (GetFilterHandler getFilter in GetFilter.GetInvocationList())
+                            if (!(getFilter.Target is BackAnalysisContainer) || ((BackAnalysisContainer)getFilter.Target).FilterHelper == table.FilterHelper) retDictFilter = getFilter();
                     }
 
                     // Nothing is set up to screen on. The user may confirm to jump back to the
