@@ -111,11 +111,13 @@ namespace CalveTor.UI.Module
             HasBrowser = true;
 
             
-            // Downloads user data only for the first instance in the process. The flag is set
-            // before the download, so later instances skip it even if the download fails.
+            // Downloads user data only for the first instance in the process. When the shared
+            // dictionary exists, the flag is set before the download, so later instances skip it
+            // even if the download fails.
             if(BaseGlobalVariable.OnceJudgeDic==null||!BaseGlobalVariable.OnceJudgeDic.ContainsKey("browserstockcenter"))
             {
-                BaseGlobalVariable.OnceJudgeDic["browserstockcenter"] = "1";
+                if (BaseGlobalVariable.OnceJudgeDic != null)
+                    BaseGlobalVariable.OnceJudgeDic["browserstockcenter"] = "1";
                 DataInterface.UpDownFile.Intance.DownUserData();
             }
 
