@@ -323,6 +323,7 @@ namespace CalveTor.UI.Module.FilterManager
 							{
 								int idx = i;
 								FilterEntity childFt = null;
+								Stack<KeyValuePair<FilterEntity, Mark>> outerFts = new Stack<KeyValuePair<FilterEntity, Mark>>();
 								while ((idx=idx+1) < list.Count)
 								{
 									Mark mk2 = list[idx];
@@ -345,6 +346,26 @@ namespace CalveTor.UI.Module.FilterManager
 														childFt = FilterEntity.Or(childFt, dict[id]);
 												}
 											}
+										}
+									}
+									else if (mk2.value == "(" || mk2.value == "（")
+									{
+										outerFts.Push(new KeyValuePair<FilterEntity, Mark>(childFt, list[idx - 1]));
+										childFt = null;
+									}
+									else if ((mk2.value == ")" || mk2.value == "）") && outerFts.Count > 0)
+									{
+										KeyValuePair<FilterEntity, Mark> outer = outerFts.Pop();
+										if (outer.Key != null)
+										{
+											if (childFt == null || outer.Value.type != MarkType.OPER)
+												childFt = outer.Key;
+											else if (outer.Value.value == "AND")
+												childFt = FilterEntity.And(outer.Key, childFt);
+											else if (outer.Value.value == "OR")
+												childFt = FilterEntity.Or(outer.Key, childFt);
+											else
+												childFt = outer.Key;
 										}
 									}
 									else if (mk2.value == ")" || mk2.value == "）")
