@@ -62,14 +62,14 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
                     case TableContextMenu.MenuItemMode.More:
                     case TableContextMenu.MenuItemMode.Before:
                         string template = "大于";
-                        // Before shares Gt with More and only changes the dialog caption. The
-                        // mapping of "之前" to Gt follows from this code as written.
+                        // Before shares this case with More but changes the dialog caption and
+                        // maps "之前" to Lt, so only earlier dates are kept.
                         if (itemMode == TableContextMenu.MenuItemMode.Before)
                             template = "之前";
                         operationValueList = this.GetOperationValue(menuMode, template);
                         if (operationValueList != null && operationValueList.Count > 0)
                         {
-                            return new FilterEntity(indicatorId, operationValueList[0], CommonEnumerators.FilterOperate.Gt);
+                            return new FilterEntity(indicatorId, operationValueList[0], itemMode == TableContextMenu.MenuItemMode.Before ? CommonEnumerators.FilterOperate.Lt : CommonEnumerators.FilterOperate.Gt);
                         }
                         break;
                     case TableContextMenu.MenuItemMode.MoreOrEqual:
@@ -82,13 +82,14 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
                     case TableContextMenu.MenuItemMode.Less:
                     case TableContextMenu.MenuItemMode.After:
                         string template2 = "小于";
-                        // After shares Lt with Less and only changes the dialog caption.
+                        // After shares this case with Less but changes the dialog caption and maps
+                        // "之后" to Gt, so only later dates are kept.
                         if (itemMode == TableContextMenu.MenuItemMode.After)
                             template2 = "之后";
                         operationValueList = this.GetOperationValue(menuMode, template2);
                         if (operationValueList != null && operationValueList.Count > 0)
                         {
-                            return new FilterEntity(indicatorId, operationValueList[0], CommonEnumerators.FilterOperate.Lt);
+                            return new FilterEntity(indicatorId, operationValueList[0], itemMode == TableContextMenu.MenuItemMode.After ? CommonEnumerators.FilterOperate.Gt : CommonEnumerators.FilterOperate.Lt);
                         }
                         break;
                     case TableContextMenu.MenuItemMode.LessOrEqual:
@@ -339,13 +340,13 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
                 case TableContextMenu.MenuItemMode.GeIndicator:
                     FilterSingleForm f1 = new FilterSingleForm(menuMode, "大于指标");
                     f1.SetCompareIndicator(dict);
-                    if(f1.ShowDialog() == DialogResult.OK)
+                    if(f1.ShowDialog() == DialogResult.OK && f1.operationValueList != null && f1.operationValueList.Count > 0)
                         return new FilterEntity(indicatorId, f1.operationValueList[0], CommonEnumerators.FilterOperate.GtIndicator);
                     return null;
                 case TableContextMenu.MenuItemMode.LtIndicator:
                     var f2 = new FilterSingleForm(menuMode, "小于指标");
                     f2.SetCompareIndicator(dict);
-                    if (f2.ShowDialog() == DialogResult.OK)
+                    if (f2.ShowDialog() == DialogResult.OK && f2.operationValueList != null && f2.operationValueList.Count > 0)
                         return new FilterEntity(indicatorId, f2.operationValueList[0], CommonEnumerators.FilterOperate.LtIndicator);
                     return null;
                 default:
