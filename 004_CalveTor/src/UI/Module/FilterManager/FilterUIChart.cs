@@ -1929,6 +1929,7 @@ namespace CalveTor.UI.Module.FilterManager
                 }
 
                 LogUtility.LogTableMessage("执行筛选：" + ex.Message + ex.StackTrace);
+                return false;
             }
 
 
@@ -2476,7 +2477,7 @@ namespace CalveTor.UI.Module.FilterManager
                                 // both ends empty stores "".
                                 List<object> obj = emBeweenControl.Result;
                                 string operate = operateDict.ContainsKey(colNoInt) ? operateDict[colNoInt] : "";
-                                if (GetRow(rowNo).DataType == DataType.DATE)
+                                if (GetRow(rowNo).DataType == DataType.DATE || GetRow(rowNo).DataType == DataType.DATETIME)
                                 {
                                     if (operate == "介于（区间）" && obj.Count == 2)
                                     {
