@@ -319,8 +319,8 @@ namespace CalveTor.UI.Module.FilterManager
                 currentMapValue.EndUnitValue = minMaxMapValue.EndUnitValue;
                 currentMapValue.SDouble = minMaxMapValue.MinDouble;
                 currentMapValue.EDouble = minMaxMapValue.MaxDouble;
-                currentMapValue.SuDouble = minMaxMapValue.UnitValue == 0 ? 0 : currentMapValue.SDouble / currentMapValue.UnitValue;
-                currentMapValue.EuDouble = minMaxMapValue.EndUnitValue == 0 ? 0 : currentMapValue.EDouble / currentMapValue.EndUnitValue;
+                currentMapValue.SuDouble = minMaxMapValue.UnitValue == 0 ? currentMapValue.SDouble : currentMapValue.SDouble / currentMapValue.UnitValue;
+                currentMapValue.EuDouble = minMaxMapValue.EndUnitValue == 0 ? currentMapValue.EDouble : currentMapValue.EDouble / currentMapValue.EndUnitValue;
             }
 
             int startX = GetStartXForNumeric(currentMapValue.SDouble);
@@ -587,10 +587,11 @@ namespace CalveTor.UI.Module.FilterManager
             {
                 double start = 0;
                 double end = 0;
-                // The parsed numbers are not stored anywhere, so in numeric mode currentMapValue
-                // keeps the defaults of a fresh MapValue.
+                // The parsed numbers are stored as the start and end values of currentMapValue.
                 double.TryParse(strStart, out start);
                 double.TryParse(strEnd, out end);
+                currentMapValue.SDouble = start;
+                currentMapValue.EDouble = end;
             }
             //输入框关闭
             if (between_user_control.Visible)
@@ -688,7 +689,7 @@ namespace CalveTor.UI.Module.FilterManager
                 graphics.DrawRectangle(borderPen, endBtnRect);
             }
             //时间
-            if (dicSource.Count > 0)
+            if (dicSource != null && dicSource.Count > 0)
             {
                 graphics.DrawString(isDate ? currentMapValue.SDateTime.ToString("yyyy-MM-dd") : currentMapValue.SuDouble.ToString("N2"),//格式化
                                     FontHelper.GetCurrentFont(), BrushManager.Brush_73_73_73, startBtnRect, FontHelper.GetStringFormat(isDate ? FontHelper.Anthor.Left : FontHelper.Anthor.Right));
