@@ -104,9 +104,9 @@ namespace CalveTor.UI.Module.FilterManager
         private void CalculSectionSampleCount(List<double> indicatorDataList, double startValue, double endValue)
         {
             // Starts one past the start value because the previous band already emitted that value
-            // as its own end; only the very first band re-emits nothing, so the minimum is skipped
-            // here.
-            int startIndex = dictValueIndex[startValue] + 1;
+            // as its own end; the very first band has no previous band, so it starts at the
+            // minimum itself.
+            int startIndex = dictValueIndex[startValue] == 0 ? 0 : dictValueIndex[startValue] + 1;
             int endIndex = dictValueIndex[endValue];
             for (int i = startIndex; i <= endIndex; i++)
             {
@@ -128,9 +128,9 @@ namespace CalveTor.UI.Module.FilterManager
         private void SetSectionSampleForAverage(double startValue, double endValue, int sectionCount, bool isInt, List<double> indicatorDataList)
         {
             int startIndex = dictValueIndex[startValue];
-            // Band width is rounded to whole numbers for integer data and to two decimals
-            // otherwise, e.g. range 0..10 over 3 buckets gives step 3.33 (or 3 for integers).
-            double step = Math.Round((endValue - startValue) / sectionCount, isInt ? 0 : 2);
+            // Band width is rounded up to whole numbers for integer data and to two decimals
+            // otherwise, e.g. range 0..10 over 3 buckets gives step 3.34 (or 4 for integers).
+            double step = isInt ? Math.Ceiling((endValue - startValue) / sectionCount) : Math.Ceiling((endValue - startValue) / sectionCount * 100) / 100;
             double startValueTemp = startValue;
             int endIndex = dictValueIndex[endValue];
             for (int i = 0; i < sectionCount; i++)
@@ -273,7 +273,7 @@ namespace CalveTor.UI.Module.FilterManager
             // 2, section3Count 6, section4Count 64.
             int indexCount = indicatorDataList.Count * 25 / 1000;
             double indexOneValue = indicatorDataList[indexCount];
-            int section2Count = indicatorCount * 25 / 1000;
+            int section2Count = Math.Max(1, indicatorCount * 25 / 1000);
             int interval = dictValueIndex[indexOneValue] - dictValueIndex[startValue];
             // When a band holds no more distinct values than its bucket budget, each value is
             // listed on its own instead of being averaged into ranges.
