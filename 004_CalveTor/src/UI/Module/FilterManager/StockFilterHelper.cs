@@ -683,9 +683,9 @@ namespace CalveTor.UI.Module.FilterManager
                     // numeric.
                     int indId = Convert.ToInt32(filter.LeftPart);
                     int topNum = Convert.ToInt32(filter.TopValue);
-                    // Top conditions pass through Equal with topNum set, so they end up as an "="
+                    // Top conditions pass through TenMax with topNum set, so they end up as a ">="
                     // condition.
-                    Fileter(colNo, indId, MenuItemMode.Equal, filter.RightPart.ToString(), 0, 0, topNum);
+                    Fileter(colNo, indId, MenuItemMode.TenMax, filter.RightPart.ToString(), 0, 0, topNum);
                 }
                 else
                 {
