@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using ScintillaNET;
 using CalveTor.Data.Define.CustomIndicator.Entity;
@@ -264,10 +265,9 @@ namespace CalveTor.UI.Module.IndexMgr
                 AnalysisExpressForIndManage(entity);
             else
             {
-                // The data type is read from DefaultValue before AnalysisExpress rewrites it, so
-                // for a new entity it comes from the value it held on entry.
-                GetParamterDataType(entity);
+                // The data type is read from DefaultValue after AnalysisExpress has expanded it.
                 AnalysisExpress(entity);
+                GetParamterDataType(entity);
             }
             entity.IndicatorPara = CreateCustomerIndicatorParam(entity);
             return entity;
@@ -513,6 +513,11 @@ namespace CalveTor.UI.Module.IndexMgr
 
         }
 
+        private List<CalculateIndicator> OrderByLetterLength(List<CalculateIndicator> calculateIndicators)
+        {
+            return calculateIndicators.OrderByDescending(c => c.SLetter.Length).ToList();
+        }
+
         private void AnalysisExpressForIndManage(CustomIndicatorEntity customIndicator)
         {
             if (_calculateIndicators == null || _calculateIndicators.Count == 0)
@@ -521,12 +526,12 @@ namespace CalveTor.UI.Module.IndexMgr
                 return;
             }
             string expression = customIndicator.SimpleExp;
-            foreach (CalculateIndicator cIndicator in _calculateIndicators)
+            foreach (CalculateIndicator cIndicator in OrderByLetterLength(_calculateIndicators))
             {
                 if (!expression.Contains(cIndicator.SLetter))
                     continue;
-                // Replacement is plain substring replacement in list order, so "#1" also matches
-                // inside "#12"; here it becomes "{guid}2".
+                // Replacement is plain substring replacement, longest letter first, so a letter
+                // contained in a longer one is not replaced inside it.
                 expression = expression.Replace(cIndicator.SLetter, cIndicator.Indicator.NO);
             }
             customIndicator.DefaultValue = expression;
@@ -547,7 +552,7 @@ namespace CalveTor.UI.Module.IndexMgr
             if (_calculateIndicators == null || _calculateIndicators.Count == 0)
                 return;
             string unit = string.Empty;
-            foreach (CalculateIndicator cIndicator in _calculateIndicators)
+            foreach (CalculateIndicator cIndicator in OrderByLetterLength(_calculateIndicators))
             {
                 if (default_Value.Contains(cIndicator.SLetter))
                 {
@@ -841,10 +846,11 @@ namespace CalveTor.UI.Module.IndexMgr
             if (bindParamters == null || bindParamters.Count == 0)
                 return null;
             Dictionary<string, List<BindParamter>> dictionary = new Dictionary<string, List<BindParamter>>();
+            List<BindParamter> mergeList = new List<BindParamter>();
             foreach (BindParamter pa in bindParamters)
             {
                 // Merged rows get no group of their own; they join the group of the row they merge
-                // into, and only if that row appeared earlier in the list.
+                // into, once every other row has been grouped.
                 if (!dictionary.ContainsKey(pa.IndicatorName) && pa.ConstParmValue != MERGETONEWPARA)
                 {
                     dictionary.Add(pa.IndicatorName, new List<BindParamter>());
@@ -854,10 +860,7 @@ namespace CalveTor.UI.Module.IndexMgr
                     case MERGETONEWPARA:
                         if (pa.MergeBindParamter == null)
                             return null;
-                        // A merged row whose target has no group yet, or appears later, is
-                        // silently dropped.
-                        if (dictionary.ContainsKey(pa.MergeBindParamter.IndicatorName))
-                            dictionary[pa.MergeBindParamter.IndicatorName].Add(pa);
+                        mergeList.Add(pa);
                         break;
                     case SETASCONST:
                     case SETNEWPARA:
@@ -866,6 +869,12 @@ namespace CalveTor.UI.Module.IndexMgr
                     default:
                         break;
                 }
+            }
+            // A merged row whose target has no group is silently dropped.
+            foreach (BindParamter pa in mergeList)
+            {
+                if (dictionary.ContainsKey(pa.MergeBindParamter.IndicatorName))
+                    dictionary[pa.MergeBindParamter.IndicatorName].Add(pa);
             }
             // Groups with no rows still produce an empty ParamterObject; rows whose choice is none
             // of the three constants land in such groups.
