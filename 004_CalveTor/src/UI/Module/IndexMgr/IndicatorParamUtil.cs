@@ -1341,10 +1341,10 @@ namespace CalveTor.UI.Module.IndexMgr
                                 if (!paraObj.DefaultValue.ToString().Contains("GetLastestClosingDate"))
                                 {
                                     DateTime dtTmpVal = DateTime.Now;
-                                    // The parse result is ignored, so a value that is not a date
-                                    // is overwritten with today's date instead of being kept.
-                                    DateTime.TryParse(paraObj.DefaultValue.ToString(), out dtTmpVal);
-                                    paraObj.DefaultValue = dtTmpVal.ToString("yyyy-MM-dd");
+                                    // Values that parse as dates are stored as yyyy-MM-dd, and
+                                    // other values such as keywords are kept.
+                                    if (DateTime.TryParse(paraObj.DefaultValue.ToString(), out dtTmpVal))
+                                        paraObj.DefaultValue = dtTmpVal.ToString("yyyy-MM-dd");
                                 }
                                 break;
                             case "419":
