@@ -24,14 +24,13 @@ namespace CalveTor.UI.Module.IndexMgr.form
             MaximizeBox = false;
             MinimizeBox = false;
 
-            // A saved target folder is wiped and recreated as soon as the dialog opens, so any
-            // files left in it from earlier are lost.
+            // A saved target folder is created if it is missing as soon as the dialog opens; files
+            // already in it are kept.
             folderPath = SerializeFormatHelper.GetInfo(this.folderKey);
             if (!string.IsNullOrEmpty(folderPath))
             {
-                if (Directory.Exists(folderPath))
-                    Directory.Delete(folderPath,true);
-                Directory.CreateDirectory(folderPath);
+                if (!Directory.Exists(folderPath))
+                    Directory.CreateDirectory(folderPath);
             }
 
 
@@ -86,8 +85,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                         if (openFileDialog.ShowDialog() == DialogResult.OK)
                         {
                             folderPath = openFileDialog.SelectedPath;
-                            // The chosen folder is saved, so later openings reuse it and wipe it
-                            // on start.
+                            // The chosen folder is saved, so later openings reuse it.
                             SerializeFormatHelper.SaveInfo(folderKey, folderPath);
                         }
                     }
