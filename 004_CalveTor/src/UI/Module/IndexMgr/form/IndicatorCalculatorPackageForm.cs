@@ -480,11 +480,11 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     // A merge row without a target fails, but the loop continues, so IsSuccessed
                     // only reports the outcome.
                     if (bp.MergeBindParamter == null) IsSuccessed = false;
-                    if (shiftedWbpm.ContainsKey(bp.Paramter_object.Type + bp.ShowNewParamterName))
+                    if (shiftedWbpm.ContainsKey(bp.Paramter_object.Type + bp.ShowMergedParam))
                     {
-                        bp.MergeBindParamter = shiftedWbpm[bp.Paramter_object.Type + bp.ShowNewParamterName];
+                        bp.MergeBindParamter = shiftedWbpm[bp.Paramter_object.Type + bp.ShowMergedParam];
                     }
-                    else return;
+                    else IsSuccessed = false;
                 }
             }
         }
