@@ -162,7 +162,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             _table2.Location = new Point(label3.Left, label4.Bottom + posPadding);
             // The expression table fills the space left below label4 after reserving the padding
             // and the height of the bottom button row.
-            int tabl2Height = this.Bottom - label4.Bottom - DPIHelper.Instance.GetDPIValue(posPadding * 3) - posPadding * 3 - btn_SaveAs.Height;
+            int tabl2Height = this.Height - label4.Bottom - DPIHelper.Instance.GetDPIValue(posPadding * 3) - posPadding * 3 - btn_SaveAs.Height;
             _table2.Size = new Size(this.Width - posPadding * 2, tabl2Height);
 
             // The three bottom buttons are right-aligned to the expression table, laid out from
@@ -474,6 +474,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     break;
                 }
             }
+            CreateNewExpressNameDic();
             bool flag = false;
             for (int i = 0; i < myIndiator1.Count; i++)
             {
@@ -552,8 +553,8 @@ namespace CalveTor.UI.Module.IndexMgr.form
             }
         }
         /// <summary>
-        /// Table 1 appends dataSource to myIndiator1 and does not replace it, so each call adds
-        /// rows. Table 2 takes dataSource as its list by reference.
+        /// Table 1 copies dataSource into a new myIndiator1, replacing the rows of any earlier
+        /// call. Table 2 takes dataSource as its list by reference.
         /// </summary>
         private void RefreshTableData(int tableIndex, List<MyCalculateIndicator> dataSource)
         {
@@ -561,7 +562,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             {
                 if (_table1 != null)
                 {
-                    if (myIndiator1 == null) myIndiator1 = new List<MyCalculateIndicator>();
+                    myIndiator1 = new List<MyCalculateIndicator>();
                     foreach (MyCalculateIndicator items in dataSource)
                     {
                         myIndiator1.Add(items);
@@ -650,12 +651,33 @@ namespace CalveTor.UI.Module.IndexMgr.form
             // Any comparison or logical operator, including any "=", marks the expression as a
             // syntax error whatever the result of parsing.
             var calcelAutoChange = exp.Contains(">") || exp.Contains("<") || exp.Contains(">=") || exp.Contains("<=") || exp.Contains("=") || exp.Contains("<>") || exp.Contains("AND") || exp.Contains("OR") || exp.Contains("NOT");
+            CalveTor.Data.Define.CustomIndicator.Entity.CustomIndicatorEntity editCustom = editIndicator != null ? editIndicator.CustomIndicator : null;
+            string oldCategoryName = null, oldIndicatorName = null, oldSimpleExp = null, oldSimpleExpOutId = null;
+            bool oldIsNew = false;
+            if (editCustom != null)
+            {
+                oldCategoryName = editIndicator.CategoryName;
+                oldIndicatorName = editCustom.IndicatorName;
+                oldSimpleExp = editCustom.SimpleExp;
+                oldSimpleExpOutId = editCustom.SimpleExpOutId;
+                oldIsNew = editCustom.IsNew;
+            }
             // In edit mode this call changes the edited indicator's entity in place (its name,
             // expression, indicator list and parameters) before the checks below run.
-            CalveTor.Data.Define.CustomIndicator.Entity.CustomIndicatorEntity indicator = CreateOrModifyCustomIndicator(editIndicator, name, exp, out errorType);
+            CalveTor.Data.Define.CustomIndicator.Entity.CustomIndicatorEntity indicator = null;
+            if (!calcelAutoChange)
+                indicator = CreateOrModifyCustomIndicator(editIndicator, name, exp, out errorType);
 
             if (errorType == 1 || calcelAutoChange)
             {
+                if (editCustom != null)
+                {
+                    editIndicator.CategoryName = oldCategoryName;
+                    editCustom.IndicatorName = oldIndicatorName;
+                    editCustom.SimpleExp = oldSimpleExp;
+                    editCustom.SimpleExpOutId = oldSimpleExpOutId;
+                    editCustom.IsNew = oldIsNew;
+                }
                 MessageHelper.MessageShow("提示", "语法错误，请修改表达式");
                 txt_exp.Focus();
                 txt_exp.Selection.Length = txt_exp.TextLength;
@@ -1445,7 +1467,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             //生成的公式
             string exp = string.Format("{{{0}}}", StringContainsKey.Analyticalexpression(_allIndicators[index].Name, ""));
             // The name map is rebuilt lazily when the position is missing, for example after
-            // indicators were added or deleted.
+            // indicators were added.
             if (!_dicExpressName.ContainsKey(index))
             {
                 CreateNewExpressNameDic();
