@@ -864,9 +864,9 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 indicatorList.Clear();
                 txtInidcatorName.TextBox.Text = indicatorEntity.CategoryName;
                 txtIndicatorDes.TextBox.Text = indicatorEntity.CustomerIndicatorDesc;
-                // The expression is read through CustomIndicator here, before the null check on
-                // CustomIndicator a few lines below.
-                txtExpress.Text = indicatorEntity.CustomIndicator.SimpleExp;
+                // The expression is read through CustomIndicator here. A missing CustomIndicator
+                // shows an empty expression.
+                txtExpress.Text = indicatorEntity.CustomIndicator?.SimpleExp ?? "";
                 this.txtExpress.Selection.Start = txtExpress.TextLength;
                 SetDataType(indicatorEntity.IndDataType);
                 meger_ParamterList = null;
@@ -975,6 +975,8 @@ namespace CalveTor.UI.Module.IndexMgr.form
             // The entity is read back from DataCore by the requested category code, which assumes
             // the reply has already been stored there by the time the queued call runs.
             current_indicator_entity = DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(_indicatorEntityDataPacket.CategoryCode, false);
+            if (current_indicator_entity == null)
+                return;
             InsertIndicatorName(current_indicator_entity);
         }
 
@@ -1350,6 +1352,8 @@ namespace CalveTor.UI.Module.IndexMgr.form
             if (!bResult)
                 return;
             Save(id);
+            if (this.customIndicator != null)
+                return;
             // After a successful save the form drops into New through the same path as the
             // toolbar's add button. That resets the fields and the indicator collections for the
             // next entry.
@@ -1421,7 +1425,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 if (UpDownFile.Intance.IsAutoSync)
                     UpDownFile.Intance.UpLoadCustomerInfoSync();
             }
-            catch (Exception ex) { LogUtility.LogTableMessage("指标管理|保存自定义指标:" + ex); }
+            catch (Exception ex) { LogUtility.LogTableMessage("指标管理|保存自定义指标:" + ex); MessageHelper.MessageShow("提示", "保存失败", ButtonControlExChart.ButtonType.OK); }
         }
 
         private bool SaveValid(out string id)
@@ -1724,6 +1728,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             // The handler is removed from the shared connection manager. Otherwise that instance
             // would keep this control alive and keep calling BeginInvoke on it after disposal.
             CalveTor.Data.ConnectManager.ConnectManager.CreateInstance().DataPacketReceived -= IndicatorManagerUserControl_DataPacketReceived;
+            CollectIndicator.Intance.CollectIndicatorChanged -= IntanceCollectIndicatorChanged;
             base.Dispose(disposing);
         }
 
