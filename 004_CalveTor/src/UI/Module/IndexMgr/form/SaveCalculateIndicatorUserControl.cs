@@ -95,7 +95,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
 
             // The parameter table takes the height left after the fixed rows, minus room for one
             // row of buttons and three margins.
-            int tableHeight = this.Bottom - label5.Bottom - 3 * xMargin - ctrlHeight;
+            int tableHeight = this.Height - label5.Bottom - 3 * xMargin - ctrlHeight;
             _table2.Location = new Point(label3.Left, label5.Bottom + xMargin);
             _table2.Size = new Size(txt_exp.Width, tableHeight);
 
@@ -184,7 +184,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             }
             else if (CollectIndicator.Intance.IsCustomerIndicatorExist(browser_type, txt_name.Text.Trim()))
             {
-                DialogResult dr = MessageHelper.MessageShow("提示", "指标名称重复，是否覆盖原指标？", ButtonControlExChart.ButtonType.OK);
+                DialogResult dr = MessageHelper.MessageShow("提示", "指标名称重复，是否覆盖原指标？", ButtonControlExChart.ButtonType.OKANDCANCEL);
                 // The duplicate-name prompt is the only thing that guards the overwrite: OK lets
                 // the save go ahead and replace the indicator stored under this name, and any
                 // other answer cancels the save.
