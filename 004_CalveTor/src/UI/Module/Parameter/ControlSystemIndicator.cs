@@ -116,8 +116,10 @@ namespace CalveTor.UI.Module.Parameter
         {
             IniDrawControl(browser_type);
             iniRightPanel();
-            // These two subscriptions are never removed in the shown code and are added again on
-            // each IniForBrowser call.
+            // These two subscriptions are removed first so repeated IniForBrowser calls add them
+            // once, and are removed again on Disposed.
+            ConnectManager.CreateInstance().DataPacketReceived -= DataPacketReceived;
+            DataCore.CreateInstance().CustomerIndicatorEntityGenerated -= IndicatorEntityGenerated;
             ConnectManager.CreateInstance().DataPacketReceived += DataPacketReceived;
             DataCore.CreateInstance().CustomerIndicatorEntityGenerated += IndicatorEntityGenerated; ;
             Load += SystemIndicator_Load;
@@ -324,6 +326,8 @@ namespace CalveTor.UI.Module.Parameter
         private void ControlSystemIndicator_Disposed(object sender, EventArgs e)
         {
             DataCore.CreateInstance().SearchIndicatorDataReceived -= ControlSystemIndicator_SearchIndicatorDataReceived;
+            ConnectManager.CreateInstance().DataPacketReceived -= DataPacketReceived;
+            DataCore.CreateInstance().CustomerIndicatorEntityGenerated -= IndicatorEntityGenerated;
         }
 
         private void panelContainer_MouseDown(object sender, MouseEventArgs e)
