@@ -88,18 +88,19 @@ namespace CalveTor.UI.Module.Parameter
                 if (eventOn == EventOn.Async)
                 {
                     //异步操作
+                    var handlers2 = new List<Action>(_cache2[tag]);
                     ThreadPool.QueueUserWorkItem(a =>
                     {
-                        // The handler list is looked up when the work item runs, not when the
-                        // event is posted. Registrations or removals made between the post and the
-                        // run change which handlers are called.
-                        _cache2[tag].ForEach(item => item.Invoke());
+                        // The handler list is copied when the event is posted, so registrations or
+                        // removals made between the post and the run do not change which handlers
+                        // are called.
+                        handlers2.ForEach(item => item.Invoke());
                     });
                 }
                 else if (eventOn == EventOn.Sync)
                 {
                     //同步操作
-                    _cache2[tag].ForEach(item => item.Invoke());
+                    new List<Action>(_cache2[tag]).ForEach(item => item.Invoke());
                 }
                 else if (eventOn == EventOn.AsyncMainUi)
                 {
@@ -120,17 +121,17 @@ namespace CalveTor.UI.Module.Parameter
                 if (eventOn == EventOn.Async)
                 {
                     //异步操作
+                    var handlers1 = new List<Action<object>>(_cache1[tag]);
                     ThreadPool.QueueUserWorkItem((a) =>
                     {
-                        // The list is read on the worker thread when the item runs, as in the
-                        // no-argument case.
-                        _cache1[tag].ForEach(item => item.Invoke(sender));
+                        // The list is copied when the event is posted, as in the no-argument case.
+                        handlers1.ForEach(item => item.Invoke(sender));
                     });
                 }
                 else if (eventOn == EventOn.Sync)
                 {
                     //同步操作
-                    _cache1[tag].ForEach(item => item.Invoke(sender));
+                    new List<Action<object>>(_cache1[tag]).ForEach(item => item.Invoke(sender));
                 }
                 else if (eventOn == EventOn.AsyncMainUi)
                 {
@@ -150,17 +151,17 @@ namespace CalveTor.UI.Module.Parameter
                 if (eventOn == EventOn.Async)
                 {
                     //异步操作
+                    var handlers = new List<Action<object, object>>(_cache[tag]);
                     ThreadPool.QueueUserWorkItem((a) =>
                     {
-                        // The list is read on the worker thread when the item runs, as in the
-                        // no-argument case.
-                        _cache[tag].ForEach(item => item.Invoke(sender, e));
+                        // The list is copied when the event is posted, as in the no-argument case.
+                        handlers.ForEach(item => item.Invoke(sender, e));
                     });
                 }
                 else if (eventOn == EventOn.Sync)
                 {
                     //同步操作
-                    _cache[tag].ForEach(item => item.Invoke(sender, e));
+                    new List<Action<object, object>>(_cache[tag]).ForEach(item => item.Invoke(sender, e));
                 }
                 else if (eventOn == EventOn.AsyncMainUi)
                 {
