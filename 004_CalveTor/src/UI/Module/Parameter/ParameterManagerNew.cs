@@ -124,8 +124,8 @@ namespace CalveTor.UI.Module.Parameter
                     string packGroupName = paramObj.DefaultValue.ToString().Trim();
                     if (!string.IsNullOrEmpty(packGroupName))
                     {
-                        ParamterObject incCodeParaObj = lstObj.Find(obj => obj.Type.Equals("217"));
-                        incCodeParaObj.DefaultValue = string.Format("{0}:{1}", packGroupName, incCodeParaObj.DefaultValue);
+                        ParamterObject incCodeParaObj = lstObj.Find(obj => obj.Type != null && obj.Type.Equals("217"));
+                        if (incCodeParaObj != null) incCodeParaObj.DefaultValue = string.Format("{0}:{1}", packGroupName, incCodeParaObj.DefaultValue);
                     }
                 }
             }
@@ -160,8 +160,8 @@ namespace CalveTor.UI.Module.Parameter
                 string packGroupName = paramObj.DefaultValue.ToString().Trim();
                 if (!string.IsNullOrEmpty(packGroupName))
                 {
-                    ParamterObject incCodeParaObj = objParaList.Find(obj => obj.Type.Equals("217"));
-                    incCodeParaObj.DefaultValue = string.Format("{0}:{1}", packGroupName, incCodeParaObj.DefaultValue);
+                    ParamterObject incCodeParaObj = objParaList.Find(obj => obj.Type != null && obj.Type.Equals("217"));
+                    if (incCodeParaObj != null) incCodeParaObj.DefaultValue = string.Format("{0}:{1}", packGroupName, incCodeParaObj.DefaultValue);
                 }
             }
             FrmDataParamUCNew dpTreeUX = DataParamFrmNew.InitParamFrmSettingForSpecail(objParaList, unitCodeItem, isBatchEdit, indicator.LocationInfo, param, null, false);
@@ -758,7 +758,8 @@ namespace CalveTor.UI.Module.Parameter
             if (indicator == null || indicator.ParameterList == null || indicator.ParameterList.Count == 0) return flag;
             foreach (ParamterObject paramOne in indicator.ParameterList)
             {
-                if (paramOne.Type == "535") flag = true;
+                if (paramOne.Type != "535") continue;
+                flag = true;
                 break;
             }
             return flag;
@@ -769,7 +770,8 @@ namespace CalveTor.UI.Module.Parameter
             if (indicator == null || indicator.ParameterList == null || indicator.ParameterList.Count == 0) return flag;
             foreach (ParamterObject paramOne in indicator.ParameterList)
             {
-                if (paramOne.Type == "544") flag = true;
+                if (paramOne.Type != "544") continue;
+                flag = true;
                 break;
             }
             return flag;
