@@ -131,9 +131,9 @@ namespace CalveTor.UI.Module.StockDevice
                     {
                         attPlan = new BroadTemplatePlan();
                         attPlan.TemplateID = Guid.NewGuid().ToString();
-                        // This replaces the whole plan list of the category, so every plan already
-                        // in it is dropped.
-                        attCategory.BroadTemplatePlanList = new List<BroadTemplatePlan>() { attPlan };
+                        // This adds the new plan to the category's plan list, keeping every plan
+                        // already in it.
+                        attCategory.BroadTemplatePlanList.Add(attPlan);
                     }
                 }
 
