@@ -358,9 +358,10 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                     if (opV.Contains(";"))
                         opV = opV.Replace(";", splitStr);
                     string[] ss = opV.Split(new string[] { splitStr }, StringSplitOptions.RemoveEmptyEntries);
-                    // Assumes two non-empty parts after the split; an empty or one-sided interval
-                    // gives fewer than two elements and ss[1] throws.
-                    filterHelper.Fileter(row.RowNumber, row.IndicatorId, ss[0], ss[1]);
+                    // An empty or one-sided interval gives fewer than two elements and no interval
+                    // filter is applied.
+                    if (ss.Length >= 2)
+                        filterHelper.Fileter(row.RowNumber, row.IndicatorId, ss[0], ss[1]);
 
                     dictFilterValue[row.RowNumber] = operation + "|" + opV + "|" + unit;
                 }
@@ -798,14 +799,14 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             if (colIndex < 0 || rowIndex < 0)
                 return;
 
-            curColIndex = colIndex;
-            curRowIndex = rowIndex;
             GarmeRia row = table.Rows[rowIndex];
             CyviRa column = table.Columns[colIndex];
 
             // Any open editor is committed before the new cell's handler runs, so it cannot write
             // into the newly selected row.
             CloseControl(row.CellList[colIndex].TextRect.Location);
+            curColIndex = colIndex;
+            curRowIndex = rowIndex;
 
 
             switch (colIndex)
