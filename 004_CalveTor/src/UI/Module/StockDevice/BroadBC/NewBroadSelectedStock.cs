@@ -1180,7 +1180,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
             // The cached entry is preferred, so changes to its parameters stay with the shared
             // cached object.
             IndicatorEntity indicator =  iniIndicatorDict.ContainsKey(currentSelectedIndicatorElement.Code) ? iniIndicatorDict[currentSelectedIndicatorElement.Code] : DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(currentSelectedIndicatorElement.Code, false);
-            if(indicator.ParameterList != null && indicator.ParameterList.Count > 0) {
+            if(indicator != null && indicator.ParameterList != null && indicator.ParameterList.Count > 0) {
                 List<ParamterObject> list = indicator.ParameterList;
                 bool flag = false;
                 foreach(ParamterObject obj in list) {
@@ -1240,7 +1240,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                 }
             }
             IndicatorEntity indicator = iniIndicatorDict.ContainsKey(currentSelectedIndicatorElement.Code) ? iniIndicatorDict[currentSelectedIndicatorElement.Code] : DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(currentSelectedIndicatorElement.Code, false);
-            if(indicator.ParameterList != null && indicator.ParameterList.Count > 0) {
+            if(indicator != null && indicator.ParameterList != null && indicator.ParameterList.Count > 0) {
                 List<ParamterObject> list = indicator.ParameterList;
                 bool flag = false;
                 foreach(ParamterObject param in list) {
@@ -2235,7 +2235,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                             for(int j = 0;j < newBroadFilterElementList.Count;j++) {
                                 NewBroadFilterElement filter = newBroadFilterElementList[j];
                                 // Only the first matching element is removed for each code.
-                                if(filter.ParentCode != pcode && filter.Code != strArray[0])
+                                if(filter.ParentCode != pcode || filter.Code != strArray[0])
                                     continue;
                                 newBroadFilterElementList.RemoveAt(j); break;
                             }
@@ -2630,7 +2630,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                             stockFilterHelper.Fileter(col.ColumnNumber, col.IndicatorId, stockFilter.StartValue, stockFilter.EndValue);
                         }
                         else if(stockFilter.IsCompareIndicator) {
-                            TableContextMenu.MenuItemMode mode = stockFilter.CompareIndicatorOperation == ">" ? TableContextMenu.MenuItemMode.GtIndicator : TableContextMenu.MenuItemMode.LtIndicator;
+                            TableContextMenu.MenuItemMode mode = stockFilter.CompareIndicatorOperation == ">" ? TableContextMenu.MenuItemMode.GeIndicator : TableContextMenu.MenuItemMode.LtIndicator;
                             int outId = 0;
                             foreach(CyviRa column in table.Columns) {
                                 // The compared column is found by matching "#" plus its OutId. If
@@ -2966,7 +2966,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                         newFilterEle.EndValue = "";
                         break;
 
-                    case TableContextMenu.MenuItemMode.GtIndicator: //大于指标
+                    case TableContextMenu.MenuItemMode.GeIndicator: //大于指标
                     case TableContextMenu.MenuItemMode.LtIndicator: //小于指标
                         if(dict.Count > 0) {
                             string result = stockFilterHelper.CompareIndicator(mMode, mode, dict);
