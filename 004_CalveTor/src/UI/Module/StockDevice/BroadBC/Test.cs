@@ -259,6 +259,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
            
 
             ButtonExChart btnChat = sender as ButtonExChart;
+            if (dataTemplate == null && btnChat.ID != "load" && btnChat.ID != "edit")
+                return;
             switch (btnChat.ID)
             {
                 case "load":
@@ -341,8 +343,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                 case "edit":
                     int num;
                     // The text box holds a table column index, counting the three frozen columns.
-                    // An index outside the column list throws here.
-                    if (int.TryParse(textBox.Text, out num))
+                    // An index outside the column list is ignored.
+                    if (int.TryParse(textBox.Text, out num) && num >= 0 && num < table.ColumnList.Count)
                     {
                         CyviRa ecc = table.ColumnList[num];
                         service.ModifyIndicatorParameter(ChartID, ecc.ColumnNumber, DataCore.CreateInstance().GetIndicatorEntityByCustomerId(ecc.IndicatorId));
