@@ -180,7 +180,12 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             // Pixels per data unit. For example, a width of 460 and maxX of 230 give 2 px per
             // unit.
             float wRate = width / maxX;
-            float hRate = heigth / maxY;
+            float yRange = maxY;
+            if (yRange <= 0)
+            {
+                foreach (PointF p in pointFList) yRange = Math.Max(yRange, -p.Y);
+            }
+            float hRate = yRange > 0 ? heigth / yRange : 0;
 
             convertPointFList.Clear();
             foreach (PointF p in pointFList)
@@ -222,14 +227,16 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             // X labels sit in a 40 px box starting 10 px above the axis.
             int y = basey - 10;
             // Ticks start at the origin. The first xLessZero steps go left of it, and the rest go
-            // right. Label 0 sits on the origin and is skipped, and label i reads xList[i].
+            // right. Label 0 sits on the origin and is skipped. Left of it, label i reads
+            // xList[xLessZero - i], and to the right label i reads xList[i].
             for (int i = 0; i < xSpec + 1; i++)
             {
                 graphics.DrawLine(PenManager.Pen_153_153_153, x, basey, x, basey - lineLength);
                 if (i > 0)
                 {
                     var rect = new Rectangle(x - 20, y, 40, 40);
-                    string str = i < xList.Count ? xList[i].ToString() : "";
+                    int xIndex = i <= xLessZero ? xLessZero - i : i;
+                    string str = xIndex < xList.Count ? xList[xIndex].ToString() : "";
                     graphics.DrawString(str, FontHelper.GetCurrentFont(false, false, false), BrushManager.Brush_73_73_73, rect, FontHelper.GetStringFormat(FontHelper.Anthor.Center));
                 }
                 if (i < xLessZero)
@@ -256,7 +263,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                 if (j > 0)
                 {
                     var rect = new Rectangle(xx, y0 - 20, 40, 40);
-                    string str = j < yList.Count ? yList[j].ToString() : "";
+                    int yIndex = j <= yLessZero ? yLessZero - j : j;
+                    string str = yIndex < yList.Count ? yList[yIndex].ToString() : "";
                     graphics.DrawString(str, FontHelper.GetCurrentFont(false, false, false), BrushManager.Brush_73_73_73, rect, FontHelper.GetStringFormat(FontHelper.Anthor.Center));
                 }
                 if (j < yLessZero)
