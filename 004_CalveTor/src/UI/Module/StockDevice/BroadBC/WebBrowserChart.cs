@@ -24,8 +24,9 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             set
             {
                 this.isModel = value;
-                // Subscribes on every true assignment and never unsubscribes, so setting true
-                // twice makes each refresh notification reload the page twice.
+                // Any earlier subscription is removed first, so the page reloads once per refresh
+                // notification while true.
+                BoradInterface.NotifyRefresh -= new System.EventHandler(BoradInterface_NotifyRefresh);
                 if (isModel) BoradInterface.NotifyRefresh += new System.EventHandler(BoradInterface_NotifyRefresh);
             }
         }
@@ -59,6 +60,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
 
         public override void Dispose()
         {
+            BoradInterface.NotifyRefresh -= new System.EventHandler(BoradInterface_NotifyRefresh);
             base.Dispose();
             webBrowserHelper.Dispose();
         }
