@@ -152,7 +152,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
             {
                 case "ok":
                     //先失去编辑状态，
-                    AllEditText(false);
+                    if (!AllEditText(false))
+                        return;
 
                     // Changes are made to the loaded model in a fixed order: delete categories,
                     // delete templates, rename, then add. Renames therefore skip categories that
@@ -364,7 +365,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                 case "edit"://编辑
 
                     bool isPass = true;
-                    string blockName = row.CellList[0].CellValue.Trim();
+                    string blockName = (row.CellList[0].CellValue ?? "").Trim();
                     //不能修改
                     if (string.IsNullOrEmpty(row.CellList[0].TreeNode.KPid) && (blockName == "我的模板" || blockName == "我的关注"))
                     {
@@ -414,7 +415,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                         {
                             // A category is recorded by its own id. Its templates go with it when
                             // OK removes the category, so they are not listed one by one.
-                            delCategoryIDList.Add(row.CellList[0].TreeNode.Kid);
+                            if (!addCategoryDict.Remove(row.CellList[0].TreeNode.Kid))
+                                delCategoryIDList.Add(row.CellList[0].TreeNode.Kid);
                         }
                         else
                         {
