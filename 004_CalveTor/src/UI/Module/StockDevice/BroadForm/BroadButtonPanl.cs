@@ -513,6 +513,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
             {
                 this.rows = this.GetButtonRowCount();
                 this.SetVscrollBar();
+                if (!this.vScrollBar.Visible) this.rows = this.GetButtonRowCount();
                 if (btnClear != null)
                 {
                     int left = this.vScrollBar.Visible ? this.Right - DPIHelper.Instance.ScrollBarSize - 77 : this.Right - 84;
