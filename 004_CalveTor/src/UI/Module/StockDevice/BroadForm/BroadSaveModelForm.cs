@@ -356,9 +356,16 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     if (strArray.Length > 0)
                         selectedImagePath = strArray[strArray.Length - 1];
 
-                    pictureBox1.Image = Image.FromFile(strPicPath);
-                    updatePicId = Guid.NewGuid().ToString();
-                    DataCore.CreateInstance().UploadPictureAsync(updatePicId, strPicPath);
+                    try
+                    {
+                        pictureBox1.Image = Image.FromFile(strPicPath);
+                        updatePicId = Guid.NewGuid().ToString();
+                        DataCore.CreateInstance().UploadPictureAsync(updatePicId, strPicPath);
+                    }
+                    catch (Exception ex)
+                    {
+                        LogUtility.LogTableMessage("选股器：编辑模板：" + ex.Message + ex.StackTrace);
+                    }
                 }
 
                 // IsOtherSave is read here, so it must be set before EditTemplate is called. For
@@ -598,8 +605,12 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     {
                         // A null selection from the manage form leaves the category text
                         // unchanged.
-                        selectdTemplateCategory = form.SelectedTemplateCategory;
-                        if (selectdTemplateCategory!=null) textBoxNodeName.TextBoxText = selectdTemplateCategory.CategoryName;
+                        var chosenCategory = form.SelectedTemplateCategory;
+                        if (chosenCategory != null)
+                        {
+                            selectdTemplateCategory = chosenCategory;
+                            textBoxNodeName.TextBoxText = selectdTemplateCategory.CategoryName;
+                        }
                     }
                     break;
                 case "editpicture":
