@@ -206,7 +206,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     if(strArray.Length>0)
                     selectedImagePath = strArray[strArray.Length - 1];
 
-                    pictureBox1.Image = Image.FromFile(picPathList[0]);
+                    using (Image source = Image.FromFile(picPathList[0]))
+                        pictureBox1.Image = new Bitmap(source);
                     // Upload starts as soon as the dialog is built, so picUrl can be filled by the
                     // time the user saves. Until the completion arrives, picUrl stays empty.
                     updatePicId = Guid.NewGuid().ToString();
@@ -358,7 +359,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
 
                     try
                     {
-                        pictureBox1.Image = Image.FromFile(strPicPath);
+                        using (Image source = Image.FromFile(strPicPath))
+                            pictureBox1.Image = new Bitmap(source);
                         updatePicId = Guid.NewGuid().ToString();
                         DataCore.CreateInstance().UploadPictureAsync(updatePicId, strPicPath);
                     }
@@ -622,7 +624,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                         // is started for this choice.
                         selectedImagePath = fm.LocalSelectdImagePath;
                         picUrl = fm.PictureUrl;
-                        pictureBox1.Image = Image.FromFile(fm.SelectedPath);
+                        using (Image source = Image.FromFile(fm.SelectedPath))
+                            pictureBox1.Image = new Bitmap(source);
                     }
                     break;
             }

@@ -138,7 +138,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
             // Tag is dereferenced here before the null check below, so every item added by
             // LoadPictures carries a file path in Tag; the preview is rescaled to the 200x120
             // picture box size.
-            picBox.Image = new Bitmap(Image.FromFile(e.Item.Tag.ToString()), new Size(200, 120));
+            using (Image source = Image.FromFile(e.Item.Tag.ToString()))
+                picBox.Image = new Bitmap(source, new Size(200, 120));
             if (e.Item.Tag == null)
             {
                 selectedPath = "";
@@ -180,10 +181,14 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     // uploading the same file twice leaves one copy.
                     File.Copy(openFile.FileName, PathUtility.BroadPicturePath + safeName, true);
                     selectedPath = PathUtility.BroadPicturePath + safeName;
-                    // LoadPictures appends every picture in the folder again, so the list and
-                    // image list grow with each upload rather than being rebuilt.
+                    // LoadPictures appends every picture in the folder, so the list and
+                    // image list are cleared first and rebuilt from the folder.
+                    lView.Items.Clear();
+                    iList.Images.Clear();
+                    index = 0;
                     LoadPictures();
-                    picBox.Image = new Bitmap(Image.FromFile(selectedPath), new Size(200, 120));
+                    using (Image source = Image.FromFile(selectedPath))
+                        picBox.Image = new Bitmap(source, new Size(200, 120));
                 }
             }
             catch (Exception ex)
@@ -245,8 +250,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
             {
                 // Every thumbnail is scaled to 75x50 in the list view.
                 iList.ImageSize = new Size(75, 50);
-                Image i = Image.FromFile(pictureItem);
-                iList.Images.Add(i);
+                using (Image i = Image.FromFile(pictureItem))
+                    iList.Images.Add(new Bitmap(i));
                 lView.LargeImageList = iList;
                 ListViewItem litem = new ListViewItem();
                 // ImageIndex comes from the running counter rather than from iList.Count, so it
