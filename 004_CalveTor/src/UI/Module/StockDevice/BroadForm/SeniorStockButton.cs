@@ -82,9 +82,9 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     if (newBroadFilterElement != null && !string.IsNullOrEmpty(newBroadFilterElement.ShowValue))
                     {
                         // ShowValue holds "operation|value|range" separated by '|'; empty parts
-                        // are dropped, so "大于||5" yields only two fields and shifts the range into
-                        // the value slot.
-                        string[] showArray = newBroadFilterElement.ShowValue.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        // are kept, so "大于||5" yields three fields and the range stays in its
+                        // own slot.
+                        string[] showArray = newBroadFilterElement.ShowValue.Split(new char[] { '|' }, StringSplitOptions.None);
                         if (showArray.Length > 0)
                             strCompareOperation = showArray[0];
                         if (showArray.Length > 1)
@@ -135,7 +135,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                     string strCompareValue = "";
                     if (!string.IsNullOrEmpty(item.ShowValue))
                     {
-                        string[] showArray = item.ShowValue.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                        string[] showArray = item.ShowValue.Split(new char[] { '|' }, StringSplitOptions.None);
                         if (showArray.Length > 0)
                             strCompareOperation = showArray[0];
                         if (showArray.Length > 1)
@@ -415,6 +415,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
             newBroadFilter.TableMouseDown -= new NewBroadFilter.TableMouseDownHandler(newBroadFilter_TableMouseDown);
             search_box_chart.MouseDownClick -= new SearchTextBoxChart.MouseDownClickHandler(search_box_chart_MouseDownClick);
             search_box_chart.MouseWheel -= new SearchTextBoxChart.MouseWheelHandler(search_box_chart_MouseWheel);
+            ConnectManager.CreateInstance().DataPacketReceived -= new EventHandler<DataPacketEventArgs>(SeniorStockButton_DataPacketReceived);
             this.AddFilterIndicator = null;
             this.DeleteRowClick = null;
             this.MouseWheel = null;
