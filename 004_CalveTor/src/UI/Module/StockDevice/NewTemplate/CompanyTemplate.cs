@@ -93,7 +93,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
         {
             base.OnSizeChanged(e);
             if (companyTemplateChart != null)
-                companyTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                companyTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
             if (IsInstanceCreated && IsHandleCreated)
                 InvalidateAll();
         }

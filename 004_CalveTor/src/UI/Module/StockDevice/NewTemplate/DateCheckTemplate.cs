@@ -161,7 +161,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             base.OnSizeChanged(e);
             // Guarded because InitializeComponent resizes the control before the chart is created.
             if (dateCheckTemplateChart != null)
-                dateCheckTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                dateCheckTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
             this.DateCheckRefresh();
         }
 

@@ -154,7 +154,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             base.OnSizeChanged(e);
 
             if (this.sectionTemlateChart != null)
-                this.sectionTemlateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                this.sectionTemlateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
             // Repainting is skipped until construction is done and a window handle exists.
             if (this.IsInstanceCreated && this.IsHandleCreated)
                 InvalidateAll();
