@@ -134,7 +134,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             // Size can change during InitializeComponent, before the chart exists, hence the null
             // check.
             if (this.industryTemplateChart != null)
-                this.industryTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                this.industryTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
 
             this.Refresh();
         }
