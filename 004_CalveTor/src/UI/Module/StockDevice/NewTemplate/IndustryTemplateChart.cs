@@ -281,6 +281,8 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
                         if (itemText.Count > 1)
                         {
                             itemText.RemoveAt(1);
+                            tabList.RemoveAt(1);
+                            tabRectangle.RemoveAt(1);
                         }
                     }
                     else if (tabRectangle[1].Contains(currentPoint)) //点击到第二个文本框的范围
@@ -295,6 +297,9 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
                         this.tabRectangle.Clear();
                         this.industryTabText.ContextList = tList;
                     }
+                    break;
+                //没有面包屑
+                case 0:
                     break;
                 //有三个或更多
                 default:
