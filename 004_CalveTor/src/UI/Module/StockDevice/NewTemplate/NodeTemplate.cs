@@ -135,7 +135,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
 
             // Null during InitializeComponent, which sets a size before the chart is created.
             if (this.nodeTemplateChart != null)
-                this.nodeTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                this.nodeTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
 
             this.Refresh();
         }
