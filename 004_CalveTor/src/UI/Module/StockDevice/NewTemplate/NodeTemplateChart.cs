@@ -354,15 +354,22 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             //获取当前的值
             if (this.headTabTextList.Count > 1)
             {
-                string selectID = this.headTabTextList[this.headTabTextList.Count - 2].ID;
-                foreach (TabText tabText in this.sourceTabTextList)
+                List<TabText> currentList = this.sourceTabTextList;
+                for (int h = 0; h < this.headTabTextList.Count - 1 && currentList != null; h++)
                 {
-                    if (tabText.Tag == null) continue;
-                    if (tabText.Tag.ToString() != selectID) continue;
+                    string selectID = this.headTabTextList[h].ID;
+                    List<TabText> nextList = null;
+                    foreach (TabText tabText in currentList)
+                    {
+                        if (tabText.Tag == null) continue;
+                        if (tabText.Tag.ToString() != selectID) continue;
 
-                    this.tabTextControl.ContextList = tabText.ChildTabTextList;
-                    break;
+                        nextList = tabText.ChildTabTextList;
+                        break;
+                    }
+                    currentList = nextList;
                 }
+                if (currentList != null) this.tabTextControl.ContextList = currentList;
             }
             else
             {
