@@ -282,7 +282,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
             // The chart fills the whole control. Its child rows are positioned by its own
             // OnSizeChanged.
             if (this.reportTemplateChart!=null)
-                this.reportTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                this.reportTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
 
             // Repainting is skipped until the handle exists, because construction resizes the
             // control before that point.
