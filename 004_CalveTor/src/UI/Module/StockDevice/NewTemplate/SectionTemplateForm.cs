@@ -186,8 +186,8 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
 
         private void JudgeMousePostion()
         {
-            // Unlike the Deactivate handler, only the end calendar is checked here.
-            if (sectionTemplate.IsEndCalendarShowing || this.isMouseDown)
+            // Like the Deactivate handler, both calendars are checked here.
+            if (sectionTemplate.IsStartCalendarShowing || sectionTemplate.IsEndCalendarShowing || this.isMouseDown)
                 return;
             Point p = this.PointToClient(MousePosition);
             if (this.ClientRectangle.Contains(p))
