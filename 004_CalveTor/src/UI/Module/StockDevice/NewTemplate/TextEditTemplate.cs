@@ -143,7 +143,7 @@ namespace CalveTor.UI.Module.StockDevice.NewTemplate
         {
             base.OnSizeChanged(e);
             if (this.textEditTemplateChart != null)
-                this.textEditTemplateChart.ClientRectangle = new Rectangle(this.Left, this.Top, this.Width, this.Height);
+                this.textEditTemplateChart.ClientRectangle = new Rectangle(0, 0, this.Width, this.Height);
             // Repainting is skipped until the instance is flagged and the window handle exists,
             // since invalidating has nothing to draw into before then.
             if (this.IsInstanceCreated && this.IsHandleCreated)
