@@ -34,6 +34,22 @@ public class NewBoardTests
         }
     }
 
+    [Fact]
+    public void PickerCrumbGoesBackToTheListItsItemWasPickedFrom()
+    {
+        System.Func<string, TabText[], TabText> node = (id, children) => new TabText { Text = id, Tag = id, ChildTabTextList = children.ToList() };
+        TabText leaf = node("c1", new TabText[0]);
+        var picker = new DropNodeTemplate { ValueTabTextList = new List<TabText> { node("a", new[] { node("b", new[] { node("c", new[] { leaf }) }) }) } };
+        object chart = Page.Get(Page.Get(picker, "nodeTemplate"), "nodeTemplateChart");
+        // a, b and c opened; a press on the crumb c goes back to b's list.
+        foreach (string id in new[] { "a", "b", "c" })
+            Page.Call(chart, "tabTextControl_MouseDownClick", null, Point.Empty, picker.ValueTabTextList.Single(t => t.Text == id));
+        Rectangle crumb = ((List<TabText>)Page.Get(chart, "headTabTextList"))[2].ClientRect;
+        Page.Call(chart, "OnMouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, crumb.X + 5, crumb.Y + 5, 0));
+        Assert.Equal("c", picker.ValueTabTextList.Single().Text);
+        picker.Dispose();
+    }
+
     static void Click(object screener, string strip, string option)
     {
         foreach (TabTextControlChart chart in (List<TabTextControlChart>)Page.Get(screener, "tabControlList"))
