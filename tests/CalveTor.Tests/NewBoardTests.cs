@@ -50,6 +50,33 @@ public class NewBoardTests
         picker.Dispose();
     }
 
+    [Fact]
+    public void FollowingASecondTemplateKeepsTheFirstInMyAttention()
+    {
+        Form form;
+        Page.Open("type=new3broad", "new3broad", out form);
+        using (form)
+        {
+            // The web page's 关注 on two templates of a system category.
+            string a = "a" + System.Guid.NewGuid().ToString("N").Substring(0, 8), b = "b" + a.Substring(1);
+            var sys = new BroadTemplate { BroadTemplateCategoryList = new List<BroadTemplateCategory> { new BroadTemplateCategory { CategoryID = "sys",
+                BroadTemplatePlanList = new List<BroadTemplatePlan> { new BroadTemplatePlan { TemplateID = a, TemplateName = a }, new BroadTemplatePlan { TemplateID = b, TemplateName = b } } } } };
+            var field = typeof(BroadDataHelper).GetField("broadSysTemplate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            object before = field.GetValue(BroadDataHelper.Intance);
+            field.SetValue(BroadDataHelper.Intance, sys);
+            try
+            {
+                CalveTor.UI.Module.StockDevice.BoradInterface.UpdateAttention("{\"categoryid\":\"sys\",\"templateId\":\"" + a + "\"}");
+                CalveTor.UI.Module.StockDevice.BoradInterface.UpdateAttention("{\"categoryid\":\"sys\",\"templateId\":\"" + b + "\"}");
+            }
+            finally { field.SetValue(BroadDataHelper.Intance, before); }
+            var saved = CalveTor.Global.SerializeFormatHelper.ReadNew3BroadTemplate(CalveTor.Global.PathUtility.BroadTemplatePath);
+            var names = saved.BroadTemplateCategoryList.First(c => c.IsMyAttention).BroadTemplatePlanList.Select(p => p.TemplateName).ToList();
+            Assert.Contains(a, names);
+            Assert.Contains(b, names);
+        }
+    }
+
     static void Click(object screener, string strip, string option)
     {
         foreach (TabTextControlChart chart in (List<TabTextControlChart>)Page.Get(screener, "tabControlList"))
