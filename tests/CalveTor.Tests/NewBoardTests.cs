@@ -51,6 +51,32 @@ public class NewBoardTests
     }
 
     [Fact]
+    public void RemovingTheSecondOfTwoPickedLayersKeepsTheFirstInTheConditions()
+    {
+        Form form;
+        object centre = Page.Open("type=new3broad&createstock=stock", "new3broad", out form);
+        using (form)
+        {
+            object page = Screener(centre), screener = Page.Get(page, "newBroadSelectedStock");
+            Assert.True(Page.Pump(() => ((IList)Page.Get(screener, "tabControlList")).Count > 1), "no strips");
+            Click(screener, "市场分层", "全部");
+            Click(screener, "市场分层", "挂牌分层");
+            var picker = (DropNodeTemplate)Page.Get(screener, "dropIndustryTemplate");
+            Assert.True(Page.Pump(() => picker.ValueTabTextList?.Sum(t => t.ChildTabTextList.Count) == 3), "layers of 按分层");
+            var layers = picker.ValueTabTextList.Single().ChildTabTextList;
+            Page.Call(screener, "dropCompanyTemplate_ItemSelected", layers[1]);
+            Page.Call(screener, "dropCompanyTemplate_ItemSelected", layers[2]);
+            var panel = (CalveTor.UI.Module.StockDevice.BroadForm.BroadButtonPanl)Page.Get(page, "broadButtonPanl");
+            var conditions = (List<NewBroadFilterElement>)Page.Get(screener, "newBroadFilterElementList");
+            Assert.True(Page.Pump(() => conditions.Count(c => c.BlockName == "创新层" || c.BlockName == "基础层") == 2), "both layers picked");
+            // The user presses the delete icon on the 基础层 button.
+            var basic = conditions.First(c => c.BlockName == "基础层").Code;
+            Page.Call(panel, "btn_IconClick", panel.ButtonExMutiList.First(x => x.ID == basic), null);
+            Assert.Equal(new[] { "创新层" }, conditions.Where(c => c.BlockName == "创新层" || c.BlockName == "基础层").Select(c => c.BlockName));
+        }
+    }
+
+    [Fact]
     public void FollowingASecondTemplateKeepsTheFirstInMyAttention()
     {
         Form form;
