@@ -107,6 +107,27 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void TimeDataLineViewClearsAnEarlierXyView()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            var chart = Fill(browser);
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            Page.Call(table, "TableChart_TableMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), chart.ColumnList.Count - 1, 0, chart.CodeList[0], true);
+            var bar = Page.Get(Page.Get(table, "timeDataChart"), "chartBarManage");
+            var xy = (CalveTor.UI.Controls.ButtonExChart)Page.Get(bar, "yChart");
+            var line = (CalveTor.UI.Controls.ButtonExChart)Page.Get(bar, "lintChart");
+            // The xy view was chosen before (its button opens the axis form); then the user clicks the line view.
+            xy.Selected = true;
+            var click = new MouseEventArgs(MouseButtons.Left, 1, line.Left + 2, line.Top + 2, 0);
+            line.OnMouseDown(line, click);
+            line.OnMouseClick(line, click);
+            Assert.True(line.Selected && !xy.Selected, "one view button selected");
+        });
+    }
+
+    [Fact]
     public void EveryAssetKindFillsWithABoardsSecuritiesAndAnIndicator()
     {
         // page, catalogue, board, its members (as the data set's securities.csv files them), daily indicators; issuers and
