@@ -29,6 +29,15 @@ public class IndicatorFormulaTests
         Assert.True(Check("({A}-{B})*2", out msg, DataType.DT_Float, DataType.DT_Short), msg);
     }
 
+    [Fact]
+    public void RowMergedIntoALaterRowJoinsThatRowsParameter()
+    {
+        var target = new BindParamter { IndicatorName = "{B}", IndicatorNo = "{B}", ConstParmValue = CalculateIndicatorManager.SETNEWPARA, Description = "起始日", Paramter_object = new ParamterObject { Type = "100", DefaultValue = "2020-01-06" } };
+        var merged = new BindParamter { IndicatorName = "{A}", IndicatorNo = "{A}", ConstParmValue = CalculateIndicatorManager.MERGETONEWPARA, ShowMergedParam = "起始日", MergeBindParamter = target, Paramter_object = new ParamterObject { Type = "100", DefaultValue = "2020-01-06" } };
+        var param = Assert.Single(CalculateIndicatorManager.Instance.CombineParameter(new List<BindParamter> { merged, target }));
+        Assert.Equal("{B}{A}", param.IndicatorNo);
+    }
+
     [Theory]
     [InlineData("{A}+", null)]
     [InlineData("{A},{B}", "语法错误，请修改表达式！")]
