@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using CalveTor.Data.Define;
 using CalveTor.Data.Define.CustomIndicator.Entity;
 using CalveTor.Global;
+using CalveTor.UI.Module.IndexMgr.form;
 using EmCore.Utils;
 using Xunit;
 
@@ -37,5 +39,19 @@ public class IndicatorManagerSaveTests
         List<string> codes = CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, 1, CollectIndicatorConst.CustomerIndicator_Id.ToString(), name);
         Assert.Equal(custom.IndicatorCode, Assert.Single(codes));
         Assert.False(CollectIndicator.Intance.IsCustomerIndicatorExist(BrowserType.STOCK, null, name, out dup));
+    }
+
+    [Fact]
+    public void OpeningTheTemplateCopyDialogKeepsTheFilesInItsSavedFolder()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "copy" + Guid.NewGuid().ToString("N").Substring(0, 6));
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "mine.txt"), "x");
+        string old = SerializeFormatHelper.GetInfo("systemplatecopyfolder");
+        SerializeFormatHelper.SaveInfo("systemplatecopyfolder", folder);
+        try { new FileCopyForm().Dispose(); }
+        finally { SerializeFormatHelper.SaveInfo("systemplatecopyfolder", old); }
+        Assert.True(File.Exists(Path.Combine(folder, "mine.txt")));
+        Directory.Delete(folder, true);
     }
 }
