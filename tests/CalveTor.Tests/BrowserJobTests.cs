@@ -319,6 +319,25 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void SavingANewTemplateGivesBackItsId()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=stock");
+            Fill(browser);
+            var table = (BrowserTableContainer)Page.Get(browser, "_tableContainer");
+            table.CurrentSheetTitle = "模板" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string id = null;
+            Answering(() => id = table.SaveTemplates());
+            Template saved = null;
+            Assert.True(Page.Pump(() => (saved = SerializeFormatHelper.GetTemplate()?[BrowserType.STOCK].SelectMany(i => i.Dict.Values).OfType<Template>()
+                .SingleOrDefault(t => t.Name == table.CurrentSheetTitle)) != null), "template on disk");
+            Assert.Equal(saved.Id, id);
+            CollectIndicator.Intance.DeleteItem(BrowserType.STOCK, (int)CollectIndicator.IndicatorType.Template, "4", saved.Name);
+        });
+    }
+
+    [Fact]
     public void StatisticsRowsSumUpTheCheckedRowsOfEachColumn()
     {
         OnUi(() =>
