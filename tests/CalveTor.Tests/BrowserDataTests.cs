@@ -161,6 +161,22 @@ public partial class BrowserJobTests
     }
 
     [Fact]
+    public void LocatingTheLastRowBelowTheWindowBringsItIntoView()
+    {
+        OnUi(() =>
+        {
+            var browser = Open("type=browser&modType=option");
+            var chart = Fill(browser, "121", new[] { "BK1201" }, new[] { Name }, new[] { "101001" });
+            // The table is made two rows high; the last of its six rows is located.
+            chart.ClientRectangle = new System.Drawing.Rectangle(chart.Left, chart.Top, chart.Width, chart.Property.HeadHeight + 2 * chart.Property.RowHeight);
+            int first = -1, end = -1, last = chart.CodeList.Count - 1;
+            chart.FillDataChanged += (rows, f, l, a, b, c, d, id, scroll) => { first = f; end = l; };
+            chart.FixRow(last, chart.CodeList[last]);
+            Assert.True(first <= last && last < end, "rows " + first + " to " + end + " filled");
+        });
+    }
+
+    [Fact]
     public void CombinationPageListsTheUsersPortfoliosWithTheirValues()
     {
         // The user's list, group → folder → portfolio; the data set holds securities for 12 and 13.
