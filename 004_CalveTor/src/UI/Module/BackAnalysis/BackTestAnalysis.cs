@@ -35,6 +35,7 @@ namespace CalveTor.UI.Module.BackAnalysis
 
         StockDevice.BroadBC.WebBrowserChart community;
         bool isShow;
+        string pageGuid;
         public static bool isComplate;
         static Control pCon;
         static string backParamter;
@@ -47,6 +48,7 @@ namespace CalveTor.UI.Module.BackAnalysis
             pCon = pControl;
             ParentControl = pControl;
             string g = Guid.NewGuid().ToString();
+            pageGuid = g;
             string parStr = string.IsNullOrEmpty(urlParamter) ? "" : ("&" + urlParamter);
             string url = "http://backtest.example/BackAnalysis/Index?g=" + g + parStr;
             community = new StockDevice.BroadBC.WebBrowserChart(pControl, url);
@@ -56,8 +58,8 @@ namespace CalveTor.UI.Module.BackAnalysis
             isComplate = true;
             
             // The dictionary is static and shared by all instances. Each page's guid in the URL is
-            // the key used by callbacks from that page, and Dispose of any instance clears the
-            // dictionary for all of them.
+            // the key used by callbacks from that page, and Dispose of an instance removes only
+            // its own entry.
             if(TableContainerDict == null) TableContainerDict = new Dictionary<string, BrowserTableContainer>();
             TableContainerDict[g] = browserTable;
         }
@@ -711,7 +713,7 @@ namespace CalveTor.UI.Module.BackAnalysis
                             {
                                 string operationValue = filter.OperationValue;
                                 string oper = filter.Operation;
-                                if (!string.IsNullOrEmpty(operationValue))
+                                if (!string.IsNullOrEmpty(operationValue) && tableContainer.IndicatorColNoDict.ContainsKey(intColno))
                                 {
                                     DateTime oDate = DateTime.Now;
                                     string operationDate = operationValue.Replace("'", "");
@@ -957,10 +959,9 @@ namespace CalveTor.UI.Module.BackAnalysis
             string paramSB = "";
             foreach (string param in paramList)
             {
-                // Splitting on '=' with empty entries removed means a parameter with an empty
-                // value yields a one-element array, and kv[1] then throws. A value containing '='
+                // A parameter with an empty value yields an empty kv[1]. A value containing '='
                 // is cut at its first '='.
-                string[] kv = param.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] kv = param.Split(new char[] { '=' });
                 indicatorStr += "@" + kv[0];
                 if (!string.IsNullOrEmpty(paramSB)) paramSB += ",";
                 // Referenced-indicator parameters point to another column and are written in
@@ -1512,12 +1513,16 @@ namespace CalveTor.UI.Module.BackAnalysis
             try
             {
                 base.Dispose();
-                // Clears the static state shared by all instances, including other open back-test
-                // pages.
-                GetFilter = null;
+                // Removes this page's entry. The static state shared by all instances is cleared
+                // only when no other back-test page remains open.
                 community = null;
-                TableContainerDict = null;
-                pCon = null;
+                if (TableContainerDict != null) TableContainerDict.Remove(pageGuid);
+                if (TableContainerDict == null || TableContainerDict.Count == 0)
+                {
+                    GetFilter = null;
+                    TableContainerDict = null;
+                    pCon = null;
+                }
             }
             catch (Exception ex)
             {
