@@ -973,15 +973,16 @@ namespace CalveTor.UI.Module.BackAnalysis
                     {
                         string colNoExpress = t.ColumnNoExpress;
                         bool isHaveValue = false;
-                        foreach (int colNo in colNoAndRowNoDict.Keys)
+                        colNoExpress = System.Text.RegularExpressions.Regex.Replace(colNoExpress, @"#(\d+)", m =>
                         {
-                            string temp2 = "#" + colNo;
-                            if (colNoExpress.Contains(temp2) && colNoAndRowNoDict.ContainsKey(colNo))
+                            int colNo;
+                            if (int.TryParse(m.Groups[1].Value, out colNo) && colNoAndRowNoDict.ContainsKey(colNo))
                             {
                                 isHaveValue = true;
-                                colNoExpress = System.Text.RegularExpressions.Regex.Replace(colNoExpress, System.Text.RegularExpressions.Regex.Escape(temp2) + @"(?!\d)", colNoAndRowNoDict[colNo]);
+                                return colNoAndRowNoDict[colNo];
                             }
-                        }
+                            return m.Value;
+                        });
                         if (!isHaveValue)
                             colNoExpress = "";
                         if (string.IsNullOrEmpty(temp))
@@ -1335,7 +1336,8 @@ namespace CalveTor.UI.Module.BackAnalysis
 
                 // The text is restored as saved, in row-number form, so it assumes the imported
                 // rows get the same "#n" numbers as when the settings were exported.
-                textBoxNew.Text = dict[3] as string;
+                strExpress = dict[3] as string;
+                textBoxNew.Text = strExpress;
 
                 FillData();
             }
