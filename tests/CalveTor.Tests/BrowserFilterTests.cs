@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using CalveTor.UI.Module.FilterManager;
 using Xunit;
@@ -14,6 +15,18 @@ public class BrowserFilterTests
         Assert.Equal("收盘价>10 AND 证券简称 CONTAIN '银行'", util.FilterToString("#1 AND #2 OR #3", text));
         Assert.Equal("#1 OR #3", util.UpdateFilterExpress("#1 OR #2 AND #3", new List<string> { "#1", "#3" }));
         Assert.Equal("", util.FilterToString("", text));
+    }
+
+    [Theory]
+    [InlineData(50)]
+    [InlineData(300)]
+    public void TheDistributionSpansFromTheLowestToTheHighestValue(int count)
+    {
+        var values = new List<double>();
+        for (int i = 1; i <= count; i++) values.Add(i);
+        var buckets = MapDataHelper.Intance.GetIndicatorNumberSection(values).Keys;
+        Assert.Equal(1, buckets.Min(b => b.SDouble));
+        Assert.Equal(count, buckets.Max(b => b.EDouble));
     }
 
     [Theory]
