@@ -210,7 +210,7 @@ namespace CalveTor.UI.ChartModel
 				{
 					// Matches on equal ids and stops at the first one, so only one series per id
 					// is updated.
-					if (!(seriesInfo.Id != crossIndicatorId))
+					if (seriesInfo.Id == crossIndicatorId)
 					{
 						seriesInfo.SymbolType = this.SetInfo.CrossIndiatorSetInfoDict[crossIndicatorId].SymbolType;
 						seriesInfo.IsSymbolFill = this.SetInfo.CrossIndiatorSetInfoDict[crossIndicatorId].IsSymbolFill;
@@ -224,7 +224,7 @@ namespace CalveTor.UI.ChartModel
 				this.CurGraphPane.LineType = LineType.Normal;
 				foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
 				{
-					if (!(seriesInfo2.Id != indicatorId))
+					if (seriesInfo2.Id == indicatorId)
 					{
 						seriesInfo2.SymbolType = this.SetInfo.IndiatorSetInfoDict[indicatorId].SymbolType;
 						seriesInfo2.IsSymbolFill = this.SetInfo.IndiatorSetInfoDict[indicatorId].IsSymbolFill;
@@ -242,7 +242,7 @@ namespace CalveTor.UI.ChartModel
 				this.CurGraphPane.LineType = LineType.Normal;
 				foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 				{
-					if (!(seriesInfo.Id != crossIndicatorId))
+					if (seriesInfo.Id == crossIndicatorId)
 					{
 						seriesInfo.LineWidth = this.SetInfo.CrossIndiatorSetInfoDict[crossIndicatorId].Line_Width;
 						if (this.SetInfo.IsBar(seriesInfo.ChartType))
@@ -261,7 +261,7 @@ namespace CalveTor.UI.ChartModel
 				this.CurGraphPane.LineType = LineType.Normal;
 				foreach (SeriesInfo seriesInfo3 in this.CurSeriesInfoList)
 				{
-					if (!(seriesInfo3.Id != text))
+					if (seriesInfo3.Id == text)
 					{
 						seriesInfo3.LineWidth = this.SetInfo.IndiatorSetInfoDict[text].Line_Width;
 						if (this.SetInfo.IsBar(seriesInfo3.ChartType))
@@ -311,7 +311,7 @@ namespace CalveTor.UI.ChartModel
 				string crossIndicatorId = this.GetCrossIndicatorId(this.CurMacroSet);
 				foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 				{
-					if (!(seriesInfo.Id != crossIndicatorId))
+					if (seriesInfo.Id == crossIndicatorId)
 					{
 						flag = true;
 						// Bar borders are set only for these six bar types; line series ignore
@@ -332,7 +332,7 @@ namespace CalveTor.UI.ChartModel
 				string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
 				foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
 				{
-					if (!(seriesInfo2.Id != text))
+					if (seriesInfo2.Id == text)
 					{
 						flag = true;
 						if (seriesInfo2.ChartType == ChartType.Bar || seriesInfo2.ChartType == ChartType.VirticalBar || seriesInfo2.ChartType == ChartType.SmallBar || seriesInfo2.ChartType == ChartType.VirticalStackedBar || seriesInfo2.ChartType == ChartType.StackedBar || seriesInfo2.ChartType == ChartType.MovAvgBar)
@@ -632,7 +632,7 @@ namespace CalveTor.UI.ChartModel
 						MacroIndicatorDataSet macroIndicatorDataSet = this.SetInfo.CrossIndiatorSetInfoDict[text];
 						foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 						{
-							if (!(seriesInfo.Id != text))
+							if (seriesInfo.Id == text)
 							{
 								seriesInfo.IsShowDataTag = macroIndicatorDataSet.IsShowDataTag;
 								seriesInfo.IsShowOnlyMaxMin = macroIndicatorDataSet.IsOnlyMaxMin;
@@ -661,7 +661,7 @@ namespace CalveTor.UI.ChartModel
 						// This loop has no break, so every series with the selected id is updated.
 						foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
 						{
-							if (!(seriesInfo2.Id != text2))
+							if (seriesInfo2.Id == text2)
 							{
 								seriesInfo2.IsShowDataTag = macroIndicatorDataSet2.IsShowDataTag;
 								seriesInfo2.IsShowOnlyMaxMin = macroIndicatorDataSet2.IsOnlyMaxMin;
@@ -691,7 +691,7 @@ namespace CalveTor.UI.ChartModel
 				{
 					foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 					{
-						if (!(seriesInfo.Id != id))
+						if (seriesInfo.Id == id)
 						{
 							if (!this.SetInfo.CrossIndiatorSetInfoDict.ContainsKey(id))
 							{
@@ -723,7 +723,7 @@ namespace CalveTor.UI.ChartModel
 				{
 					foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
 					{
-						if (!(seriesInfo2.Id != id))
+						if (seriesInfo2.Id == id)
 						{
 							if (!this.SetInfo.IndiatorSetInfoDict.ContainsKey(id))
 							{
@@ -766,7 +766,7 @@ namespace CalveTor.UI.ChartModel
 						string crossIndicatorId = this.GetCrossIndicatorId(this.CurMacroSet);
 						foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 						{
-							if (!(seriesInfo.Id != crossIndicatorId))
+							if (seriesInfo.Id == crossIndicatorId)
 							{
 								if (this.SetInfo.CrossIndiatorSetInfoDict.ContainsKey(crossIndicatorId))
 								{
@@ -789,7 +789,7 @@ namespace CalveTor.UI.ChartModel
 						string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
 						foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
 						{
-							if (!(seriesInfo2.Id != text))
+							if (seriesInfo2.Id == text)
 							{
 								if (this.SetInfo.IndiatorSetInfoDict.ContainsKey(text))
 								{

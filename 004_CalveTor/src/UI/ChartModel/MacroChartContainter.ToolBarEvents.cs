@@ -622,7 +622,7 @@ namespace CalveTor.UI.ChartModel
                 curUpOrDown = "";
 
                 // 切换时为了把旧的勾选为false再清空点击集合
-                if (!(_source == Source.main)) CurMacroSet.ResetIndicatorSet();
+                if (_source != Source.main) CurMacroSet.ResetIndicatorSet();
 
                 // The order matters: layout, then pane creation, then per-pane contents, then the
                 // active pane switch, then the current set.
@@ -810,7 +810,7 @@ namespace CalveTor.UI.ChartModel
         {
             SetXYRSpan(CurGraphPane, this.SetInfo, this.CurMacroSet);
 
-            if (!(_source == Source.main)) CurMacroSet.ResetIndicatorSet();
+            if (_source != Source.main) CurMacroSet.ResetIndicatorSet();
         }
 
         private void MacroRightChart_TextChanged(bool isTitle)
