@@ -378,7 +378,7 @@ namespace CalveTor.UI.ChartModel
 						{
 							this.chartManger.DrawChart();
 						}
-						this.CurMacroSet.SetDataCount((int)this.chartManger.LabelCountDic[this.CurpanelLoc]);
+						this.CurMacroSet.SetDataCount(this.chartManger.LabelCountDic[this.CurpanelLoc]);
 						this.SetXYRSpan(this.CurGraphPane, this.SetInfo, this.CurMacroSet);
 					}
 				}
@@ -474,7 +474,7 @@ namespace CalveTor.UI.ChartModel
 				}
 				else
 				{
-					this.CurMacroSet.SetDataCount((int)this.chartManger.LabelCountDic[this.chartManger.CurPanelLoc]);
+					this.CurMacroSet.SetDataCount(this.chartManger.LabelCountDic[this.chartManger.CurPanelLoc]);
 				}
 				this.SetXYRSpan(this.CurGraphPane, this.SetInfo, this.CurMacroSet);
 				this.CurMacroSet.SetDataTagSelectedStatus();
@@ -557,44 +557,44 @@ namespace CalveTor.UI.ChartModel
 				// settings are read from the X scale.
 				if (gp.BarSettings.Base == BarBase.Y)
 				{
-					if ((double)macroSetInfo.XYAxis.Y_Max != gp.XAxis.Scale.Max)
+					if (macroSetInfo.XYAxis.Y_Max != gp.XAxis.Scale.Max)
 					{
 						macroSetInfo.XYAxis.Y_Max = (float)gp.XAxis.Scale.Max;
 					}
-					if ((double)macroSetInfo.XYAxis.Y_Min != gp.XAxis.Scale.Min)
+					if (macroSetInfo.XYAxis.Y_Min != gp.XAxis.Scale.Min)
 					{
 						macroSetInfo.XYAxis.Y_Min = (float)gp.XAxis.Scale.Min;
 					}
-					if ((double)macroSetInfo.XYAxis.Y_Span != gp.XAxis.Scale.MajorStep)
+					if (macroSetInfo.XYAxis.Y_Span != gp.XAxis.Scale.MajorStep)
 					{
 						macroSetInfo.XYAxis.Y_Span = (float)gp.XAxis.Scale.MajorStep;
 					}
 				}
 				else
 				{
-					if ((double)macroSetInfo.XYAxis.Y_Max != gp.YAxis.Scale.Max)
+					if (macroSetInfo.XYAxis.Y_Max != gp.YAxis.Scale.Max)
 					{
 						macroSetInfo.XYAxis.Y_Max = (float)gp.YAxis.Scale.Max;
 					}
-					if ((double)macroSetInfo.XYAxis.Y_Min != gp.YAxis.Scale.Min)
+					if (macroSetInfo.XYAxis.Y_Min != gp.YAxis.Scale.Min)
 					{
 						macroSetInfo.XYAxis.Y_Min = (float)gp.YAxis.Scale.Min;
 					}
-					if ((double)macroSetInfo.XYAxis.Y_Span != gp.YAxis.Scale.MajorStep)
+					if (macroSetInfo.XYAxis.Y_Span != gp.YAxis.Scale.MajorStep)
 					{
 						macroSetInfo.XYAxis.Y_Span = (float)gp.YAxis.Scale.MajorStep;
 					}
 				}
 				// The right axis values are copied whatever the bar orientation.
-				if ((double)macroSetInfo.XYAxis.Y_R_Max != gp.Y2Axis.Scale.Max)
+				if (macroSetInfo.XYAxis.Y_R_Max != gp.Y2Axis.Scale.Max)
 				{
 					macroSetInfo.XYAxis.Y_R_Max = (float)gp.Y2Axis.Scale.Max;
 				}
-				if ((double)macroSetInfo.XYAxis.Y_R_Min != gp.Y2Axis.Scale.Min)
+				if (macroSetInfo.XYAxis.Y_R_Min != gp.Y2Axis.Scale.Min)
 				{
 					macroSetInfo.XYAxis.Y_R_Min = (float)gp.Y2Axis.Scale.Min;
 				}
-				if ((double)macroSetInfo.XYAxis.Y_R_Span != gp.Y2Axis.Scale.MajorStep)
+				if (macroSetInfo.XYAxis.Y_R_Span != gp.Y2Axis.Scale.MajorStep)
 				{
 					macroSetInfo.XYAxis.Y_R_Span = (float)gp.Y2Axis.Scale.MajorStep;
 				}
@@ -746,7 +746,7 @@ namespace CalveTor.UI.ChartModel
 					}
 				}
 				this.chartManger.DrawChart();
-				this.CurMacroSet.SetDataCount((int)this.chartManger.LabelCountDic[this.CurpanelLoc]);
+				this.CurMacroSet.SetDataCount(this.chartManger.LabelCountDic[this.CurpanelLoc]);
 				this.SetXYRSpan(this.CurGraphPane, this.SetInfo, this.CurMacroSet);
 			}
 		}
@@ -864,7 +864,7 @@ namespace CalveTor.UI.ChartModel
 			this.ResetSeriesInfoDataTag(this.CurGraphPane, this.SetInfo, this.CurpanelLoc);
 			this.chartManger.DrawChart();
 			this.setIsQuartile(this.SetInfo.ChartType);
-			this.CurMacroSet.SetDataCount((int)this.chartManger.LabelCountDic[this.chartManger.CurPanelLoc]);
+			this.CurMacroSet.SetDataCount(this.chartManger.LabelCountDic[this.chartManger.CurPanelLoc]);
 			this.SetXYRSpan(this.CurGraphPane, this.SetInfo, this.CurMacroSet);
 		}
 	}
