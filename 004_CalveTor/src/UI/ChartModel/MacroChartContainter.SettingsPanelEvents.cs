@@ -102,24 +102,24 @@ namespace CalveTor.UI.ChartModel
 							// SetDataCount.
 							int curNumber = this.UpdateSeason(graphPane, macroSet, mSetInfo, seriesInfoList, colors, mSetInfo.ChartType == ChartType.SeasonBar);
 							Dictionary<string, List<DataRow>> seasonDataRowDict = graphPane.SeasonDataRowDict;
-							foreach (string key2 in mSetInfo.IndiatorSetInfoDict.Keys)
+							foreach (string indicatorId in mSetInfo.IndiatorSetInfoDict.Keys)
 							{
-								if (macroSet.DataTagDict.ContainsKey(key2))
+								if (macroSet.DataTagDict.ContainsKey(indicatorId))
 								{
 									// Data tags are switched on only when the indicator has 20
 									// points or fewer. The count comes from its season rows, or
 									// from the whole table when it has no season rows. For
 									// example, 24 monthly season rows gives false and 12 gives
 									// true.
-									mSetInfo.IndiatorSetInfoDict[key2].IsShowDataTag = ((!seasonDataRowDict.ContainsKey(key2)) ? (this.table.Rows.Count <= 20) : (seasonDataRowDict[key2].Count <= 20));
+									mSetInfo.IndiatorSetInfoDict[indicatorId].IsShowDataTag = ((!seasonDataRowDict.ContainsKey(indicatorId)) ? (this.table.Rows.Count <= 20) : (seasonDataRowDict[indicatorId].Count <= 20));
 								}
 							}
 							// Used as a set of the series ids present in this pane; key and value
 							// are both the id.
-							Dictionary<string, string> dictionary = new Dictionary<string, string>();
+							Dictionary<string, string> seriesIdDic = new Dictionary<string, string>();
 							foreach (SeriesInfo seriesInfo in seriesInfoList)
 							{
-								dictionary[seriesInfo.Id] = seriesInfo.Id;
+								seriesIdDic[seriesInfo.Id] = seriesInfo.Id;
 								// The indexer throws if a series id is missing from
 								// IndiatorSetInfoDict, which aborts the whole update through the
 								// catch block.
@@ -136,15 +136,15 @@ namespace CalveTor.UI.ChartModel
 							// Stale keys are collected first and removed afterwards, because
 							// removing from a Dictionary while enumerating its Keys throws
 							// InvalidOperationException.
-							List<string> list = new List<string>();
-							foreach (string key3 in macroSet.DataTagDict.Keys)
+							List<string> staleKeyList = new List<string>();
+							foreach (string key in macroSet.DataTagDict.Keys)
 							{
-								if (!dictionary.ContainsKey(key3))
+								if (!seriesIdDic.ContainsKey(key))
 								{
-									list.Add(key3);
+									staleKeyList.Add(key);
 								}
 							}
-							foreach (string key in list)
+							foreach (string key in staleKeyList)
 							{
 								macroSet.DataTagDict.Remove(key);
 							}
@@ -186,8 +186,8 @@ namespace CalveTor.UI.ChartModel
 				}
 				else if (this.SetInfo.ChartType == ChartType.SeasonBar)
 				{
-					int curNumber2 = this.UpdateSeason(this.CurGraphPane, this.CurMacroSet, this.SetInfo, this.CurSeriesInfoList, this.CurColorList, true);
-					this.CurMacroSet.SetDataCount(curNumber2);
+					int curNumber = this.UpdateSeason(this.CurGraphPane, this.CurMacroSet, this.SetInfo, this.CurSeriesInfoList, this.CurColorList, true);
+					this.CurMacroSet.SetDataCount(curNumber);
 					this.ResetXYMinMaxSpan(this.CurGraphPane);
 				}
 				// The draw must come before SetXYRSpan, which reads the scales the draw produced.
@@ -222,12 +222,12 @@ namespace CalveTor.UI.ChartModel
 			{
 				string indicatorId = this.GetIndicatorId(this.CurMacroSet);
 				this.CurGraphPane.LineType = LineType.Normal;
-				foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
+				foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 				{
-					if (seriesInfo2.Id == indicatorId)
+					if (seriesInfo.Id == indicatorId)
 					{
-						seriesInfo2.SymbolType = this.SetInfo.IndiatorSetInfoDict[indicatorId].SymbolType;
-						seriesInfo2.IsSymbolFill = this.SetInfo.IndiatorSetInfoDict[indicatorId].IsSymbolFill;
+						seriesInfo.SymbolType = this.SetInfo.IndiatorSetInfoDict[indicatorId].SymbolType;
+						seriesInfo.IsSymbolFill = this.SetInfo.IndiatorSetInfoDict[indicatorId].IsSymbolFill;
 						break;
 					}
 				}
@@ -257,16 +257,16 @@ namespace CalveTor.UI.ChartModel
 			{
 				// Season types key their settings by the season combo's selected name instead of
 				// the indicator id. SeasonComboxSelectedItem must then be non-null.
-				string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
+				string selectedId = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
 				this.CurGraphPane.LineType = LineType.Normal;
-				foreach (SeriesInfo seriesInfo3 in this.CurSeriesInfoList)
+				foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 				{
-					if (seriesInfo3.Id == text)
+					if (seriesInfo.Id == selectedId)
 					{
-						seriesInfo3.LineWidth = this.SetInfo.IndiatorSetInfoDict[text].Line_Width;
-						if (this.SetInfo.IsBar(seriesInfo3.ChartType))
+						seriesInfo.LineWidth = this.SetInfo.IndiatorSetInfoDict[selectedId].Line_Width;
+						if (this.SetInfo.IsBar(seriesInfo.ChartType))
 						{
-							seriesInfo3.BarBorderVisible = barBorderVisible;
+							seriesInfo.BarBorderVisible = barBorderVisible;
 						}
 						break;
 					}
@@ -300,12 +300,12 @@ namespace CalveTor.UI.ChartModel
 			return this.macroDefalutData.CurrentSelectSetDic[this.macroDefalutData.DoubleChartType];
 		}
 		/// <summary>
-		/// flag records whether a matching series was found; the chart is redrawn only in that
+		/// isMatched records whether a matching series was found; the chart is redrawn only in that
 		/// case.
 		/// </summary>
 		private void MacroRightChart_LineStypeChange(bool barBorderVisible)
 		{
-			bool flag = false;
+			bool isMatched = false;
 			if (this.CurShowDataType == ShowDataType.Cross)
 			{
 				string crossIndicatorId = this.GetCrossIndicatorId(this.CurMacroSet);
@@ -313,7 +313,7 @@ namespace CalveTor.UI.ChartModel
 				{
 					if (seriesInfo.Id == crossIndicatorId)
 					{
-						flag = true;
+						isMatched = true;
 						// Bar borders are set only for these six bar types; line series ignore
 						// barBorderVisible.
 						if (seriesInfo.ChartType == ChartType.Bar || seriesInfo.ChartType == ChartType.VirticalBar || seriesInfo.ChartType == ChartType.SmallBar || seriesInfo.ChartType == ChartType.VirticalStackedBar || seriesInfo.ChartType == ChartType.StackedBar || seriesInfo.ChartType == ChartType.MovAvgBar)
@@ -329,24 +329,24 @@ namespace CalveTor.UI.ChartModel
 			}
 			else
 			{
-				string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
-				foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
+				string selectedId = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
+				foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 				{
-					if (seriesInfo2.Id == text)
+					if (seriesInfo.Id == selectedId)
 					{
-						flag = true;
-						if (seriesInfo2.ChartType == ChartType.Bar || seriesInfo2.ChartType == ChartType.VirticalBar || seriesInfo2.ChartType == ChartType.SmallBar || seriesInfo2.ChartType == ChartType.VirticalStackedBar || seriesInfo2.ChartType == ChartType.StackedBar || seriesInfo2.ChartType == ChartType.MovAvgBar)
+						isMatched = true;
+						if (seriesInfo.ChartType == ChartType.Bar || seriesInfo.ChartType == ChartType.VirticalBar || seriesInfo.ChartType == ChartType.SmallBar || seriesInfo.ChartType == ChartType.VirticalStackedBar || seriesInfo.ChartType == ChartType.StackedBar || seriesInfo.ChartType == ChartType.MovAvgBar)
 						{
-							seriesInfo2.BarBorderVisible = barBorderVisible;
+							seriesInfo.BarBorderVisible = barBorderVisible;
 						}
-						seriesInfo2.DashStyle = this.SetInfo.IndiatorSetInfoDict[text].DashStyle;
-						seriesInfo2.DashOn = this.SetInfo.IndiatorSetInfoDict[text].DashOn;
-						seriesInfo2.DashOff = this.SetInfo.IndiatorSetInfoDict[text].DashOff;
+						seriesInfo.DashStyle = this.SetInfo.IndiatorSetInfoDict[selectedId].DashStyle;
+						seriesInfo.DashOn = this.SetInfo.IndiatorSetInfoDict[selectedId].DashOn;
+						seriesInfo.DashOff = this.SetInfo.IndiatorSetInfoDict[selectedId].DashOff;
 						break;
 					}
 				}
 			}
-			if (flag)
+			if (isMatched)
 			{
 				this.chartManger.DrawChart();
 			}
@@ -384,19 +384,19 @@ namespace CalveTor.UI.ChartModel
 				}
 				else if (item != null && item.Tag != null)
 				{
-					MacroSetInfo macroSetInfoByLoc2 = this.getMacroSetInfoByLoc(panelLoc);
-					GraphPane panelByLoc2 = this.getPanelByLoc(panelLoc);
-					macroSetInfoByLoc2.Pie_DateTime = item.ItemText;
+					MacroSetInfo macroSetInfoByLoc = this.getMacroSetInfoByLoc(panelLoc);
+					GraphPane panelByLoc = this.getPanelByLoc(panelLoc);
+					macroSetInfoByLoc.Pie_DateTime = item.ItemText;
 					// Static source: the pie data is updated in both branches, but only pie types
 					// redraw at once. Other types pick the data up on their next draw.
-					if (macroSetInfoByLoc2.IsPie(macroSetInfoByLoc2.ChartType))
+					if (macroSetInfoByLoc.IsPie(macroSetInfoByLoc.ChartType))
 					{
-						this.chartManger.UpdatePieData(panelByLoc2, item.Tag as DataRow);
+						this.chartManger.UpdatePieData(panelByLoc, item.Tag as DataRow);
 						this.chartManger.DrawChart();
 					}
 					else
 					{
-						this.chartManger.UpdatePieData(panelByLoc2, item.Tag as DataRow);
+						this.chartManger.UpdatePieData(panelByLoc, item.Tag as DataRow);
 					}
 				}
 			}
@@ -432,23 +432,23 @@ namespace CalveTor.UI.ChartModel
 					// Season types get no series here; their series come from UpdateSeason.
 					if (!this.SetInfo.IsSeason(this.SetInfo.ChartType))
 					{
-						SeriesInfo seriesInfo2 = this.CreateSeriesInfo(item.Name, item.ItemText, item.Name, this.SetInfo, this.CurColorList);
-						seriesInfo2.SeasonType = this.GetSeasonType(this.CurMacroSet);
+						SeriesInfo seriesInfo = this.CreateSeriesInfo(item.Name, item.ItemText, item.Name, this.SetInfo, this.CurColorList);
+						seriesInfo.SeasonType = this.GetSeasonType(this.CurMacroSet);
 						// Unit is the item's Tag as text, or "" when Tag is null.
-						seriesInfo2.Unit = ((item.Tag == null) ? "" : item.Tag.ToString());
+						seriesInfo.Unit = ((item.Tag == null) ? "" : item.Tag.ToString());
 						// On pie types, data tags follow the pie label position. Any other type
 						// resets that position to None, so it never stays set on a non-pie chart.
 						if (this.SetInfo.ChartType == ChartType.Pie || this.SetInfo.ChartType == ChartType.StackedPie)
 						{
-							seriesInfo2.IsShowDataTag = (this.SetInfo.PieDataPostion != PieDataPostion.None);
-							seriesInfo2.IsShowOnlyMaxMin = (this.SetInfo.PieDataPostion != PieDataPostion.None);
-							seriesInfo2.PieTagPostion = this.SetInfo.PieDataPostion;
+							seriesInfo.IsShowDataTag = (this.SetInfo.PieDataPostion != PieDataPostion.None);
+							seriesInfo.IsShowOnlyMaxMin = (this.SetInfo.PieDataPostion != PieDataPostion.None);
+							seriesInfo.PieTagPostion = this.SetInfo.PieDataPostion;
 						}
 						else if (this.SetInfo.PieDataPostion != PieDataPostion.None)
 						{
 							this.SetInfo.PieDataPostion = PieDataPostion.None;
 						}
-						this.CurSeriesInfoList.Add(seriesInfo2);
+						this.CurSeriesInfoList.Add(seriesInfo);
 					}
 					// Static source reloads pie data from the row behind the selected date; Tag
 					// must be a DataRow, otherwise null is passed.
@@ -508,20 +508,20 @@ namespace CalveTor.UI.ChartModel
 					}
 					if (!setInfo.IsSeason(setInfo.ChartType))
 					{
-						SeriesInfo seriesInfo2 = this.CreateSeriesInfo(item.Name, item.ItemText, item.Name, setInfo, colors);
-						seriesInfo2.SeasonType = this.GetSeasonType(macroSet);
-						seriesInfo2.Unit = ((item.Tag == null) ? "" : item.Tag.ToString());
+						SeriesInfo seriesInfo = this.CreateSeriesInfo(item.Name, item.ItemText, item.Name, setInfo, colors);
+						seriesInfo.SeasonType = this.GetSeasonType(macroSet);
+						seriesInfo.Unit = ((item.Tag == null) ? "" : item.Tag.ToString());
 						if (setInfo.ChartType == ChartType.Pie || setInfo.ChartType == ChartType.StackedPie)
 						{
-							seriesInfo2.IsShowDataTag = (setInfo.PieDataPostion != PieDataPostion.None);
-							seriesInfo2.IsShowOnlyMaxMin = (setInfo.PieDataPostion != PieDataPostion.None);
-							seriesInfo2.PieTagPostion = setInfo.PieDataPostion;
+							seriesInfo.IsShowDataTag = (setInfo.PieDataPostion != PieDataPostion.None);
+							seriesInfo.IsShowOnlyMaxMin = (setInfo.PieDataPostion != PieDataPostion.None);
+							seriesInfo.PieTagPostion = setInfo.PieDataPostion;
 						}
 						else if (setInfo.PieDataPostion != PieDataPostion.None)
 						{
 							setInfo.PieDataPostion = PieDataPostion.None;
 						}
-						seriesInfos.Add(seriesInfo2);
+						seriesInfos.Add(seriesInfo);
 					}
 					if (this._source == Source.Static)
 					{
@@ -628,11 +628,11 @@ namespace CalveTor.UI.ChartModel
 					}
 					else
 					{
-						string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetCrossIndicatorId(this.CurMacroSet);
-						MacroIndicatorDataSet macroIndicatorDataSet = this.SetInfo.CrossIndiatorSetInfoDict[text];
+						string selectedId = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetCrossIndicatorId(this.CurMacroSet);
+						MacroIndicatorDataSet macroIndicatorDataSet = this.SetInfo.CrossIndiatorSetInfoDict[selectedId];
 						foreach (SeriesInfo seriesInfo in this.CurCrossSeriesInfoList)
 						{
-							if (seriesInfo.Id == text)
+							if (seriesInfo.Id == selectedId)
 							{
 								seriesInfo.IsShowDataTag = macroIndicatorDataSet.IsShowDataTag;
 								seriesInfo.IsShowOnlyMaxMin = macroIndicatorDataSet.IsOnlyMaxMin;
@@ -647,26 +647,26 @@ namespace CalveTor.UI.ChartModel
 				{
 					if (this.SetInfo.ChartType == ChartType.Pie || this.SetInfo.ChartType == ChartType.StackedPie)
 					{
-						foreach (SeriesInfo current2 in this.CurSeriesInfoList)
+						foreach (SeriesInfo current in this.CurSeriesInfoList)
 						{
-							current2.PieTagPostion = this.SetInfo.PieDataPostion;
-							current2.IsShowDataTag = (this.SetInfo.PieDataPostion != PieDataPostion.None);
-							current2.IsShowOnlyMaxMin = (this.SetInfo.PieDataPostion != PieDataPostion.None);
+							current.PieTagPostion = this.SetInfo.PieDataPostion;
+							current.IsShowDataTag = (this.SetInfo.PieDataPostion != PieDataPostion.None);
+							current.IsShowOnlyMaxMin = (this.SetInfo.PieDataPostion != PieDataPostion.None);
 						}
 					}
 					else
 					{
-						string text2 = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
-						MacroIndicatorDataSet macroIndicatorDataSet2 = this.SetInfo.IndiatorSetInfoDict[text2];
+						string selectedId = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
+						MacroIndicatorDataSet macroIndicatorDataSet = this.SetInfo.IndiatorSetInfoDict[selectedId];
 						// This loop has no break, so every series with the selected id is updated.
-						foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
+						foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 						{
-							if (seriesInfo2.Id == text2)
+							if (seriesInfo.Id == selectedId)
 							{
-								seriesInfo2.IsShowDataTag = macroIndicatorDataSet2.IsShowDataTag;
-								seriesInfo2.IsShowOnlyMaxMin = macroIndicatorDataSet2.IsOnlyMaxMin;
-								seriesInfo2.BarDataTagPosition = macroIndicatorDataSet2.BarDataTagPosition;
-								seriesInfo2.LineTagPosition = macroIndicatorDataSet2.LineDataTagType;
+								seriesInfo.IsShowDataTag = macroIndicatorDataSet.IsShowDataTag;
+								seriesInfo.IsShowOnlyMaxMin = macroIndicatorDataSet.IsOnlyMaxMin;
+								seriesInfo.BarDataTagPosition = macroIndicatorDataSet.BarDataTagPosition;
+								seriesInfo.LineTagPosition = macroIndicatorDataSet.LineDataTagType;
 							}
 						}
 					}
@@ -721,25 +721,25 @@ namespace CalveTor.UI.ChartModel
 				}
 				else
 				{
-					foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
+					foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 					{
-						if (seriesInfo2.Id == id)
+						if (seriesInfo.Id == id)
 						{
 							if (!this.SetInfo.IndiatorSetInfoDict.ContainsKey(id))
 							{
 								continue;
 							}
-							seriesInfo2.ChartType = this.SetInfo.IndiatorSetInfoDict[id].ChartType;
-							if (seriesInfo2.IsShowOnlyMaxMin && this.SetInfo.IsBar(seriesInfo2.ChartType))
+							seriesInfo.ChartType = this.SetInfo.IndiatorSetInfoDict[id].ChartType;
+							if (seriesInfo.IsShowOnlyMaxMin && this.SetInfo.IsBar(seriesInfo.ChartType))
 							{
-								seriesInfo2.IsShowDataTag = true;
+								seriesInfo.IsShowDataTag = true;
 							}
-							seriesInfo2.BarDataTagPosition = this.SetInfo.IndiatorSetInfoDict[id].BarDataTagPosition;
-							seriesInfo2.LineTagPosition = this.SetInfo.IndiatorSetInfoDict[id].LineDataTagType;
-							if (this.SetInfo.IsBar(seriesInfo2.ChartType))
+							seriesInfo.BarDataTagPosition = this.SetInfo.IndiatorSetInfoDict[id].BarDataTagPosition;
+							seriesInfo.LineTagPosition = this.SetInfo.IndiatorSetInfoDict[id].LineDataTagType;
+							if (this.SetInfo.IsBar(seriesInfo.ChartType))
 							{
-								seriesInfo2.LineWidth = this.SetInfo.IndiatorSetInfoDict[id].Line_Width;
-								seriesInfo2.DashStyle = this.SetInfo.IndiatorSetInfoDict[id].DashStyle;
+								seriesInfo.LineWidth = this.SetInfo.IndiatorSetInfoDict[id].Line_Width;
+								seriesInfo.DashStyle = this.SetInfo.IndiatorSetInfoDict[id].DashStyle;
 							}
 							break;
 						}
@@ -757,7 +757,7 @@ namespace CalveTor.UI.ChartModel
 				// Skipped during template loading so template axis values are kept.
 				if (!this.isFirstTemplate && !this.isTemplate)
 				{
-					bool flag = false;
+					bool isMatched = false;
 					bool isY2Axis = false;
 					// isY2Axis becomes true if any series, edited or not, uses the right axis, and
 					// the right axis visibility follows it.
@@ -776,7 +776,7 @@ namespace CalveTor.UI.ChartModel
 										isY2Axis = true;
 									}
 								}
-								flag = true;
+								isMatched = true;
 							}
 							else if (seriesInfo.IsY2Axis)
 							{
@@ -786,22 +786,22 @@ namespace CalveTor.UI.ChartModel
 					}
 					else
 					{
-						string text = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
-						foreach (SeriesInfo seriesInfo2 in this.CurSeriesInfoList)
+						string selectedId = (this.SetInfo.ChartType == ChartType.SeasonBar || this.SetInfo.ChartType == ChartType.BySeasonRegress) ? this.CurMacroSet.SeasonComboxSelectedItem.Name : this.GetIndicatorId(this.CurMacroSet);
+						foreach (SeriesInfo seriesInfo in this.CurSeriesInfoList)
 						{
-							if (seriesInfo2.Id == text)
+							if (seriesInfo.Id == selectedId)
 							{
-								if (this.SetInfo.IndiatorSetInfoDict.ContainsKey(text))
+								if (this.SetInfo.IndiatorSetInfoDict.ContainsKey(selectedId))
 								{
-									seriesInfo2.IsY2Axis = this.SetInfo.IndiatorSetInfoDict[text].IsY2Axis;
-									if (seriesInfo2.IsY2Axis)
+									seriesInfo.IsY2Axis = this.SetInfo.IndiatorSetInfoDict[selectedId].IsY2Axis;
+									if (seriesInfo.IsY2Axis)
 									{
 										isY2Axis = true;
 									}
 								}
-								flag = true;
+								isMatched = true;
 							}
-							else if (seriesInfo2.IsY2Axis)
+							else if (seriesInfo.IsY2Axis)
 							{
 								isY2Axis = true;
 							}
@@ -811,7 +811,7 @@ namespace CalveTor.UI.ChartModel
 					this.SetInfo.XYAxis.IsHasY2Axixs = isY2Axis;
 					// Without a matching series there is no redraw, but the current scales are
 					// still copied into the settings below.
-					if (flag)
+					if (isMatched)
 					{
 						this.chartManger.DrawChart();
 					}
