@@ -404,11 +404,11 @@ namespace CalveTor.UI.ChartModel
                     // caps this at 2401 months.
                     if (defaultStartTime != default(DateTime) && defaultEndTime != default(DateTime))
                     {
-                        DateTime dt1 = defaultEndTime;
+                        DateTime monthDate = defaultEndTime;
                         int i = 0;
                         while (true)
                         {
-                            if (dt1 < defaultStartTime || i > 2400)
+                            if (monthDate < defaultStartTime || i > 2400)
                             {
                                 break;
                             }
@@ -416,13 +416,13 @@ namespace CalveTor.UI.ChartModel
                             // happens for it.
                             Item item = new Item()
                             {
-                                ItemText = dt1.ToString("yyyy-MM"),
-                                Name = dt1.ToString("yyyy-MM"),
+                                ItemText = monthDate.ToString("yyyy-MM"),
+                                Name = monthDate.ToString("yyyy-MM"),
                                 Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text,
                                 Tag = null,
                             };
                             itemList.Add(item);
-                            dt1 = dt1.AddMonths(-1);
+                            monthDate = monthDate.AddMonths(-1);
                             i++;
                         }
                     }
