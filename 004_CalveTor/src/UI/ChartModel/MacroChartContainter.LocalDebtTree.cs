@@ -302,23 +302,23 @@ namespace CalveTor.UI.ChartModel
                 XAxisFiledName = "DateTime";
 
                 List<Node> ndList = new List<Node>(); //指标和地区树两个树型
-                Node nd1 = new Node();
-                nd1.IsCatalog = true;
-                nd1.Id = "001";
-                nd1.IsExpand = true;
-                nd1.Text = "指标";
-                nd1.Depth = 0;
-                nd1.IsShowCheckBox = false;
-                ndList.Add(nd1);
+                Node catalogNode = new Node();
+                catalogNode.IsCatalog = true;
+                catalogNode.Id = "001";
+                catalogNode.IsExpand = true;
+                catalogNode.Text = "指标";
+                catalogNode.Depth = 0;
+                catalogNode.IsShowCheckBox = false;
+                ndList.Add(catalogNode);
 
-                nd1 = new Node();
-                nd1.IsCatalog = true;
-                nd1.Id = "002";
-                nd1.IsExpand = true;
-                nd1.Text = "地区";
-                nd1.Depth = 0;
-                nd1.IsShowCheckBox = false;
-                ndList.Add(nd1);
+                catalogNode = new Node();
+                catalogNode.IsCatalog = true;
+                catalogNode.Id = "002";
+                catalogNode.IsExpand = true;
+                catalogNode.Text = "地区";
+                catalogNode.Depth = 0;
+                catalogNode.IsShowCheckBox = false;
+                ndList.Add(catalogNode);
 
                 List<Node> nRoots = new List<Node>();
 
