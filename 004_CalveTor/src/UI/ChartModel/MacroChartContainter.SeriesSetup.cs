@@ -162,7 +162,7 @@ namespace CalveTor.UI.ChartModel
             try
             {
                 List<SeriesInfo> infoList = null;
-                int count0 = 0,count = 0;
+                int maxCount = 0,count = 0;
                 if (gp.ShowDataType == EmChart.ChartControl.ShowDataType.Cross)
                 {
                     Dictionary<string, bool> dic = getMacroSetByPanelLoc(panelLoc).CrossAreaCheckNodeTextDic;
@@ -207,16 +207,16 @@ namespace CalveTor.UI.ChartModel
                             
                             // The largest per-series count decides; the loop stops early once it
                             // is over 20.
-                            if (count > count0)
+                            if (count > maxCount)
                             {
-                                count0 = count;
-                                if (count0 > 20) break;
+                                maxCount = count;
+                                if (maxCount > 20) break;
                             }
                         }
 
                         // Bar series with max/min-only tags are exempt, the same as in the
                         // non-cross path.
-                        if (count0 > 20)
+                        if (maxCount > 20)
                         {
                             if (infoList != null && infoList.Count > 0)
                             {
@@ -333,10 +333,10 @@ namespace CalveTor.UI.ChartModel
                                         }
 
                                         //大于20个数据就退出
-                                        if (count > count0)
+                                        if (count > maxCount)
                                         {
-                                            count0 = count;
-                                            if (count0 > 20) break;
+                                            maxCount = count;
+                                            if (maxCount > 20) break;
                                         }
 
                                     }
@@ -404,10 +404,10 @@ namespace CalveTor.UI.ChartModel
                                         }
 
                                         //大于20个数据就退出
-                                        if (count > count0)
+                                        if (count > maxCount)
                                         {
-                                            count0 = count;
-                                            if (count0 > 20) break;
+                                            maxCount = count;
+                                            if (maxCount > 20) break;
                                         }
                                     }
                                 }
@@ -416,7 +416,7 @@ namespace CalveTor.UI.ChartModel
 
                         // Tags are switched off for every series in the panel, not just the dense
                         // one, except bar series that show only max and min tags, which keep them.
-                        if (count0 > 20)
+                        if (maxCount > 20)
                         {
                             if (infoList != null && infoList.Count > 0)
                             {
