@@ -595,8 +595,8 @@ namespace CalveTor.UI.ChartModel
             {
                 // The cross-section series are rebuilt only for the indicator source. The cross
                 // data and labels below are still refreshed for every source.
-                List<Item> items2 = macroSet.ResetCross();
-                foreach (var item in items2)
+                List<Item> crossItems = macroSet.ResetCross();
+                foreach (var item in crossItems)
                 {
                     if (!item.Checked)
                         continue;
