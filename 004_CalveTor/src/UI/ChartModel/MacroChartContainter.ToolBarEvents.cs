@@ -400,10 +400,10 @@ namespace CalveTor.UI.ChartModel
                         string idTail = (SetInfo.DefaultColor + 1).ToString();
                         // Clicking the already active palette does nothing, unless a custom colour
                         // had overridden it.
-                        var bo = !item.Id.EndsWith(idTail) ? false : !SetInfo.IsCustomerColor;
+                        var isSamePalette = !item.Id.EndsWith(idTail) ? false : !SetInfo.IsCustomerColor;
                         // An id outside color1 to color5 leaves DefaultColor unchanged but still
                         // resets to that palette.
-                        if (bo) return;
+                        if (isSamePalette) return;
                         #region Case
                         switch (item.Id)
                         {
@@ -462,8 +462,8 @@ namespace CalveTor.UI.ChartModel
                         if (!item.IsEnable) return;
                         // Only the quartile button acts here. Other chart-type buttons are handled
                         // elsewhere or ignored.
-                        var bo2 = item.Id == "quartile" ? true : false;
-                        if (bo2)
+                        var isQuartileButton = item.Id == "quartile" ? true : false;
+                        if (isQuartileButton)
                         {
                             SetInfo.IsQuartile = !SetInfo.IsQuartile;
                             CurGraphPane.isQuartile = SetInfo.IsQuartile;
