@@ -596,54 +596,54 @@ namespace CalveTor.UI.ChartModel
             }
             // Exactly one settings panel is shown at a time, chosen by curUpOrDown. Any
             // unrecognised value shows the single-chart panel.
-            Rectangle rect1 = new Rectangle(right, top, rightWidth, Height > 0 ? Height - CalveTor.UI.Base.DPIHelper.Instance.GetDPIValue(59): 0);
+            Rectangle setPanelRect = new Rectangle(right, top, rightWidth, Height > 0 ? Height - CalveTor.UI.Base.DPIHelper.Instance.GetDPIValue(59): 0);
             switch (curUpOrDown)
             {
                 case "upset":
                     if (!Charts.Contains(upChartSet))
                         Charts.Add(upChartSet);
-                    upChartSet.ClientRectangle = rect1;
+                    upChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "downset":
                     if (!Charts.Contains(downChartSet))
                         Charts.Add(downChartSet);
-                    downChartSet.ClientRectangle = rect1;
+                    downChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "leftset":
                     if (!Charts.Contains(leftChartSet))
                         Charts.Add(leftChartSet);
-                    leftChartSet.ClientRectangle = rect1;
+                    leftChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "rightset":
                     if (!Charts.Contains(rightChartSet))
                         Charts.Add(rightChartSet);
-                    rightChartSet.ClientRectangle = rect1;
+                    rightChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "upleftset":
                     if (!Charts.Contains(upLeftChartSet))
                         Charts.Add(upLeftChartSet);
-                    upLeftChartSet.ClientRectangle = rect1;
+                    upLeftChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "uprightset":
                     if (!Charts.Contains(upRightChartSet))
                         Charts.Add(upRightChartSet);
-                    upRightChartSet.ClientRectangle = rect1;
+                    upRightChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "downleftset":
                     if (!Charts.Contains(downLeftChartSet))
                         Charts.Add(downLeftChartSet);
-                    downLeftChartSet.ClientRectangle = rect1;
+                    downLeftChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "downrightset":
                     if (!Charts.Contains(downRightChartSet))
                         Charts.Add(downRightChartSet);
-                    downRightChartSet.ClientRectangle = rect1;
+                    downRightChartSet.ClientRectangle = setPanelRect;
                     break;
                 case "chartset":
                 default:
                     if (!Charts.Contains(singleChartSet))
                         Charts.Add(singleChartSet);
-                    singleChartSet.ClientRectangle = rect1;
+                    singleChartSet.ClientRectangle = setPanelRect;
                     break;
             }
         }
