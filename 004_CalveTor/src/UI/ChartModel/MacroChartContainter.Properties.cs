@@ -522,8 +522,7 @@ namespace CalveTor.UI.ChartModel
             {
                     if (ImageWidth == 0 || ImageHeight == 0)
                     {
-                        Image img = chartManger.GetImage();
-                        return img;
+                        return chartManger.GetImage();
                     }
                     else
                         return this.GetImage(ImageWidth, ImageHeight);

@@ -571,8 +571,7 @@ namespace CalveTor.UI.ChartModel
             {
                 if (chartManger.MainPane != null && graphPane.SeasonDataRowDict != null)
                 {
-                    Dictionary<string, List<DataRow>> rowDict = graphPane.SeasonDataRowDict;
-                    count = calRealDataCount(rowDict, macroSet, true);
+                    count = calRealDataCount(graphPane.SeasonDataRowDict, macroSet, true);
                     macroSet.SetDataCount(count);
                 }
             }
@@ -594,8 +593,7 @@ namespace CalveTor.UI.ChartModel
             {
                 if (CurGraphPane != null && CurGraphPane.SeasonDataRowDict != null)
                 {
-                    Dictionary<string, List<DataRow>> rowDict = CurGraphPane.SeasonDataRowDict;
-                    count = calRealDataCount(rowDict, CurMacroSet, true);
+                    count = calRealDataCount(CurGraphPane.SeasonDataRowDict, CurMacroSet, true);
                     CurMacroSet.SetDataCount(count);
                 }
             }
@@ -613,8 +611,7 @@ namespace CalveTor.UI.ChartModel
             {
                 if (gp != null && gp.SeasonDataRowDict != null)
                 {
-                    Dictionary<string, List<DataRow>> rowDict = gp.SeasonDataRowDict;
-                    count = calRealDataCount(rowDict, macroSet, true);
+                    count = calRealDataCount(gp.SeasonDataRowDict, macroSet, true);
                     macroSet.SetDataCount(count);
                 }
             }

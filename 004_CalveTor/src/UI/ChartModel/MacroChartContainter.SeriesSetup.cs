@@ -753,8 +753,7 @@ namespace CalveTor.UI.ChartModel
                 // rows rather than from the count of created series.
                 if (mSet.SeasonComboxSelectedItem != null)
                 {
-                    Dictionary<string, List<DataRow>> data = gp.SeasonDataRowDict;
-                    count = calRealDataCount(data, mSet, true);//年数据 计算出数据显示个数;
+                    count = calRealDataCount(gp.SeasonDataRowDict, mSet, true);//年数据 计算出数据显示个数;
                 }
                 mSet.SetDataCount(count);
             }
@@ -773,8 +772,7 @@ namespace CalveTor.UI.ChartModel
                 }
                 if (mSet.SeasonComboxSelectedItem != null)
                 {
-                    Dictionary<string, List<DataRow>> data = gp.SeasonDataRowDict;
-                    count = calRealDataCount(data, mSet, true);//月数据 计算出数据显示个数;
+                    count = calRealDataCount(gp.SeasonDataRowDict, mSet, true);//月数据 计算出数据显示个数;
                 }
                 mSet.SetDataCount(count);
             }

@@ -209,8 +209,7 @@ namespace CalveTor.UI.ChartModel
                     // 如果当前选择的季日期没有需要重新计算数据个数;
                     if (CurMacroSet.SeasonComboxSelectedItem != null && CurGraphPane.SeasonDataRowDict.ContainsKey(CurMacroSet.SeasonComboxSelectedItem.Name))
                     {
-                        var dic = CurGraphPane.SeasonDataRowDict;
-                        int realnum = calRealDataCount(dic, CurMacroSet, true);
+                        int realnum = calRealDataCount(CurGraphPane.SeasonDataRowDict, CurMacroSet, true);
                         CurMacroSet.SetDataCount(realnum);
                     }
                 }
