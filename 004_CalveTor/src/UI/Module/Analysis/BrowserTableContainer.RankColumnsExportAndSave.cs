@@ -31,29 +31,29 @@ namespace CalveTor.UI.Module.Analysis
         private List<List<int>> DeleteRaRdColumn(List<int> delColNoList, out List<CyviRa> delColList)
         {
             delColList = new List<CyviRa>();
-            List<List<int>> list = new List<List<int>>();
+            List<List<int>> resultList = new List<List<int>>();
             try
             {
                 if (delColNoList.Count == 0)
                 {
-                    return list;
+                    return resultList;
                 }
-                List<int> item = new List<int>();
-                List<int> list3 = new List<int>();
+                List<int> positionList = new List<int>();
+                List<int> colNoList = new List<int>();
                 for (int i = this.frozenColumnCount; i < this.tableChart.ColumnList.Count; i++)
                 {
-                    CyviRa column2 = this.tableChart.ColumnList[i];
-                    if ((column2.Tag != null) && (column2.Tag is RaRdExpress))
+                    CyviRa column = this.tableChart.ColumnList[i];
+                    if ((column.Tag != null) && (column.Tag is RaRdExpress))
                     {
-                        RaRdExpress tag = column2.Tag as RaRdExpress;
+                        RaRdExpress tag = column.Tag as RaRdExpress;
                         if (tag.ColNoIndDict != null)
                         {
-                            foreach (int num2 in delColNoList)
+                            foreach (int delColNo in delColNoList)
                             {
                                 // A column matches when its expression text holds "#" plus the
                                 // number, not followed by another digit. The first match ends the
                                 // inner loop, so each column is recorded at most once.
-                                if (!ContainsColumnNo(tag.ColumnNoExpress, num2))
+                                if (!ContainsColumnNo(tag.ColumnNoExpress, delColNo))
                                 {
                                     continue;
                                 }
@@ -63,24 +63,24 @@ namespace CalveTor.UI.Module.Analysis
                                 }
                                 if (this.rankFilter.NullTypeDict != null)
                                 {
-                                    this.rankFilter.NullTypeDict.Remove("#" + num2.ToString());
+                                    this.rankFilter.NullTypeDict.Remove("#" + delColNo.ToString());
                                 }
-                                list3.Add(column2.ColumnNumber);
-                                delColList.Add(column2);
+                                colNoList.Add(column.ColumnNumber);
+                                delColList.Add(column);
                                 // Position is counted from the first unfrozen column and starts at
                                 // 1. With 2 frozen columns, index 4 gives 3.
-                                item.Add((i - this.frozenColumnCount) + 1);
-                                if (this.indicatorColNoDict.ContainsKey(column2.ColumnNumber))
+                                positionList.Add((i - this.frozenColumnCount) + 1);
+                                if (this.indicatorColNoDict.ContainsKey(column.ColumnNumber))
                                 {
-                                    this.indicatorColNoDict.Remove(column2.ColumnNumber);
+                                    this.indicatorColNoDict.Remove(column.ColumnNumber);
                                 }
-                                if (this.indIdColNoDict.ContainsKey(column2.ColumnNumber))
+                                if (this.indIdColNoDict.ContainsKey(column.ColumnNumber))
                                 {
-                                    this.indIdColNoDict.Remove(column2.ColumnNumber);
+                                    this.indIdColNoDict.Remove(column.ColumnNumber);
                                 }
-                                if (this.colNoRaRdDataDict.ContainsKey(column2.ColumnNumber))
+                                if (this.colNoRaRdDataDict.ContainsKey(column.ColumnNumber))
                                 {
-                                    this.colNoRaRdDataDict.Remove(column2.ColumnNumber);
+                                    this.colNoRaRdDataDict.Remove(column.ColumnNumber);
                                 }
                                 // This map is keyed by column index, not column number, so it
                                 // takes i rather than ColumnNumber.
@@ -88,7 +88,7 @@ namespace CalveTor.UI.Module.Analysis
                                 {
                                     this.colIndexColNoRaRdDcit.Remove(i);
                                 }
-                                this.stockFilterHelper.RemoveFileterByColNo(column2.ColumnNumber);
+                                this.stockFilterHelper.RemoveFileterByColNo(column.ColumnNumber);
                                 if (((this.rankFilter != null) && (this.rankFilter.RaRdList != null)) && this.rankFilter.RaRdList.Contains(tag))
                                 {
                                     this.rankFilter.RaRdList.Remove(tag);
@@ -104,16 +104,16 @@ namespace CalveTor.UI.Module.Analysis
                 // treat an empty result as nothing to delete.
                 if (delColList.Count == 0)
                 {
-                    return list;
+                    return resultList;
                 }
-                list.Add(item);
-                list.Add(list3);
-                return list;
+                resultList.Add(positionList);
+                resultList.Add(colNoList);
+                return resultList;
             }
             catch (Exception exception)
             {
                 LogUtility.LogTableMessage("数据中心：" + exception.Message + exception.StackTrace);
-                return list;
+                return resultList;
             }
         }
 
@@ -192,43 +192,43 @@ namespace CalveTor.UI.Module.Analysis
                     // values holds the display text per row in the same order as codeList, so the
                     // two lists must stay parallel.
                     List<string> values = new List<string>(codeList.Count);
-                    List<string> list3 = new List<string>(codeList.Count);
+                    List<string> comCodeList = new List<string>(codeList.Count);
                     if (this.browserMode == CalveTor.Global.BrowserType.Combination)
                     {
-                        foreach (string str in codeList)
+                        foreach (string code in codeList)
                         {
-                            list3.Add(str);
+                            comCodeList.Add(code);
                             // Combination rows are keyed by guid. The code and name are read from
                             // nodeDict before codeList is converted to real codes, because the
                             // conversion loses the guid keys.
-                            values.Add(this.nodeDict[str].Code + "|" + this.nodeDict[str].Text);
+                            values.Add(this.nodeDict[code].Code + "|" + this.nodeDict[code].Text);
                         }
                         codeList = this.GuidToCode(codeList, false);
                     }
                     else if (this.browserMode == CalveTor.Global.BrowserType.Block)
                     {
-                        foreach (string str2 in codeList)
+                        foreach (string code in codeList)
                         {
-                            list3.Add(str2);
-                            // Block rows keep their keys in list3 so the exporter can look the
+                            comCodeList.Add(code);
+                            // Block rows keep their keys in comCodeList so the exporter can look the
                             // nodes up again.
-                            values.Add(this.nodeDict[str2].Text);
+                            values.Add(this.nodeDict[code].Text);
                         }
                     }
                     else
                     {
-                        foreach (string str3 in codeList)
+                        foreach (string code in codeList)
                         {
                             // In other modes each code must exist in blockDict. A missing code
                             // throws, the exception is logged, and nothing is exported.
-                            values.Add(this.blockDict[str3].StockName);
+                            values.Add(this.blockDict[code].StockName);
                         }
                     }
-                    List<int> list4 = new List<int>();
-                    List<DataType> list5 = new List<DataType>();
-                    List<int> list6 = new List<int>();
-                    List<string> list7 = new List<string>();
-                    List<IndicatorEntity> list8 = new List<IndicatorEntity>();
+                    List<int> indIdList = new List<int>();
+                    List<DataType> typeList = new List<DataType>();
+                    List<int> indexList = new List<int>();
+                    List<string> formatList = new List<string>();
+                    List<IndicatorEntity> indicatorList = new List<IndicatorEntity>();
                     // Columns before firstColIndex and after lastColIndex have not been
                     // statistically computed yet. Ranking columns are skipped, and so are frozen
                     // columns in the trailing range. They are computed here so the export holds
@@ -238,30 +238,30 @@ namespace CalveTor.UI.Module.Analysis
                         CyviRa column = this.tableChart.ColumnList[i];
                         if (!(column.Tag is RaRdExpress))
                         {
-                            list6.Add(i);
-                            list4.Add(column.IndicatorId);
-                            list5.Add(column.DataType);
-                            list7.Add(column.FormatString);
+                            indexList.Add(i);
+                            indIdList.Add(column.IndicatorId);
+                            typeList.Add(column.DataType);
+                            formatList.Add(column.FormatString);
                             // Each of these columns must have an entry in indicatorColNoDict,
                             // otherwise the lookup throws.
-                            list8.Add(this.indicatorColNoDict[column.ColumnNumber]);
+                            indicatorList.Add(this.indicatorColNoDict[column.ColumnNumber]);
                         }
                     }
                     for (int j = this.lastColIndex + 1; j < this.tableChart.ColumnList.Count; j++)
                     {
-                        CyviRa column2 = this.tableChart.ColumnList[j];
-                        if (!((column2.Tag is RaRdExpress) || column2.Frozen))
+                        CyviRa column = this.tableChart.ColumnList[j];
+                        if (!((column.Tag is RaRdExpress) || column.Frozen))
                         {
-                            list6.Add(j);
-                            list4.Add(column2.IndicatorId);
-                            list5.Add(column2.DataType);
-                            list7.Add(column2.FormatString);
-                            list8.Add(this.indicatorColNoDict[column2.ColumnNumber]);
+                            indexList.Add(j);
+                            indIdList.Add(column.IndicatorId);
+                            typeList.Add(column.DataType);
+                            formatList.Add(column.FormatString);
+                            indicatorList.Add(this.indicatorColNoDict[column.ColumnNumber]);
                         }
                     }
-                    if (list6.Count > 0)
+                    if (indexList.Count > 0)
                     {
-                        this.Statical(list6, list4, list5, list7, list8, false);
+                        this.Statical(indexList, indIdList, typeList, formatList, indicatorList, false);
                     }
                     // Formula export cannot carry real-time quote columns. When any exist, the
                     // user must confirm, and cancelling returns without exporting. The events in
@@ -272,7 +272,7 @@ namespace CalveTor.UI.Module.Analysis
                     }
                     // The local debt browser uses a fixed sheet title. Every other mode uses the
                     // current sheet title.
-                    FunctionHelper.ExportToExcel(this.browserMode, this.tableChart, isExportExcelFuntion, codeList, values, (this.browserMode == CalveTor.Global.BrowserType.LocalDebt) ? "地方债务数据浏览器" : this.CurrentSheetTitle, this.statisticsChart, this.colNoRaRdDataDict, this.nodeDict, this.selfDict, this.blockDict, list3);
+                    FunctionHelper.ExportToExcel(this.browserMode, this.tableChart, isExportExcelFuntion, codeList, values, (this.browserMode == CalveTor.Global.BrowserType.LocalDebt) ? "地方债务数据浏览器" : this.CurrentSheetTitle, this.statisticsChart, this.colNoRaRdDataDict, this.nodeDict, this.selfDict, this.blockDict, comCodeList);
                 }
                 catch (Exception exception)
                 {
@@ -285,14 +285,14 @@ namespace CalveTor.UI.Module.Analysis
                     {
                         // One export event is recorded per indicator column, and one per category
                         // block that has a non-empty code.
-                        foreach (int num in this.indicatorColNoDict.Keys)
+                        foreach (int colNo in this.indicatorColNoDict.Keys)
                         {
-                            ModuleStatical.Instance.BrowserPoint(this.browserMode, CalveTor.Global.ModuleEventType.Export, this.indicatorColNoDict[num]);
+                            ModuleStatical.Instance.BrowserPoint(this.browserMode, CalveTor.Global.ModuleEventType.Export, this.indicatorColNoDict[colNo]);
                         }
                     }
-                    foreach (string str4 in this.pCategoryCodeList)
+                    foreach (string categoryCode in this.pCategoryCodeList)
                     {
-                        BkDataCpy blockDataByInnerCode = DataCore.CreateInstance().GetBlockDataByInnerCode(str4);
+                        BkDataCpy blockDataByInnerCode = DataCore.CreateInstance().GetBlockDataByInnerCode(categoryCode);
                         if (!string.IsNullOrEmpty(blockDataByInnerCode.code))
                         {
                             ModuleStatical.Instance.BrowserPoint(this.browserMode, CalveTor.Global.ModuleEventType.Export, blockDataByInnerCode);
@@ -307,19 +307,19 @@ namespace CalveTor.UI.Module.Analysis
         /// </summary>
         public List<string> GetCustomerIndiatorCodeList()
         {
-            List<string> list = new List<string>();
+            List<string> codeList = new List<string>();
             foreach (IndicatorEntity entity in this.indicatorColNoDict.Values)
             {
                 if (entity.CustomIndicator == null)
                 {
                     continue;
                 }
-                if (!list.Contains(entity.IndicatorCode))
+                if (!codeList.Contains(entity.IndicatorCode))
                 {
-                    list.Add(entity.IndicatorCode);
+                    codeList.Add(entity.IndicatorCode);
                 }
             }
-            return list;
+            return codeList;
         }
 
         public void SetHideParamter(bool isHide)
@@ -355,9 +355,9 @@ namespace CalveTor.UI.Module.Analysis
                 {
                     return;
                 }
-                List<string> list2 = new List<string>();
-                list2.AddRange(this.tableChart.SelectedCodeList);
-                FunctionHelper.SaveBlock(list2);
+                List<string> selectedCodeList = new List<string>();
+                selectedCodeList.AddRange(this.tableChart.SelectedCodeList);
+                FunctionHelper.SaveBlock(selectedCodeList);
             }
         }
 
@@ -412,9 +412,9 @@ namespace CalveTor.UI.Module.Analysis
                 {
                     this.backAnalysisContainer.CloseControl(new Point(0, 0), false);
                 }
-                bool flag;
-                this.backAnalysisContainer.SaveTemplateExcute(out flag);
-                if (!flag)
+                bool isOk;
+                this.backAnalysisContainer.SaveTemplateExcute(out isOk);
+                if (!isOk)
                 {
                     return "";
                 }
@@ -431,14 +431,14 @@ namespace CalveTor.UI.Module.Analysis
             }
             List<string> codeList = new List<string>();
             List<string> bondCodeList = new List<string>();
-            foreach (string str in this.blockDict.Keys)
+            foreach (string code in this.blockDict.Keys)
             {
-                codeList.Add(str);
+                codeList.Add(code);
                 // Bond codes are added only for listed codes that have a mapping, so bondCodeList
                 // can be shorter than codeList.
-                if ((this.blockBondDict != null) && this.blockBondDict.ContainsKey(str))
+                if ((this.blockBondDict != null) && this.blockBondDict.ContainsKey(code))
                 {
-                    bondCodeList.Add(this.blockBondDict[str]);
+                    bondCodeList.Add(this.blockBondDict[code]);
                 }
             }
             return FunctionHelper.SaveTemplate(this.browserMode, this.CurrentSheetTitle, this.tableChart, this.stockFilterHelper, this.pCategoryCodeList, this.delStockCodeList, this.addStockCodeDict, this.combinaAndTypeDict, this.rankFilter, this.quoteColNoList, this.GroupStatisticUIVisible ? this.GroupStatisEntity : null, tabPageIdAndIndList, (this.blockHistory == null) ? null : this.blockHistory.HistoryDict, codeList, bondCodeList, (this.blockHistory == null) ? "" : this.blockHistory.CurTabPageId, this.IsIntersection, this.MarcoShapeInfo, this.BlockNameList);
@@ -457,9 +457,9 @@ namespace CalveTor.UI.Module.Analysis
                 {
                     this.backAnalysisContainer.CloseControl(new Point(0, 0), false);
                 }
-                bool flag;
-                this.backAnalysisContainer.SaveTemplateExcute(out flag);
-                if (!flag)
+                bool isOk;
+                this.backAnalysisContainer.SaveTemplateExcute(out isOk);
+                if (!isOk)
                 {
                     return "";
                 }
