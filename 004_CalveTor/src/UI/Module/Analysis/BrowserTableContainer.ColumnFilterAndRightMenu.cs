@@ -102,17 +102,17 @@ namespace CalveTor.UI.Module.Analysis
             {
               // Top and bottom filters carry their threshold in TopDoubleString. maxDouble is
               // forced to double.MinValue so the menu shows a single threshold and no range. A
-              // failed parse leaves top1 at 0, since TryParse resets the out value.
-              double top1 = double.MinValue;
-              double.TryParse(filter.TopDoubleString, out top1);
-              minDouble = top1;
+              // failed parse leaves topValue at 0, since TryParse resets the out value.
+              double topValue = double.MinValue;
+              double.TryParse(filter.TopDoubleString, out topValue);
+              minDouble = topValue;
               maxDouble = double.MinValue;
             }
             else if (filter.IsBottom)
             {
-              double top2 = double.MinValue;
-              double.TryParse(filter.TopDoubleString, out top2);
-              minDouble = top2;
+              double bottomValue = double.MinValue;
+              double.TryParse(filter.TopDoubleString, out bottomValue);
+              minDouble = bottomValue;
               maxDouble = double.MinValue;
             }
             else

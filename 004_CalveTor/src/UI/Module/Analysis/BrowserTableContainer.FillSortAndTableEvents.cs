@@ -255,9 +255,9 @@ namespace CalveTor.UI.Module.Analysis
                     {
                         // The visible row count can be larger than rowList, so the index of the
                         // last row is clamped to rowList.
-                        int rowIndex2 = lastRowIndex - firstRowIndex - 1;
-                        if (rowIndex2 > rowList.Count - 1) rowIndex2 = rowList.Count - 1;
-                        if (e.Location.Y > rowList[rowIndex2].CellList[0].TextRect.Bottom) return;
+                        int lastVisibleRowIndex = lastRowIndex - firstRowIndex - 1;
+                        if (lastVisibleRowIndex > rowList.Count - 1) lastVisibleRowIndex = rowList.Count - 1;
+                        if (e.Location.Y > rowList[lastVisibleRowIndex].CellList[0].TextRect.Bottom) return;
                     }
                     else
                     {

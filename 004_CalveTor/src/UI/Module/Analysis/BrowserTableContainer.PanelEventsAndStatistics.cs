@@ -179,9 +179,9 @@ namespace CalveTor.UI.Module.Analysis
                 {
                     // The leading '#' is stripped so that "#3" parses as 3. Tokens that do not
                     // parse as an integer are skipped.
-                    string no1 = no.Substring(1);
+                    string colNoText = no.Substring(1);
                     int noInt;
-                    if (!int.TryParse(no1, out noInt)) continue;
+                    if (!int.TryParse(colNoText, out noInt)) continue;
                     colNoList.Add(noInt);
                     // The calculated column is rebuilt only if at least one column it refers to is
                     // among the edited ones. All referenced numbers are still collected, because

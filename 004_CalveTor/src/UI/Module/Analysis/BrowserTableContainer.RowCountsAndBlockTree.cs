@@ -657,13 +657,13 @@ namespace CalveTor.UI.Module.Analysis
                 if (depthCodeDict == null || depthCodeDict.Count == 0) return;
                 // Only top-level (depth 1) rows can be deleted. A selected child gid is skipped by
                 // the Contains check below. This indexer throws if depthCodeDict has no level 1.
-                var code1 = depthCodeDict[1];
+                var topLevelCodeList = depthCodeDict[1];
                 var historyList = new System.Collections.Generic.List<string>();
                 foreach (string gid in tableChart.SelectedCodeList)
                 {
-                    if (!code1.Contains(gid)) continue;
+                    if (!topLevelCodeList.Contains(gid)) continue;
                     stockCodeList.Remove(gid);
-                    code1.Remove(gid);
+                    topLevelCodeList.Remove(gid);
                     var node = nodeDict[gid];
                     depthNodeDict[1].Remove(node);
                     nodeDict.Remove(gid);

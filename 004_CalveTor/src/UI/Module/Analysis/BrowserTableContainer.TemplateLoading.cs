@@ -229,17 +229,17 @@ namespace CalveTor.UI.Module.Analysis {
                             string keyName = keyKeyName;
                             if (stockFilterHelper.DictFilter.Count > 0) {
                                 if (stockFilterHelper.DictColNoNo.Count > 0) {
-                                    foreach (string key2 in stockFilterHelper.DictNoColNo.Keys) {
+                                    foreach (string indicatorKey in stockFilterHelper.DictNoColNo.Keys) {
                                         // DictNoColNo maps an indicator key to an old column
                                         // number. The matched entry is removed so it cannot match
                                         // a later column, and newInIndColDict collects the same
                                         // key against the new column number. Removing inside the
                                         // foreach is allowed only because the loop breaks straight
                                         // after.
-                                        if (stockFilterHelper.DictNoColNo[key2] != oldNo) continue;
-                                        keyName = key2;
-                                        newInIndColDict[key2] = ecol.ColumnNumber;
-                                        stockFilterHelper.DictNoColNo.Remove(key2);
+                                        if (stockFilterHelper.DictNoColNo[indicatorKey] != oldNo) continue;
+                                        keyName = indicatorKey;
+                                        newInIndColDict[indicatorKey] = ecol.ColumnNumber;
+                                        stockFilterHelper.DictNoColNo.Remove(indicatorKey);
                                         break;
                                     }
                                     // A column with no entry in DictColNoNo gets no filter moved,
