@@ -166,8 +166,8 @@ namespace CalveTor.UI.Module.Analysis
                         string key = string.Empty;
                         for (int i = 0; i < treeNodes.Count; i++)
                         {
-                            bool bl = nodelist.Exists(t => t.Id == treeNodes[i].Id);
-                            if (bl)
+                            bool isExist = nodelist.Exists(t => t.Id == treeNodes[i].Id);
+                            if (isExist)
                                 continue;
                             string treeId = treeNodes[i].Id;
                             foreach (string k in nodeDict.Keys)

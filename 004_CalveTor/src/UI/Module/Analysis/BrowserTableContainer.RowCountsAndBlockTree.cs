@@ -441,11 +441,11 @@ namespace CalveTor.UI.Module.Analysis
                 }
                 if(isGetBlockCode.Count > 0)
                 {
-                    foreach(string tmpstr in isGetBlockCode)
+                    foreach(string blockCode in isGetBlockCode)
                     {
                         // Members are requested one code at a time. GetBlockCodeForBlock runs once
                         // per block and fills selfDict for that code.
-                        DataCore.CreateInstance().GetSeltElementsCdsByPublishCodes(new List<string>() { tmpstr }, GetBlockCodeForBlock);
+                        DataCore.CreateInstance().GetSeltElementsCdsByPublishCodes(new List<string>() { blockCode }, GetBlockCodeForBlock);
                     }
                 }
             }
@@ -503,9 +503,9 @@ namespace CalveTor.UI.Module.Analysis
                 }
                 if(isGetBlockCode.Count > 0)
                 {
-                    foreach(var tmpstr in isGetBlockCode)
+                    foreach(var blockCode in isGetBlockCode)
                     {
-                        DataCore.CreateInstance().GetSeltElementsCdsByPublishCodes(new List<string>() {tmpstr}, GetBlockCodeForBlock);                             
+                        DataCore.CreateInstance().GetSeltElementsCdsByPublishCodes(new List<string>() {blockCode}, GetBlockCodeForBlock);                             
                     }
                 }
             }

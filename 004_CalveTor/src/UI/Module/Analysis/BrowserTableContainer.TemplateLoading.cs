@@ -194,7 +194,7 @@ namespace CalveTor.UI.Module.Analysis {
                         Dictionary<string, int> newInIndColDict = new Dictionary<string, int>();
                         Dictionary<int, string> newColIndColDict = new Dictionary<int, string>();
                         Dictionary<string, FilterManager.StockFilter> newf = new Dictionary<string, FilterManager.StockFilter>();
-                        bool bFlag = false;
+                        bool hasCompareFilter = false;
                         List<int> colNoList = new List<int>(0);
 
                         for (int i = frozenColumnCount; i < tableChart.ColumnList.Count; i++) {
@@ -293,7 +293,7 @@ namespace CalveTor.UI.Module.Analysis {
                             ecol.ColMenu.IsFiltered = true;
                             ecol.ColMenu.IsFilterVisible = true;
                             if (stockFilter.IsCompareIndicator) {
-                                bFlag = stockFilter.IsCompareIndicator;
+                                hasCompareFilter = stockFilter.IsCompareIndicator;
                                 if (!stockFilterHelper.FilterDict.ContainsKey(stockFilter.CompareIndicatorNo))
                                     stockFilterHelper.FilterDict[stockFilter.CompareIndicatorNo] = null;
                             }
@@ -305,7 +305,7 @@ namespace CalveTor.UI.Module.Analysis {
                         stockFilterHelper.DictColNoNo = newColIndColDict;
                         stockFilterHelper.DictNoColNo = newInIndColDict;
                         stockFilterHelper.DictFilter = newf;
-                        if (bFlag) {
+                        if (hasCompareFilter) {
                             // Compare filters point at a second column. When ComColNo > 0 that
                             // column is found through "#ComColNo" in the old numbering and
                             // rewritten to the new number, e.g. "#7" maps to "#2" and ComColNo
@@ -499,12 +499,12 @@ namespace CalveTor.UI.Module.Analysis {
                         // quote indicators are skipped. A filter whose number cannot be parsed is
                         // kept.
                         if (filter.IsBottom || filter.IsTop) {
-                            bool flag = false;
+                            bool isQuoteIndicator = false;
                             int colNo;
                             if (int.TryParse(filter.No.Replace("#", ""), out colNo)) {
-                                if (indicatorColNoDict.ContainsKey(colNo)) flag = indicatorColNoDict[colNo].IsQuoteIndicator;
+                                if (indicatorColNoDict.ContainsKey(colNo)) isQuoteIndicator = indicatorColNoDict[colNo].IsQuoteIndicator;
                             }
-                            if (flag) {
+                            if (isQuoteIndicator) {
                                 continue;
                             }
                             stockFilterFormTemplate.Add(filter);
@@ -627,11 +627,11 @@ namespace CalveTor.UI.Module.Analysis {
         /// braced GUID and are saved first.
         /// </summary>
         private string OperatorCalcIndCoundDiff(CalveTor.Data.Define.IndicatorEntity tempInd) {
-            bool flag = true;
+            bool isSameNo = true;
             Dictionary<string, string> mapping = new Dictionary<string, string>();
             foreach (CalveTor.Data.Define.IndicatorEntity item in tempInd.CustomIndicator.IndicatorList) {
                 CalveTor.Data.Define.IndicatorEntity cInd = Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCustomerId(item.CustomerId, false);
-                if (cInd.NO != item.NO) flag = false;
+                if (cInd.NO != item.NO) isSameNo = false;
                 if (string.IsNullOrEmpty(cInd.NO)) {
                     cInd.NO = "{" + Guid.NewGuid().ToString() + "}";
                     Data.DataCore.DataCore.CreateInstance().SaveIndicatorEntityCustomer(cInd);
@@ -641,7 +641,7 @@ namespace CalveTor.UI.Module.Analysis {
             string newDefValue = tempInd.CustomIndicator.DefaultValue;
             // Replacement runs only if some NO differs. When all match, the text is returned
             // unchanged.
-            if (flag == false) {
+            if (isSameNo == false) {
                 foreach (string key in mapping.Keys) {
                     newDefValue = newDefValue.Replace(key, mapping[key]);
                 }
