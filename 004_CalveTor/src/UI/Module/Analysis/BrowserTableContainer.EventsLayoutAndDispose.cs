@@ -898,13 +898,13 @@ namespace CalveTor.UI.Module.Analysis
             intList = null;
         }
 
-        private void ListStringDispose(List<string> intList)
+        private void ListStringDispose(List<string> stringList)
         {
-            if (intList == null)
+            if (stringList == null)
                 return;
-            intList.Clear();
-            intList.TrimExcess();
-            intList = null;
+            stringList.Clear();
+            stringList.TrimExcess();
+            stringList = null;
         }
 
         #endregion

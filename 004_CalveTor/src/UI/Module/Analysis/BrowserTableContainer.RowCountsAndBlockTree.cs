@@ -393,7 +393,7 @@ namespace CalveTor.UI.Module.Analysis
                 // dropped so they do not collect across reloads.
                 if (depthNodeDict.Count == 0 && pCategoryCodeList.Count > 0) pCategoryCodeList.Clear();
                 #endregion
-                var isGetBlockCode = new List<string>();
+                var fetchBlockCodeList = new List<string>();
                 foreach(var treeNode in treeNodeList){
                     var addBlockCode = new List<string>();
                     // level is passed by ref and starts at 0 only once, so every tree node in this
@@ -406,7 +406,7 @@ namespace CalveTor.UI.Module.Analysis
                     }
                     // Block codes whose members must be fetched are gathered for all nodes first
                     // and requested only after the rows are set up.
-                    if(addBlockCode.Count > 0) isGetBlockCode.AddRange(addBlockCode);
+                    if(addBlockCode.Count > 0) fetchBlockCodeList.AddRange(addBlockCode);
                 }
                 tableChart.NodeList = nodeList;
                 // In combination mode every newly added node starts checked. Existing checks are
@@ -439,9 +439,9 @@ namespace CalveTor.UI.Module.Analysis
                         pCategoryCodeList.Add(node.Code);
                     }
                 }
-                if(isGetBlockCode.Count > 0)
+                if(fetchBlockCodeList.Count > 0)
                 {
-                    foreach(string blockCode in isGetBlockCode)
+                    foreach(string blockCode in fetchBlockCodeList)
                     {
                         // Members are requested one code at a time. GetBlockCodeForBlock runs once
                         // per block and fills selfDict for that code.
@@ -467,10 +467,10 @@ namespace CalveTor.UI.Module.Analysis
                 if (nodeDict == null) nodeDict = new Dictionary<string, Node>();
                 if (depthNodeDict.Count == 0 && pCategoryCodeList.Count > 0) pCategoryCodeList.Clear();
                 #endregion
-                var isGetBlockCode = new List<string>();
-                // This single-node form passes isGetBlockCode straight through, so the fetch list
+                var fetchBlockCodeList = new List<string>();
+                // This single-node form passes fetchBlockCodeList straight through, so the fetch list
                 // below comes only from this node.
-                var nodes = FunctionHelper.AddBlock(browserMode, treeNode, delCodeFormTemplateByBlock, ref level, ref depthNodeDict, ref depthCodeDict, ref nodeDict, ref combineIdDict, ref pCategoryCodeList, ref isGetBlockCode, ref delStockCodeList);
+                var nodes = FunctionHelper.AddBlock(browserMode, treeNode, delCodeFormTemplateByBlock, ref level, ref depthNodeDict, ref depthCodeDict, ref nodeDict, ref combineIdDict, ref pCategoryCodeList, ref fetchBlockCodeList, ref delStockCodeList);
                 if (nodeList == null) nodeList = new List<Node>();
                 if (nodes != null && nodes.Count > 0)
                 {
@@ -501,9 +501,9 @@ namespace CalveTor.UI.Module.Analysis
                         pCategoryCodeList.Add(node.Code);
                     }
                 }
-                if(isGetBlockCode.Count > 0)
+                if(fetchBlockCodeList.Count > 0)
                 {
-                    foreach(var blockCode in isGetBlockCode)
+                    foreach(var blockCode in fetchBlockCodeList)
                     {
                         DataCore.CreateInstance().GetSeltElementsCdsByPublishCodes(new List<string>() {blockCode}, GetBlockCodeForBlock);                             
                     }
