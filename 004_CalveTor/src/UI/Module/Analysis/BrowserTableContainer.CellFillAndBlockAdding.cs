@@ -34,7 +34,7 @@ namespace CalveTor.UI.Module.Analysis
             Dictionary<int, int> indIdDict = new Dictionary<int, int>(indicatorList.Count);
             for (int i = 0; i < indicatorList.Count; i++)
             {
-                int indId = (int)indicatorList[i].CustomerId;
+                int indId = indicatorList[i].CustomerId;
                 indIdDict[indId] = indId;
                 if (sortCol != null)
                 {
@@ -138,7 +138,7 @@ namespace CalveTor.UI.Module.Analysis
                     }
                     else
                     {
-                        if (indIdDict.ContainsKey((int)ind.CustomerId))
+                        if (indIdDict.ContainsKey(ind.CustomerId))
                         {
                             cusIndList.Add(indicator);
                             if (!colIndexList.Contains(i) && (i >= this.firstColIndex && i <= this.lastColIndex)) colIndexList.Add(i);

@@ -298,7 +298,7 @@ namespace CalveTor.UI.Module.Analysis
         CyviRa col = tableChart.Property.SelectedColumn;
         if (col == null) return;
         col.IsMouseHover = false;
-        var menuMode = (TableContextMenu.MenuItemMode)selelctedItem.MenuItemMode;
+        var menuMode = selelctedItem.MenuItemMode;
         string currentRowNo = "#" + col.ColumnNumber.ToString();
         Dictionary<string, string> indicatorDict = new Dictionary<string, string>();
         // Comparing with another indicator needs at least one compatible column. With none, the

@@ -436,7 +436,7 @@ namespace CalveTor.UI.Module.Analysis
             // The filter area may take at most the control height minus the table header, the
             // statistics panel, and a 2-pixel margin. It is shrunk only when it exceeds that
             // limit.
-            localFilterUiMaxHeight = Height - localFilterUiMaxHeight - (int)(2);
+            localFilterUiMaxHeight = Height - localFilterUiMaxHeight - 2;
             if (filterUiHeight > localFilterUiMaxHeight && filterUiHeight != localFilterUiMaxHeight)
             {
                 filterUiHeight = localFilterUiMaxHeight;
