@@ -416,7 +416,7 @@ namespace CalveTor.UI.Module.Analysis
             {
                 // Only local-debt mode uses this; it rebuilds the row list entirely from the
                 // checked tree nodes.
-                if (!(browserMode == CalveTor.Global.BrowserType.LocalDebt)) return;
+                if (browserMode != CalveTor.Global.BrowserType.LocalDebt) return;
                 if (blockBondDict == null)
                     blockBondDict = new Dictionary<string, string>();
                 // All row state is cleared first, so unchecking (isChecked false) leaves an empty

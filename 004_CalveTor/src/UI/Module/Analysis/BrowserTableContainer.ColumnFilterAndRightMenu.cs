@@ -822,13 +822,13 @@ namespace CalveTor.UI.Module.Analysis
           }
         }
         // This ignores the zero case, so no codes checked also shows as half-checked.
-        tableChart.IsHalfChecked = !(filterStockCodeList.Count == filterCheckedCodeList.Count);
+        tableChart.IsHalfChecked = filterStockCodeList.Count != filterCheckedCodeList.Count;
       }
       else
       {
         FunctionHelper.Eliminate(tableChart, isUp, stockCodeList, tableChart.CheckedCodeList);
         indicatorCount = stockCodeList.Count - tableChart.CheckedCodeList.Count;
-        tableChart.IsHalfChecked = !(stockCodeList.Count == tableChart.CheckedCodeList.Count);
+        tableChart.IsHalfChecked = stockCodeList.Count != tableChart.CheckedCodeList.Count;
       }
 
       TriggerCheckedEvent(stockCodeList.Count, filterStockCodeList.Count, indicatorCount);

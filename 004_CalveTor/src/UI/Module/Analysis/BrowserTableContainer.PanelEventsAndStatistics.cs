@@ -215,7 +215,7 @@ namespace CalveTor.UI.Module.Analysis
                 if (string.IsNullOrEmpty(indEntiy.NO)) continue;
                 if (dictGuidCustomerId.ContainsKey(indEntiy.NO))
                 {
-                    if (!(dictGuidCustomerId[indEntiy.NO] == indEntiy.CustomerId))
+                    if (dictGuidCustomerId[indEntiy.NO] != indEntiy.CustomerId)
                     {
                         isCopy = true;
                     }
