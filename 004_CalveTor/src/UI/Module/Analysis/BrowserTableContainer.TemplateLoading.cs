@@ -564,8 +564,7 @@ namespace CalveTor.UI.Module.Analysis {
                 // key in it assumes a column still carries that key.
                 fColNew[ecol.FilterKey] = ecol;
                 if (!indicatorColNoDict.ContainsKey(ecol.ColumnNumber)) continue;
-                CyviRa tColumn = ecol;
-                CalveTor.Data.Define.IndicatorEntity ind = indicatorColNoDict[tColumn.ColumnNumber];
+                CalveTor.Data.Define.IndicatorEntity ind = indicatorColNoDict[ecol.ColumnNumber];
                 // columnComKeyM maps an indicator's NO to the column's old "#key". This lets an
                 // expression written with indicator NOs be turned first into old keys, and then
                 // into new keys through columnFilterM.
