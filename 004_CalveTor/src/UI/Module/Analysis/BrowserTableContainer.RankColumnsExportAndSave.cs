@@ -266,7 +266,7 @@ namespace CalveTor.UI.Module.Analysis
                     // Formula export cannot carry real-time quote columns. When any exist, the
                     // user must confirm, and cancelling returns without exporting. The events in
                     // finally are still recorded.
-                    if (((isExportExcelFuntion && (this.quoteColNoList != null)) && ((this.quoteColNoList.Count > 0) && (MessageHelper.MessageShow("提示", "函数导出功能暂不支持实时行情指标，是否继续？", CalveTor.UI.Controls.ButtonControlExChart.ButtonType.OKANDCANCEL) != DialogResult.OK))) ? true : false)
+                    if (((isExportExcelFuntion && (this.quoteColNoList != null)) && ((this.quoteColNoList.Count > 0) && (MessageHelper.MessageShow("提示", "函数导出功能暂不支持实时行情指标，是否继续？", CalveTor.UI.Controls.ButtonControlExChart.ButtonType.OKANDCANCEL) != DialogResult.OK))))
                     {
                         return;
                     }
