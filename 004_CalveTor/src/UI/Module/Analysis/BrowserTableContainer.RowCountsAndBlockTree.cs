@@ -29,10 +29,10 @@ namespace CalveTor.UI.Module.Analysis
         private System.Collections.Generic.List<string> GetIntersectionCodeList(string innerCode, ref System.Collections.Generic.Dictionary<string, CalveTor.Data.Define.StockEntity> codeDict)
         {
             var intersectionList = new System.Collections.Generic.List<string>();
-            var dict = CalveTor.Data.DataCore.DataCore.CreateInstance().BlockCodeStockDict;
-            if(!dict.ContainsKey(innerCode)) return intersectionList;
-            var blockDict = dict[innerCode];          
-            foreach(string code in blockDict.Keys)
+            var codeStockDict = CalveTor.Data.DataCore.DataCore.CreateInstance().BlockCodeStockDict;
+            if(!codeStockDict.ContainsKey(innerCode)) return intersectionList;
+            var blockStockDict = codeStockDict[innerCode];          
+            foreach(string code in blockStockDict.Keys)
             {
                 if(!codeDict.ContainsKey(code)) continue;
                 // In cross-fund mode, only codes whose StockCode is a main fund code are kept.
