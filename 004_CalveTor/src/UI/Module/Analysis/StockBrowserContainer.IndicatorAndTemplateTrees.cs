@@ -285,11 +285,11 @@ namespace CalveTor.UI.Module.Analysis
             if (customerNodeList != null && customerNodeList.Count > 0)
             {
                 var indicatorDict = new Dictionary<string, string>();
-                foreach (TreeNode treeNode2 in customerNodeList)
+                foreach (TreeNode selectedNode in customerNodeList)
                 {
-                    if (treeNode2.Mark != CollectIndicatorConst.CustomerIndicator_Id || treeNode2.Depth == 0)
+                    if (selectedNode.Mark != CollectIndicatorConst.CustomerIndicator_Id || selectedNode.Depth == 0)
                         continue;
-                    indicatorDict[treeNode2.Id] = treeNode2.Text;
+                    indicatorDict[selectedNode.Id] = selectedNode.Text;
                 }
                 if (isNodeOut)
                     Global.CollectIndicator.Intance.BatchExportCustomerIndicatorNode(browser_type, indicatorDict);
@@ -514,17 +514,17 @@ namespace CalveTor.UI.Module.Analysis
                 if (result != DialogResult.OK)
                     return;
             }
-            foreach (string str in catalogList)
+            foreach (string catalogId in catalogList)
             {
-                Global.CollectIndicator.Intance.DeleteCatalog(browser_type, 4, str);
+                Global.CollectIndicator.Intance.DeleteCatalog(browser_type, 4, catalogId);
             }
-            foreach (int str in deleteList.Keys)
+            foreach (int mark in deleteList.Keys)
             {
-                foreach (string name in deleteList[str])
+                foreach (string name in deleteList[mark])
                 {
                     // The int mark is turned into a string for DeleteItem. The value 4 is passed
                     // unchanged, as it is to DeleteCatalog.
-                    Global.CollectIndicator.Intance.DeleteItem(browser_type, 4, str + "", name);
+                    Global.CollectIndicator.Intance.DeleteItem(browser_type, 4, mark + "", name);
                 }
             }
             var isContainsSystem = false;
@@ -721,16 +721,16 @@ namespace CalveTor.UI.Module.Analysis
                         }
                         else
                         {                         
-                            foreach (var temp2 in indicator.CustomIndicator.IndicatorList)
+                            foreach (var subIndicator in indicator.CustomIndicator.IndicatorList)
                             {
-                                if (temp2.CustomIndicator == null)
+                                if (subIndicator.CustomIndicator == null)
                                 {
-                                    if (!successQueryList.Contains(temp2.IndicatorCode))
+                                    if (!successQueryList.Contains(subIndicator.IndicatorCode))
                                     {
-                                        if(!successQueryList.Contains(temp2.IndicatorCode))
+                                        if(!successQueryList.Contains(subIndicator.IndicatorCode))
                                         {
-                                            successQueryList.Add(temp2.IndicatorCode);
-                                            successQueryTypeList.Add(temp2.PCategoryCode);
+                                            successQueryList.Add(subIndicator.IndicatorCode);
+                                            successQueryTypeList.Add(subIndicator.PCategoryCode);
                                         }
                                     }
                                 }

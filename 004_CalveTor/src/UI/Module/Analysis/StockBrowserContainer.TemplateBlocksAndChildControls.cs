@@ -125,10 +125,10 @@ namespace CalveTor.UI.Module.Analysis
                     // skipping the element that moves into slot i.
                     for (int i = 0; i < selfList.Count; i++)
                     {
-                        string i1 = selfList[i];
-                        if (_tableContainer.SelfDict.ContainsKey(i1))
+                        string selfCode = selfList[i];
+                        if (_tableContainer.SelfDict.ContainsKey(selfCode))
                         {
-                            selfList.Remove(i1);
+                            selfList.Remove(selfCode);
                             i--;
                         }
                     }
@@ -679,9 +679,9 @@ namespace CalveTor.UI.Module.Analysis
                 // shows through.
                 Rectangle scoRect = new Rectangle(_vSplit.Left, Top, Right - _vSplit.Left, Height);//左侧竖线和分屏之间可透过部分
                 graphics.FillRectangle(BrushManager.Brush_0_0_0_100, scoRect);
-                Rectangle scoRect1 = new Rectangle(_hSplit.Left, _hSplit.Top, _hSplit.Width + 1, Bottom - _hSplit.Top);
-                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, scoRect1);
-                Rectangle firstRect = new Rectangle(scoRect1.Right - 16, _hSplit.Top - (_mainIndexTree.Height / 2), firstImage.Width, firstImage.Height);//指标Tab
+                Rectangle belowHSplitRect = new Rectangle(_hSplit.Left, _hSplit.Top, _hSplit.Width + 1, Bottom - _hSplit.Top);
+                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, belowHSplitRect);
+                Rectangle firstRect = new Rectangle(belowHSplitRect.Right - 16, _hSplit.Top - (_mainIndexTree.Height / 2), firstImage.Width, firstImage.Height);//指标Tab
                 graphics.DrawImage(firstImage, firstRect);
                 mengCengCloseRect = new Rectangle(firstRect.Right - 60, firstRect.Top + 110, closeImage.Width, closeImage.Height);
                 graphics.DrawImage(closeImage, mengCengCloseRect);
@@ -690,10 +690,10 @@ namespace CalveTor.UI.Module.Analysis
             {
                 Rectangle secondRect = new Rectangle(_vSplit.Left, Top, Right - _vSplit.Left, Right);
                 graphics.FillRectangle(BrushManager.Brush_0_0_0_100, secondRect);
-                Rectangle secondRect1 = new Rectangle(_hSplit.Left, Top, _hSplit.Width + 1, _hSplit.Bottom - Top);
-                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, secondRect1);
+                Rectangle aboveHSplitRect = new Rectangle(_hSplit.Left, Top, _hSplit.Width + 1, _hSplit.Bottom - Top);
+                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, aboveHSplitRect);
                 Rectangle secondStepRect = new
-                    Rectangle(secondRect1.Right - 10, secondRect1.Bottom - ImageIconManager.Second_Step_Image.Height + 100, ImageIconManager.Second_Step_Image.Width, ImageIconManager.Second_Step_Image.Height);
+                    Rectangle(aboveHSplitRect.Right - 10, aboveHSplitRect.Bottom - ImageIconManager.Second_Step_Image.Height + 100, ImageIconManager.Second_Step_Image.Width, ImageIconManager.Second_Step_Image.Height);
                 graphics.DrawImage(ImageIconManager.Second_Step_Image, secondStepRect);
                 mengCengCloseRect = new Rectangle(secondStepRect.Right - 60, secondStepRect.Top + 70, closeImage.Width, closeImage.Height);
                 graphics.DrawImage(closeImage, mengCengCloseRect);
@@ -714,10 +714,10 @@ namespace CalveTor.UI.Module.Analysis
                 Image fourImage = ImageIconManager.Four_Step_Image;
                 Rectangle fourRect = new Rectangle(Left, Top, _mainIndexTree.Width + 1, Height);
                 graphics.FillRectangle(BrushManager.Brush_0_0_0_100, fourRect);
-                Rectangle fourRect1 = new Rectangle(_vSplit.Left, _tableContainer.Top, Right - _vSplit.Left, Height - _tabButton);
-                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, fourRect1);
+                Rectangle tableAreaRect = new Rectangle(_vSplit.Left, _tableContainer.Top, Right - _vSplit.Left, Height - _tabButton);
+                graphics.FillRectangle(BrushManager.Brush_0_0_0_100, tableAreaRect);
                 Rectangle fourStepRect = new
-                    Rectangle(fourRect1.Left + 150, fourRect1.Top - 20, fourImage.Width, fourImage.Height);
+                    Rectangle(tableAreaRect.Left + 150, tableAreaRect.Top - 20, fourImage.Width, fourImage.Height);
                 graphics.DrawImage(fourImage, fourStepRect);
                 mengCengCloseRect = new Rectangle(fourStepRect.Right - 60, fourStepRect.Top + 30, closeImage.Width, closeImage.Height);
                 graphics.DrawImage(closeImage, mengCengCloseRect);

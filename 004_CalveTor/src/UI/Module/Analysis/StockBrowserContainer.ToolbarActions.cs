@@ -207,10 +207,10 @@ public partial class StockBrowserContainer : ChartBase
                     Dictionary<int, IndicatorEntity> showCalculationDict = new Dictionary<int, IndicatorEntity>();
                     // Only columns whose data type is in this list can be offered for calculation.
                     // Every other type is left out.
-                    foreach (int key2 in indColDict.Keys)
+                    foreach (int colNo in indColDict.Keys)
                     {
                         #region 一期支持计算的AU类型的指标
-                        IndicatorEntity indEntity = indColDict[key2];
+                        IndicatorEntity indEntity = indColDict[colNo];
                         switch (indEntity.IndDataType)
                         {
                             case EmCore.Utils.DataType.Logical:
@@ -225,7 +225,7 @@ public partial class StockBrowserContainer : ChartBase
                             case EmCore.Utils.DataType.DEC_PRICE_ORIGINAL:
                             case EmCore.Utils.DataType.DEC_BOND_NET_PRICE_ROGINAL:
                             case EmCore.Utils.DataType.DEC_RATE_ORIGINAL:
-                                showCalculationDict[key2] = indEntity;
+                                showCalculationDict[colNo] = indEntity;
                                 break;
                             default:
                                 break;

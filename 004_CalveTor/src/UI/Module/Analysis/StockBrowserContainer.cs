@@ -170,7 +170,7 @@ namespace CalveTor.UI.Module.Analysis
             // Shares the first tab's DPI-scaled width so all three captions are laid out at the
             // same size. Starts with the error icons assigned. Whether they are drawn is decided
             // by IsShowErrorIcon, which Timer_Tick sets.
-            HtabItem item2 = new HtabItem()
+            HtabItem myIndicatorItem = new HtabItem()
             {
                 Id = StrMyIndex,
                 Caption = "我的指标",
@@ -178,7 +178,7 @@ namespace CalveTor.UI.Module.Analysis
                 Icon = ImageIconManager.Normal_error_image,
                 Icon_Hover = ImageIconManager.Hover_error_image
             };
-            HtabItem item3 = new HtabItem()
+            HtabItem templateItem = new HtabItem()
             {
                 Id = StrTemplateIndex,
                 Caption = "我的模板",
@@ -191,8 +191,8 @@ namespace CalveTor.UI.Module.Analysis
             // Timer_Tick checks for exactly three items and returns early in that case, so no
             // error icons are ever toggled there.
             if (browser_type != CalveTor.Global.BrowserType.BLOCKSEQUENCE)
-                itemList.Add(item2);
-            itemList.Add(item3);
+                itemList.Add(myIndicatorItem);
+            itemList.Add(templateItem);
             _hTabIndex = new HtabInx(itemList);
             _hTabIndex.GuideMouseDown += new HtabInx.GuideMouseDownHandler(_tableContainer_GuideMouseDown);
             List<HtabItem> childList = new List<HtabItem>();
@@ -325,29 +325,29 @@ namespace CalveTor.UI.Module.Analysis
                     }
                     break;
                 case StrTemplateIndex:
-                    string msg2 = "";
+                    string templateMsg = "";
                     if (UpDownFile.Intance.UpLoadErrorDict.ContainsKey(UpDownFile.DownFileType.Template))
                     {
-                        if (!UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.Template]) msg2 = uploadTemplateMsg;
+                        if (!UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.Template]) templateMsg = uploadTemplateMsg;
                     }
                     if (UpDownFile.Intance.UpLoadErrorDict.ContainsKey(UpDownFile.DownFileType.New3BroadTemplate))
                     {
-                        if (!UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.New3BroadTemplate]) msg2 = uploadTemplateMsg;
+                        if (!UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.New3BroadTemplate]) templateMsg = uploadTemplateMsg;
                     }
                     // As with the indicator tab, a download failure overrides an upload failure
                     // that was recorded earlier.
                     if (UpDownFile.Intance.DownErrorDict.ContainsKey(UpDownFile.DownFileType.Template))
                     {
-                        if (!UpDownFile.Intance.DownErrorDict[UpDownFile.DownFileType.Template]) msg2 = downTemplateMsg;
+                        if (!UpDownFile.Intance.DownErrorDict[UpDownFile.DownFileType.Template]) templateMsg = downTemplateMsg;
                     }
                     if (UpDownFile.Intance.DownErrorDict.ContainsKey(UpDownFile.DownFileType.New3BroadTemplate))
                     {
-                        if (!UpDownFile.Intance.DownErrorDict[UpDownFile.DownFileType.New3BroadTemplate]) msg2 = downTemplateMsg;
+                        if (!UpDownFile.Intance.DownErrorDict[UpDownFile.DownFileType.New3BroadTemplate]) templateMsg = downTemplateMsg;
                     }
-                    if (string.IsNullOrEmpty(msg2)) return;
-                    if (MessageHelper.MessageShow("提示", msg2, ButtonControlExChart.ButtonType.OKANDCANCEL) == DialogResult.OK)
+                    if (string.IsNullOrEmpty(templateMsg)) return;
+                    if (MessageHelper.MessageShow("提示", templateMsg, ButtonControlExChart.ButtonType.OKANDCANCEL) == DialogResult.OK)
                     {
-                        if (msg2 == downTemplateMsg)
+                        if (templateMsg == downTemplateMsg)
                         {
                             UpDownFile.Intance.DownLoadTemplateSync(false);
                         }
@@ -436,8 +436,8 @@ namespace CalveTor.UI.Module.Analysis
             _dicTabTree.Add(StrMyIndex, _customTree);
             // The width leaves room for the 5-pixel splitter plus one pixel. For example, with
             // _widthTabLeft = 200 the tree is 194 wide. It sits one pixel below the tab strip.
-            int w1 = _widthTabLeft - 5 - 1;
-            _customTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, w1, this.indexTreeHeight);
+            int treeWidth = _widthTabLeft - 5 - 1;
+            _customTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, treeWidth, this.indexTreeHeight);
             if (_customTree != null)
             {
                 _customTree.OnContainerNodeDoubleClick += new BrowserCustomIndexContainer.DOnContainerNodeDoubleClick(_customTree_OnContainerNodeDoubleClick);
@@ -502,8 +502,8 @@ namespace CalveTor.UI.Module.Analysis
             _templateTree.ParentControl = ParentControl;
             _templateTree.TreeChart.TreeChartFamily = treeCharts;
             _dicTabTree.Add(StrTemplateIndex, _templateTree);
-            int w1 = _widthTabLeft - 5 - 1;
-            _templateTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, w1, this.indexTreeHeight);
+            int treeWidth = _widthTabLeft - 5 - 1;
+            _templateTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, treeWidth, this.indexTreeHeight);
             if (_templateTree != null)
             {
                 _templateTree.OnContainerNodeDoubleClick += new BrowserCustomIndexContainer.DOnContainerNodeDoubleClick(_customTree_OnContainerNodeDoubleClick);
