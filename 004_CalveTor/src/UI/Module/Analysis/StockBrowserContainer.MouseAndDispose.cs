@@ -116,7 +116,7 @@ namespace CalveTor.UI.Module.Analysis
                     // grabbed and dragged open again.
                     if (_widthTabLeft < 5) _widthTabLeft = 5;
                     // At the minimum width the caption is not drawn, since it cannot fit.
-                    defaultItem.IsDrawCaption = !(_widthTabLeft == 5);
+                    defaultItem.IsDrawCaption = _widthTabLeft != 5;
                 }
 
             }
