@@ -93,7 +93,7 @@ namespace CalveTor.UI.Module.Analysis
                 _indicatorEntityDataPacket = new IndicatorEntityDataPacket(node.Id, CommonEnumerators.MouseClickType.LeftClick,node.GetParentNodeId());
                 // Requests from user actions carry ReserveFlag 1. Template loading sends 0, and
                 // the trace-back type lookup sends 3.
-                _indicatorEntityDataPacket.ReserveFlag = (byte)1;
+                _indicatorEntityDataPacket.ReserveFlag = 1;
                 ConnectManager.CreateInstance().Request(_indicatorEntityDataPacket);
             }
         }
@@ -122,7 +122,7 @@ namespace CalveTor.UI.Module.Analysis
             if (indicator == null)
             {
                 _indicatorEntityDataPacket = new IndicatorEntityDataPacket(treeNode.Id, CommonEnumerators.MouseClickType.RightClick, treeNode.GetParentNodeId());
-                _indicatorEntityDataPacket.ReserveFlag = (byte)1;
+                _indicatorEntityDataPacket.ReserveFlag = 1;
                 ConnectManager.CreateInstance().Request(_indicatorEntityDataPacket);
             }
             else
