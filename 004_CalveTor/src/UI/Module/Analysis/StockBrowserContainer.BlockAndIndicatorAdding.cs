@@ -281,8 +281,7 @@ namespace CalveTor.UI.Module.Analysis
                     case MouseClickType.DoubleClick:
                         if (isDoubleCLick)
                         {
-                            Stopwatch sw = Stopwatch.StartNew();
-                            AfterReceivedIndicatorEntity(indicator, sw, isShowParamUI);
+                            AfterReceivedIndicatorEntity(indicator, Stopwatch.StartNew(), isShowParamUI);
                         }
                         break;
                     case MouseClickType.RightClick:

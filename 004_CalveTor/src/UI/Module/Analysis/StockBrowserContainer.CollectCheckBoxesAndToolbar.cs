@@ -759,8 +759,7 @@ namespace CalveTor.UI.Module.Analysis
                 // is cleared on both the table and the button. If it succeeds, re-enabling is left
                 // to later code.
                 _tableContainer.ExcuteButtonStatus = item_extra_data.IsDisabled;
-                Boolean bll = _tableContainer.ExtractionDate(true);
-                if (!bll)
+                if (!_tableContainer.ExtractionDate(true))
                     _tableContainer.ExcuteButtonStatus = item_extra_data.IsDisabled = false;
             }
         }

@@ -537,8 +537,7 @@ namespace CalveTor.UI.Module.Analysis
             // The entity is marked as inserted again so AfterReceivedIndicatorEntity treats it as
             // a repeat insert rather than a new one.
             indEntity.IsInsertIndicator = true;
-            Stopwatch sw = Stopwatch.StartNew();
-            AfterReceivedIndicatorEntity(indEntity, sw, true);
+            AfterReceivedIndicatorEntity(indEntity, Stopwatch.StartNew(), true);
         }
 
         private void _tableContainer_VscrollBarVisibleChanged(bool isVisible)
