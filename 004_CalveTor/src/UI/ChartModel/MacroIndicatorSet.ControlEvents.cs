@@ -195,7 +195,7 @@ namespace CalveTor.UI.ChartModel
                         dataTagDict[it.Name] = "";
                     }
                     //判定下右键菜单
-                    bool xxx = false;
+                    bool hasLeftAxisIndicator = false;
                     foreach (var iIdd in setInfo.CrossIndiatorSetInfoDict.Keys)
                     {
                         MacroIndicatorDataSet mids = setInfo.CrossIndiatorSetInfoDict[iIdd];
@@ -205,10 +205,10 @@ namespace CalveTor.UI.ChartModel
                         }
                         else
                         {
-                            xxx = true;
+                            hasLeftAxisIndicator = true;
                         }
                     }
-                    if (!xxx)
+                    if (!hasLeftAxisIndicator)
                     {
                         if (!x_radio.Checked) x_radio.Checked = true;
                         if (y_radio.Checked) y_radio.Checked = false;
@@ -537,7 +537,7 @@ namespace CalveTor.UI.ChartModel
                 dataTagDict[item.Name] = "";
             }
             //判定下右键菜单
-            bool xxx = false;
+            bool hasLeftAxisIndicator = false;
             foreach (var idd in setInfo.IndiatorSetInfoDict.Keys)
             {
                 MacroIndicatorDataSet mids = setInfo.IndiatorSetInfoDict[idd];
@@ -547,10 +547,10 @@ namespace CalveTor.UI.ChartModel
                 }
                 else
                 {
-                    xxx = true;
+                    hasLeftAxisIndicator = true;
                 }
             }
-            if (!xxx)
+            if (!hasLeftAxisIndicator)
             {
                 if (!x_radio.Checked) x_radio.Checked = true;
                 if (y_radio.Checked) y_radio.Checked = false;
@@ -859,7 +859,7 @@ namespace CalveTor.UI.ChartModel
                             // are set back to the left axis and no event is raised.
                             if (ShowDataType == ShowDataType.CROSSSINGTCU)
                             {
-                                int t = 0;
+                                int leftAxisCount = 0;
                                 foreach (MacroIndicatorDataSet mids in setInfo.CrossIndiatorSetInfoDict.Values)
                                 {
                                     if (mids.IsY2Axis)
@@ -868,10 +868,10 @@ namespace CalveTor.UI.ChartModel
                                     }
                                     else
                                     {
-                                        t++;
+                                        leftAxisCount++;
                                     }
                                 }
-                                if (t < 2)
+                                if (leftAxisCount < 2)
                                 {
                                     if (!x_radio.Checked) x_radio.Checked = true;
                                     if (y_radio.Checked) y_radio.Checked = false;
@@ -880,7 +880,7 @@ namespace CalveTor.UI.ChartModel
                             }
                             else
                             {
-                                int t1 = 0;
+                                int leftAxisCount = 0;
                                 foreach (MacroIndicatorDataSet mids in setInfo.IndiatorSetInfoDict.Values)
                                 {
                                     if (mids.IsY2Axis)
@@ -889,10 +889,10 @@ namespace CalveTor.UI.ChartModel
                                     }
                                     else
                                     {
-                                        t1++;
+                                        leftAxisCount++;
                                     }
                                 }
-                                if (t1 < 2)
+                                if (leftAxisCount < 2)
                                 {
                                     if (!x_radio.Checked) x_radio.Checked = true;
                                     if (y_radio.Checked) y_radio.Checked = false;

@@ -413,8 +413,8 @@ namespace CalveTor.UI.ChartModel
                 // The previous checks are copied before the lists are cleared. When the caller
                 // passes no usable checks, they are used to restore the earlier selection where
                 // those Ids still exist in the new tree.
-                List<string> tempList_2 = new List<string>();
-                List<string> tempList_3 = new List<string>();
+                List<string> previousAreaList = new List<string>();
+                List<string> previousIndList = new List<string>();
                 //保存指标和区域节点的引用列表
                 if (crossIndNodeDic == null)
                     crossIndNodeDic = new Dictionary<string, Node>();
@@ -426,12 +426,12 @@ namespace CalveTor.UI.ChartModel
                 if (crossCheckIndList == null)
                     crossCheckIndList = new List<string>();
                 else
-                    tempList_3.AddRange(crossCheckIndList);
+                    previousIndList.AddRange(crossCheckIndList);
                 crossCheckIndList.Clear();
                 if (crossCheckAreaList == null)
                     crossCheckAreaList = new List<string>();
                 else
-                    tempList_2.AddRange(crossCheckAreaList);
+                    previousAreaList.AddRange(crossCheckAreaList);
                 crossCheckAreaList.Clear();
 
                 //保存指标和区域根节点
@@ -508,19 +508,19 @@ namespace CalveTor.UI.ChartModel
                         List<string> lastIndList = new List<string>();
                         List<string> lastAreaList = new List<string>();
 
-                        if (tempList_3.Count > 0)
+                        if (previousIndList.Count > 0)
                         {
                             //保存上一次指标选择
-                            foreach (string id in tempList_3)
+                            foreach (string id in previousIndList)
                             {
                                 if (crossIndNodeDic.ContainsKey(id))
                                     lastIndList.Add(id);
                             }
                         }
-                        if (tempList_2.Count > 0)
+                        if (previousAreaList.Count > 0)
                         {
                             //保存上一次区域选择
-                            foreach (string id in tempList_2)
+                            foreach (string id in previousAreaList)
                             {
                                 if (crossAreaNodeDic.ContainsKey(id))
                                     lastAreaList.Add(id);

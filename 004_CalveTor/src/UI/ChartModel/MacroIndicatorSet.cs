@@ -704,8 +704,8 @@ namespace CalveTor.UI.ChartModel {
                 // An id with no entry in the settings dictionary means there is no legend to
                 // rename, so the edit is dropped silently.
                 if (!setInfo.CrossIndiatorSetInfoDict.ContainsKey(cid)) return;
-                var o = setInfo.CrossIndiatorSetInfoDict[cid].LegedName;//修改前的值
-                if (o == input) return;
+                var oldName = setInfo.CrossIndiatorSetInfoDict[cid].LegedName;//修改前的值
+                if (oldName == input) return;
                 // Typing back exactly the selected row's own text is accepted without the length
                 // and blocked-word checks, because that text already came from the data.
                 if (input == ctext && !string.IsNullOrEmpty(input)) //输入值和选中行一致直接赋值 不允许为空
@@ -725,7 +725,7 @@ namespace CalveTor.UI.ChartModel {
                         // Empty input reverts to the selected node's text, over-long input reverts
                         // to the stored name, and the reverted text is written back so the stored
                         // value and the box stay the same.
-                        lengend_txtBox.Text = string.IsNullOrEmpty(input) ? ctext : o;
+                        lengend_txtBox.Text = string.IsNullOrEmpty(input) ? ctext : oldName;
                         setInfo.CrossIndiatorSetInfoDict[cid].LegedName = lengend_txtBox.Text;
                         if (LengedValueChanged != null)//值改变事件
                             LengedValueChanged(cid);
@@ -739,9 +739,9 @@ namespace CalveTor.UI.ChartModel {
                         if (!string.IsNullOrEmpty(input) && Data.DataCore.DataCore.CreateInstance().IsCheckSensitiveStr(input))
                         {
                             MessageHelper.MessageShow("提示", "暂不支持使用该图例名称，请修改！", ButtonControlExChart.ButtonType.OK);
-                            lengend_txtBox.Text = o; return;
+                            lengend_txtBox.Text = oldName; return;
                         }
-                        if (o == input) return;
+                        if (oldName == input) return;
                         setInfo.CrossIndiatorSetInfoDict[cid].LegedName = input;
                     }
                 }
@@ -763,8 +763,8 @@ namespace CalveTor.UI.ChartModel {
                 }
 
                 if (!setInfo.IndiatorSetInfoDict.ContainsKey(cid)) return;
-                var o = setInfo.IndiatorSetInfoDict[cid].LegedName;//修改前的值
-                if (o == input) return;
+                var oldName = setInfo.IndiatorSetInfoDict[cid].LegedName;//修改前的值
+                if (oldName == input) return;
                 if (input == ctext && !string.IsNullOrEmpty(input)) //输入值和选中行一致直接赋值 不允许为空
                 {
                     setInfo.IndiatorSetInfoDict[cid].LegedName = input;
@@ -780,7 +780,7 @@ namespace CalveTor.UI.ChartModel {
                     // name.
                     if (Encoding.Default.GetBytes(input).Length > 80 || string.IsNullOrEmpty(input))
                     {//80除于2为 循环输入的文字长度
-                        lengend_txtBox.Text = string.IsNullOrEmpty(input) ? ctext : o;
+                        lengend_txtBox.Text = string.IsNullOrEmpty(input) ? ctext : oldName;
                         setInfo.IndiatorSetInfoDict[cid].LegedName = lengend_txtBox.Text;
                         if (LengedValueChanged != null)//值改变事件
                             LengedValueChanged(cid);
@@ -791,9 +791,9 @@ namespace CalveTor.UI.ChartModel {
                         if (Data.DataCore.DataCore.CreateInstance().IsCheckSensitiveStr(input))
                         {
                             MessageHelper.MessageShow("提示", "暂不支持使用该图例名称，请修改！", ButtonControlExChart.ButtonType.OK);
-                            lengend_txtBox.Text = o; return;
+                            lengend_txtBox.Text = oldName; return;
                         }
-                        if (o == input) return;
+                        if (oldName == input) return;
                         setInfo.IndiatorSetInfoDict[cid].LegedName = input;
                     }
                 }

@@ -52,10 +52,10 @@ namespace CalveTor.UI.ChartModel
             // Caps the visible rows at 10; for example, 14 items give 10 * ItemHeight + 3.
             // ItemList[0] below needs at least one item, so an empty series list reaches it with
             // nothing to index.
-            int height_1 = items.Count > 10 ? 10 : items.Count;
+            int rowCount = items.Count > 10 ? 10 : items.Count;
 
 
-            season_combox.MenuItemHeight = height_1 * season_combox.ItemList[0].ItemHeight + 3;
+            season_combox.MenuItemHeight = rowCount * season_combox.ItemList[0].ItemHeight + 3;
 
           
 
@@ -98,8 +98,8 @@ namespace CalveTor.UI.ChartModel
             }
            season_combox.ItemList = items;
 
-            int height_1 = itemList.Count > 10 ? 10 : itemList.Count;
-            season_combox.MenuItemHeight = height_1 * season_combox.ItemList[0].ItemHeight + 3;
+            int rowCount = itemList.Count > 10 ? 10 : itemList.Count;
+            season_combox.MenuItemHeight = rowCount * season_combox.ItemList[0].ItemHeight + 3;
 
            season_combox.SelectedItem = item_ == null ? items[0] : item_;
 
@@ -252,14 +252,14 @@ namespace CalveTor.UI.ChartModel
                 return;
             year_date_combox.ItemList = itemList;
 
-            int  height = 8 ;
-            year_date_combox.MenuItemHeight = height * year_date_combox.ItemList[0].ItemHeight + 3;
+            int  rowCount = 8 ;
+            year_date_combox.MenuItemHeight = rowCount * year_date_combox.ItemList[0].ItemHeight + 3;
 
 
 
             if (isTempalte)
             {
-                bool flag = false;
+                bool found = false;
                 foreach (Item item in itemList)
                 {
 
@@ -267,13 +267,13 @@ namespace CalveTor.UI.ChartModel
                     {
                         continue;
                     }
-                    flag = true;
+                    found = true;
                     if (year_date_combox.SelectedItem != item)
                         year_date_combox.SelectedItem = item;
                     break;
                 }
 
-                if (!flag)
+                if (!found)
                 {
                     if (year_date_combox.SelectedItem != itemList[0])
                         year_date_combox.SelectedItem = itemList[0];
@@ -283,7 +283,7 @@ namespace CalveTor.UI.ChartModel
             {
                 if (year_date_combox.SelectedItem != null)
                 {
-                    bool flag_ = false;
+                    bool found = false;
                     for (int i = 0; i < itemList.Count; i++)
                     {
                         Item item = itemList[i];
@@ -292,7 +292,7 @@ namespace CalveTor.UI.ChartModel
                             continue;
                         }
 
-                        flag_ = true;
+                        found = true;
                         year_date_combox.SelectedItem.Tag = itemList[i].Tag;
                         // Moves the selection by index so the existing SelectedItem object stays
                         // in place, with only its Tag updated.
@@ -300,7 +300,7 @@ namespace CalveTor.UI.ChartModel
                         break;
                     }
 
-                    if (!flag_)
+                    if (!found)
                     {
                         if (year_date_combox.SelectedItem != itemList[0])
                             year_date_combox.SelectedItem = itemList[0];
@@ -506,14 +506,14 @@ namespace CalveTor.UI.ChartModel
             listChart.IsSouceSetSelectedItem = true;
 
 
-            // flag1 stays true when no seasonal selection was possible, which triggers the
+            // noSeasonSelection stays true when no seasonal selection was possible, which triggers the
             // multi-select fallback below.
-            bool flag1 = true;
+            bool noSeasonSelection = true;
             if (isCheckedMonthByTemp)
             {
                 if (itemAll != null)
                 {
-                    flag1 = false;
+                    noSeasonSelection = false;
                     listChart.SetSelectedItem(itemAll);
                 }
                 else
@@ -522,14 +522,14 @@ namespace CalveTor.UI.ChartModel
                     { 
                         if (firstSeasonYearItem != null)
                         { 
-                            flag1 =false;
+                            noSeasonSelection =false;
                             listChart.SetSelectedItem(firstSeasonYearItem);
                         }
 
                     }
                     else
                     {
-                        flag1 = false;
+                        noSeasonSelection = false;
                         listChart.SetSelectedItem(selecteditem);
                     }
                 }
@@ -539,7 +539,7 @@ namespace CalveTor.UI.ChartModel
             {
                 if (itemAll != null)
                 {
-                    flag1 = false;
+                    noSeasonSelection = false;
                     listChart.SetSelectedItem(itemAll);
                 }
                 else
@@ -549,19 +549,19 @@ namespace CalveTor.UI.ChartModel
                     {
                         if (firstSeasonMonthItem != null)
                         {
-                            flag1 = false;
+                            noSeasonSelection = false;
                             listChart.SetSelectedItem(firstSeasonMonthItem);
                         }
                     }
                     else
                     {
-                        flag1 = false;
+                        noSeasonSelection = false;
                         listChart.SetSelectedItem(selecteditem);
                     }
                 }
             }
 
-            if (flag1)
+            if (noSeasonSelection)
             {
                 if (checkedItemList.Count == 0)
                 {
@@ -712,10 +712,10 @@ namespace CalveTor.UI.ChartModel
 
             if(listChart.SelectedItem != null)
             { 
-                bool flag = cType == ChartType.Season_ColumnAndLineChart ?
+                bool fits = cType == ChartType.Season_ColumnAndLineChart ?
                             SeasonYearType(listChart.SelectedItem.OutId) : SeasonMonthType(listChart.SelectedItem.OutId);
 
-                if (flag)
+                if (fits)
                     return true;
             }
 
@@ -726,9 +726,9 @@ namespace CalveTor.UI.ChartModel
             {
                 if (item.Checked)
                 {
-                    bool flag = cType == ChartType.Season_ColumnAndLineChart ?
+                    bool fits = cType == ChartType.Season_ColumnAndLineChart ?
                           SeasonYearType(item.OutId) : SeasonMonthType(item.OutId);
-                    if (flag)
+                    if (fits)
                     {
                         listChart.SetSelectedItem(item);
 
@@ -738,9 +738,9 @@ namespace CalveTor.UI.ChartModel
                 }
                 else
                 {
-                    bool flag = cType == ChartType.Season_ColumnAndLineChart ?
+                    bool fits = cType == ChartType.Season_ColumnAndLineChart ?
                    SeasonYearType(item.OutId) : SeasonMonthType(item.OutId);
-                    if (flag)
+                    if (fits)
                     {
                         if (firstItem == null)
                             firstItem = item;
