@@ -282,8 +282,7 @@ namespace CalveTor.UI.ChartModel
                 XYSet(setInfo.CrossIndiatorSetInfoDict[id].IsY2Axis);
                 // Stored line widths start at 1 and combo indexes at 0, so a width of 3 selects
                 // index 2.
-                int lineWidth_Tag = (int)setInfo.CrossIndiatorSetInfoDict[id].Line_Width - 1;
-                line_one_combox.MovingSelctedItemIndex = lineWidth_Tag;
+                line_one_combox.MovingSelctedItemIndex = (int)setInfo.CrossIndiatorSetInfoDict[id].Line_Width - 1;
                 line_two_combox.MovingSelctedItemIndex = setInfo.CrossIndiatorSetInfoDict[id].Line_Type;
 
                 SetThreeBeforeShow();
@@ -410,8 +409,7 @@ namespace CalveTor.UI.ChartModel
                 SetListBoxChartType(setInfo.IndiatorSetInfoDict[id].ChartType);
                 isSToDoubles = false;
                 XYSet(setInfo.IndiatorSetInfoDict[id].IsY2Axis);
-                int lineWidth_Tag = (int)setInfo.IndiatorSetInfoDict[id].Line_Width - 1;
-                line_one_combox.MovingSelctedItemIndex = lineWidth_Tag;
+                line_one_combox.MovingSelctedItemIndex = (int)setInfo.IndiatorSetInfoDict[id].Line_Width - 1;
                 line_two_combox.MovingSelctedItemIndex = setInfo.IndiatorSetInfoDict[id].Line_Type;
 
                 SetThreeBeforeShow();
@@ -472,8 +470,7 @@ namespace CalveTor.UI.ChartModel
                 SetListBoxChartType(setInfo.IndiatorSetInfoDict[id].ChartType);
                 isSToDoubles = false;
                 XYSet(setInfo.IndiatorSetInfoDict[id].IsY2Axis);
-                int lineWidth_Tag = (int)setInfo.IndiatorSetInfoDict[id].Line_Width - 1;
-                line_one_combox.MovingSelctedItemIndex = lineWidth_Tag;
+                line_one_combox.MovingSelctedItemIndex = (int)setInfo.IndiatorSetInfoDict[id].Line_Width - 1;
                 line_two_combox.MovingSelctedItemIndex = setInfo.IndiatorSetInfoDict[id].Line_Type;
 
                 SetThreeBeforeShow();
@@ -716,14 +713,14 @@ namespace CalveTor.UI.ChartModel
                 if (!setInfo.CrossIndiatorSetInfoDict.ContainsKey(id)) return;
                 // The width is the index plus 1, so index 0 gives 1; on bar charts index 0 gives 3
                 // instead.
-                float index_ = (float)index * 1;
+                float index_ = index;
                 if (setInfo.IsBar(setInfo.CrossIndiatorSetInfoDict[id].ChartType) && index == 0) index_ = 2;
                 setInfo.CrossIndiatorSetInfoDict[id].Line_Width = index_ + 1;
             }
             else
             {
                 if (!setInfo.IndiatorSetInfoDict.ContainsKey(id)) return;
-                float index_ = (float)index * 1;
+                float index_ = index;
                 if (setInfo.IsBar(setInfo.IndiatorSetInfoDict[id].ChartType) && index == 0) index_ = 2;
                 setInfo.IndiatorSetInfoDict[id].Line_Width = index_ + 1;
 

@@ -462,8 +462,7 @@ namespace CalveTor.UI.ChartModel
 
                 if (isCheckedMonthByTemp)
                 {
-                    bool flag = SeasonYearType(item_.OutId);
-                    if (flag)
+                    if (SeasonYearType(item_.OutId))
                     {
                         if (firstSeasonYearItem == null)
                             firstSeasonYearItem = item_;
@@ -474,8 +473,7 @@ namespace CalveTor.UI.ChartModel
                 }
                 else if (isCheckedByTemp)
                 {
-                    bool flag = SeasonMonthType(item_.OutId);
-                    if (flag)
+                    if (SeasonMonthType(item_.OutId))
                     {
                         if (firstSeasonMonthItem == null)
                             firstSeasonMonthItem = item_;
