@@ -83,7 +83,7 @@ namespace CalveTor.UI.ChartModel
                             dataTagDict[key] = maxmin_btn.ID;
                         else
                         {
-                            if (indicatorSetInfo.IsShowDataTag && maxCount <=20)
+                            if (indicatorSetInfo.IsShowDataTag && maxCount <=MaxDataTagCount)
                             {
                                 switch (indicatorSetInfo.LineDataTagType)
                                 {
@@ -116,7 +116,7 @@ namespace CalveTor.UI.ChartModel
                         else
                         {
 
-                            if (indicatorSetInfo.IsShowDataTag && maxCount <= 20)
+                            if (indicatorSetInfo.IsShowDataTag && maxCount <= MaxDataTagCount)
                             {
                                 switch (indicatorSetInfo.BarDataTagPosition)
                                 {
@@ -155,7 +155,7 @@ namespace CalveTor.UI.ChartModel
                                 dataTagDict[key] = maxmin_btn.ID;
                             else
                             {
-                                if (indicatorSetInfo.IsShowDataTag && maxCount <= 20)
+                                if (indicatorSetInfo.IsShowDataTag && maxCount <= MaxDataTagCount)
                                 {
                                     switch (indicatorSetInfo.LineDataTagType)
                                     {
@@ -188,7 +188,7 @@ namespace CalveTor.UI.ChartModel
                             else
                             {
 
-                                if (indicatorSetInfo.IsShowDataTag && maxCount <= 20)
+                                if (indicatorSetInfo.IsShowDataTag && maxCount <= MaxDataTagCount)
                                 {
                                     switch (indicatorSetInfo.BarDataTagPosition)
                                     {
