@@ -132,7 +132,7 @@ namespace WordVstoTest.Unities
             CellRangeChangeHelper cellRangeChangeHelper = new CellRangeChangeHelper();
             // Returns the cells the formula refers to that exist in sheetCells; an address not
             // found there is left out of the result.
-            var strings = cellRangeChangeHelper.MatchAndChangeInput(ref input, sheetCells);
+            var precedents = cellRangeChangeHelper.MatchAndChangeInput(ref input, sheetCells);
 
 
 
@@ -150,7 +150,7 @@ namespace WordVstoTest.Unities
 
             this.CellFormula = input;
 
-            return strings;
+            return precedents;
         }
 
         /// <summary>
@@ -159,36 +159,36 @@ namespace WordVstoTest.Unities
         /// </summary>
         public void SaveToSheet(Excel.Worksheet savesheet, int startRow, int startColumn, out int endColumn)
         {
-            var _savera = startRow + CellNum;
-            var _saverb = startColumn;
+            var saveRow = startRow + CellNum;
+            var saveColumn = startColumn;
 
             foreach (FormulaData item in this.FormulaDatas.Where(x => x.IsNeedRepeat))
             {
                 // A source address already saved by another formula reuses that position and uses
                 // no new column.
-                if (_savedDic.TryGetValue(item.StartCellAddress, out var _tempdata))
+                if (_savedDic.TryGetValue(item.StartCellAddress, out var savedData))
                 {
-                    item.WriteCellAddress = _tempdata.WriteCellAddress;
-                    item.WriteRow = _tempdata.WriteRow;
-                    item.WriteColumn = _tempdata.WriteColumn;
+                    item.WriteCellAddress = savedData.WriteCellAddress;
+                    item.WriteRow = savedData.WriteRow;
+                    item.WriteColumn = savedData.WriteColumn;
                 }
                 else
                 {
-                    item.WriteCellAddress = RangeHelper.GetCellAddress(_savera, _saverb);
-                    item.WriteRow = _savera;
-                    item.WriteColumn = _saverb;
+                    item.WriteCellAddress = RangeHelper.GetCellAddress(saveRow, saveColumn);
+                    item.WriteRow = saveRow;
+                    item.WriteColumn = saveColumn;
 
                     this._savedDic.Add(item.StartCellAddress, item);
 
 
-                    var temprar = (savesheet.Cells[_savera, _saverb]);
+                    var temprar = (savesheet.Cells[saveRow, saveColumn]);
                     temprar.Value2 = item.Celldata;
-                    _saverb++;
+                    saveColumn++;
                 }
 
             }
 
-            endColumn = _saverb;
+            endColumn = saveColumn;
         }
 
         /// <summary>
@@ -199,27 +199,27 @@ namespace WordVstoTest.Unities
         public List<WriteFormulaCellInfo> SaveToSheet(int startRow, ref int startColumn)
         {
             List<WriteFormulaCellInfo> result = new List<WriteFormulaCellInfo>();
-            var _savera = startRow + CellNum;
+            var saveRow = startRow + CellNum;
 
 
             foreach (FormulaData item in this.FormulaDatas.Where(x => x.IsNeedRepeat))
             {
-                if (_savedDic.TryGetValue(item.StartCellAddress, out var _tempdata))
+                if (_savedDic.TryGetValue(item.StartCellAddress, out var savedData))
                 {
-                    item.WriteCellAddress = _tempdata.WriteCellAddress;
-                    item.WriteRow = _tempdata.WriteRow;
-                    item.WriteColumn = _tempdata.WriteColumn;
+                    item.WriteCellAddress = savedData.WriteCellAddress;
+                    item.WriteRow = savedData.WriteRow;
+                    item.WriteColumn = savedData.WriteColumn;
                 }
                 else
                 {
-                    item.WriteCellAddress = RangeHelper.GetCellAddress(_savera, startColumn);
-                    item.WriteRow = _savera;
+                    item.WriteCellAddress = RangeHelper.GetCellAddress(saveRow, startColumn);
+                    item.WriteRow = saveRow;
                     item.WriteColumn = startColumn;
 
                     this._savedDic.Add(item.StartCellAddress, item);
 
 
-                    result.Add(new WriteFormulaCellInfo() { Row = _savera, Column = startColumn, Value = item.Celldata });
+                    result.Add(new WriteFormulaCellInfo() { Row = saveRow, Column = startColumn, Value = item.Celldata });
                     startColumn++;
                 }
 
@@ -230,10 +230,10 @@ namespace WordVstoTest.Unities
 
         public void CellToSheetOnlyValue(Excel.Worksheet savesheet, int startRow, int startColumn)
         {
-            var _savera = startRow + CellNum;
-            var _saverb = startColumn + ColumnNum;
+            var saveRow = startRow + CellNum;
+            var saveColumn = startColumn + ColumnNum;
 
-            savesheet.Cells[_savera, _saverb] = this.CellValue;
+            savesheet.Cells[saveRow, saveColumn] = this.CellValue;
         }
 
         /// <summary>
@@ -244,14 +244,14 @@ namespace WordVstoTest.Unities
         {
             WriteFormulaCellInfo writeFormulaCellInfo = null;
 
-            var _savera = startRow + CellNum;
-            var _saverb = startColumn + ColumnNum;
+            var saveRow = startRow + CellNum;
+            var saveColumn = startColumn + ColumnNum;
             if (IsHaveFormula)
             {
                 var app = savesheet.Application;
                 writeFormulaCellInfo = new WriteFormulaCellInfo();
-                writeFormulaCellInfo.Row = _savera;
-                writeFormulaCellInfo.Column = _saverb;
+                writeFormulaCellInfo.Row = saveRow;
+                writeFormulaCellInfo.Column = saveColumn;
 
                 foreach (var item in FormulaDatas.Where(x => x.IsNeedRepeat))
                 {
@@ -278,8 +278,8 @@ namespace WordVstoTest.Unities
 
                 // Ranges are shifted by the distance between the source cell and the target cell.
                 // For example, a source at row 3 written to row 10 moves every range down 7 rows.
-                int offSetRow = _savera - PreCellRow;
-                int offSetColumn = _saverb - PreCellColumn;
+                int offSetRow = saveRow - PreCellRow;
+                int offSetColumn = saveColumn - PreCellColumn;
                 var _cache = this._parentHelper.IntersectRangeCache;
                 this._regionRepeateOnSameSheetHelper.RepeatBackFunction(ref temp, app, offSetRow, offSetColumn, _cache);
 
@@ -319,12 +319,12 @@ namespace WordVstoTest.Unities
         {
             WriteFormulaCellInfo writeFormulaCellInfo = null;
 
-            var _savera = startRow + CellNum;
-            var _saverb = startColumn + ColumnNum;
+            var saveRow = startRow + CellNum;
+            var saveColumn = startColumn + ColumnNum;
 
             writeFormulaCellInfo = new WriteFormulaCellInfo();
-            writeFormulaCellInfo.Row = _savera;
-            writeFormulaCellInfo.Column = _saverb;
+            writeFormulaCellInfo.Row = saveRow;
+            writeFormulaCellInfo.Column = saveColumn;
 
             // The +1 turns PreCellRow and PreCellColumn into the 1-based indexes used by Excel.
             writeFormulaCellInfo.LinkColumn = PreCellColumn + 1;
@@ -402,7 +402,7 @@ namespace WordVstoTest.Unities
         public List<CellInfo> MatchAndChangeInput(ref string input, Dictionary<Tuple<int, int>, CellInfo> sheetCells)
         {
             MatchCollection matches = regex.Matches(input);
-            List<CellInfo> strings = new List<CellInfo>();
+            List<CellInfo> cells = new List<CellInfo>();
             foreach (Match match in matches)
             {
                 string value = match.Value;
@@ -417,9 +417,9 @@ namespace WordVstoTest.Unities
                     var tempRanges = RangeHelper.GetRange(_start, _end);
                     var tempcellinfos = tempRanges.Select(key =>
                     {
-                        if (sheetCells.TryGetValue(key, out var _temp))
+                        if (sheetCells.TryGetValue(key, out var cellInfo))
                         {
-                            return _temp;
+                            return cellInfo;
                         }
                         return null;
                     }).Where(x => x!=null).ToList();
@@ -427,7 +427,7 @@ namespace WordVstoTest.Unities
                     var tempstrs = new List<string>();
                     //是要保留的数据，已经和数据 对其相连，需要走重复
                     var retrunStr = string.Join(",", tempcellinfos.Where(x => x.IsHaveData).Select(x => x.CellAddress));
-                    strings.AddRange(tempcellinfos);
+                    cells.AddRange(tempcellinfos);
 
                     //不需要对 数据相连，存在区域范围tempcel1infos，写入formula中
 
@@ -438,14 +438,14 @@ namespace WordVstoTest.Unities
                     // Note the key order: GetRowAndColumnIndices returns (row, column), so
                     // sheetCells must be keyed the same way.
                     var indexs = RangeHelper.GetRowAndColumnIndices(devide[0]);
-                    if (sheetCells.TryGetValue(indexs, out var _temp))
+                    if (sheetCells.TryGetValue(indexs, out var cellInfo))
                     {
-                        strings.Add(_temp);
+                        cells.Add(cellInfo);
                     }
                 }
 
             }
-            return strings;
+            return cells;
         }
     }
 
