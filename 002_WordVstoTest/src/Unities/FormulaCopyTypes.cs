@@ -181,8 +181,7 @@ namespace WordVstoTest.Unities
                     this._savedDic.Add(item.StartCellAddress, item);
 
 
-                    var temprar = (savesheet.Cells[saveRow, saveColumn]);
-                    temprar.Value2 = item.Celldata;
+                    savesheet.Cells[saveRow, saveColumn].Value2 = item.Celldata;
                     saveColumn++;
                 }
 
