@@ -167,211 +167,211 @@ namespace CalveTor.UI.CommonChart
                 //我的指标右键
                 case MenuMode.MyIndexTreeMenu0:
                     #region 点击 我的指标树 中 节点
-                    int height2 = 0;
-                    List<Item> list2 = new List<Item>();
-                    Item item2 = new Item { Name = MenuItemText.AddBrotherNode, ItemText = MenuItemText.AddBrotherNode, Item_Type = Item.ItemType.Text };
-                    list2.Add(item2);
-                    height2 += item2.ItemHeight;
-                    item2 = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
-                    list2.Add(item2);
-                    height2 += item2.ItemHeight;
-                    item2 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list2.Add(item2);
-                    height2 += item2.LineHeight;
-                    item2 = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
-                    list2.Add(item2);
-                    height2 += item2.ItemHeight;
-                    item2 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list2.Add(item2);
-                    height2 += item2.LineHeight;
-                    item2 = new Item { Name = MenuItemText.ReName, ItemText = MenuItemText.ReName, Item_Type = Item.ItemType.Text };
-                    list2.Add(item2);
-                    height2 += item2.ItemHeight;
-                    item2 = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
-                    list2.Add(item2);
-                    height2 += item2.ItemHeight;
-                    item2 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list2.Add(item2);
-                    height2 += item2.LineHeight;
+                    int myNodeHeight = 0;
+                    List<Item> myNodeItems = new List<Item>();
+                    Item myNodeItem = new Item { Name = MenuItemText.AddBrotherNode, ItemText = MenuItemText.AddBrotherNode, Item_Type = Item.ItemType.Text };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.ItemHeight;
+                    myNodeItem = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.ItemHeight;
+                    myNodeItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.LineHeight;
+                    myNodeItem = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.ItemHeight;
+                    myNodeItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.LineHeight;
+                    myNodeItem = new Item { Name = MenuItemText.ReName, ItemText = MenuItemText.ReName, Item_Type = Item.ItemType.Text };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.ItemHeight;
+                    myNodeItem = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.ItemHeight;
+                    myNodeItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    myNodeItems.Add(myNodeItem);
+                    myNodeHeight += myNodeItem.LineHeight;
                     //我的模板
                     if (_mark == "4")
                     {
-                        item2 = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
 
-                        item2 = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
 
-                        item2 = new Item { Name = MenuItemText.TemplateNodeOut, ItemText = MenuItemText.TemplateNodeOut, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.TemplateNodeOut, ItemText = MenuItemText.TemplateNodeOut, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
                     }
                     else
                     {
-                        item2 = new Item { Name = MenuItemText.IndicatorIn, ItemText = MenuItemText.IndicatorIn, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.IndicatorIn, ItemText = MenuItemText.IndicatorIn, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
 
-                        item2 = new Item { Name = MenuItemText.IndicatorNodeIn, ItemText = MenuItemText.IndicatorNodeIn, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.IndicatorNodeIn, ItemText = MenuItemText.IndicatorNodeIn, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
 
-                        item2 = new Item { Name = MenuItemText.IndicatorNodeOut, ItemText = MenuItemText.IndicatorNodeOut, Item_Type = Item.ItemType.Text };
-                        height2 += item2.ItemHeight;
-                        list2.Add(item2);
+                        myNodeItem = new Item { Name = MenuItemText.IndicatorNodeOut, ItemText = MenuItemText.IndicatorNodeOut, Item_Type = Item.ItemType.Text };
+                        myNodeHeight += myNodeItem.ItemHeight;
+                        myNodeItems.Add(myNodeItem);
 
                     }
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), height2 + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), myNodeHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list2;
+                    menu.ItemList = myNodeItems;
 
                     #endregion
                     break;
                 case MenuMode.MyIndexTreeMenu1:
                     #region 点击 我的指标树 中 指标
-                    int height3 = 0;
-                    List<Item> list3 = new List<Item>();
-                    Item item3 = new Item { Name = MenuItemText.IndicatorHint, ItemText = MenuItemText.IndicatorHint, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list3.Add(item3);
-                    height3 += item3.LineHeight;
-                    item3 = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list3.Add(item3);
-                    height3 += item3.LineHeight;
-                    item3 = new Item { Name = MenuItemText.ReName, ItemText = MenuItemText.ReName, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
+                    int myIndicatorHeight = 0;
+                    List<Item> myIndicatorItems = new List<Item>();
+                    Item myIndicatorItem = new Item { Name = MenuItemText.IndicatorHint, ItemText = MenuItemText.IndicatorHint, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.LineHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.LineHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.ReName, ItemText = MenuItemText.ReName, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
 
                     // There is no separator between Delete and the import entries in this layout,
                     // unlike MyIndexTreeMenu0, so SetEnableList flags still count these
                     // consecutively after Delete.
-                    item3 = new Item { Name = MenuItemText.IndicatorIn, ItemText = MenuItemText.IndicatorIn, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = MenuItemText.IndicatorNodeIn, ItemText = MenuItemText.IndicatorNodeIn, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = MenuItemText.IndicatorOut, ItemText = MenuItemText.IndicatorOut, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
-                    item3 = new Item { Name = MenuItemText.IndicatorNodeOut, ItemText = MenuItemText.IndicatorNodeOut, Item_Type = Item.ItemType.Text };
-                    list3.Add(item3);
-                    height3 += item3.ItemHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.IndicatorIn, ItemText = MenuItemText.IndicatorIn, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.IndicatorNodeIn, ItemText = MenuItemText.IndicatorNodeIn, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.IndicatorOut, ItemText = MenuItemText.IndicatorOut, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
+                    myIndicatorItem = new Item { Name = MenuItemText.IndicatorNodeOut, ItemText = MenuItemText.IndicatorNodeOut, Item_Type = Item.ItemType.Text };
+                    myIndicatorItems.Add(myIndicatorItem);
+                    myIndicatorHeight += myIndicatorItem.ItemHeight;
 
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), height3 + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), myIndicatorHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list3;
+                    menu.ItemList = myIndicatorItems;
                     #endregion
                     break;
                 case MenuMode.MyIndexTreeMenu2:
                     #region 点击 收藏指标树 中 指标
-                    int height4 = 0;
-                    List<Item> list4 = new List<Item>();
-                    Item item4 = new Item { Name = MenuItemText.IndicatorHint, ItemText = MenuItemText.IndicatorHint, Item_Type = Item.ItemType.Text };
-                    list4.Add(item4);
-                    height4 += item4.ItemHeight;
-                    item4 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list4.Add(item4);
-                    height4 += item4.LineHeight;
-                    item4 = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
-                    list4.Add(item4);
-                    height4 += item4.ItemHeight;
-                    item4 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list4.Add(item4);
-                    height4 += item4.LineHeight;
-                    item4 = new Item { Name = MenuItemText.UnCollect, ItemText = MenuItemText.UnCollect, Item_Type = Item.ItemType.Text };
-                    list4.Add(item4);
-                    height4 += item4.ItemHeight;
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), height4 + 3);
+                    int collectedHeight = 0;
+                    List<Item> collectedItems = new List<Item>();
+                    Item collectedItem = new Item { Name = MenuItemText.IndicatorHint, ItemText = MenuItemText.IndicatorHint, Item_Type = Item.ItemType.Text };
+                    collectedItems.Add(collectedItem);
+                    collectedHeight += collectedItem.ItemHeight;
+                    collectedItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    collectedItems.Add(collectedItem);
+                    collectedHeight += collectedItem.LineHeight;
+                    collectedItem = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
+                    collectedItems.Add(collectedItem);
+                    collectedHeight += collectedItem.ItemHeight;
+                    collectedItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    collectedItems.Add(collectedItem);
+                    collectedHeight += collectedItem.LineHeight;
+                    collectedItem = new Item { Name = MenuItemText.UnCollect, ItemText = MenuItemText.UnCollect, Item_Type = Item.ItemType.Text };
+                    collectedItems.Add(collectedItem);
+                    collectedHeight += collectedItem.ItemHeight;
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), collectedHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list4;
+                    menu.ItemList = collectedItems;
                     #endregion
                     break;
                 case MenuMode.RootNodeMenu:
                     #region 点击 我的指标树 中 Root
-                    List<Item> list5 = new List<Item>();
-                    Item item5 = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
-                    list5.Add(item5);
+                    List<Item> rootItems = new List<Item>();
+                    Item rootItem = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
+                    rootItems.Add(rootItem);
 
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), item5.ItemHeight + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), rootItem.ItemHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list5;
+                    menu.ItemList = rootItems;
                     #endregion
                     break;
                 case MenuMode.MyTemplateMenu0:
                     #region 点击 我的模板 中 节点
-                    int height6 = 0;
-                    List<Item> list6 = new List<Item>();
-                    Item item6 = new Item { Name = MenuItemText.AddBrotherNode, ItemText = MenuItemText.AddBrotherNode, Item_Type = Item.ItemType.Text };
-                    list6.Add(item6);
-                    height6 += item6.ItemHeight;
-                    item6 = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
-                    list6.Add(item6);
-                    height6 += item6.ItemHeight;
-                    item6 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list6.Add(item6);
-                    height6 += item6.LineHeight;
-                    item6 = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
-                    list6.Add(item6);
-                    height6 += item6.ItemHeight;
-                    item6 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list6.Add(item6);
-                    height6 += item6.LineHeight;
-                    item6 = new Item { Name = MenuItemText.TemplateEdit, ItemText = MenuItemText.TemplateEdit, Item_Type = Item.ItemType.Text };
-                    list6.Add(item6);
-                    height6 += item6.ItemHeight;
-                    item6 = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
-                    list6.Add(item6);
-                    height6 += item6.ItemHeight;
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), height6 + 3);
+                    int templateNodeHeight = 0;
+                    List<Item> templateNodeItems = new List<Item>();
+                    Item templateNodeItem = new Item { Name = MenuItemText.AddBrotherNode, ItemText = MenuItemText.AddBrotherNode, Item_Type = Item.ItemType.Text };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.ItemHeight;
+                    templateNodeItem = new Item { Name = MenuItemText.AddChildNode, ItemText = MenuItemText.AddChildNode, Item_Type = Item.ItemType.Text };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.ItemHeight;
+                    templateNodeItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.LineHeight;
+                    templateNodeItem = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.ItemHeight;
+                    templateNodeItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.LineHeight;
+                    templateNodeItem = new Item { Name = MenuItemText.TemplateEdit, ItemText = MenuItemText.TemplateEdit, Item_Type = Item.ItemType.Text };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.ItemHeight;
+                    templateNodeItem = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
+                    templateNodeItems.Add(templateNodeItem);
+                    templateNodeHeight += templateNodeItem.ItemHeight;
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), templateNodeHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list6;
+                    menu.ItemList = templateNodeItems;
                     #endregion
                     break;
                 case MenuMode.MyTemplateMenu1:
                     #region 点击 我的模板 中 某个模板
-                    int height7 = 0;
-                    List<Item> list7 = new List<Item>();
-                    Item item7 = new Item { Name = MenuItemText.TemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list7.Add(item7);
-                    height7 += item7.LineHeight;
-                    item7 = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
-                    list7.Add(item7);
-                    height7 += item7.LineHeight;
-                    item7 = new Item { Name = MenuItemText.TemplateEdit, ItemText = MenuItemText.TemplateEdit, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = MenuItemText.TemplateOut, ItemText = MenuItemText.TemplateOut, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
-                    item7 = new Item { Name = MenuItemText.TemplateNodeOut, ItemText = MenuItemText.TemplateNodeOut, Item_Type = Item.ItemType.Text };
-                    list7.Add(item7);
-                    height7 += item7.ItemHeight;
+                    int templateHeight = 0;
+                    List<Item> templateItems = new List<Item>();
+                    Item templateItem = new Item { Name = MenuItemText.TemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.LineHeight;
+                    templateItem = new Item { Name = MenuItemText.MoveTo, ItemText = MenuItemText.MoveTo, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = "", ItemText = "", Item_Type = Item.ItemType.Line };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.LineHeight;
+                    templateItem = new Item { Name = MenuItemText.TemplateEdit, ItemText = MenuItemText.TemplateEdit, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = MenuItemText.Delete, ItemText = MenuItemText.Delete, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = MenuItemText.TemplateOut, ItemText = MenuItemText.TemplateOut, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
+                    templateItem = new Item { Name = MenuItemText.TemplateNodeOut, ItemText = MenuItemText.TemplateNodeOut, Item_Type = Item.ItemType.Text };
+                    templateItems.Add(templateItem);
+                    templateHeight += templateItem.ItemHeight;
                     // The dynamic stock entry is added only for browser types outside this list,
                     // so the number of text items, and so the length of a matching enable list,
                     // depends on the browser type. The same condition is repeated in
@@ -380,73 +380,73 @@ namespace CalveTor.UI.CommonChart
                         && browserType != Global.BrowserType.BrokerFinancialCompare&&
                         browserType != Global.BrowserType.FinancialCompare && browserType != Global.BrowserType.Issuer && browserType != Global.BrowserType.LocalDebt)
                     {
-                        item7 = new Item { Name = MenuItemText.TemplateDynamicStock, ItemText = MenuItemText.TemplateDynamicStock, Item_Type = Item.ItemType.Text };
-                        list7.Add(item7);
-                        height7 += item7.ItemHeight;
+                        templateItem = new Item { Name = MenuItemText.TemplateDynamicStock, ItemText = MenuItemText.TemplateDynamicStock, Item_Type = Item.ItemType.Text };
+                        templateItems.Add(templateItem);
+                        templateHeight += templateItem.ItemHeight;
                     }
                     // Template menus use a width of 130 before scaling, wider than the 100 used by
                     // most other modes, to fit the longer dynamic stock label.
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), height7 + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), templateHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list7;
+                    menu.ItemList = templateItems;
                     #endregion
                     break;
                 case MenuMode.MyTemplateMenu2:
                     #region 点击 系统模板树 中 某个具体的系统模板
-                    List<Item> list8 = new List<Item>();
-                    Item item8 = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
-                    list8.Add(item8);
-                    item8 = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
-                    list8.Add(item8);
+                    List<Item> templateImportItems = new List<Item>();
+                    Item templateImportItem = new Item { Name = MenuItemText.TemplateIn, ItemText = MenuItemText.TemplateIn, Item_Type = Item.ItemType.Text };
+                    templateImportItems.Add(templateImportItem);
+                    templateImportItem = new Item { Name = MenuItemText.TemplateNodeIn, ItemText = MenuItemText.TemplateNodeIn, Item_Type = Item.ItemType.Text };
+                    templateImportItems.Add(templateImportItem);
                     // As with IndexTreeMenu1, both items share one height, so twice the last
                     // item's height gives the total.
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), item8.ItemHeight * 2 + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), templateImportItem.ItemHeight * 2 + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list8;
+                    menu.ItemList = templateImportItems;
                     #endregion
                     break;
                 case MenuMode.SystemTemplateMenu:
                     #region 点击 系统模板树 中 某个具体的系统模板
-                    int height8 = 0;
-                    List<Item> list9 = new List<Item>();
+                    int systemTemplateHeight = 0;
+                    List<Item> systemTemplateItems = new List<Item>();
                     // Name and ItemText differ on purpose here: the entry reads as the ordinary
                     // template hint but is reported to handlers as SystemTemplateHint so they can
                     // tell system templates apart.
-                    Item item9 = new Item { Name = MenuItemText.SystemTemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
-                    list9.Add(item9);
-                    height8 += item9.ItemHeight;
+                    Item systemTemplateItem = new Item { Name = MenuItemText.SystemTemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
+                    systemTemplateItems.Add(systemTemplateItem);
+                    systemTemplateHeight += systemTemplateItem.ItemHeight;
                     if (browserType != Global.BrowserType.Block && browserType != Global.BrowserType.Combination && browserType != Global.BrowserType.Broker 
                         && browserType != Global.BrowserType.BrokerFinancialCompare &&
                         browserType != Global.BrowserType.FinancialCompare && browserType != Global.BrowserType.Issuer && browserType != Global.BrowserType.LocalDebt)
                     {
-                        item9 = new Item { Name = MenuItemText.TemplateDynamicStock, ItemText = MenuItemText.TemplateDynamicStock, Item_Type = Item.ItemType.Text };
-                        list9.Add(item9);
-                        height8 += item9.ItemHeight;
+                        systemTemplateItem = new Item { Name = MenuItemText.TemplateDynamicStock, ItemText = MenuItemText.TemplateDynamicStock, Item_Type = Item.ItemType.Text };
+                        systemTemplateItems.Add(systemTemplateItem);
+                        systemTemplateHeight += systemTemplateItem.ItemHeight;
                     }
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), height8 + 3);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), systemTemplateHeight + 3);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list9;
+                    menu.ItemList = systemTemplateItems;
                     #endregion
                     break;
                 case MenuMode.PlanTemplateMenu:
                     #region 点击 方案模板树 中 某个具体的计划模板
-                    List<Item> list10 = new List<Item>();
-                    Item item10 = new Item { Name = MenuItemText.TemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
-                    list10.Add(item10);
+                    List<Item> planTemplateItems = new List<Item>();
+                    Item planTemplateItem = new Item { Name = MenuItemText.TemplateHint, ItemText = MenuItemText.TemplateHint, Item_Type = Item.ItemType.Text };
+                    planTemplateItems.Add(planTemplateItem);
                     // Single-item menus pad by 1 pixel instead of the 3 used elsewhere.
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), item10.ItemHeight + 1);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(130), planTemplateItem.ItemHeight + 1);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list10;
+                    menu.ItemList = planTemplateItems;
                     #endregion
                     break;
                 case MenuMode.BlockDesc:
                     #region 点击 板块 树
-                    List<Item> list11 = new List<Item>();
-                    Item item11 = new Item { Name = MenuItemText.BlockHint, ItemText = MenuItemText.BlockHint, Item_Type = Item.ItemType.Text };
-                    list11.Add(item11);
-                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), item11.ItemHeight + 1);
+                    List<Item> blockItems = new List<Item>();
+                    Item blockItem = new Item { Name = MenuItemText.BlockHint, ItemText = MenuItemText.BlockHint, Item_Type = Item.ItemType.Text };
+                    blockItems.Add(blockItem);
+                    menu.Size = new Size(DPIHelper.Instance.GetDPIValue(100), blockItem.ItemHeight + 1);
                     menu.MenuItemHeight = menu.Size.Height;
-                    menu.ItemList = list11;
+                    menu.ItemList = blockItems;
                     #endregion
                     break;
             }
