@@ -626,42 +626,42 @@ namespace CalveTor.UI.Module.BackAnalysis
                         int j = subStr.IndexOf(")");
                         if (j < 0)
                             continue;
-                        string str1 = subStr.Substring(0, j);
-                        int s = str1.IndexOf("(");
-                        if (s < 0 && (str1.EndsWith("#")))
+                        string clauseText = subStr.Substring(0, j);
+                        int s = clauseText.IndexOf("(");
+                        if (s < 0 && (clauseText.EndsWith("#")))
                         {
-                            string[] arr1 = null;
+                            string[] conditions = null;
                             // Inside one bracket the conditions are split on " and " first, and on
                             // "or" only when no " and " is present.
-                            if (str1.Contains(" and "))
+                            if (clauseText.Contains(" and "))
                             {
-                                arr1 = str1.Split(new string[] { " and " }, StringSplitOptions.RemoveEmptyEntries);
+                                conditions = clauseText.Split(new string[] { " and " }, StringSplitOptions.RemoveEmptyEntries);
                             }
-                            else if (str1.Contains("or"))
+                            else if (clauseText.Contains("or"))
                             {
-                                arr1 = str1.Split(new string[] { "or" }, StringSplitOptions.RemoveEmptyEntries);
+                                conditions = clauseText.Split(new string[] { "or" }, StringSplitOptions.RemoveEmptyEntries);
                             }
-                            if (arr1 != null)
+                            if (conditions != null)
                             {
-                                for (int k = 0; k < arr1.Length; k++)
+                                for (int k = 0; k < conditions.Length; k++)
                                 {
-                                    string str2 = arr1[k];
+                                    string condition = conditions[k];
                                     // Searching from index 1 skips the leading '#' of the column
                                     // key, so r finds the '#' that opens the date literal.
-                                    int r = str2.IndexOf("#", 1);
+                                    int r = condition.IndexOf("#", 1);
                                     if (r < 0)
                                         continue;
-                                    string str3 = str2.Substring(r);
-                                    string str4 = str3.Replace("#", "");
+                                    string markedDate = condition.Substring(r);
+                                    string dateText = markedDate.Replace("#", "");
                                     DateTime date;
-                                    if (DateTime.TryParse(str4, out date))
+                                    if (DateTime.TryParse(dateText, out date))
                                     {
                                         isReplaced = true;
-                                        string str5 = "'" + str4 + "'";
+                                        string quotedDate = "'" + dateText + "'";
                                         // Replace changes every occurrence of that "#date#" text
                                         // in the whole expression, not only the one in this
                                         // clause.
-                                        validexpStr = validexpStr.Replace(str3, str5);
+                                        validexpStr = validexpStr.Replace(markedDate, quotedDate);
                                     }
                                 }
                             }
@@ -669,18 +669,18 @@ namespace CalveTor.UI.Module.BackAnalysis
                         }
                         else
                         {
-                            string str2 = str1.Substring(s + 1);
-                            int r = str2.IndexOf("#", 1);
+                            string condition = clauseText.Substring(s + 1);
+                            int r = condition.IndexOf("#", 1);
                             if (r < 0)
                                 continue;
-                            string str3 = str2.Substring(r);
-                            string str4 = str3.Replace("#", "");
+                            string markedDate = condition.Substring(r);
+                            string dateText = markedDate.Replace("#", "");
                             DateTime date;
-                            if (DateTime.TryParse(str4, out date))
+                            if (DateTime.TryParse(dateText, out date))
                             {
                                 isReplaced = true;
-                                string str5 = "'" + str4 + "'";
-                                validexpStr = validexpStr.Replace(str3, str5);
+                                string quotedDate = "'" + dateText + "'";
+                                validexpStr = validexpStr.Replace(markedDate, quotedDate);
                             }
                         }
                     }
@@ -1198,19 +1198,19 @@ namespace CalveTor.UI.Module.BackAnalysis
             }
             // oper must occur in express and be followed by ")", otherwise Substring throws
             // ArgumentOutOfRangeException.
-            int i1 = express.IndexOf(beginExp);
-            string subStr = express.Substring(i1);
-            int i2 = subStr.IndexOf(")");
-            string str1 = subStr.Substring(0, i2);
-            int i3 = str1.IndexOf("(");
-            string str2 = str1.Substring(i3 + 1);
-            string id = str2.Replace("[", "").Replace("]", "");
+            int operStart = express.IndexOf(beginExp);
+            string subStr = express.Substring(operStart);
+            int closeIndex = subStr.IndexOf(")");
+            string callText = subStr.Substring(0, closeIndex);
+            int openIndex = callText.IndexOf("(");
+            string argText = callText.Substring(openIndex + 1);
+            string id = argText.Replace("[", "").Replace("]", "");
             string operatorStr = "";
             if (isContain)
             {
-                string[] str2Arr = str2.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                id = str2Arr[0];
-                for (int i = 1; i < str2Arr.Length; i++)
+                string[] callArgs = argText.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                id = callArgs[0];
+                for (int i = 1; i < callArgs.Length; i++)
                 {
                     // Values are joined with "|" for the any-forms and "&" for the all-forms; the
                     // first value gets no separator.
@@ -1221,19 +1221,19 @@ namespace CalveTor.UI.Module.BackAnalysis
                         if (isExistAndContain)
                             operatorStr += "&";
                     }
-                    operatorStr += str2Arr[i].Replace("'", "");
+                    operatorStr += callArgs[i].Replace("'", "");
                 }
                 if (!string.IsNullOrEmpty(operatorStr))
                     operatorStr = "(" + "'" + operatorStr + "'" + ")";
             }
             if (isTop || isBottom)
             {
-                string[] str2Arr = str2.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                id = str2Arr[0];
+                string[] callArgs = argText.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                id = callArgs[0];
                 int num;
                 // A count that does not parse is stored as 0, and a missing count throws on
-                // str2Arr[1].
-                Int32.TryParse(str2Arr[1], out num);
+                // callArgs[1].
+                Int32.TryParse(callArgs[1], out num);
                 if (isTop)
                 {
                     topDict[id] = num;
@@ -1244,11 +1244,11 @@ namespace CalveTor.UI.Module.BackAnalysis
                 }
                 // Replace rewrites every identical call text at once, so duplicate calls are all
                 // consumed in one pass.
-                express = express.Replace(str1 + ")", id).Trim();
+                express = express.Replace(callText + ")", id).Trim();
             }
             else
             {
-                express = express.Replace(str1 + ")", id + endExp + operatorStr);
+                express = express.Replace(callText + ")", id + endExp + operatorStr);
             }
             return express;
         }
