@@ -107,18 +107,18 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
             this.export_expand_menu.IconBackground = BrushManager.Brush_222_222_222;
             this.export_expand_menu.BackgroundBrush = BrushManager.Brush_235_235_235;
             this.export_expand_menu.SelectedItemChanged += new DropContextMenu.SelectedItemChangedHandler(this.export_expand_menu_SelectedItemChanged);
-            List<CalveTor.UI.Controls.BC.Item> itemList1 = new List<CalveTor.UI.Controls.BC.Item>();
-            CalveTor.UI.Controls.BC.Item obj1 = new CalveTor.UI.Controls.BC.Item() { Name = "current", ItemText = "导出当前页", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
-            itemList1.Add(obj1);
-            obj1 = new CalveTor.UI.Controls.BC.Item() { Name = "all", ItemText = "导出全部", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
-            itemList1.Add(obj1);
+            List<CalveTor.UI.Controls.BC.Item> menuItems = new List<CalveTor.UI.Controls.BC.Item>();
+            CalveTor.UI.Controls.BC.Item menuItem = new CalveTor.UI.Controls.BC.Item() { Name = "current", ItemText = "导出当前页", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
+            menuItems.Add(menuItem);
+            menuItem = new CalveTor.UI.Controls.BC.Item() { Name = "all", ItemText = "导出全部", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
+            menuItems.Add(menuItem);
             // The menu height is the item count times the item height, plus 3. For example, 2
             // items of 20 give 43. The last item created is used for ItemHeight, which assumes all
             // items have the same height.
-            int height1 = itemList1.Count * obj1.ItemHeight + 3;
-            int width1 = DPIHelper.Instance.GetDPIValue(90);
-            this.export_expand_menu.Size = new Size(width1, height1);
-            this.export_expand_menu.ItemList = itemList1;
+            int menuHeight = menuItems.Count * menuItem.ItemHeight + 3;
+            int menuWidth = DPIHelper.Instance.GetDPIValue(90);
+            this.export_expand_menu.Size = new Size(menuWidth, menuHeight);
+            this.export_expand_menu.ItemList = menuItems;
         }
 
         private void SaveBlockMenu()
@@ -131,15 +131,15 @@ namespace CalveTor.UI.Module.Analysis.BlockBrowser
             // ("current", "all", "selectedblock", "allblock") never overlap. If names are renamed
             // or added, they must stay distinct across the two menus.
             this.save_block_menu.SelectedItemChanged += new DropContextMenu.SelectedItemChangedHandler(this.export_expand_menu_SelectedItemChanged);
-            List<CalveTor.UI.Controls.BC.Item> itemList1 = new List<CalveTor.UI.Controls.BC.Item>();
-            CalveTor.UI.Controls.BC.Item obj1 = new CalveTor.UI.Controls.BC.Item() { Name = "selectedblock", ItemText = "保存选中股票", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
-            itemList1.Add(obj1);
-            obj1 = new CalveTor.UI.Controls.BC.Item() { Name = "allblock", ItemText = "保存全部", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
-            itemList1.Add(obj1);
-            int height1 = itemList1.Count * obj1.ItemHeight + 3;
-            int width1 = DPIHelper.Instance.GetDPIValue(100);
-            this.save_block_menu.Size = new Size(width1, height1);
-            this.save_block_menu.ItemList = itemList1;
+            List<CalveTor.UI.Controls.BC.Item> menuItems = new List<CalveTor.UI.Controls.BC.Item>();
+            CalveTor.UI.Controls.BC.Item menuItem = new CalveTor.UI.Controls.BC.Item() { Name = "selectedblock", ItemText = "保存选中股票", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
+            menuItems.Add(menuItem);
+            menuItem = new CalveTor.UI.Controls.BC.Item() { Name = "allblock", ItemText = "保存全部", Item_Type = CalveTor.UI.Controls.BC.Item.ItemType.Text };
+            menuItems.Add(menuItem);
+            int menuHeight = menuItems.Count * menuItem.ItemHeight + 3;
+            int menuWidth = DPIHelper.Instance.GetDPIValue(100);
+            this.save_block_menu.Size = new Size(menuWidth, menuHeight);
+            this.save_block_menu.ItemList = menuItems;
         }
 
 
