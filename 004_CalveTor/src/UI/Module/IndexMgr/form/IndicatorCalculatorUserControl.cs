@@ -342,24 +342,24 @@ namespace CalveTor.UI.Module.IndexMgr.form
             try
             {
                 // Only the rows currently on screen are filled. j indexes the visible row slots in
-                // rowList1, while num3 walks myIndiator1 from the first visible row onward.
-                int num2 = this.lastRowIndex1 - this.firstRowIndex1;
-                int num3 = this.firstRowIndex1;
-                for (int j = 0; j < num2; j++)
+                // rowList1, while index walks myIndiator1 from the first visible row onward.
+                int visibleRowCount = this.lastRowIndex1 - this.firstRowIndex1;
+                int index = this.firstRowIndex1;
+                for (int j = 0; j < visibleRowCount; j++)
                 {
-                    MyCalculateIndicator indicator = this.myIndiator1[num3];
-                    int num = 0;
+                    MyCalculateIndicator indicator = this.myIndiator1[index];
+                    int indicatorId = 0;
                     // OutId is built as "#" + id in LoadAllIndicators, so dropping the first
                     // character leaves the numeric key; for example "#42" gives 42. If parsing
-                    // fails, num stays 0.
-                    int.TryParse(indicator.OutId.Remove(0, 1), out num);
+                    // fails, indicatorId stays 0.
+                    int.TryParse(indicator.OutId.Remove(0, 1), out indicatorId);
                     // Column 0 shows the 1-based position in the list. Table1DoubleClickEvent
                     // reads this value back and inserts it as "#n", which
                     // CreateOrModifyCustomIndicator resolves as position n in _allIndicators.
-                    this.rowList1[j].CellList[0].CellValue = (num3 + 1).ToString();
+                    this.rowList1[j].CellList[0].CellValue = (index + 1).ToString();
                     // Column 1 has width 0 and holds the numeric id from OutId, so it is never
                     // seen.
-                    this.rowList1[j].CellList[1].CellValue = num.ToString();
+                    this.rowList1[j].CellList[1].CellValue = indicatorId.ToString();
                     this.rowList1[j].CellList[2].CellValue = indicator.Name;
                     var haveUnit = false;
                     if (indicator.Indicator.CustomIndicator == null)
@@ -381,7 +381,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
                     // Calculated custom indicators show an empty unit. Every other row shows
                     // indicator.Unit.
                     this.rowList1[j].CellList[4].CellValue = haveUnit ? "" : indicator.Unit;
-                    num3++;
+                    index++;
                 }
                 this._table1.Refresh();
             }
@@ -401,9 +401,9 @@ namespace CalveTor.UI.Module.IndexMgr.form
                 // is skipped.
                 if (this.rowList2 == null || this.rowList2.Count == 0)
                     return;
-                int num = this.lastRowIndex2 - this.firstRowIndex2;
+                int visibleRowCount = this.lastRowIndex2 - this.firstRowIndex2;
                 int index = this.firstRowIndex2;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < visibleRowCount; i++)
                 {
                     MyCalculateIndicator indicator = this.myIndictor2[index];
                     // Columns 0 and 1 both hold the 1-based list position. Column 1 is zero-width.
