@@ -47,7 +47,7 @@ namespace CalveTor.Global
         private static extern int GetPrivateProfileString(string lpAppName, string lpKeyName, string lpDefault, StringBuilder lpReturnedString, int nSize, string lpFileName);
 
 
-        private static readonly object obj1 = new object();
+        private static readonly object fileLock = new object();
 
         #region 指标浏览器模板
         /// <summary>
@@ -1362,7 +1362,7 @@ namespace CalveTor.Global
         /// </summary>
         public static void WriteFile(string filePath, object data)
         {
-            lock (obj1)
+            lock (fileLock)
             {
                 try
                 {
@@ -1396,7 +1396,7 @@ namespace CalveTor.Global
         /// </summary>
         public static object ReadFile(string filePath)
         {
-            lock (obj1)
+            lock (fileLock)
             {
                 Object obj = null;
                 try
@@ -1482,7 +1482,7 @@ namespace CalveTor.Global
         public static string ReadFileToString(string path)
         {
             string str = null;
-            lock (obj1)
+            lock (fileLock)
             {
                 try
                 {
@@ -1510,7 +1510,7 @@ namespace CalveTor.Global
 
         public static void WriteStringToFile(string path, string context)
         {
-            lock (obj1)
+            lock (fileLock)
             {
                 try
                 {
@@ -1632,7 +1632,7 @@ namespace CalveTor.Global
                 string folder = Path.GetDirectoryName(path);
                 if (string.IsNullOrEmpty(folder))
                     return;
-                Monitor.Enter(obj1, ref lockTaken);
+                Monitor.Enter(fileLock, ref lockTaken);
                 if (!Directory.Exists(folder))
                     Directory.CreateDirectory(folder);
 
@@ -1713,7 +1713,7 @@ namespace CalveTor.Global
             finally
             {
                 if (lockTaken)
-                    Monitor.Exit(obj1);
+                    Monitor.Exit(fileLock);
             }
         }
 
