@@ -80,8 +80,8 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             maxY = 0;
 
             List<float> priceList, sunyiList;
-            List<float> list1 = ReadData(@"D:\test\price.txt", out priceList, out maxX);
-            List<float> list3 = ReadData(@"D:\test\sunyi.txt", out sunyiList, out maxY);
+            List<float> priceValues = ReadData(@"D:\test\price.txt", out priceList, out maxX);
+            List<float> sunyiValues = ReadData(@"D:\test\sunyi.txt", out sunyiList, out maxY);
             priceList.Sort();
             sunyiList.Sort();
 
@@ -105,19 +105,19 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
             }
             // The points are built only when both files yield the same number of parsed values.
             // Otherwise the curve stays empty, but the axes and labels are still drawn.
-            if (list1.Count != list3.Count) return;
+            if (priceValues.Count != sunyiValues.Count) return;
             Dictionary<string, string> dic = new Dictionary<string, string>();
-            for (int i=0;i<list1.Count;i++)
+            for (int i=0;i<priceValues.Count;i++)
             {
                 // The key joins the price and profit-and-loss text, so a repeated pair is skipped.
                 // The first occurrence keeps its place in file order.
-                string key = list1[i].ToString() + "." + list3[i].ToString();
+                string key = priceValues[i].ToString() + "." + sunyiValues[i].ToString();
                 if (dic.ContainsKey(key))
                 {
                     continue;
                 }
                 dic[key] = key;
-                pointFList.Add(new PointF(list1[i], list3[i]));
+                pointFList.Add(new PointF(priceValues[i], sunyiValues[i]));
             }
 
            
