@@ -621,10 +621,10 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                         {
                             // With no text the button is centred; with text it sits 4 pixels from
                             // the right edge so the text keeps the left side.
-                            int left1 = string.IsNullOrEmpty(cell.CellValue) ? rect.Left + (rect.Width - cell.ButtonImage.Width) / 2 :
+                            int btnLeft = string.IsNullOrEmpty(cell.CellValue) ? rect.Left + (rect.Width - cell.ButtonImage.Width) / 2 :
                                 rect.Right - cell.ButtonImage.Width - 4;
                             Rectangle btnRect =
-                           new Rectangle(left1,
+                           new Rectangle(btnLeft,
                                         rect.Top + (rect.Height - cell.ButtonImage.Height) / 2 + 1,
                                        cell.ButtonImage.Width,
                                        cell.ButtonImage.Height);
@@ -648,32 +648,32 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                         int imageHeight = ImageIconManager.Tree_Expand_Image.Height;
                         if (cell.TreeNode.HasChild)
                         {
-                            Rectangle rect1 = new Rectangle(rect.X, rect.Y + (rect.Height - imageHeight) / 2, imageWidth, imageHeight);
+                            Rectangle nodeExpandRect = new Rectangle(rect.X, rect.Y + (rect.Height - imageHeight) / 2, imageWidth, imageHeight);
                             if (isSelectedRow)
-                                g.DrawImage(cell.IsExpand ? ImageIconManager.Tree_ExpandHot_Image : ImageIconManager.Tree_CollapseHot_Image, rect1);
+                                g.DrawImage(cell.IsExpand ? ImageIconManager.Tree_ExpandHot_Image : ImageIconManager.Tree_CollapseHot_Image, nodeExpandRect);
                             else
-                                g.DrawImage(cell.IsExpand ? ImageIconManager.Tree_Expand_Image : ImageIconManager.Tree_Collapse_Image, rect1);
+                                g.DrawImage(cell.IsExpand ? ImageIconManager.Tree_Expand_Image : ImageIconManager.Tree_Collapse_Image, nodeExpandRect);
                         }
                         // This checks CellValue for the placeholder but otherwise shows
                         // TreeNode.Text; each tree level indents by one expander image width.
                         string name = string.IsNullOrEmpty(cell.CellValue) && table.IsHasNullDefaultValue ? "--" : cell.TreeNode.Text;
-                        int left2 = rect.X + imageWidth * cell.Level;
-                        int imageWidth2 = rect.Width - imageWidth * cell.Level;
-                        Rectangle rect2 = new Rectangle(left2, top, imageWidth2, rect.Height);
+                        int nameLeft = rect.X + imageWidth * cell.Level;
+                        int nameWidth = rect.Width - imageWidth * cell.Level;
+                        Rectangle nameRect = new Rectangle(nameLeft, top, nameWidth, rect.Height);
                         g.DrawString(name,
-                                     font, fontBrush, rect2,
+                                     font, fontBrush, nameRect,
                                      FontHelper.GetStringFormat(anthor));
                         break;
                     case ColumnMode.TreeColumn:
                         isChinese = FontHelper.IsContainsCharacters(cell.CellValue);
                         int expandImageWidth = ImageIconManager.Tree_Expand_Image.Width;
                         int expandImageHeight = ImageIconManager.Tree_Expand_Image.Height;
-                        int left3 = rect.X;
-                        Rectangle expandRect = new Rectangle(left3,
+                        int contentLeft = rect.X;
+                        Rectangle expandRect = new Rectangle(contentLeft,
                             rect.Y + (rect.Height - expandImageHeight) / 2, expandImageWidth, expandImageHeight);
                         if (cell.IsHasChild)
                         {
-                            left3 = expandRect.Right;
+                            contentLeft = expandRect.Right;
                             cell.ArrawRect = expandRect;
                             if (isSelectedRow)
                                 g.DrawImage(cell.IsExpand ? ImageIconManager.Tree_ExpandHot_Image : ImageIconManager.Tree_CollapseHot_Image, expandRect);
@@ -682,17 +682,17 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC
                         }
                         // Leaf nodes indent one extra level, less 5 pixels, so their checkbox
                         // lines up with those beside the expander of parent nodes.
-                        int left4 = cell.IsHasChild ? left3 + expandImageWidth * cell.Level : left3 + expandImageWidth * (cell.Level + 1) - 5;
-                        Rectangle checkRect = new Rectangle(left4,
+                        int checkLeft = cell.IsHasChild ? contentLeft + expandImageWidth * cell.Level : contentLeft + expandImageWidth * (cell.Level + 1) - 5;
+                        Rectangle checkRect = new Rectangle(checkLeft,
                             rect.Top, ImageIconManager.CheckBox_Image.Width, rect.Height);
                         cell.CheckboxRect = checkRect;
                         // The text takes the space from the checkbox to the right edge of the
                         // cell.
-                        int textLeft = rect.Right - checkRect.Right;
-                        Rectangle textRect2 = new Rectangle(checkRect.Right, top, textLeft, rect.Height);
+                        int textWidth = rect.Right - checkRect.Right;
+                        Rectangle nodeTextRect = new Rectangle(checkRect.Right, top, textWidth, rect.Height);
 
-                        string text2 = string.IsNullOrEmpty(cell.CellValue) && table.IsHasNullDefaultValue ? "--" : cell.CellValue;
-                        g.DrawString(text2, font, fontBrush, textRect2,
+                        string nodeText = string.IsNullOrEmpty(cell.CellValue) && table.IsHasNullDefaultValue ? "--" : cell.CellValue;
+                        g.DrawString(nodeText, font, fontBrush, nodeTextRect,
                          FontHelper.GetStringFormat(FontHelper.Anthor.Left));
                         break;
                     case ColumnMode.MoreButtonColumn:
