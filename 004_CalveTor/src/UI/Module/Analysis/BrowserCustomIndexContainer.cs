@@ -1135,8 +1135,8 @@ namespace CalveTor.UI.Module.Analysis
                         // node itself is expanded, not the parent that received the new catalog.
                         if (_currentNode.BrotherNodes.ParentNode == null)
                             return;
-                        bool flag = IndexDataManager.Instance.AddCatalog(browser_type, _currentNode.Mark, _currentNode.BrotherNodes.ParentNode.Id,null,false);
-                        if (flag)
+                        bool siblingAdded = IndexDataManager.Instance.AddCatalog(browser_type, _currentNode.Mark, _currentNode.BrotherNodes.ParentNode.Id,null,false);
+                        if (siblingAdded)
                         {
                             _CustomIndexTree.ExpandNode(_currentNode.Id);
                             RefreshNodeExpandStatusDic(_currentNode.Id, true);
@@ -1146,8 +1146,8 @@ namespace CalveTor.UI.Module.Analysis
                     case "新建子节点":
                         // A leaf's new child catalog goes under its parent; ParentNode is not
                         // null-checked on that path.
-                        bool flag1 = IndexDataManager.Instance.AddCatalog(browser_type, _currentNode.Mark, _currentNode.IsCatalog ? _currentNode.Id : _currentNode.BrotherNodes.ParentNode.Id,null,false);
-                        if (flag1)
+                        bool childAdded = IndexDataManager.Instance.AddCatalog(browser_type, _currentNode.Mark, _currentNode.IsCatalog ? _currentNode.Id : _currentNode.BrotherNodes.ParentNode.Id,null,false);
+                        if (childAdded)
                         {
                             _CustomIndexTree.ExpandNode(_currentNode.Id);
                             RefreshNodeExpandStatusDic(_currentNode.Id, true);
