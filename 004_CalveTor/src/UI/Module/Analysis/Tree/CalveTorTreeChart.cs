@@ -646,11 +646,11 @@ namespace CalveTor.UI.Module.Analysis.Tree
         {
             if (nodeSource == null || nodeSource.Count == 0 || resultNode == null) return;
 
-            List<NodeData> list1 = nodeSource.FindAll(t => t.ParentId == resultNode.Id);
+            List<NodeData> childNodes = nodeSource.FindAll(t => t.ParentId == resultNode.Id);
 
-            if (list1 != null && list1.Count > 0)
+            if (childNodes != null && childNodes.Count > 0)
             {
-                list1.ForEach(t =>
+                childNodes.ForEach(t =>
                 {
                     // Matching entries are removed from nodeSource as they are attached, so each
                     // entry is placed once. The recursion then looks for their own children in
@@ -659,7 +659,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
                     AddChildNode(resultNode, t);
                 });
 
-                list1.ForEach(t => AddChildNode(_rootNodes.FindNodeById(t.Id), nodeSource));
+                childNodes.ForEach(t => AddChildNode(_rootNodes.FindNodeById(t.Id), nodeSource));
             }
         }   
 
