@@ -1192,16 +1192,16 @@ namespace CalveTor.UI.Module.IndexMgr.form
             // placeholder to build DefaultValue. For example, SimpleExp "{A}+{B}*2" with NOs
             // "{g1}" and "{g2}" becomes "{g1}+{g2}*2". The replacements run in indicatorList
             // order, so a token that also appears inside a later token's text is replaced first.
-            string text1 = this.customIndicator.SimpleExp;
+            string defaultValue = this.customIndicator.SimpleExp;
             foreach (var indicator in indicatorList)
             {
-                text1 = text1.Replace(indicator.ExpressName, indicator.NO);
+                defaultValue = defaultValue.Replace(indicator.ExpressName, indicator.NO);
                 // A CustomerId of zero means it has not been resolved yet. It is looked up once
                 // here and stored on the entity, so later checks and saves reuse it.
                 if (indicator.CustomerId == 0)
                     indicator.CustomerId = DataCore.CreateInstance().GetIndicatorCusotmerId(indicator);
             }
-            this.customIndicator.DefaultValue = text1;
+            this.customIndicator.DefaultValue = defaultValue;
             // The existing list object is reused and refilled from indicatorList. That keeps
             // IndicatorList an exact copy of the pruned working list each time this runs.
             if (this.customIndicator.IndicatorList == null)
