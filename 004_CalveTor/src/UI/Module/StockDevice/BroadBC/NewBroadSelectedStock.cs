@@ -2109,7 +2109,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
         private void RequestBlockElements() {
             //加入板块元素
             List<List<string>> codeList = new List<List<string>>();
-            List<string> list0 = new List<string>();
+            List<string> childCodes = new List<string>();
             foreach(string key in catalogChildCatalogDict.Keys) {
                 List<string> stockCodeList = new List<string>();
                 foreach(string list in catalogChildCatalogDict[key]) {
@@ -2117,7 +2117,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadBC {
                     // Entries whose code part is empty are skipped. Entries are stored as
                     // "code|name", so index 0 is the code and index 1 the name.
                     if(string.IsNullOrEmpty(strArray[0])) continue;
-                    list0.Add(strArray[0]);
+                    childCodes.Add(strArray[0]);
                    
                     stockCodeList.Add(strArray[0]);
                     // Each selected child block also gets a Type "1" filter element, which is what
