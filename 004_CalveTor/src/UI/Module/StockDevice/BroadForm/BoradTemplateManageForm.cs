@@ -443,7 +443,7 @@ namespace CalveTor.UI.Module.StockDevice.BroadForm
                                 row.CellList[0].ChildRowList.Clear();
                             }
                             catch (Exception ex) {
-                                string str1 = ex.Message;
+                                string errorMessage = ex.Message;
                             }
                         }
                         tableControl.DataSource.Rows.Remove(row);
