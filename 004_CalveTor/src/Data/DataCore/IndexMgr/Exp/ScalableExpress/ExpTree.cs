@@ -130,12 +130,12 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                 // nsqrt somewhere, which are the only operators here taking more than one
                 // argument. It is a substring test, so a comma anywhere in such text passes this
                 // check.
-                var str1 = exp.ToLower();
-                if (str1.Contains(",") == true &&
-                    str1.Contains("max") == false &&
-                    str1.Contains("min") == false &&
-                    str1.Contains("round") == false &&
-                    str1.Contains("nsqrt") == false)
+                var lowerExp = exp.ToLower();
+                if (lowerExp.Contains(",") == true &&
+                    lowerExp.Contains("max") == false &&
+                    lowerExp.Contains("min") == false &&
+                    lowerExp.Contains("round") == false &&
+                    lowerExp.Contains("nsqrt") == false)
 
                 {
                     sbOut.Append(strMsg);
@@ -2737,12 +2737,12 @@ namespace CalveTor.Data.DataCore.IndexMgr.Exp.ScalableExpress
                     return false;
                 }
 
-                var str1 = exp.ToLower();
-                if (str1.Contains(",") == true &&
-                    str1.Contains("max") == false &&
-                    str1.Contains("min") == false &&
-                    str1.Contains("round") == false &&
-                    str1.Contains("nsqrt") == false)
+                var lowerExp = exp.ToLower();
+                if (lowerExp.Contains(",") == true &&
+                    lowerExp.Contains("max") == false &&
+                    lowerExp.Contains("min") == false &&
+                    lowerExp.Contains("round") == false &&
+                    lowerExp.Contains("nsqrt") == false)
                 {
                     sbOut.Append(strMsg);
                     return false;
