@@ -267,8 +267,8 @@ namespace CalveTor.UI.ChartModel
                             // unless the pie tag position is Mouse.
                             if (series.ChartType == ChartType.Pie || series.ChartType == ChartType.PieK)
                             {
-                                series.IsShowDataTag = !(series.PieTagPostion == PieDataPostion.Mouse);
-                                series.IsShowOnlyMaxMin = !(series.PieTagPostion == PieDataPostion.Mouse);
+                                series.IsShowDataTag = series.PieTagPostion != PieDataPostion.Mouse;
+                                series.IsShowOnlyMaxMin = series.PieTagPostion != PieDataPostion.Mouse;
                             }
                         }
                     }
@@ -297,8 +297,8 @@ namespace CalveTor.UI.ChartModel
                             series.BarDataTagPosition = info.BarDataTagPosition;
                             if (series.ChartType == ChartType.Pie || series.ChartType == ChartType.PieK)
                             {
-                                series.IsShowDataTag = !(series.PieTagPostion == PieDataPostion.Mouse);
-                                series.IsShowOnlyMaxMin = !(series.PieTagPostion == PieDataPostion.Mouse);
+                                series.IsShowDataTag = series.PieTagPostion != PieDataPostion.Mouse;
+                                series.IsShowOnlyMaxMin = series.PieTagPostion != PieDataPostion.Mouse;
                             }
                         }
                     }

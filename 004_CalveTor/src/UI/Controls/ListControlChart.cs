@@ -1340,7 +1340,7 @@ namespace CalveTor.UI.Controls
                             noRadioSelectedItem.Checked = true;
                         isCheckedChanged = false;
                     }
-                    if (!(this.movingItemIndex == -1))
+                    if (this.movingItemIndex != -1)
                     {
                         CheckedChanged(itemList[movingItemIndex]);
                     }

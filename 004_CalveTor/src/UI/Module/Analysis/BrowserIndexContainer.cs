@@ -362,7 +362,7 @@ namespace CalveTor.UI.Module.Analysis
                                 return;
                             // A reply for an earlier entity request, overtaken by a newer
                             // double-click, is dropped.
-                            if (!(e.DataPacket.MsgId == this._dataPacketIndicateEntity.MsgId))
+                            if (e.DataPacket.MsgId != this._dataPacketIndicateEntity.MsgId)
                                 return;
                             CalveTor.Data.Define.IndicatorEntity entity = CalveTor.Data.DataCore.DataCore.CreateInstance().GetIndicatorEntityByCategoryCode(this._dataPacketIndicateEntity.CategoryCode, false);
                             if (OnContainerNodeDoubleClick != null)

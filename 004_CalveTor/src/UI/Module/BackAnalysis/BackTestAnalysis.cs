@@ -918,7 +918,7 @@ namespace CalveTor.UI.Module.BackAnalysis
             bool isAllExist = false;
             foreach (Mark mark in markList)
             {
-                if (!(mark.Type() == MarkType.ALGEBRA)) continue;
+                if (mark.Type() != MarkType.ALGEBRA) continue;
                 if (!tableContainer.FilterHelper.DictFilter.ContainsKey(mark.Value()))
                 {
                     continue;

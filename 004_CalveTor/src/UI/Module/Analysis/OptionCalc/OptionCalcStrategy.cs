@@ -2616,7 +2616,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                         // close.
                         if (!isCloseBefore) UpdatePriceSingle(info, price);
 
-                    if (!(info.Price_Single == double.MinValue))
+                    if (info.Price_Single != double.MinValue)
                     {
                         if (info.BuySellType == BuySell.Sell) info.Price_Single = -price;
                     }

@@ -932,7 +932,7 @@ namespace CalveTor.UI.Module.Analysis.Table
                 }
 
                 #region 绘制勾选框
-                if (col.ColumnType == ColumnMode.CheckBoxColumn && !(browserType == BrowserType.StockFilter))
+                if (col.ColumnType == ColumnMode.CheckBoxColumn && browserType != BrowserType.StockFilter)
                 {
                     if (ImageIconManager.CheckBox_Image != null)
                     {
@@ -2049,7 +2049,7 @@ namespace CalveTor.UI.Module.Analysis.Table
                                     // A click on the header checkbox toggles all rows. A click
                                     // elsewhere in the header sorts by checked state, but only
                                     // while the header box is unticked.
-                                    if (point.Y < labHeight && !(browserType == BrowserType.StockFilter))
+                                    if (point.Y < labHeight && browserType != BrowserType.StockFilter)
                                     {
                                         if (col.ControlRect.Contains(point))
                                         {
@@ -2839,7 +2839,7 @@ namespace CalveTor.UI.Module.Analysis.Table
 
             if (selectRow != null)
             {
-                if (CellCheckedChanged != null && !(browserType == BrowserType.StockFilter))
+                if (CellCheckedChanged != null && browserType != BrowserType.StockFilter)
                 {
                     int rowIndex = table.GetRowIndex(selectRow.RowNumber);
                     CellCheckedChanged(rowIndex, selectedColIndex);

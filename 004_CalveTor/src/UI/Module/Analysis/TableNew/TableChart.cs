@@ -1046,7 +1046,7 @@ namespace CalveTor.UI.Module.Analysis.TableNew
                     {
                         if (hScrollBar != null && hScrollBar.Position > 0)
                         {
-                            if (lastColumnIndex == columnList.Count - 1 && !(hScrollBar.Position == hScrollBar.MaxPos))
+                            if (lastColumnIndex == columnList.Count - 1 && hScrollBar.Position != hScrollBar.MaxPos)
                             {
                                 hsMovingWitdh = hScrollBar.MaxPos;
                                 hScrollBar.SetPostion(hsMovingWitdh);

@@ -941,11 +941,11 @@ namespace CalveTor.UI.Module.Analysis.TimeData
             switch (barManageType)
             {
                 case "line":
-                    if(!(chartType == EmChart.ChartControl.ChartType.Line))
+                    if(chartType != EmChart.ChartControl.ChartType.Line)
                         chartType = EmChart.ChartControl.ChartType.Line;
                     break ;
                 case "bar":
-                    if(!(chartType == EmChart.ChartControl.ChartType.Bar))
+                    if(chartType != EmChart.ChartControl.ChartType.Bar)
                         chartType = EmChart.ChartControl.ChartType.Bar;
                     break;
                

@@ -2001,7 +2001,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
                         InvalidateRegion(this);
                         return;
                     }
-                    else if (!treeNode.IsCatalog && (i == 1 || i == 2) && !(type == IndicatorType.CollectIndicator))
+                    else if (!treeNode.IsCatalog && (i == 1 || i == 2) && type != IndicatorType.CollectIndicator)
                     {
                         if (treeNode.Mark == CollectIndicatorConst.PlanTemplate_id)
                             _treeExtraButton.CreateButtonStatus(CollectIndicatorConst.PlanTemplate_id, 0, false);

@@ -687,7 +687,7 @@ namespace CalveTor.UI.Module.IndexMgr.form
             {
                 // Brings the entity's data type in line with the type just worked out for its
                 // custom indicator before the syntax check.
-                if (_currentCalculateIndicator.Indicator != null && _currentCalculateIndicator.Indicator.CustomIndicator != null && !(_currentCalculateIndicator.Indicator.IndDataType == _currentCalculateIndicator.Indicator.CustomIndicator.DataType))
+                if (_currentCalculateIndicator.Indicator != null && _currentCalculateIndicator.Indicator.CustomIndicator != null && _currentCalculateIndicator.Indicator.IndDataType != _currentCalculateIndicator.Indicator.CustomIndicator.DataType)
                 {
                     _currentCalculateIndicator.Indicator.IndDataType = _currentCalculateIndicator.Indicator.CustomIndicator.DataType;
                 }
