@@ -225,7 +225,7 @@ namespace CalveTor.UI.Controls
                 if (tableChart.ColumnList[colIndex].Frozen)
                 {
                     // Frozen columns never open an editor but still report the click to the host.
-                    if ((object)(this.TableMouseDown) != null) this.TableMouseDown(e, colIndex, rowIndex, code, isTriggerSequce);
+                    if (this.TableMouseDown != null) this.TableMouseDown(e, colIndex, rowIndex, code, isTriggerSequce);
                     return;
                 }
 
@@ -310,7 +310,7 @@ namespace CalveTor.UI.Controls
 
 
                 // The host is told after the editor is placed, so it can adjust the shown control.
-                if ((object)(this.TableMouseDown) != null) this.TableMouseDown(e, colIndex, rowIndex, code, isTriggerSequce);
+                if (this.TableMouseDown != null) this.TableMouseDown(e, colIndex, rowIndex, code, isTriggerSequce);
             }
             catch (Exception ex)
             {
@@ -327,7 +327,7 @@ namespace CalveTor.UI.Controls
             this.firstRowIndex = firstRowIndex;
             this.lastRowIndex = lastRowIndex;
 
-            if ((object)(this.FillDataChanged) != null) this.FillDataChanged(rowList, firstRowIndex, lastRowIndex, firstFrozenColumnIndex, lastFrozenColumnIndex, firstColIndex, lastColumnIndex);
+            if (this.FillDataChanged != null) this.FillDataChanged(rowList, firstRowIndex, lastRowIndex, firstFrozenColumnIndex, lastFrozenColumnIndex, firstColIndex, lastColumnIndex);
         }
 
         /// <summary>
