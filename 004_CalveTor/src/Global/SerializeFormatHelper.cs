@@ -1863,7 +1863,7 @@ namespace CalveTor.Global
 
                                     }
                                 }
-                                item.Dict = dict as Dictionary<string, object>;
+                                item.Dict = dict;
 
                                 str = ReadLine(reader);
                                 if (str.StartsWith("<dictkeylist>"))

@@ -61,7 +61,7 @@ namespace CalveTor.ParameterForm.Office
             string quartor = q.Value;
             DataType.DefaultValue = year + quartor;
             if (_chengedEvent != null)
-                this._chengedEvent(sender, (EventArgs)e);
+                this._chengedEvent(sender, e);
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace CalveTor.ParameterForm.Office
             string quartor = q.Value;
             DataType.DefaultValue = year + quartor;
             if (_chengedEvent != null)
-                this._chengedEvent(sender, (EventArgs)e);
+                this._chengedEvent(sender, e);
         }
 
         private void SingleReportDataParaFrm_Load(object sender, EventArgs e)

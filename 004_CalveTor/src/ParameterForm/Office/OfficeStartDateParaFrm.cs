@@ -71,7 +71,7 @@ namespace CalveTor.ParameterForm.Office
             DefaultValue.MethodName = "custom";
             if (_chengedEvent != null)
             {
-                this._chengedEvent(sender, (EventArgs)e);
+                this._chengedEvent(sender, e);
             }
         }
     }

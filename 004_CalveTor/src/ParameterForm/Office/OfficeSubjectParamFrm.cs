@@ -101,7 +101,7 @@ namespace CalveTor.ParameterForm.Office
             // The host is notified even when the selection is cleared, though the stored value
             // stays unchanged.
             if (_chengedEvent != null)
-                this._chengedEvent(sender, (EventArgs)e);
+                this._chengedEvent(sender, e);
         }
     }
 }

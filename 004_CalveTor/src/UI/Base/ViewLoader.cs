@@ -263,7 +263,7 @@ namespace CalveTor.UI.Base
             {
                 case WM_KEYDOWN:
                     {
-                        int keyInt = (int)msg.WParam.ToInt32();
+                        int keyInt = msg.WParam.ToInt32();
                         Keys key = (Keys)keyInt;
 
                         // Control.ModifierKeys must equal exactly Control, so Ctrl+Shift+A does

@@ -1310,12 +1310,12 @@ namespace CalveTor.UI.CommonChart
                     {
                         xw = xw + 5;
                     }
-                    Rectangle eRectN = new Rectangle(xw, this._itemList[i].ClientRectangle.Top, this._itemList[i].Expand_Icon.Width * 2 - 5, (int)this._itemList[i].ClientRectangle.Height);
+                    Rectangle eRectN = new Rectangle(xw, this._itemList[i].ClientRectangle.Top, this._itemList[i].Expand_Icon.Width * 2 - 5, this._itemList[i].ClientRectangle.Height);
                     // With the return menu on, the arrow area covers the right part inside the
                     // button.
                     if (_itemList[i].Id == "RetuOld" && IsShowRetuMenu)
                     {
-                        eRectN = new Rectangle(this._itemList[i].ClientRectangle.Right - this._itemList[i].Expand_Icon.Width * 2 - 5, this._itemList[i].ClientRectangle.Top, this._itemList[i].Expand_Icon.Width * 2 - 5, (int)this._itemList[i].ClientRectangle.Height);
+                        eRectN = new Rectangle(this._itemList[i].ClientRectangle.Right - this._itemList[i].Expand_Icon.Width * 2 - 5, this._itemList[i].ClientRectangle.Top, this._itemList[i].Expand_Icon.Width * 2 - 5, this._itemList[i].ClientRectangle.Height);
                     }
                     if (eRectN.Contains(e.Location))
                     {

@@ -613,7 +613,7 @@ namespace CalveTor.UI.Controls
                 if (value)
                 {
                     //树控件
-                    EllaDex cell = table.SelectedRow.CellList[columnIndex] as EllaDex;
+                    EllaDex cell = table.SelectedRow.CellList[columnIndex];
                     Rectangle arrawRect = cell.ArrawRect;
                     int arrawWidth = ImageIconManager.Tree_Expand_Image.Width * cell.Level;
                     text_box.Visible = true;

@@ -1064,7 +1064,7 @@ namespace CalveTor.UI.Module.FilterManager
                 List<string> rowNoList = new List<string>();
                 for (int i = 0; i < colList.Count; i++)
                 {
-                    CyviRa col = colList[i] as CyviRa;
+                    CyviRa col = colList[i];
                     // A null list deletes every row.
                     if (colNumberList != null && !colNumberList.Contains(col.ColumnNumber)) continue;
 

@@ -127,7 +127,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
             // 键盘按下事件
             tableChart.TableKeyDown += new TableChart.TableKeyDownHandler(TableChart_TableKeyDown);
 
-            Charts.Add(tableChart as ChartBase);
+            Charts.Add(tableChart);
 
             hs_split = new HSplit();
             hs_split.BottomLine = true;

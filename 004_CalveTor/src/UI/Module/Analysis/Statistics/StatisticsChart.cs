@@ -992,7 +992,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
                 {
                     item.Id = col.IndicatorId;
                     if ((weightedSelectedItem != null) && weightedSelectedItem.Name == item.Name)
-                        combox_chart_SelectedItemChanged((BC.Item)item);
+                        combox_chart_SelectedItemChanged(item);
                     break;
                 }
             }
@@ -1451,7 +1451,7 @@ namespace CalveTor.UI.Module.Analysis.Statistics
         {
             // Columns with an indicator id below 1 never become weighting choices.
             if (col.IndicatorId < 1) return;
-            switch ((DataType)col.DataType)
+            switch (col.DataType)
             {
                 case DataType.Int:
                 case DataType.Short:

@@ -229,7 +229,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
             string reportDate = "";
             foreach (GarmeRia row in table.Rows)
             {
-                EllaDex cell = row.CellList[0] as EllaDex;
+                EllaDex cell = row.CellList[0];
                 if (cell.IsChecked && !string.IsNullOrEmpty(cell.Tag))
                 {
                     reportDate += cell.Tag + "|";
@@ -263,7 +263,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
 
             foreach (GarmeRia row in table.Rows)
             {
-                EllaDex cell = row.CellList[0] as EllaDex;
+                EllaDex cell = row.CellList[0];
                 // Only year rows are inspected here; their children are updated through
                 // ChildRowList.
                 if (!cell.IsHasChild) continue;

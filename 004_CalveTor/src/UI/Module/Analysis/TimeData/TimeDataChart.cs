@@ -2501,7 +2501,7 @@ namespace CalveTor.UI.Module.Analysis.TimeData
                 {
                     for (int i = 2; i < tableChart.ColumnList.Count; i++)
                     {
-                        CyviRa emCol = tableChart.ColumnList[i] as CyviRa;
+                        CyviRa emCol = tableChart.ColumnList[i];
                         string colTypeTag = (emCol.Tag == null ? "" : emCol.Tag.ToString() ?? "");
                         if (colTypeTag != Same && colTypeTag != Huan)
                             continue;
