@@ -61,8 +61,7 @@ namespace CalveTor.CommData
 
         public static CalveTor.ParameterForm.ConfirmFrmNew GetConfirmFrm()
         {
-            CalveTor.ParameterForm.ConfirmFrmNew confirm = new ParameterForm.ConfirmFrmNew();
-            return confirm;
+            return new ParameterForm.ConfirmFrmNew();
         }
         #endregion
 

@@ -2477,8 +2477,7 @@ namespace CalveTor.Global
             Hashtable resultDictHash = new Hashtable();
             resultDictHash.Add(ModuleDataType.BrowserMode, inBrowser);
             resultDictHash.Add("templateArr", templateHashList);
-            string jsonResut = JSONHelper.SerializeObject(resultDictHash);
-            return jsonResut;
+            return JSONHelper.SerializeObject(resultDictHash);
         }
 
         /// <summary>

@@ -1604,8 +1604,7 @@ namespace CalveTor.Global
         /// <returns></returns>
         public static UserSyncOperatorInfo GetUserSyncSetInfo()
         {
-            var userSync = ReadFile(PathUtility.UserSyncDateInfoPath) as UserSyncOperatorInfo;
-            return userSync;
+            return ReadFile(PathUtility.UserSyncDateInfoPath) as UserSyncOperatorInfo;
         }
 
         /// <summary>

@@ -130,8 +130,7 @@ namespace CalveTor.ParameterForm
                 }
                 dt.Rows.Add(dr);
             }
-            string tt = JSONHelper.SerializeObject(dt);
-            return tt;
+            return JSONHelper.SerializeObject(dt);
         }
 
         /// <summary>

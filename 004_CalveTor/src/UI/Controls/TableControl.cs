@@ -464,8 +464,7 @@ namespace CalveTor.UI.Controls
         /// </summary>
         public GarmeRia NewRow()
         {
-            GarmeRia row = this.table.NewRow();
-            return row;
+            return this.table.NewRow();
         }
 
         /// <summary>

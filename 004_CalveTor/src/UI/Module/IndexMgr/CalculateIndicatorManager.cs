@@ -319,8 +319,7 @@ namespace CalveTor.UI.Module.IndexMgr
             }
             // DefaultValue must already hold the expanded form whose names match the NO keys built
             // by RefreshDicIndicator.
-            bool result = tree.Validate(customIndicator.DefaultValue, dic, paraType, out sbOut);
-            return result;
+            return tree.Validate(customIndicator.DefaultValue, dic, paraType, out sbOut);
         }
 
         public List<Mark> GetMarkList(string exp)

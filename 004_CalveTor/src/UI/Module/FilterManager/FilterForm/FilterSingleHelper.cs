@@ -325,8 +325,7 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
 
         public FilterEntity FilterNew(int customerIndicatorId, object operationValue, CommonEnumerators.FilterOperate filterOperate)
         {
-            var result = new FilterEntity(customerIndicatorId, operationValue, filterOperate);
-            return result;
+            return new FilterEntity(customerIndicatorId, operationValue, filterOperate);
         }
 
         /// <summary>
@@ -373,8 +372,7 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
                 case CommonEnumerators.FilterOperate.LtIndicator:
                     return "小于指标";
                 default:
-                    var result = CommonEnumerators.GetOperate(filterOperate);
-                    return result;
+                    return CommonEnumerators.GetOperate(filterOperate);
             }
         }
 
@@ -461,8 +459,7 @@ namespace CalveTor.UI.Module.FilterManager.FilterForm
             // Both bounds are inclusive (Gte and Lte), so the first and last days of the range
             // both match. The bounds are passed through as given, for example "yyyy-MM-dd"
             // strings.
-            var result = FilterEntity.And(first, second);
-            return result;
+            return FilterEntity.And(first, second);
         }
 
         /// <summary>

@@ -102,8 +102,7 @@ namespace CalveTor.Data.DataCore.ParameterNew.ParameterFormNew.ctrl
                     EventBus.GetInstance().OnPostEvent("ReferenceParamInfo", EventOn.Sync, false);
                 }
             };
-            TupleNew<RadioButton, UCTextBoxChar> tuple = new TupleNew<RadioButton, UCTextBoxChar>(rbTradeDate, txt);
-            return tuple;
+            return new TupleNew<RadioButton, UCTextBoxChar>(rbTradeDate, txt);
         }
 
         public static TupleNew<RadioButton, ComboxControlEx> AddCombox(Control c, Point loca, ParamterObject paramterObject, List<ReferenceParamInfo> referenceParamInfos)
@@ -181,8 +180,7 @@ namespace CalveTor.Data.DataCore.ParameterNew.ParameterFormNew.ctrl
                 }
             }
 
-            TupleNew<RadioButton, ComboxControlEx> tuplev3 = new TupleNew<RadioButton, ComboxControlEx>(rbRef, b);
-            return tuplev3;
+            return new TupleNew<RadioButton, ComboxControlEx>(rbRef, b);
         }
 
         public static TupleNew<RadioButton, UCTextBoxChar, ComboxControlEx> AddFrontReport(Control c, Point loac, ParamterObject paramterObject)
@@ -306,8 +304,7 @@ namespace CalveTor.Data.DataCore.ParameterNew.ParameterFormNew.ctrl
                 }
             };
 
-            TupleNew<RadioButton, UCTextBoxChar, ComboxControlEx> tuplev4 = new TupleNew<RadioButton, UCTextBoxChar, ComboxControlEx>(rbTradeDate, txt, combox);
-            return tuplev4;
+            return new TupleNew<RadioButton, UCTextBoxChar, ComboxControlEx>(rbTradeDate, txt, combox);
         }
 
         public static TupleNew<RadioButton, UCTextBoxChar> AddSingleFrontReport(Control c, Point loca1, ParamterObject paramterObject)
@@ -389,8 +386,7 @@ namespace CalveTor.Data.DataCore.ParameterNew.ParameterFormNew.ctrl
 
                 }
             };
-            TupleNew<RadioButton, UCTextBoxChar> tuple = new TupleNew<RadioButton, UCTextBoxChar>(rbTradeDate, txt);
-            return tuple;
+            return new TupleNew<RadioButton, UCTextBoxChar>(rbTradeDate, txt);
         }
 
         /// <summary>
