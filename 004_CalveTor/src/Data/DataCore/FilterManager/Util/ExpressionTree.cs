@@ -674,7 +674,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     Operator op = new Operator();   //<  <= <> 
                     op.value = arrExp[i];
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     while (++j < arrExp.Length)
                     {
                         if (arrExp[j] == " ")
@@ -682,8 +682,8 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                             sbCT.Append(arrExp[j]);
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "=" || arrExp[j] == ">"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "=" || arrExp[j] == ">"))
                         {
                             sbCT.Append(arrExp[j]);
                             op.value += arrExp[j];
@@ -711,7 +711,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     Operator op = new Operator();   //  > >=
                     op.value = arrExp[i];
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     while (++j < arrExp.Length)
                     {
                         if (arrExp[j] == " ")
@@ -719,8 +719,8 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                             sbCT.Append(arrExp[j]);
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && arrExp[j] == "=")
+                        nextCharNo++;
+                        if (nextCharNo == 1 && arrExp[j] == "=")
                         {
                             sbCT.Append(arrExp[j]);
                             op.value += arrExp[j];
@@ -748,7 +748,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     sbCT.Append(arrExp[i]);
                     Operator op = new Operator();   //  AND
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     bool isOpValue = false;
                     while (++j < arrExp.Length)
                     {
@@ -758,13 +758,13 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                             sbCT.Append(arrExp[j]);
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "N" || arrExp[j] == "n"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "N" || arrExp[j] == "n"))
                         {
                             sbCT.Append(arrExp[j]);
                             continue;
                         }
-                        else if (temp1 == 2 && (arrExp[j] == "D" || arrExp[j] == "d"))
+                        else if (nextCharNo == 2 && (arrExp[j] == "D" || arrExp[j] == "d"))
                         {
                             sbCT.Append(arrExp[j]);
                             op.value = "AND";
@@ -1394,7 +1394,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     sb.Append(arrExp[i]);
                     Operator op = new Operator();
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     bool isop = false;
                     while (++j < arrExp.Length)
                     {
@@ -1403,14 +1403,14 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                         {
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "a" || arrExp[j] == "A"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "a" || arrExp[j] == "A"))
                         {
                             op.value = "RA";
                             isop = true;
                             continue;
                         }
-                        else if (temp1 == 1 && (arrExp[j] == "D" || arrExp[j] == "d"))
+                        else if (nextCharNo == 1 && (arrExp[j] == "D" || arrExp[j] == "d"))
                         {
                             op.value = "RD";
                             isop = true;
@@ -1559,15 +1559,15 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     Operator op = new Operator();   //<  <= <> 
                     op.value = arrExp[i];
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     while (++j < arrExp.Length)
                     {
                         if (arrExp[j] == " ")
                         {
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "=" || arrExp[j] == ">"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "=" || arrExp[j] == ">"))
                         {
                             op.value += arrExp[j];
                             continue;
@@ -1587,15 +1587,15 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     Operator op = new Operator();   //  > >=
                     op.value = arrExp[i];
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     while (++j < arrExp.Length)
                     {
                         if (arrExp[j] == " ")
                         {
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && arrExp[j] == "=")
+                        nextCharNo++;
+                        if (nextCharNo == 1 && arrExp[j] == "=")
                         {
                             op.value += arrExp[j];
                             continue;
@@ -1615,7 +1615,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     sb.Append(arrExp[i]);
                     Operator op = new Operator();   //  AND
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     bool isOpValue = false;
                     while (++j < arrExp.Length)
                     {
@@ -1624,12 +1624,12 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                         {
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "N" || arrExp[j] == "n"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "N" || arrExp[j] == "n"))
                         {
                             continue;
                         }
-                        if (temp1 == 2 && (arrExp[j] == "D" || arrExp[j] == "d"))
+                        if (nextCharNo == 2 && (arrExp[j] == "D" || arrExp[j] == "d"))
                         {
                             op.value = "AND";
                             isOpValue = true;
@@ -2141,7 +2141,7 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                     sb.Append(arrExp[i]);
                     Operator op = new Operator();
                     int j = i;
-                    int temp1 = 0;
+                    int nextCharNo = 0;
                     bool isop = false;
                     while (++j < arrExp.Length)
                     {
@@ -2150,14 +2150,14 @@ namespace CalveTor.Data.DataCore.FilterManager.Util
                         {
                             continue;
                         }
-                        temp1++;
-                        if (temp1 == 1 && (arrExp[j] == "a" || arrExp[j] == "A"))
+                        nextCharNo++;
+                        if (nextCharNo == 1 && (arrExp[j] == "a" || arrExp[j] == "A"))
                         {
                             op.value = "RA";
                             isop = true;
                             continue;
                         }
-                        else if (temp1 == 1 && (arrExp[j] == "D" || arrExp[j] == "d"))
+                        else if (nextCharNo == 1 && (arrExp[j] == "D" || arrExp[j] == "d"))
                         {
                             op.value = "RD";
                             isop = true;
