@@ -206,41 +206,41 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
         /// </summary>
         private void BulitPoint(OptionRiskIndicatorData indData, int riskType, bool isChecked, Dictionary<double, double> dict, ref double xMin, ref double xMax, ref double yMin, ref double yMax)
         {
-            double item1 = indData.Price;
-            double item2 = 0;
+            double price = indData.Price;
+            double riskValue = 0;
 
             switch (riskType)
             {
                 case 0:
-                    item2 = indData.Delta;
+                    riskValue = indData.Delta;
                     break;
                 case 1:
-                    item2 = indData.Gamma;
+                    riskValue = indData.Gamma;
                     break;
                 case 2:
-                    item2 = indData.Vega;
+                    riskValue = indData.Vega;
                     break;
                 case 3:
-                    item2 = indData.Theta;
+                    riskValue = indData.Theta;
                     break;
                 case 4:
-                    item2 = indData.Rho;
+                    riskValue = indData.Rho;
                     break;
             }
             if (isChecked)
             {
                 // Summed mode adds values at the same price, e.g. a Delta of 0.4 and one of -0.1
                 // at price 3.0 store 0.3; otherwise a repeated price overwrites.
-                if (dict.ContainsKey(item1))
-                    dict[item1] += item2;
+                if (dict.ContainsKey(price))
+                    dict[price] += riskValue;
                 else
-                    dict[item1] = item2;
+                    dict[price] = riskValue;
             }
             else
             {
-                dict[item1] = item2;
+                dict[price] = riskValue;
             }
-            SetMaxMinValue(item1, dict[item1], ref xMin, ref xMax, ref yMin, ref yMax);
+            SetMaxMinValue(price, dict[price], ref xMin, ref xMax, ref yMin, ref yMax);
         }
 
         /// <summary>
