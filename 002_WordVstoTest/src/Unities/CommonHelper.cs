@@ -209,24 +209,24 @@ namespace WordVstoTest.Unities
         /// </summary>
         public static ChoiceAssociationInfoEntity Clone(this ChoiceAssociationInfoEntity entity)
         {
-            ChoiceAssociationInfoEntity entity1 = new ChoiceAssociationInfoEntity();
+            ChoiceAssociationInfoEntity clone = new ChoiceAssociationInfoEntity();
             if (entity == null)
             {
-                entity1 = null;
+                clone = null;
             }
             else
             {
-                entity1.BMark = null;
-                entity1.BKRange = null;
-                entity1.PageNo = entity.PageNo;
-                entity1.ID = entity.ID;
-                entity1.Associate = entity.Associate;
-                entity1.Name = entity.Name;
-                entity1.SourceRemark = entity.SourceRemark;
-                entity1.Auditing = entity.Auditing;
-                entity1.AuditingDesc = entity.AuditingDesc;
-                entity1.IsFromAuditing = entity.IsFromAuditing;
-                entity1.IsThreeTableType = entity.IsThreeTableType;
+                clone.BMark = null;
+                clone.BKRange = null;
+                clone.PageNo = entity.PageNo;
+                clone.ID = entity.ID;
+                clone.Associate = entity.Associate;
+                clone.Name = entity.Name;
+                clone.SourceRemark = entity.SourceRemark;
+                clone.Auditing = entity.Auditing;
+                clone.AuditingDesc = entity.AuditingDesc;
+                clone.IsFromAuditing = entity.IsFromAuditing;
+                clone.IsThreeTableType = entity.IsThreeTableType;
                 List<SourceInfoEntity> entities = new List<SourceInfoEntity>();
                 if (entity.AssociateFiles != null)
                 {
@@ -235,9 +235,9 @@ namespace WordVstoTest.Unities
                         entities.Add(child.Clone());
                     }
                 }
-                entity1.AssociateFiles = entities;
+                clone.AssociateFiles = entities;
             }
-            return entity1;
+            return clone;
         }
 
         /// <summary>
@@ -246,31 +246,31 @@ namespace WordVstoTest.Unities
         /// </summary>
         public static SourceInfoEntity Clone(this SourceInfoEntity entity)
         {
-            SourceInfoEntity entity1 = new SourceInfoEntity();
+            SourceInfoEntity clone = new SourceInfoEntity();
             if (entity == null)
             {
-                entity1 = null;
+                clone = null;
             }
             else
             {
-                entity1.FileCopyPath = entity.FileCopyPath;
-                entity1.Path = entity.Path;
-                entity1.SheetName = entity.SheetName;
-                entity1.Area = entity.Area;
-                entity1.SourceType = entity.SourceType;
-                entity1.ClipBoardData = null; //剪贴板数据不需要复制
-                entity1.CustomData = null;//自定义数据
-                entity1.Data = entity.Data;
-                entity1.ID = entity.ID;
-                entity1.SourceMark = entity.SourceMark;
-                entity1.AssociateType = entity.AssociateType;
-                entity1.IsChartData = entity.IsChartData;
-                entity1.MarkInfoList = new List<MarkInfo>();
+                clone.FileCopyPath = entity.FileCopyPath;
+                clone.Path = entity.Path;
+                clone.SheetName = entity.SheetName;
+                clone.Area = entity.Area;
+                clone.SourceType = entity.SourceType;
+                clone.ClipBoardData = null; //剪贴板数据不需要复制
+                clone.CustomData = null;//自定义数据
+                clone.Data = entity.Data;
+                clone.ID = entity.ID;
+                clone.SourceMark = entity.SourceMark;
+                clone.AssociateType = entity.AssociateType;
+                clone.IsChartData = entity.IsChartData;
+                clone.MarkInfoList = new List<MarkInfo>();
                 if (entity.MarkInfoList != null)
                 {
                     foreach (var info in entity.MarkInfoList)
                     {
-                        entity1.MarkInfoList.Add(new MarkInfo()
+                        clone.MarkInfoList.Add(new MarkInfo()
                         {
                             DescStr = info.DescStr,
                             DownLoadPath = info.DownLoadPath,
@@ -279,7 +279,7 @@ namespace WordVstoTest.Unities
                     }
                 }
             }
-            return entity1;
+            return clone;
         }
 
         /// <summary>
@@ -288,22 +288,22 @@ namespace WordVstoTest.Unities
         /// </summary>
         public static ChoiceAssociationInfoEntity CloneByPaste(this ChoiceAssociationInfoEntity entity)
         {
-            ChoiceAssociationInfoEntity entity1 = new ChoiceAssociationInfoEntity();
+            ChoiceAssociationInfoEntity clone = new ChoiceAssociationInfoEntity();
             if (entity == null)
             {
-                entity1 = null;
+                clone = null;
             }
             else
             {
-                entity1.BMark = null;
-                entity1.BKRange = null;
-                entity1.PageNo = entity.PageNo;
-                entity1.ID = entity.ID;
-                entity1.Associate = entity.Associate;
-                entity1.Name = entity.Name;
-                entity1.SourceRemark = entity.SourceRemark;
-                entity1.AuditingDesc = entity.AuditingDesc;
-                entity1.IsFromAuditing = entity.IsFromAuditing;
+                clone.BMark = null;
+                clone.BKRange = null;
+                clone.PageNo = entity.PageNo;
+                clone.ID = entity.ID;
+                clone.Associate = entity.Associate;
+                clone.Name = entity.Name;
+                clone.SourceRemark = entity.SourceRemark;
+                clone.AuditingDesc = entity.AuditingDesc;
+                clone.IsFromAuditing = entity.IsFromAuditing;
 
                 List<SourceInfoEntity> entities = new List<SourceInfoEntity>();
                 if (entity.AssociateFiles != null)
@@ -313,9 +313,9 @@ namespace WordVstoTest.Unities
                         entities.Add(child.CloneByPaste());
                     }
                 }
-                entity1.AssociateFiles = entities;
+                clone.AssociateFiles = entities;
             }
-            return entity1;
+            return clone;
         }
 
         /// <summary>
@@ -324,31 +324,31 @@ namespace WordVstoTest.Unities
         /// </summary>
         public static SourceInfoEntity CloneByPaste(this SourceInfoEntity entity)
         {
-            SourceInfoEntity entity1 = new SourceInfoEntity();
+            SourceInfoEntity clone = new SourceInfoEntity();
             if (entity == null)
             {
-                entity1 = null;
+                clone = null;
             }
             else
             {
-                entity1.FileCopyPath = entity.FileCopyPath;
-                entity1.Path = entity.Path;
-                entity1.SheetName = entity.SheetName;
-                entity1.Area = entity.Area;
-                entity1.SourceType = entity.SourceType;
-                entity1.ClipBoardData = null; //剪贴板数据置空
-                entity1.CustomData = entity.CustomData;//自定义数据
-                entity1.Data = entity.Data;
-                entity1.ID = entity.ID;
-                entity1.SourceMark = entity.SourceMark;
-                entity1.AssociateType = entity.AssociateType;
-                entity1.IsChartData = entity.IsChartData;
-                entity1.MarkInfoList = new List<MarkInfo>();
+                clone.FileCopyPath = entity.FileCopyPath;
+                clone.Path = entity.Path;
+                clone.SheetName = entity.SheetName;
+                clone.Area = entity.Area;
+                clone.SourceType = entity.SourceType;
+                clone.ClipBoardData = null; //剪贴板数据置空
+                clone.CustomData = entity.CustomData;//自定义数据
+                clone.Data = entity.Data;
+                clone.ID = entity.ID;
+                clone.SourceMark = entity.SourceMark;
+                clone.AssociateType = entity.AssociateType;
+                clone.IsChartData = entity.IsChartData;
+                clone.MarkInfoList = new List<MarkInfo>();
                 if (entity.MarkInfoList != null)
                 {
                     foreach (var info in entity.MarkInfoList)
                     {
-                        entity1.MarkInfoList.Add(new MarkInfo
+                        clone.MarkInfoList.Add(new MarkInfo
                         {
                             DescStr = info.DescStr,
                             DownLoadPath = info.DownLoadPath,
@@ -357,7 +357,7 @@ namespace WordVstoTest.Unities
                     }
                 }
             }
-            return entity1;
+            return clone;
         }
 
         public static string CopyFilePath
