@@ -29,10 +29,10 @@ namespace WordVstoTest.Unities
                 return;
             }
             ChartDataInfo info = this.GetChartDataRangInfo();
-            bool flag = false;
+            bool isFound = false;
             if (info != null)
             {
-                flag = info.IsFind;
+                isFound = info.IsFind;
             }
             else
             {
@@ -41,7 +41,7 @@ namespace WordVstoTest.Unities
 
             // No matching table was placed. The ChartData sheet is copied into a newly named link
             // sheet, and the chart binds to it.
-            if (!flag)
+            if (!isFound)
             {
                 LogHelper.Info(string.Format("[{0}] 区域的图表 未找到区域匹配信息，开始创建链接数据", beginRow));
                 Worksheet chardata = this.Workbook.Worksheets["ChartData"];
@@ -61,16 +61,16 @@ namespace WordVstoTest.Unities
 
                         this.CopyRange(chardata, linkDatasheet, row, out row);
 
-                        CellRange cell2 = worksheet.Range[savedRow, 3];
+                        CellRange linkCell = worksheet.Range[savedRow, 3];
                         address = string.Format("#{0}!A1", linkDatasheet.Name);
-                        SpireGenerateHelper.SetMsExcelHyperlink(worksheet, cell2, address, "链接数据", "");
+                        SpireGenerateHelper.SetMsExcelHyperlink(worksheet, linkCell, address, "链接数据", "");
 
 
                         // 获取源表当前行偏移值
-                        CellRange allocatedRange3 = chardata.AllocatedRange;
+                        CellRange sourceRange = chardata.AllocatedRange;
                         // 3 is the first row CopyRange writes to, given the start row of 2.
-                        int rowOffset = 3 - allocatedRange3.Row;
-                        int columnOffset = WriteColumn - allocatedRange3.Column;
+                        int rowOffset = 3 - sourceRange.Row;
+                        int columnOffset = WriteColumn - sourceRange.Column;
 
                         Worksheet copysheet = Workbook.Worksheets["TextSlicing"];
                         ChartTypeCopyHelper chartTypeCopyHelper = new ChartTypeCopyHelper();
@@ -92,14 +92,14 @@ namespace WordVstoTest.Unities
 
                 int offRow = workBookInfo.OffSetRow;
 
-                int num = workBookInfo.OffSetColumn;
+                int offColumn = workBookInfo.OffSetColumn;
 
-                Worksheet worksheet2 = this.Workbook.Worksheets["TextSlicing"];
-                ChartTypeCopyHelper chartTypeCopyHelper2 = new ChartTypeCopyHelper();
-                this.CopyChart(worksheet2, worksheet, beginrow, out savedRow, out Chart savedChart2, chartTypeCopyHelper2);
+                Worksheet copysheet = this.Workbook.Worksheets["TextSlicing"];
+                ChartTypeCopyHelper chartTypeCopyHelper = new ChartTypeCopyHelper();
+                this.CopyChart(copysheet, worksheet, beginrow, out savedRow, out Chart savedChart, chartTypeCopyHelper);
 
-                chartTypeCopyHelper2.SetOffset(offRow, num);
-                chartTypeCopyHelper2.SetType(savedChart2, worksheet);
+                chartTypeCopyHelper.SetOffset(offRow, offColumn);
+                chartTypeCopyHelper.SetType(savedChart, worksheet);
             }
         }
 
