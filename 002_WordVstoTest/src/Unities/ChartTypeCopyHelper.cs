@@ -54,7 +54,7 @@ namespace WordVstoTest.Unities
         {
             try
             {
-                return (T)getValue(chart);
+                return getValue(chart);
             }
             catch (Exception ex)
             {
@@ -204,9 +204,9 @@ namespace WordVstoTest.Unities
 
             // Axis assignment is done only after all series exist and have their types; the order
             // between the two loops is deliberate.
-            foreach (var item1 in seriesDic)
+            foreach (var seriesPair in seriesDic)
             {
-                item1.Value.UsePrimaryAxis = item1.Key.UsePrimaryAxis;
+                seriesPair.Value.UsePrimaryAxis = seriesPair.Key.UsePrimaryAxis;
             }
             seriesDic.Clear();
 
@@ -311,13 +311,13 @@ namespace WordVstoTest.Unities
             string[] labels = range.Split(new char[] { ',' });
             labels.ToList().ForEach((r) =>
             {
-                var cellRange1 = worksheet.Range[r];
+                var area = worksheet.Range[r];
                 // Example: "B2:B5" with OffSetRow 3 and OffSetColumn 1 becomes rows 5 to 8 in
                 // column C.
-                var limitRange = worksheet.Range[((XlsRange)cellRange1).Row + OffSetRow,
-                    ((XlsRange)cellRange1).Column + OffSetColumn,
-                    ((XlsRange)cellRange1).LastRow + OffSetRow,
-                    ((XlsRange)cellRange1).LastColumn + OffSetColumn];
+                var limitRange = worksheet.Range[((XlsRange)area).Row + OffSetRow,
+                    ((XlsRange)area).Column + OffSetColumn,
+                    ((XlsRange)area).LastRow + OffSetRow,
+                    ((XlsRange)area).LastColumn + OffSetColumn];
                 if (cellRange == null)
                 {
                     cellRange = limitRange;
