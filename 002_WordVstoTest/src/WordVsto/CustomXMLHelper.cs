@@ -57,13 +57,13 @@ namespace WordVstoTest.WordVsto
                     var part = parts.SelectByID(id);
                     if (part != null)
                     {
-                        var doc1 = new XmlDocument();
-                        doc1.LoadXml(part.XML);
+                        var partXml = new XmlDocument();
+                        partXml.LoadXml(part.XML);
                         // The cached id may point at a part whose root has since changed, so the
                         // root name is checked again before the part is handed out.
-                        if (doc1.DocumentElement.Name == keyName)
+                        if (partXml.DocumentElement.Name == keyName)
                         {
-                            result = doc1;
+                            result = partXml;
                             curPart = part;
                         }
                     }
@@ -82,8 +82,8 @@ namespace WordVstoTest.WordVsto
         /// </summary>
         public static void SetId(string key, string id, Microsoft.Office.Interop.Word.Document doc)
         {
-            Tuple<int, int> key2 = Globals.ThisAddIn.DocumentDataManager.GetKey(doc, doc.ActiveWindow);
-            if (_dic.TryGetValue(key2, out var value))
+            Tuple<int, int> docKey = Globals.ThisAddIn.DocumentDataManager.GetKey(doc, doc.ActiveWindow);
+            if (_dic.TryGetValue(docKey, out var value))
             {
                 value.SetId(key, id);
             }
