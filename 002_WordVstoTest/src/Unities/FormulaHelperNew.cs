@@ -40,10 +40,10 @@ namespace WordVstoTest.Unities
             StringBuilder contentStr = new StringBuilder();
             cellinfos.ForEach(cell =>
             {
-                object obj = Convert.ToString(cell.CellValue);
+                object cellText = Convert.ToString(cell.CellValue);
                 Data.UsedRangeCells.Add(cell);
 
-                contentStr.Append(string.Format("[{0}]", obj));
+                contentStr.Append(string.Format("[{0}]", cellText));
             });
             // Each value is wrapped in brackets so neighbouring values cannot merge. "a","bc" and
             // "ab","c" give different strings.
@@ -75,7 +75,7 @@ namespace WordVstoTest.Unities
             }
             LogHelper.Info($"BuildSheetDicVisitedDic 起始Index{rindex}:{cindex}");
 
-            List<CellInfo> cellinfos2 = new List<CellInfo>();
+            List<CellInfo> selectedCellInfos = new List<CellInfo>();
             limitedAddress = selectCellRange.AddressLocal[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value];
             // Each comma-separated part is one area of a multi-area selection, read separately.
             string[] strRanges = selectCellRange
@@ -85,14 +85,14 @@ namespace WordVstoTest.Unities
             {
                 LogHelper.Info("BuildVisitedDic 开始解析" + strRange + " 信息");
                 var item = sheet.Range[strRange];
-                var cellinfos2Items = FormulaHelper.GetCellInfos(item, usedRangeInfo, false);
-                cellinfos2.AddRange(cellinfos2Items);
+                var areaCellInfos = FormulaHelper.GetCellInfos(item, usedRangeInfo, false);
+                selectedCellInfos.AddRange(areaCellInfos);
 
             });
 
             // Min throws InvalidOperationException when no cells were collected.
-            int cellrow = cellinfos2.Min(x => x.Row);
-            int cellColumn = cellinfos2.Min(x => x.Column);
+            int cellrow = selectedCellInfos.Min(x => x.Row);
+            int cellColumn = selectedCellInfos.Min(x => x.Column);
 
             // Offsets are relative to the first cell of the original selection, so rows or columns
             // the intersection removed still count. Example: selection starts at row 3 and the
@@ -102,7 +102,7 @@ namespace WordVstoTest.Unities
 
 
             LogHelper.Info("BuildVisitedDic GetData From Cells" + DateTime.Now.ToString("mm:ss fff"));
-            cellinfos2.ForEach(cellinfo =>
+            selectedCellInfos.ForEach(cellinfo =>
             {
                 rowSet.Add(cellinfo.Row);
                 columnSet.Add(cellinfo.Column);
@@ -124,18 +124,18 @@ namespace WordVstoTest.Unities
             // Counts the full column span, gaps included. Example: columns {2, 5} give 4.
             Data.DataColumn = columnSet.Max() - columnSet.Min() + 1;
 
-            LogHelper.Info($"BuildVisitedDic 计算完当前行列序列  需要处理单元格数为：{cellinfos2.Count()}");
+            LogHelper.Info($"BuildVisitedDic 计算完当前行列序列  需要处理单元格数为：{selectedCellInfos.Count()}");
 
             // RowIndexDic and ColumnIndexDic must be complete before this pass, because it reads
             // them for every cell.
-            cellinfos2.AsParallel().ForAll(cellinfo =>
+            selectedCellInfos.AsParallel().ForAll(cellinfo =>
             {
                 Data.VisitedSet.TryAdd(cellinfo.CellAddress, true);
                 Data.CellIndexDic.TryAdd(new Tuple<int, int>(cellinfo.Row, cellinfo.Column), cellinfo.CellIndex);
                 Data.DataDic.TryAdd(cellinfo.CellAddress, new Tuple<int, int>(Data.RowIndexDic[cellinfo.Row], Data.ColumnIndexDic[cellinfo.Column]));
 
             });
-            Data.CellInfos = cellinfos2;
+            Data.CellInfos = selectedCellInfos;
             LogHelper.Info("BuildVisitedDic End" + DateTime.Now.ToString("mm:ss fff"));
         }
 
@@ -282,27 +282,27 @@ namespace WordVstoTest.Unities
             bool result = true;
             matchResut.ForEach(x =>
             {
-                Range range1 = null;
+                Range referencedRange = null;
                 //区域并集
-                CommonHelper.UnionDataRange(application, ref fullDataRange, x, ref range1);
+                CommonHelper.UnionDataRange(application, ref fullDataRange, x, ref referencedRange);
                 // Ranges found here were already confirmed to lie inside the selection.
                 if (Data.IntersectRangeCache.ContainsKey(x))
                 {
                     return;
                 }
 
-                var r2 = application.Intersect(range1, _usedCellRange);
-                if (r2 == null)
+                var usedPart = application.Intersect(referencedRange, _usedCellRange);
+                if (usedPart == null)
                 {
                     result = false;
                     return;
                 }
-                var r3 = application.Intersect(r2, _selectCellRange);
+                var selectedPart = application.Intersect(usedPart, _selectCellRange);
                 // Equal addresses mean the part of the referenced range inside the used range is
                 // wholly within the selection.
-                if (r3 != null && r2.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value] == r3.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value])
+                if (selectedPart != null && usedPart.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value] == selectedPart.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value])
                 {
-                    Data.IntersectRangeCache.Add(x, r2.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value]);
+                    Data.IntersectRangeCache.Add(x, usedPart.Address[Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value]);
                 }
                 else
                 {
