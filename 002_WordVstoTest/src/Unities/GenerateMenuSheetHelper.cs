@@ -109,21 +109,21 @@ namespace WordVstoTest.Unities
         /// </summary>
         private void SetTitleAndBorder()
         {
-            CellRange range1Border = null;
-            CellRange range1 = null;
-            CellRange range2 = null;
-            CellRange range3 = null;
+            CellRange menuTable = null;
+            CellRange menuHeader = null;
+            CellRange referenceTitle = null;
+            CellRange referenceHeader = null;
             // The ranges and the F2:J2 merge are set inside the action, and the locals are read
             // after it, so the action must have run by the time SendAction returns.
             WordHelper.SendAction(() =>
             {
-                range1Border = SheetDir.Range[string.Format("A2:D{0}", _sheetRowIndex)] as CellRange;
-                range1 = SheetDir.Range["A2:D2"] as CellRange;
-                range2 = SheetDir.Range["F2:J2"] as CellRange;
-                range2.Merge();
-                range3 = SheetDir.Range["F3:J3"] as CellRange;
+                menuTable = SheetDir.Range[string.Format("A2:D{0}", _sheetRowIndex)] as CellRange;
+                menuHeader = SheetDir.Range["A2:D2"] as CellRange;
+                referenceTitle = SheetDir.Range["F2:J2"] as CellRange;
+                referenceTitle.Merge();
+                referenceHeader = SheetDir.Range["F3:J3"] as CellRange;
             });
-            SpireGenerateHelper.SetMsExcelCellBorder(range1Border);
+            SpireGenerateHelper.SetMsExcelCellBorder(menuTable);
             // The A:D border has already been taken from the old value. From here the field tracks
             // the header rows and is left at 3, which GenerateEnd then reads for its F2:J range.
             _sheetRowIndex = 2;
@@ -133,9 +133,9 @@ namespace WordVstoTest.Unities
             SpireGenerateHelper.SetMsExcelCellValue(SheetDir, _sheetRowIndex, 7, "标题");
             SpireGenerateHelper.SetMsExcelCellValue(SheetDir, _sheetRowIndex, 8, "对应正文页");
             SpireGenerateHelper.SetMsExcelCellValue(SheetDir, _sheetRowIndex, 9, "来源(资料备注)");
-            SpireGenerateHelper.SetMsExcelCellStyle(range1);
-            SpireGenerateHelper.SetMsExcelCellStyle(range2);
-            SpireGenerateHelper.SetMsExcelCellStyle(range3);
+            SpireGenerateHelper.SetMsExcelCellStyle(menuHeader);
+            SpireGenerateHelper.SetMsExcelCellStyle(referenceTitle);
+            SpireGenerateHelper.SetMsExcelCellStyle(referenceHeader);
         }
 
         /// <summary>
