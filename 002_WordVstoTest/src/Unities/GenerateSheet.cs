@@ -35,8 +35,8 @@ public class GenerateSheet : DisposableObj
         SpireGenerateHelper.SetMsExcelCellValue(Worksheet, 1, 1, "正文切片");
         //data title
         SpireGenerateHelper.SetMsExcelCellValue(Worksheet, 1, 3, "数据底稿");
-        var range2 = Worksheet.Range["B1:B100"];
-        SpireGenerateHelper.SetMsExcelCellStyle(range2);
+        var columnB = Worksheet.Range["B1:B100"];
+        SpireGenerateHelper.SetMsExcelCellStyle(columnB);
         // Column A is widened to hold the pasted text excerpt.
         SpireGenerateHelper.SetMsExcelColumnsWidth(Worksheet, 1, 90);
         //link button
@@ -73,7 +73,7 @@ public class GenerateSheet : DisposableObj
         var currentLine = 2;
         // Running counter for snapshot labels, giving "_1", "_2", and so on across all files of
         // this item.
-        var num = 1;
+        var snapshotNo = 1;
         //开始写文档名称
         SpireGenerateHelper.SetMsExcelCellValue(Worksheet, currentLine, 3, item.Name);
         currentLine++;
@@ -123,8 +123,8 @@ public class GenerateSheet : DisposableObj
                             {
                                 SpireGenerateHelper.SetMsExcelCellValue(Worksheet, currentLine, 3, mark.DescStr);
                                 currentLine++;
-                                SpireGenerateHelper.SetMsExcelCellValue(Worksheet, currentLine, 3, $"网页历史快照链接文件_{num}");
-                                num++;
+                                SpireGenerateHelper.SetMsExcelCellValue(Worksheet, currentLine, 3, $"网页历史快照链接文件_{snapshotNo}");
+                                snapshotNo++;
                                 currentLine++;
                                 if (oleDic.ContainsKey(mark.ID))
                                 {
