@@ -129,14 +129,14 @@ namespace WordVstoTest.Unities
                 // A 3 x 1 table holds the title (row 1), the content (row 2) and the source line
                 // (row 3). Later code and GetRangeTopFirstFieldTable recognise a block by exactly
                 // this shape.
-                Microsoft.Office.Interop.Word.Table table1 = ActiveDoc.Tables.Add(
+                Microsoft.Office.Interop.Word.Table blockTable = ActiveDoc.Tables.Add(
                                 WordApp.Selection.Range,
                                 3, 1, Missing.Value, Missing.Value);
 
-                table1.AllowAutoFit = true;
-                table1.AllowPageBreaks = true;
-                table1.PreferredWidthType = Microsoft.Office.Interop.Word.WdPreferredWidthType.wdPreferredWidthPoints;
-                table1.Select();
+                blockTable.AllowAutoFit = true;
+                blockTable.AllowPageBreaks = true;
+                blockTable.PreferredWidthType = Microsoft.Office.Interop.Word.WdPreferredWidthType.wdPreferredWidthPoints;
+                blockTable.Select();
 
                 //控制表格样式
                 try
@@ -148,14 +148,14 @@ namespace WordVstoTest.Unities
                     switch (tableAlignType)
                     {
                         case TableAlignType.LeftRight:
-                            table1.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
+                            blockTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
 
 
                             if(Globals.ThisAddIn.ConfigInfo.AlignPageDis != 0)
                             { 
                                 // CentimetersToPoints converts the configured width. For example,
                                 // 18 cm becomes about 510 points (18 / 2.54 * 72).
-                                table1.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignPageDis);
+                                blockTable.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignPageDis);
                             }
                             else
                             {
@@ -163,24 +163,24 @@ namespace WordVstoTest.Unities
                                 var left = pageSetup.LeftMargin;
                                 var right = pageSetup.RightMargin;
                                 var width = pageSetup.PageWidth - left - right;
-                                table1.Columns[1].SetWidth(width, Microsoft.Office.Interop.Word.WdRulerStyle.wdAdjustFirstColumn);
+                                blockTable.Columns[1].SetWidth(width, Microsoft.Office.Interop.Word.WdRulerStyle.wdAdjustFirstColumn);
                             }
                             break;
                         case TableAlignType.Left:
-                            table1.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowLeft;
+                            blockTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowLeft;
 
                             if (Globals.ThisAddIn.ConfigInfo.AlignTxtDis != 0)
                             {
-                                table1.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
+                                blockTable.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
                             }
                             
                             break;
                         case TableAlignType.Right:
-                            table1.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowRight;
+                            blockTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowRight;
 
                             if (Globals.ThisAddIn.ConfigInfo.AlignTxtDis != 0)
                             {
-                                table1.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
+                                blockTable.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
                             }
                             else
                             {
@@ -188,14 +188,14 @@ namespace WordVstoTest.Unities
                                 var left = pageSetup.LeftMargin;
                                 var right = pageSetup.RightMargin;
                                 var width = pageSetup.PageWidth - left - right;
-                                table1.Rows.SetLeftIndent(width/2, Microsoft.Office.Interop.Word.WdRulerStyle.wdAdjustFirstColumn);
+                                blockTable.Rows.SetLeftIndent(width/2, Microsoft.Office.Interop.Word.WdRulerStyle.wdAdjustFirstColumn);
                             }
                             break;
                         case TableAlignType.Middle:
-                            table1.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
+                            blockTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
                             if (Globals.ThisAddIn.ConfigInfo.AlignTxtDis != 0)
                             {
-                                table1.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
+                                blockTable.PreferredWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignTxtDis);
                             }
                             break;
                     }
@@ -216,21 +216,21 @@ namespace WordVstoTest.Unities
 
                 // Tables.Add can yield fewer rows than requested in some hosts. Rows are topped up
                 // so that rows 1 to 3 can be indexed.
-                while (table1.Rows.Count < 3)
+                while (blockTable.Rows.Count < 3)
                 {
-                    table1.Rows.Add();
+                    blockTable.Rows.Add();
                 }
 
-                table1.Rows[3].Range.Text = "数据来源：Choice";
+                blockTable.Rows[3].Range.Text = "数据来源：Choice";
 
                 // The ThreeStyleTable prefix is what the re-insert check at the top of this method
                 // looks for. The GUID keeps each bookmark name unique.
-                table1.Range.Bookmarks.Add("ThreeStyleTable" + Guid.NewGuid().ToString("N"));
+                blockTable.Range.Bookmarks.Add("ThreeStyleTable" + Guid.NewGuid().ToString("N"));
 
                 if (insertAction != null)
                 {
-                    table1.Rows[2].Range.Select();
-                    Microsoft.Office.Interop.Word.Range selectRange = table1.Rows[2].Range;
+                    blockTable.Rows[2].Range.Select();
+                    Microsoft.Office.Interop.Word.Range selectRange = blockTable.Rows[2].Range;
 
                     // The callback fills row 2 and reports whether it inserted a table (true) or a
                     // chart or picture (false). That answer picks the caption label and the
@@ -259,9 +259,9 @@ namespace WordVstoTest.Unities
                         // Word path: the caption text is written first. Then a SEQ field is added
                         // at the cell start, and finally the label is inserted before it, which
                         // gives "label, number, colon, title".
-                        table1.Rows[1].Range.Text = "：未命名标题";
-                        titleRange = table1.Rows[1].Range;
-                        var range = ActiveDoc.Range(table1.Rows[1].Range.Start, table1.Rows[1].Range.Start);
+                        blockTable.Rows[1].Range.Text = "：未命名标题";
+                        titleRange = blockTable.Rows[1].Range;
+                        var range = ActiveDoc.Range(blockTable.Rows[1].Range.Start, blockTable.Rows[1].Range.Start);
 
                         // The SEQ field code is "<label> \* ARABIC", so each caption takes the
                         // next Arabic number in that label's sequence.
@@ -269,10 +269,10 @@ namespace WordVstoTest.Unities
                             tableTitlePre + " \\* ARABIC", false);
 
 
-                        table1.Rows[1].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[1].Range.InsertBefore(tableTitlePre ?? "");
 
-                        table1.Rows[2].Select();
-                        chartRange = table1.Rows[2].Range;
+                        blockTable.Rows[2].Select();
+                        chartRange = blockTable.Rows[2].Range;
                     }
                     else
                     {
@@ -280,48 +280,48 @@ namespace WordVstoTest.Unities
                         // In this host the field goes into the still-empty row, and the label and
                         // the title are added around it afterwards, with a trailing space after
                         // the title.
-                        var range = ActiveDoc.Range(table1.Rows[1].Range.Start, table1.Rows[1].Range.Start);
+                        var range = ActiveDoc.Range(blockTable.Rows[1].Range.Start, blockTable.Rows[1].Range.Start);
 
                         range.Fields.Add(range, WdFieldType.wdFieldSequence,
                             tableTitlePre + " \\* ARABIC", false);
 
-                        table1.Rows[1].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[1].Range.InsertBefore(tableTitlePre ?? "");
 
-                        table1.Rows[1].Range.InsertAfter("：未命名标题 ");
-                        titleRange = table1.Rows[1].Range;
+                        blockTable.Rows[1].Range.InsertAfter("：未命名标题 ");
+                        titleRange = blockTable.Rows[1].Range;
 
-                        chartRange = table1.Rows[2].Range;
+                        chartRange = blockTable.Rows[2].Range;
 
-                        while (table1.Rows.Count < 3)
+                        while (blockTable.Rows.Count < 3)
                         {
-                            table1.Rows.Add();
+                            blockTable.Rows.Add();
                         }
                     }
 
 
                     //选中表格中插入的区域
-                    Microsoft.Office.Interop.Word.Range range1 = table1.Range;
+                    Microsoft.Office.Interop.Word.Range blockRange = blockTable.Range;
 
                     if (isTable)
                     {
-                        // table1.Tables holds tables nested in the block. The first nested table
+                        // blockTable.Tables holds tables nested in the block. The first nested table
                         // is the inserted content, so the bookmark is placed on it rather than on
                         // the whole row.
-                        if (table1.Tables.Count > 0)
+                        if (blockTable.Tables.Count > 0)
                         {
-                            var curTable = table1.Tables[1];
+                            var curTable = blockTable.Tables[1];
                             curTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
                             chartRange = curTable.Range;
                         }
 
-                        SetTabelStyle(table1,false, true);
+                        SetTabelStyle(blockTable,false, true);
 
                     }
                     else
                     {
                         //设置外置表格的段落格式
-                        table1.Rows[2].Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
-                        table1.Rows[2].Range.Cells.VerticalAlignment = Microsoft.Office.Interop.Word.WdCellVerticalAlignment.wdCellAlignVerticalCenter;
+                        blockTable.Rows[2].Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
+                        blockTable.Rows[2].Range.Cells.VerticalAlignment = Microsoft.Office.Interop.Word.WdCellVerticalAlignment.wdCellAlignVerticalCenter;
 
 
                         // The loop leaves chartRange on the last inline shape in the row, so the
@@ -334,7 +334,7 @@ namespace WordVstoTest.Unities
                             }
                         }
 
-                        SetTabelStyle(table1, true, true);
+                        SetTabelStyle(blockTable, true, true);
 
                     }
 
@@ -576,12 +576,12 @@ namespace WordVstoTest.Unities
 
                 // A new 3 x 3 block: titles in row 1, content in row 2, source in row 3, with
                 // columns 1 and 3 holding the two halves and column 2 as a gap.
-                Microsoft.Office.Interop.Word.Table table1 = ActiveDoc.Tables.Add(
+                Microsoft.Office.Interop.Word.Table blockTable = ActiveDoc.Tables.Add(
                                                    WordApp.Selection.Range,
                                                    3, 3, Missing.Value, Missing.Value);
                 try
                 {
-                    table1.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
+                    blockTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
                 }
                 catch (Exception)
                 {
@@ -592,9 +592,9 @@ namespace WordVstoTest.Unities
                     return null;
                 }
 
-                table1.AllowAutoFit = true;
-                table1.AllowPageBreaks = true;
-                table1.PreferredWidthType = Microsoft.Office.Interop.Word.WdPreferredWidthType.wdPreferredWidthPoints;
+                blockTable.AllowAutoFit = true;
+                blockTable.AllowPageBreaks = true;
+                blockTable.PreferredWidthType = Microsoft.Office.Interop.Word.WdPreferredWidthType.wdPreferredWidthPoints;
 
                 // When AlignPageDis is 0, the text width between the margins is used for the
                 // columns, but PreferredWidth is not set.
@@ -602,7 +602,7 @@ namespace WordVstoTest.Unities
                 if (Globals.ThisAddIn.ConfigInfo.AlignPageDis != 0)
                 {
                     tableWidth = WordApp.CentimetersToPoints((float)Globals.ThisAddIn.ConfigInfo.AlignPageDis);
-                    table1.PreferredWidth = tableWidth;
+                    blockTable.PreferredWidth = tableWidth;
                 }
                 else
                 {
@@ -616,10 +616,10 @@ namespace WordVstoTest.Unities
                 // half of what remains. For an 18 cm (about 510.2 points) width, columns 1 and 3
                 // are about 249.4 points each.
                 float sapCol = WordApp.CentimetersToPoints(0.4f);
-                table1.Columns[1].Width = (float)(tableWidth-sapCol)/ 2;
-                table1.Columns[2].Width = sapCol;
-                table1.Columns[3].Width = table1.Columns[1].Width;
-                table1.Select();
+                blockTable.Columns[1].Width = (float)(tableWidth-sapCol)/ 2;
+                blockTable.Columns[2].Width = sapCol;
+                blockTable.Columns[3].Width = blockTable.Columns[1].Width;
+                blockTable.Select();
 
 
                 WordApp.Selection.Borders.OutsideLineStyle = Microsoft.Office.Interop.Word.WdLineStyle.wdLineStyleNone;
@@ -627,38 +627,38 @@ namespace WordVstoTest.Unities
 
                 // The spacer column gets no lines at all, so the two halves look like separate
                 // blocks.
-                table1.Columns[2].Select();
+                blockTable.Columns[2].Select();
                 WordApp.Selection.Borders.OutsideLineStyle = Microsoft.Office.Interop.Word.WdLineStyle.wdLineStyleNone;
                 WordApp.Selection.Borders.InsideLineStyle = Microsoft.Office.Interop.Word.WdLineStyle.wdLineStyleNone;
 
-                while (table1.Rows.Count < 3)
+                while (blockTable.Rows.Count < 3)
                 {
-                    table1.Rows.Add();
+                    blockTable.Rows.Add();
                 }
 
                 // Both halves get a source line, even though only the left content cell is filled
                 // here.
-                table1.Rows[3].Cells[1].Range.Text = "数据来源：Choice";
-                table1.Rows[3].Cells[3].Range.Text = "数据来源：Choice";
+                blockTable.Rows[3].Cells[1].Range.Text = "数据来源：Choice";
+                blockTable.Rows[3].Cells[3].Range.Text = "数据来源：Choice";
 
                 // Numbers the block one higher than the largest existing doubleChart bookmark, so
                 // the name is unique within the document.
-                table1.Range.Bookmarks.Add("doubleChart" + GetDoubleChartNum());
+                blockTable.Range.Bookmarks.Add("doubleChart" + GetDoubleChartNum());
 
                 // This is the left title cell. In Word the cell's text is rewritten below, and the
                 // reference keeps pointing at the cell.
-                titleRange = table1.Rows[1].Cells[1].Range;
+                titleRange = blockTable.Rows[1].Cells[1].Range;
 
                 if (insertAction != null)
                 {
                     Microsoft.Office.Interop.Word.Range range = null;
                     if(Globals.ThisAddIn.AppType == AppType.Wps)
                     {
-                         range = ActiveDoc.Range(table1.Rows[2].Cells[1].Range.Start, table1.Rows[2].Cells[1].Range.Start);
+                         range = ActiveDoc.Range(blockTable.Rows[2].Cells[1].Range.Start, blockTable.Rows[2].Cells[1].Range.Start);
                     }
                     else
                     {
-                        range = table1.Rows[2].Cells[1].Range;
+                        range = blockTable.Rows[2].Cells[1].Range;
                     }
 
 
@@ -684,73 +684,73 @@ namespace WordVstoTest.Unities
                     // before it has any content.
                     if (Globals.ThisAddIn.AppType == AppType.Word)
                     {
-                        table1.Rows[1].Cells[1].Range.Text = "：未命名标题";
+                        blockTable.Rows[1].Cells[1].Range.Text = "：未命名标题";
 
-                        var range1 = ActiveDoc.Range(table1.Rows[1].Cells[1].Range.Start, table1.Rows[1].Cells[1].Range.Start);
-                        range1.Fields.Add(range1, WdFieldType.wdFieldSequence,
+                        var leftTitleStart = ActiveDoc.Range(blockTable.Rows[1].Cells[1].Range.Start, blockTable.Rows[1].Cells[1].Range.Start);
+                        leftTitleStart.Fields.Add(leftTitleStart, WdFieldType.wdFieldSequence,
                             tableTitlePre + " \\* ARABIC", false);
 
-                        table1.Rows[1].Cells[1].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[1].Cells[1].Range.InsertBefore(tableTitlePre ?? "");
 
-                        table1.Rows[1].Cells[3].Range.Text = "：未命名标题";
+                        blockTable.Rows[1].Cells[3].Range.Text = "：未命名标题";
 
-                        var range2 = ActiveDoc.Range(table1.Rows[1].Cells[3].Range.Start, table1.Rows[1].Cells[3].Range.Start);
-                        range2.Fields.Add(range2, WdFieldType.wdFieldSequence,
+                        var rightTitleStart = ActiveDoc.Range(blockTable.Rows[1].Cells[3].Range.Start, blockTable.Rows[1].Cells[3].Range.Start);
+                        rightTitleStart.Fields.Add(rightTitleStart, WdFieldType.wdFieldSequence,
                             tableTitlePre + " \\* ARABIC", false);
 
-                        table1.Rows[1].Cells[3].Range.InsertBefore(tableTitlePre ?? "");
-                        table1.Rows[2].Cells[1].Range.Select();
+                        blockTable.Rows[1].Cells[3].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[2].Cells[1].Range.Select();
 
-                        chartRange = table1.Rows[2].Cells[1].Range;
+                        chartRange = blockTable.Rows[2].Cells[1].Range;
                     }
                     else
                     {
-                        var r = ActiveDoc.Range(table1.Rows[1].Cells[1].Range.Start, table1.Rows[1].Cells[1].Range.Start);
-                        r.Fields.Add(r, WdFieldType.wdFieldSequence,
+                        var leftTitleStart = ActiveDoc.Range(blockTable.Rows[1].Cells[1].Range.Start, blockTable.Rows[1].Cells[1].Range.Start);
+                        leftTitleStart.Fields.Add(leftTitleStart, WdFieldType.wdFieldSequence,
                             tableTitlePre + " \\* ARABIC", false);
 
-                        table1.Rows[1].Cells[1].Range.InsertBefore(tableTitlePre ?? "");
-                        table1.Rows[1].Cells[1].Range.InsertAfter("：未命名标题 ");
+                        blockTable.Rows[1].Cells[1].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[1].Cells[1].Range.InsertAfter("：未命名标题 ");
 
-                        var r1 = ActiveDoc.Range(table1.Rows[1].Cells[3].Range.Start, table1.Rows[1].Cells[3].Range.Start);
-                        r1.Fields.Add(r1, WdFieldType.wdFieldSequence,
+                        var rightTitleStart = ActiveDoc.Range(blockTable.Rows[1].Cells[3].Range.Start, blockTable.Rows[1].Cells[3].Range.Start);
+                        rightTitleStart.Fields.Add(rightTitleStart, WdFieldType.wdFieldSequence,
                             tableTitlePre + " \\* ARABIC", false);
 
-                        table1.Rows[1].Cells[3].Range.InsertBefore(tableTitlePre ?? "");
-                        table1.Rows[1].Cells[3].Range.InsertAfter("：未命名标题 ");
+                        blockTable.Rows[1].Cells[3].Range.InsertBefore(tableTitlePre ?? "");
+                        blockTable.Rows[1].Cells[3].Range.InsertAfter("：未命名标题 ");
 
-                        while (table1.Rows.Count < 3)
+                        while (blockTable.Rows.Count < 3)
                         {
-                            table1.Rows.Add();
+                            blockTable.Rows.Add();
                         }
-                        int xualieCount = table1.Rows.Count;
+                        int xualieCount = blockTable.Rows.Count;
 
-                        var range3 = table1.Rows[2].Cells[1].Range;
-                        table1.Rows[2].Cells[1].Range.Select();
+                        var leftContent = blockTable.Rows[2].Cells[1].Range;
+                        blockTable.Rows[2].Cells[1].Range.Select();
 
-                        chartRange = table1.Rows[2].Cells[1].Range;
+                        chartRange = blockTable.Rows[2].Cells[1].Range;
 
                     }
 
                     if (isTable)
                     {
-                        if (table1.Tables.Count > 0)
+                        if (blockTable.Tables.Count > 0)
                         {
-                            var curTable = table1.Tables[1];
+                            var curTable = blockTable.Tables[1];
                             curTable.Range.Rows.Alignment = Microsoft.Office.Interop.Word.WdRowAlignment.wdAlignRowCenter;
                             chartRange = curTable.Range;
                         }
 
                         // Both sides are styled with the same kind, chosen by what went into the
                         // left cell.
-                        SetTabelStyle(table1, false, true);
-                        SetTabelStyle(table1, false, false);
+                        SetTabelStyle(blockTable, false, true);
+                        SetTabelStyle(blockTable, false, false);
                     }
                     else
                     {
                         //设置外置表格的段落格式
-                        table1.Rows[2].Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
-                        table1.Rows[2].Range.Cells.VerticalAlignment = Microsoft.Office.Interop.Word.WdCellVerticalAlignment.wdCellAlignVerticalCenter;
+                        blockTable.Rows[2].Range.ParagraphFormat.Alignment = Microsoft.Office.Interop.Word.WdParagraphAlignment.wdAlignParagraphCenter;
+                        blockTable.Rows[2].Range.Cells.VerticalAlignment = Microsoft.Office.Interop.Word.WdCellVerticalAlignment.wdCellAlignVerticalCenter;
 
 
                         if (chartRange.InlineShapes != null)
@@ -764,8 +764,8 @@ namespace WordVstoTest.Unities
 
                         }
 
-                        SetTabelStyle(table1, true, true);
-                        SetTabelStyle(table1, true, false);
+                        SetTabelStyle(blockTable, true, true);
+                        SetTabelStyle(blockTable, true, false);
                     }
 
                     choiceAssociationInfo.BMark = chartRange.Bookmarks.Add("embookmark" + DateTime.Now.Ticks.ToString(), chartRange);
@@ -1813,9 +1813,9 @@ namespace WordVstoTest.Unities
                     }
                 }
             }
-            catch (Exception ex0)
+            catch (Exception ex)
             {
-                LogHelper.Info(string.Format("CreateTempExcelChartPaste filePath exception {0}",ex0));
+                LogHelper.Info(string.Format("CreateTempExcelChartPaste filePath exception {0}",ex));
             }
             finally
             {
@@ -2187,12 +2187,12 @@ namespace WordVstoTest.Unities
             var fields = range.Fields;
             if (fields != null)
             {
-                foreach (Microsoft.Office.Interop.Word.Field item1 in fields)
+                foreach (Microsoft.Office.Interop.Word.Field field in fields)
                 {
-                    if (item1.Type == WdFieldType.wdFieldSequence)
+                    if (field.Type == WdFieldType.wdFieldSequence)
                     {
-                        fieldCode = item1.Code.Text;
-                        tfield = item1;
+                        fieldCode = field.Code.Text;
+                        tfield = field;
                         LogHelper.Info("解析正文三段式文档中的递增域序号字段[" + fieldCode + "]");
                         break;
                     }
@@ -2850,15 +2850,15 @@ namespace WordVstoTest.Unities
                     }
 
                     //遍历查找
-                    Microsoft.Office.Interop.Excel.Workbook wk1 = null;
+                    Microsoft.Office.Interop.Excel.Workbook foundWorkbook = null;
 
                     result= RetryFunc( ()=>
                     {
-                        return GetWorkbookFromOLE(filePath, out wk1);
+                        return GetWorkbookFromOLE(filePath, out foundWorkbook);
 
                     },"从非第一级Application查找");
                   
-                    curWorkbook = wk1;
+                    curWorkbook = foundWorkbook;
 
 
                 }
@@ -3069,11 +3069,11 @@ namespace WordVstoTest.Unities
                     }
 
                     //遍历查找
-                    Microsoft.Office.Interop.Excel.Workbook wk1 = null;
+                    Microsoft.Office.Interop.Excel.Workbook foundWorkbook = null;
                     LogHelper.Info("Begin Find Workbook[" + filePath + "] !");
-                    result = GetWorkbookFromOLE(filePath, out wk1);
+                    result = GetWorkbookFromOLE(filePath, out foundWorkbook);
 
-                    curWorkbook = wk1;
+                    curWorkbook = foundWorkbook;
                 }
 
             }
