@@ -48,8 +48,8 @@ namespace WordVstoTest.Unities
                 
                 if (range.HasFormula && !mergedCells.Contains(range.RangeAddress))
                 {
-                    CellRange range1 = savedSheet.Range[range.Row, range.Column];
-                    range1.Formula = range.Formula;
+                    CellRange savedCell = savedSheet.Range[range.Row, range.Column];
+                    savedCell.Formula = range.Formula;
                     mergedCells.Add(range.RangeAddress);
                 }
             }
