@@ -1020,7 +1020,7 @@ namespace WordVstoTest.ViewModels
                             {
                                 WordHelper.WordApp.UndoRecord.StartCustomRecord("");
                                 var info = new ChoiceAssociationInfoEntity();
-                                AssociateEntityItem info2 = null;
+                                AssociateEntityItem associate = null;
                                 info = WordHelper.InsertDoubleChartTable(tabRange =>
                                 {
                                     if (TypeImage == EXCELICON)
@@ -1039,19 +1039,19 @@ namespace WordVstoTest.ViewModels
                                         }
                                     }
                                     return TypeImage == EXCELICON;
-                                }, out info2, out Microsoft.Office.Interop.Word.Range titleRange);
+                                }, out associate, out Microsoft.Office.Interop.Word.Range titleRange);
 
                                 bool isAssociateSuccess = false;
                                 // When the double-chart insert matches an existing association,
                                 // the source is added to that association. Otherwise a new
                                 // bookmarked entry is created from info. A null info aborts the
                                 // operation.
-                                if (info2 != null)
+                                if (associate != null)
                                 {
-                                    info2.AddAssociateFileItem(GetLinkAssocaiteEntity(out isAssociateSuccess));
-                                    Globals.ThisAddIn.AssociateViewModel.AssociateEntityItem = info2;
+                                    associate.AddAssociateFileItem(GetLinkAssocaiteEntity(out isAssociateSuccess));
+                                    Globals.ThisAddIn.AssociateViewModel.AssociateEntityItem = associate;
                                     Globals.ThisAddIn.Current.CustomTaskPanelManager.ShowAssiciationPanel();
-                                    info2.IsOnlyText = IsOnlyText;
+                                    associate.IsOnlyText = IsOnlyText;
                                 }
                                 else
                                 {
