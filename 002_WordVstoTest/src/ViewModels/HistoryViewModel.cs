@@ -511,19 +511,19 @@ namespace WordVstoTest.ViewModels
 
                 if (isNeedCheckMd5)
                 {
-                    isHaveContent = ClipHistoryItem.GetMd5AndCheckHaveContent(current, out string md51, out int imgCount1, out string imgCountStr1);
-                    LastCipHistoryItem.GetMd5(out string md52, out int imgCount2, out string imgCountStr2);
-                    // Same hash with different image counts still counts as new; plain text
-                    // compares the numeric count, other formats the count string.
-                    if (md51 == md52)
+                    isHaveContent = ClipHistoryItem.GetMd5AndCheckHaveContent(current, out string currentFormat, out int currentHashCode, out string currentImageMd5);
+                    LastCipHistoryItem.GetMd5(out string lastFormat, out int lastHashCode, out string lastImageMd5);
+                    // With the same format, plain text compares the text's hash code and other
+                    // formats the image's MD5; a difference counts as new.
+                    if (currentFormat == lastFormat)
                     {
-                        if (md52 == DataFormats.Text)
+                        if (lastFormat == DataFormats.Text)
                         {
-                            isNeed = imgCount1 != imgCount2;                            
+                            isNeed = currentHashCode != lastHashCode;                            
                         }
                         else
                         {
-                            isNeed = imgCountStr1 != imgCountStr2;
+                            isNeed = currentImageMd5 != lastImageMd5;
                         }
                     }
                     if (!isNeed)
