@@ -151,7 +151,7 @@ namespace WordVstoTest.Common
                 tmp.CustomTaskPanelManager.Init(Wn);
                 tmp.WordBookMKLayout = new WordBookMKLayout(tmp.AllAssociationViewModel);
                 //加载保存在word文档中的导航记录数据
-                Task task1 = Task.Factory.StartNew(() =>
+                Task recordsTask = Task.Factory.StartNew(() =>
                 {
                     LogHelper.Info("开始初始化DocRecordViewModel");
                     // If DocRecordViewModel is null at this point, no history is loaded.
@@ -201,7 +201,7 @@ namespace WordVstoTest.Common
                 DocumentDatas.Add(key, tmp);
                 // Waits so the history is loaded before shutdown handlers are registered and the
                 // method returns.
-                task1.Wait();
+                recordsTask.Wait();
                 Microsoft.Office.Tools.Word.Document vstoDoc = Globals.Factory.GetVstoObject((Microsoft.Office.Interop.Word._Document)Doc);
                 // Registers close handling for this document so its record can be released.
                 Globals.ThisAddIn.RegisterShutDown(vstoDoc);
