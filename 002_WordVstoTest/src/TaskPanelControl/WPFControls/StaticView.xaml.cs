@@ -16,7 +16,7 @@ namespace WordVstoTest.TaskPanelControl.WPFControls
     public partial class StaticView : UserControl
     {
         private Storyboard storyboard = null;
-        private Storyboard storyboard1 = null;
+        private Storyboard generateStoryboard = null;
 
         public StaticView()
         {
@@ -202,9 +202,9 @@ namespace WordVstoTest.TaskPanelControl.WPFControls
             Image sdpanel = sender as Image;
             if ((bool)e.NewValue)// 设置为  VisibilityProperty == Visibility.Visible时 的属性值
             {
-                if (storyboard1 == null)
+                if (generateStoryboard == null)
                 {
-                    storyboard1 = new Storyboard();
+                    generateStoryboard = new Storyboard();
                     sdpanel.RenderTransform = new RotateTransform
                     {
                         CenterX = 10,
@@ -219,24 +219,24 @@ namespace WordVstoTest.TaskPanelControl.WPFControls
                                                new PropertyPath("(UIElement.RenderTransform)." +
                                                                 "(RotateTransform.Angle)"));
                     Storyboard.SetTarget(adouble, sdpanel);
-                    storyboard1.Children.Clear();
-                    storyboard1.Children.Add(adouble);
-                    storyboard1.RepeatBehavior = RepeatBehavior.Forever;
-                    storyboard1.Begin(sdpanel, HandoffBehavior.SnapshotAndReplace, true);
+                    generateStoryboard.Children.Clear();
+                    generateStoryboard.Children.Add(adouble);
+                    generateStoryboard.RepeatBehavior = RepeatBehavior.Forever;
+                    generateStoryboard.Begin(sdpanel, HandoffBehavior.SnapshotAndReplace, true);
                 }
                 else
                 {
-                    storyboard1.RepeatBehavior = RepeatBehavior.Forever;
-                    storyboard1.Begin(sdpanel, HandoffBehavior.SnapshotAndReplace, true);
+                    generateStoryboard.RepeatBehavior = RepeatBehavior.Forever;
+                    generateStoryboard.Begin(sdpanel, HandoffBehavior.SnapshotAndReplace, true);
                 }
             }
             else// 设置为 VisibilityProperty 不等于 Visibility.Visible时 的属性值 
             {
-                if (storyboard1 != null)
+                if (generateStoryboard != null)
                 {
-                    storyboard1.RepeatBehavior = new RepeatBehavior(TimeSpan.FromSeconds(0.001));
-                    storyboard1.Remove(sdpanel);
-                    storyboard1.Stop(sdpanel);
+                    generateStoryboard.RepeatBehavior = new RepeatBehavior(TimeSpan.FromSeconds(0.001));
+                    generateStoryboard.Remove(sdpanel);
+                    generateStoryboard.Stop(sdpanel);
                 }
             }
         }
