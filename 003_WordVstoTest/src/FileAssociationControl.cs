@@ -194,7 +194,7 @@ namespace WordVstoTest
 
 		private void FileAssociationControl_SizeChanged(object sender, EventArgs e)
 		{
-			bool flag = false;
+			bool hasSheetEntry = false;
 			foreach (Control control in flowPanelFile.Controls)
 			{
 				// The expanded height is used when more than three entries are listed or any entry
@@ -203,13 +203,13 @@ namespace WordVstoTest
 				FileInfoItemControl fileInfoItemControl = control as FileInfoItemControl;
 				if (fileInfoItemControl != null && fileInfoItemControl.FileInfo != null && !string.IsNullOrEmpty(fileInfoItemControl.FileInfo.SheetName))
 				{
-					flag = true;
+					hasSheetEntry = true;
 					break;
 				}
 			}
 			// The non-short-circuit | is harmless here, since both operands are plain bools with
 			// no side effects.
-			if (flowPanelFile.Controls.Count > 3 | flag)
+			if (flowPanelFile.Controls.Count > 3 | hasSheetEntry)
 			{
 				tableLayoutPanel1.RowStyles[2].Height = 340f;
 			}
@@ -371,9 +371,9 @@ namespace WordVstoTest
 					string[] fileNames = openFileDialog.FileNames;
 					StringBuilder stringBuilder = new StringBuilder();
 					string[] array = fileNames;
-					foreach (string value in array)
+					foreach (string fileName in array)
 					{
-						stringBuilder.AppendLine(value);
+						stringBuilder.AppendLine(fileName);
 					}
 					// The dialog's next opening starts in the folder of the last file chosen.
 					openFileDialog.InitialDirectory = System.IO.Path.GetDirectoryName(openFileDialog.FileName);
@@ -523,32 +523,32 @@ namespace WordVstoTest
 			{
 				info.CellAddress = string.Empty;
 			}
-			string[] array = info.CellAddress.Split(new string[1]
+			string[] addressParts = info.CellAddress.Split(new string[1]
 			{
 				":"
 			}, StringSplitOptions.RemoveEmptyEntries);
-			string rowCol = "A1";
-			string rowCol2 = "A1";
-			if (array != null)
+			string startRowCol = "A1";
+			string endRowCol = "A1";
+			if (addressParts != null)
 			{
-				if (array.Length == 1)
+				if (addressParts.Length == 1)
 				{
-					rowCol = (rowCol2 = array[0]);
+					startRowCol = (endRowCol = addressParts[0]);
 				}
 				else
 				{
-					if (array.Length > 0)
+					if (addressParts.Length > 0)
 					{
-						rowCol = array[0];
+						startRowCol = addressParts[0];
 					}
-					if (array.Length > 1)
+					if (addressParts.Length > 1)
 					{
-						rowCol2 = array[1];
+						endRowCol = addressParts[1];
 					}
 				}
 			}
 			Excel.Application application = null;
-			bool flag = false;
+			bool foundOpen = false;
 			try
 			{
 				Excel.Workbook workbook = null;
@@ -556,27 +556,27 @@ namespace WordVstoTest
 				// the workbook's full path (folder + "\" + name) to equal the stored path exactly,
 				// character for character.
 				application = (Excel.Application)Marshal.GetActiveObject("Excel.Application");
-				foreach (Excel.Workbook workbook2 in application.Workbooks)
+				foreach (Excel.Workbook runningWorkbook in application.Workbooks)
 				{
-					string name = workbook2.Name;
-					if ((workbook2.Path + "\\" + name).Equals(filePath))
+					string name = runningWorkbook.Name;
+					if ((runningWorkbook.Path + "\\" + name).Equals(filePath))
 					{
-						workbook = workbook2;
-						flag = true;
+						workbook = runningWorkbook;
+						foundOpen = true;
 						break;
 					}
 				}
 				// When the workbook is open, its existing window is reused and brought to the
 				// front instead of opening a second copy.
-				if (flag)
+				if (foundOpen)
 				{
 					Excel.Worksheet worksheet = (Excel.Worksheet)workbook.Worksheets[sheetName];
-					application.Application.@Goto(worksheet.Range[rowCol, rowCol2], true);
+					application.Application.@Goto(worksheet.Range[startRowCol, endRowCol], true);
 					application.Visible = true;
 					application.WindowState = Excel.XlWindowState.xlMaximized;
-					IntPtr hWnd2 = new IntPtr(application.Hwnd);
-					SetFocus(hWnd2);
-					SetForegroundWindow(hWnd2);
+					IntPtr hWnd = new IntPtr(application.Hwnd);
+					SetFocus(hWnd);
+					SetForegroundWindow(hWnd);
 				}
 			}
 			catch (Exception)
@@ -588,16 +588,16 @@ namespace WordVstoTest
 				// the navigation succeeded.
 				if (application != null && application.Workbooks != null)
 				{
-					foreach (Excel.Workbook workbook3 in application.Workbooks)
+					foreach (Excel.Workbook runningWorkbook in application.Workbooks)
 					{
-						Marshal.ReleaseComObject(workbook3);
+						Marshal.ReleaseComObject(runningWorkbook);
 					}
 					Marshal.ReleaseComObject(application);
 				}
 			}
 			// Only when no running instance has the file open is a separate Excel instance started
 			// for it.
-			if (!flag)
+			if (!foundOpen)
 			{
 				try
 				{
@@ -619,13 +619,13 @@ namespace WordVstoTest
 					// Alerts are turned off while the file opens and are turned back on once
 					// navigation finishes.
 					_newExcelApp.DisplayAlerts = false;
-					Excel.Workbook workbook2 = _newExcelApp.Workbooks.Open(filePath, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing);
-					Excel.Worksheet worksheet = (Excel.Worksheet)workbook2.Worksheets[sheetName];
-					_newExcelApp.Application.Goto(worksheet.Range[rowCol, rowCol2], true);
+					Excel.Workbook newWorkbook = _newExcelApp.Workbooks.Open(filePath, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing, missing);
+					Excel.Worksheet worksheet = (Excel.Worksheet)newWorkbook.Worksheets[sheetName];
+					_newExcelApp.Application.Goto(worksheet.Range[startRowCol, endRowCol], true);
 					_newExcelApp.Visible = true;
 					_newExcelApp.WindowState = Excel.XlWindowState.xlMaximized;
 					SetForegroundWindow((IntPtr)_newExcelApp.Hwnd);
-					Marshal.ReleaseComObject(workbook2);
+					Marshal.ReleaseComObject(newWorkbook);
 					Marshal.ReleaseComObject(worksheet);
 					_newExcelApp.DisplayAlerts = true;
 				}
@@ -650,9 +650,9 @@ namespace WordVstoTest
 				{
 					if (_newExcelApp != null && _newExcelApp.Workbooks != null)
 					{
-						foreach (Excel.Workbook workbook4 in _newExcelApp.Workbooks)
+						foreach (Excel.Workbook newAppWorkbook in _newExcelApp.Workbooks)
 						{
-							Marshal.ReleaseComObject(workbook4);
+							Marshal.ReleaseComObject(newAppWorkbook);
 						}
 						Marshal.ReleaseComObject(_newExcelApp);
 					}
