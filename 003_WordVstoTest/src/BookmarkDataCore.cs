@@ -154,25 +154,25 @@ namespace WordVstoTest
                                     Task task = null;
                                     CommonHelper.RunAwait(data.GetBitmapAsync(), (image) => 
                                     {
-                                        Task task1 = null;
+                                        Task readTask = null;
                                         CommonHelper.RunAwait(image.OpenReadAsync(), (stream) => {
-                                            using (Stream stream1 = stream.AsStream())
+                                            using (Stream imageStream = stream.AsStream())
                                             {
                                                 using (FileStream outputStream = new FileStream(imgChart.ImagePath, FileMode.Create))
                                                 {
                                                     PngBitmapEncoder encoder = new PngBitmapEncoder();
                                                     // OnLoad reads the whole stream now, so the frame
-                                                    // stays usable after stream1 is disposed.
-                                                    BitmapFrame frame = BitmapFrame.Create(stream1, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                                                    // stays usable after imageStream is disposed.
+                                                    BitmapFrame frame = BitmapFrame.Create(imageStream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                                                     encoder.Frames.Add(frame);
                                                     encoder.Save(outputStream);
                                                 }
 
                                             }
-                                        }, out task1);
+                                        }, out readTask);
                                         // Both waits block until the file is written, so the image
                                         // exists when this method returns.
-                                        Task.WaitAll(new[] { task1 });
+                                        Task.WaitAll(new[] { readTask });
                                     }, out task);
                                     Task.WaitAll(new[] { task });
                                 }
