@@ -27,10 +27,10 @@ namespace WordVstoTest.Unities
                 var strs = matchstr.Split(':');
                 if (strs.Length == 2)
                 {
-                    var str1 = strs[0];
-                    var str2 = strs[1];
+                    var start = strs[0];
+                    var end = strs[1];
                     var rows = sheet.UsedRange.SpecialCells(XlCellType.xlCellTypeLastCell).Row;
-                    input = input.Replace(matchstr, str1 + "1:" + str2 + $"{rows}");
+                    input = input.Replace(matchstr, start + "1:" + end + $"{rows}");
                 }
             }
         }
@@ -85,11 +85,11 @@ namespace WordVstoTest.Unities
 
                 if (strs.Length == 2)
                 {
-                    var str1 = strs[0];
-                    var str2 = strs[1];
+                    var start = strs[0];
+                    var end = strs[1];
 
 
-                    var cellList = RangeHelper.GetRange(str1, str2).Select(key =>
+                    var cellList = RangeHelper.GetRange(start, end).Select(key =>
                     {
                         if (sheetCells.TryGetValue(key, out var value))
                         {
