@@ -70,7 +70,7 @@ public class AssociationTaskPanelInfo : CustomTaskPanelInfoBase
         }
         protected override void CreateTaskPanel()
         {
-            CustomTaskPane = (Microsoft.Office.Tools.CustomTaskPane)Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
+            CustomTaskPane = Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
             CustomTaskPane.Width = (int)(PaneWidth * Globals.ThisAddIn.DPI);
             // Docked right in both hosts; only WPS lets the user move it.
             if (Globals.ThisAddIn.AppType == AppType.Wps)

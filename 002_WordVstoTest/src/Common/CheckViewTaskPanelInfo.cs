@@ -52,7 +52,7 @@ namespace WordVstoTest.Common
  
         protected override void CreateTaskPanel()
         {
-            CustomTaskPane = (Microsoft.Office.Tools.CustomTaskPane)Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
+            CustomTaskPane = Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
             // Docked right in both hosts; Word forbids horizontal docking, WPS has no restriction.
             if (Globals.ThisAddIn.AppType == AppType.Wps)
             {

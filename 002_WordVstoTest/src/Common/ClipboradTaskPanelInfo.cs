@@ -34,7 +34,7 @@ namespace WordVstoTest.Common
 
         protected override void CreateTaskPanel()
         {
-            CustomTaskPane = (Microsoft.Office.Tools.CustomTaskPane)Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
+            CustomTaskPane = Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
             // Under WPS the panel floats with height 430 scaled by DPI; under Word it is docked
             // right and fixed.
             if (Globals.ThisAddIn.AppType == AppType.Wps)

@@ -59,7 +59,7 @@ namespace WordVstoTest.Common
         }
         protected override void CreateTaskPanel()
         {
-            CustomTaskPane = (Microsoft.Office.Tools.CustomTaskPane)Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
+            CustomTaskPane = Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
             CustomTaskPane.Width = (int)(PaneWidth * Globals.ThisAddIn.DPI);
             // Docked right in both hosts; WPS allows moving it, Word does not.
             CustomTaskPane.DockPosition = Microsoft.Office.Core.MsoCTPDockPosition.msoCTPDockPositionRight;

@@ -40,7 +40,7 @@ namespace WordVstoTest.Common
         public override int PaneWidth => Globals.ThisAddIn.DisplayHelper.LoginTaskPanelWidth;
         protected override void CreateTaskPanel()
         {
-            CustomTaskPane = (Microsoft.Office.Tools.CustomTaskPane)Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
+            CustomTaskPane = Globals.ThisAddIn.CustomTaskPanes.Add(MainViewPanel, CustomTaskPaneTitle, _bindWindow);
             // Width is scaled by DPI; e.g. a width of 300 at DPI 1.5 gives 450.
             CustomTaskPane.Width = (int)(PaneWidth * Globals.ThisAddIn.DPI);
             // Under WPS the panel floats with a fixed scaled height of 680; under Word it is
