@@ -202,7 +202,7 @@ namespace WordVstoTest.Common
                 // Waits so the history is loaded before shutdown handlers are registered and the
                 // method returns.
                 recordsTask.Wait();
-                Microsoft.Office.Tools.Word.Document vstoDoc = Globals.Factory.GetVstoObject((Microsoft.Office.Interop.Word._Document)Doc);
+                Microsoft.Office.Tools.Word.Document vstoDoc = Globals.Factory.GetVstoObject(Doc);
                 // Registers close handling for this document so its record can be released.
                 Globals.ThisAddIn.RegisterShutDown(vstoDoc);
                 LogHelper.Info($"Begin Create{Doc.DocID} {Doc.Name} {Wn.Hwnd} Data End!");
