@@ -791,12 +791,12 @@ namespace WordVstoTest.ViewModels
                                         // move. MoveWindow has no lasting effect on a maximized
                                         // window.
                                         WordHelper.ActiveDoc.ActiveWindow.WindowState = Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateNormal;
-                                        WindowsAPI.MoveWindow(mainWinHandle, (int)sc.WorkingArea.Left, (int)sc.WorkingArea.Top, (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Height, false);
+                                        WindowsAPI.MoveWindow(mainWinHandle, sc.WorkingArea.Left, sc.WorkingArea.Top, sc.WorkingArea.Width / 2, sc.WorkingArea.Height, false);
                                         WordHelper.ActiveDoc.ActiveWindow.WindowState = Microsoft.Office.Interop.Word.WdWindowState.wdWindowStateNormal;
                                     }
                                     else
                                     {
-                                        WindowsAPI.MoveWindow(mainWinHandle, (int)sc.WorkingArea.Left, (int)sc.WorkingArea.Top, (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Height, false);
+                                        WindowsAPI.MoveWindow(mainWinHandle, sc.WorkingArea.Left, sc.WorkingArea.Top, sc.WorkingArea.Width / 2, sc.WorkingArea.Height, false);
                                     }
                                     IntPtr wbWinHandle = IntPtr.Zero;
                                     
@@ -830,7 +830,7 @@ namespace WordVstoTest.ViewModels
                                         wb.Activate();
                                         wb.Application.ActiveWindow.WindowState = XlWindowState.xlNormal;
                                         //2020.5.20修改为IntPtr类型
-                                        WindowsAPI.MoveWindow(wbWinHandle, (int)sc.WorkingArea.Left + (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Top, (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Height, false);
+                                        WindowsAPI.MoveWindow(wbWinHandle, sc.WorkingArea.Left + sc.WorkingArea.Width / 2, sc.WorkingArea.Top, sc.WorkingArea.Width / 2, sc.WorkingArea.Height, false);
                                         wb.Activate();
                                         IsOpenExcel = true;
                                         Marshal.FinalReleaseComObject(wb);
@@ -853,7 +853,7 @@ namespace WordVstoTest.ViewModels
                                     // 设置窗口堆叠
                                     if (wbWinHandle != IntPtr.Zero)
                                     {
-                                        WindowsAPI.MoveWindow(wbWinHandle, (int)sc.WorkingArea.Left + (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Top, (int)sc.WorkingArea.Width / 2, (int)sc.WorkingArea.Height, false);
+                                        WindowsAPI.MoveWindow(wbWinHandle, sc.WorkingArea.Left + sc.WorkingArea.Width / 2, sc.WorkingArea.Top, sc.WorkingArea.Width / 2, sc.WorkingArea.Height, false);
                                         wb.Activate();
                                         IsOpenExcel = true;
                                         Marshal.FinalReleaseComObject(wb);
