@@ -59,7 +59,7 @@ namespace WordVstoTest.WordVsto
             var node = xmlDocument.SelectSingleNode(CustomPartId);
             XmlElement item = xmlDocument.CreateElement("item");
             item.InnerText = serializeCommonInfo;
-            ((XmlNode)node).AppendChild(item);
+            node.AppendChild(item);
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace WordVstoTest.WordVsto
                     var node = xmlDocument.SelectSingleNode(CustomPartId);
                     XmlElement item = xmlDocument.CreateElement("item");
                     item.InnerText = serializeCommonInfo;
-                    ((XmlNode)node).AppendChild(item);
+                    node.AppendChild(item);
                 });
             }
         }

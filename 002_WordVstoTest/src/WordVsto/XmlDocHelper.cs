@@ -141,7 +141,7 @@ namespace WordVstoTest.WordVsto
                 var newImages = new List<CustomImageInfo> { };
                 if (xmlDoc != null)
                 {
-                    var root = (XmlNode)xmlDoc.SelectSingleNode(CustomPartId);
+                    var root = xmlDoc.SelectSingleNode(CustomPartId);
                     if (root != null)
                     {
                         XmlElement item = null;
@@ -260,7 +260,7 @@ namespace WordVstoTest.WordVsto
                     var node = xmlDocument.SelectSingleNode(CustomPartId);
                     XmlElement item = xmlDocument.CreateElement("item");
                     item.InnerText = serializeCommonInfo;
-                    ((XmlNode)node).AppendChild(item);
+                    node.AppendChild(item);
                 });
                 var xms = new System.Xml.XmlWriterSettings();
                 xms.Indent = true;
