@@ -228,7 +228,7 @@ namespace WordVstoTest
             using (MemoryStream ms = new MemoryStream())
             {
                 workbook.SaveToStream(ms);
-                byte[] bytes = (byte[])ms.ToArray();
+                byte[] bytes = ms.ToArray();
                 return bytes;
             }
         }
