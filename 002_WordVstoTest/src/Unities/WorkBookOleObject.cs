@@ -43,7 +43,7 @@ namespace WordVstoTest.Unities
             HashSet<string> mergedCells)
         {
             CellRange allocatedRange = fromworkSheet.AllocatedRange;
-            foreach (CellRange range in (IEnumerable<CellRange>)allocatedRange.CellList)
+            foreach (CellRange range in allocatedRange.CellList)
             {
                 
                 if (range.HasFormula && !mergedCells.Contains(range.RangeAddress))
