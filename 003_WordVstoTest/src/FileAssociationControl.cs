@@ -370,8 +370,7 @@ namespace WordVstoTest
 				{
 					string[] fileNames = openFileDialog.FileNames;
 					StringBuilder stringBuilder = new StringBuilder();
-					string[] array = fileNames;
-					foreach (string fileName in array)
+					foreach (string fileName in fileNames)
 					{
 						stringBuilder.AppendLine(fileName);
 					}
