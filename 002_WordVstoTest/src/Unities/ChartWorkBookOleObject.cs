@@ -54,14 +54,14 @@ namespace WordVstoTest.Unities
                     using (Worksheet linkDatasheet = generateLinkSheeetHelper.CreateChartLinkDataSheet())
                     {
                         linkDatasheet.Name = name;
-                        CellRange cell = linkDatasheet.Range[row, 3];
+                        CellRange cell = linkDatasheet.Range[row, WriteColumn];
                         string address = string.Format("#{0}!A{1}", worksheet.Name, 1);
                         SpireGenerateHelper.SetMsExcelHyperlink(linkDatasheet, cell, address, "返回图表", "");
 
 
                         this.CopyRange(chardata, linkDatasheet, row, out row);
 
-                        CellRange linkCell = worksheet.Range[savedRow, 3];
+                        CellRange linkCell = worksheet.Range[savedRow, WriteColumn];
                         address = string.Format("#{0}!A1", linkDatasheet.Name);
                         SpireGenerateHelper.SetMsExcelHyperlink(worksheet, linkCell, address, "链接数据", "");
 
