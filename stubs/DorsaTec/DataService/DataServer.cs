@@ -409,7 +409,7 @@ namespace DorsaTec.DataService
             {
                 if (type != null) d.Value["type"] = type;
                 foreach (DateTime date in dates)
-                    table.Columns.Add(new KeyValuePair<string, byte>(d.Value["TableName"] + "_" + date.ToString(format), d.Key.WireType == 12 || d.Key.WireType == 5 ? ReplyWriter.TypeString : ReplyWriter.TypeDouble));
+                    table.Columns.Add(new KeyValuePair<string, byte>(d.Value["TableName"] + "_" + date.ToString(format), d.Key.WireType == ReplyWriter.TypeString || d.Key.WireType == ReplyWriter.TypeDateTime ? ReplyWriter.TypeString : ReplyWriter.TypeDouble));
             }
             foreach (var code in codes)
             {

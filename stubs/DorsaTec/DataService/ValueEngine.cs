@@ -28,10 +28,10 @@ namespace DorsaTec.DataService
             {
                 switch (Type)
                 {
-                    case "DT_Double": case "DT_Float": return 7;
-                    case "DT_Int": case "DT_Long": case "DT_Short": return 9;
-                    case "DT_Date": return 5;
-                    default: return 12;
+                    case "DT_Double": case "DT_Float": return ReplyWriter.TypeDouble;
+                    case "DT_Int": case "DT_Long": case "DT_Short": return ReplyWriter.TypeInt;
+                    case "DT_Date": return ReplyWriter.TypeDateTime;
+                    default: return ReplyWriter.TypeString;
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace DorsaTec.DataService
         private static object Typed(IndicatorDef ind, object value, IDictionary<string, string> p)
         {
             byte wire = ind.WireType;
-            if (wire == 7 || wire == 9)
+            if (wire == ReplyWriter.TypeDouble || wire == ReplyWriter.TypeInt)
             {
                 double d = value is double ? (double)value : value is string ? DataStore.Num((string)value) : double.NaN;
                 string divisor;
@@ -239,7 +239,7 @@ namespace DorsaTec.DataService
                 }
                 return d;
             }
-            if (wire == 5)
+            if (wire == ReplyWriter.TypeDateTime)
             {
                 DateTime date;
                 if (value is DateTime) return (DateTime?)value;
