@@ -77,16 +77,16 @@ namespace WordVstoTest.Unities
                             // docLinkStr is expected as "#Sheet!Cell". Every '#' is removed, then
                             // the text is split on '!' into the sheet name and cell address.
                             docLinkStr = docLinkStr.Replace("#", "");
-                            string[] array = docLinkStr.Split('!');
+                            string[] sheetAndCell = docLinkStr.Split('!');
 
                             if (excelWorkbook_ != null)
                             {
                                 foreach (Excel.Worksheet xTmpSheet in excelWorkbook_.Worksheets)
                                 {
-                                    if (xTmpSheet.Name == array[0])
+                                    if (xTmpSheet.Name == sheetAndCell[0])
                                     {
                                         xTmpSheet.Activate();
-                                        Excel.Range relCell = xTmpSheet.Range[array[1]];
+                                        Excel.Range relCell = xTmpSheet.Range[sheetAndCell[1]];
                                         // The target is two columns right of the linked cell, in
                                         // the same row. For example, "B3" (row 3, column 2)
                                         // becomes D3 (row 3, column 4).
@@ -136,13 +136,13 @@ namespace WordVstoTest.Unities
                                     // address.
                                     if (excelLinkName.Contains("!"))
                                     {
-                                        string[] array = excelLinkName.Split('!');
-                                        if (array.Length == 2)
+                                        string[] sheetAndCell = excelLinkName.Split('!');
+                                        if (sheetAndCell.Length == 2)
                                         {
 
                                             foreach (Excel.Worksheet xTmpSheet in excelWorkbook_.Worksheets)
                                             {
-                                                string sheetName = array[0];
+                                                string sheetName = sheetAndCell[0];
                                                 // The sheet part may still carry the leading '#' of
                                                 // an internal reference.
                                                 if (sheetName.StartsWith("#"))
@@ -152,7 +152,7 @@ namespace WordVstoTest.Unities
                                                 if (xTmpSheet.Name == sheetName)
                                                 {
                                                     xTmpSheet.Activate();
-                                                    Excel.Range relCell = xTmpSheet.Range[array[1]];
+                                                    Excel.Range relCell = xTmpSheet.Range[sheetAndCell[1]];
 
                                                     // Same two-columns-right rule as the docLinkStr
                                                     // path.
@@ -170,18 +170,18 @@ namespace WordVstoTest.Unities
                                     else if (!string.IsNullOrEmpty(relActive) && relActive.Contains("!"))
                                     {
 
-                                        string[] array = relActive.Split('!');
-                                        if (array.Length == 2)
+                                        string[] sheetAndCell = relActive.Split('!');
+                                        if (sheetAndCell.Length == 2)
                                         {
                                             foreach (Excel.Worksheet xTmpSheet in excelWorkbook_.Worksheets)
                                             {
 
-                                                if (xTmpSheet.Name == array[0])
+                                                if (xTmpSheet.Name == sheetAndCell[0])
                                                 {
 
 
                                                     xTmpSheet.Activate();
-                                                    Excel.Range relCell = xTmpSheet.Range[array[1]];
+                                                    Excel.Range relCell = xTmpSheet.Range[sheetAndCell[1]];
                                                     relCell = xTmpSheet.Cells[relCell.Row, relCell.Column + 2];
                                                     relCell.Select();
                                                     excelApp.Goto(relCell, true);
@@ -243,22 +243,22 @@ namespace WordVstoTest.Unities
             }
             // "B2:D5" gives start B2 and end D5. "A1,C3" splits the same way. A null or empty
             // address leaves A1..A1, and entries past the second are ignored.
-            string[] array = info.CellAddress.Split(new string[] { ":", "," }, StringSplitOptions.RemoveEmptyEntries);
+            string[] cellArr = info.CellAddress.Split(new string[] { ":", "," }, StringSplitOptions.RemoveEmptyEntries);
             string strStart = "A1";
             string strEnd = "A1";
-            if (array != null)
+            if (cellArr != null)
             {
-                if (array.Length == 1)
+                if (cellArr.Length == 1)
                 {
-                    strStart = array[0];
-                    strEnd = array[0];
+                    strStart = cellArr[0];
+                    strEnd = cellArr[0];
                 }
                 else
                 {
-                    if (array.Length > 0)
-                        strStart = array[0];
-                    if (array.Length > 1)
-                        strEnd = array[1];
+                    if (cellArr.Length > 0)
+                        strStart = cellArr[0];
+                    if (cellArr.Length > 1)
+                        strEnd = cellArr[1];
                 }
             }
 
