@@ -125,10 +125,10 @@ namespace WordVstoTest.Unities
                 {
                     // Same single-Read approach as WorkBookOleObject.CreateOleObj. Failures are
                     // logged here as errors rather than info.
-                    int num = (int)fileStream.Length;
-                    byte[] array = new byte[num];
-                    fileStream.Read(array, 0, num);
-                    this.OleObject.OleData = array;
+                    int fileSize = (int)fileStream.Length;
+                    byte[] fileBytes = new byte[fileSize];
+                    fileStream.Read(fileBytes, 0, fileSize);
+                    this.OleObject.OleData = fileBytes;
                 }
             }
             catch (Exception ex)

@@ -392,12 +392,12 @@ namespace WordVstoTest.Unities
                 this.OleObject.FilePath = this.FilePath;
                 using (FileStream fileStream = new FileStream(this.FilePath, FileMode.Open, FileAccess.Read))
                 {
-                    int num = (int)fileStream.Length;
-                    byte[] array = new byte[num];
+                    int fileSize = (int)fileStream.Length;
+                    byte[] bookBytes = new byte[fileSize];
                     // A single Read call is trusted to fill the whole buffer. Files over
                     // int.MaxValue bytes overflow the cast.
-                    fileStream.Read(array, 0, num);
-                    this.OleObject.OleData = array;
+                    fileStream.Read(bookBytes, 0, fileSize);
+                    this.OleObject.OleData = bookBytes;
                 }
 
             }
