@@ -406,7 +406,7 @@ namespace WordVstoTest.Common
                             var dicTemp = CustomTaskPanelManager.AssociationTaskPanelInfo.StaticViewModel.TempFileIdDic;
                             if (dicTemp != null && dicTemp.Count > 0)
                             {
-                                bool flag = true;
+                                bool canDeleteCopies = true;
                                 if (AllAssociationViewModel != null && AllAssociationViewModel.AllAssociation != null && AllAssociationViewModel.AllAssociation.Count > 0)
                                 {
                                     foreach (var item in AllAssociationViewModel.AllAssociation)
@@ -417,17 +417,17 @@ namespace WordVstoTest.Common
                                             {
                                                 // A copied file whose ID is not in the temporary ID
                                                 // dictionary keeps the folder. Any single miss sets
-                                                // flag to false and stops the scan.
+                                                // canDeleteCopies to false and stops the scan.
                                                 if (!dicTemp.ContainsKey(fileEntity.ID))
                                                 {
-                                                    flag = false;
+                                                    canDeleteCopies = false;
                                                     break;
                                                 }
                                             }
                                             else if (string.IsNullOrEmpty(fileEntity.Path) && !dicTemp.ContainsKey(fileEntity.ID))
                                             {
                                                 //只要有一个文件没有上传，那么则保留所有的临时文件。
-                                                flag = false;
+                                                canDeleteCopies = false;
                                                 break;
                                             }
 
@@ -440,7 +440,7 @@ namespace WordVstoTest.Common
                                                 {
                                                     if (!string.IsNullOrEmpty(markEntity.DownLoadPath) && !dicTemp.ContainsKey(markEntity.ID))
                                                     {
-                                                        flag = false;
+                                                        canDeleteCopies = false;
                                                         break;
                                                     }
                                                 }
@@ -449,12 +449,12 @@ namespace WordVstoTest.Common
                                         // Without this break the outer loop would keep scanning
                                         // after a miss, because the inner break leaves only the
                                         // file loop.
-                                        if (!flag)
+                                        if (!canDeleteCopies)
                                         {
                                             break;
                                         }
                                     }
-                                    if (flag)
+                                    if (canDeleteCopies)
                                     {
                                         CommonHelper.DelDir(CommonHelper.DocCopyFilePath(ConfigInfoEntity, false));
                                     }
