@@ -366,8 +366,8 @@ namespace WordVstoTest.Unities
         public static string GetRemaider(int number) {
             var result = "";
             while (number > 0) {
-                int num = (number - 1) % 26;
-                result = (char)('A' + num) + result;
+                int digit = (number - 1) % 26;
+                result = (char)('A' + digit) + result;
                 number = (number - 1) / 26;
             }
             return result;
