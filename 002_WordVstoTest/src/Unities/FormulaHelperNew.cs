@@ -254,9 +254,9 @@ namespace WordVstoTest.Unities
 
             // If even one formula refers outside the selection, the sheet-copy helper is used for
             // all of them.
-            bool result = needAddForlumas.Any(x => !CheckInSelectedRange(x.CellFormula, application));
+            bool anyOutsideSelection = needAddForlumas.Any(x => !CheckInSelectedRange(x.CellFormula, application));
 
-            if (!result)
+            if (!anyOutsideSelection)
             {
                 _formulaHelper = new FormulaHelper(Data);
                 LogHelper.Info("区域内公式 都在范围内，使用默认模式！");

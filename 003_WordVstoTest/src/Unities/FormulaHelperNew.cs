@@ -221,20 +221,20 @@ namespace WordVstoTest.Unities
                     foreach (Match m in otherFileMatche)
                     {
                         var fileName = m.Groups[0].Value;
-                        bool flag;
-                        if (!fileDic.TryGetValue(fileName, out flag))
+                        bool fileIsExist;
+                        if (!fileDic.TryGetValue(fileName, out fileIsExist))
                         {
-                            flag = File.Exists(fileName);
+                            fileIsExist = File.Exists(fileName);
 
                             // A workbook path containing .xla is always treated as present,
                             // whatever File.Exists reports.
                             if (fileName.ToLower().Contains(".xla"))
                             {
-                                flag = true;
+                                fileIsExist = true;
                             }
-                            fileDic.TryAdd(fileName, flag);
+                            fileDic.TryAdd(fileName, fileIsExist);
                         }
-                        if (!flag)
+                        if (!fileIsExist)
                         {
                             LogHelper.Info(x.CellAddress + " 公式存在外部文件" + fileName + " 不存在");
                             // A cell with a missing external file has its formula dropped here, so
@@ -282,9 +282,9 @@ namespace WordVstoTest.Unities
         {
             // A single formula whose references reach outside the selection switches the whole
             // region to the sheet-copy strategy.
-            bool flag = needAddForlumas.Any(x => !CheckInSelectedRange(x.CellFormula, application));
+            bool anyOutsideSelection = needAddForlumas.Any(x => !CheckInSelectedRange(x.CellFormula, application));
 
-            if (!flag)
+            if (!anyOutsideSelection)
             {
                 _formulaHelper = new FormulaHelper(Data);
                 LogHelper.Info("区域内公式 都在范围内，使用默认模式！");
