@@ -443,7 +443,7 @@ namespace CalveTor.UI.Module.Analysis
             // removed.
             tableContainer.FundLMaxChanged -= _tableContainer_TimeDataMaxChanged;
 
-            tableContainer.CollectIndicatorChanged -= _tableContainer_CollectIndicatorChanged;//#57724 【自定义分析】取消关注操作后，过程中可能会导致数据面板异常
+            tableContainer.CollectIndicatorChanged -= _tableContainer_CollectIndicatorChanged;//【自定义分析】取消关注操作后，过程中可能会导致数据面板异常
 
             tableContainer.Dispose();
             tableContainer = null;
