@@ -2533,11 +2533,11 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 if (Height > 0)
                 {
                     // The personal tree shrinks when the date panel would drop below its minimum.
-                    // The 5 and 1 are the splitter and a gap.
+                    // split_width and 1 are the splitter and a gap.
                     int reportMinHeight = Height >= 600 ? DPIHelper.Instance.GetDPIValue(330) : DPIHelper.Instance.GetDPIValue(260);
-                    int reportHeight = Height - tempTreeHeight - 5 - 1;
+                    int reportHeight = Height - tempTreeHeight - split_width - 1;
                     if (reportHeight < reportMinHeight)
-                        tempTreeHeight = Height - reportMinHeight - 5 - 1;
+                        tempTreeHeight = Height - reportMinHeight - split_width - 1;
                 }
                 SetRectangle();
             }
@@ -2557,23 +2557,23 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 return;
             try
             {
-                // The tree leaves 5 pixels for its splitter and 1 for the gap.
-                int treeWidth = _widthTabLeft - 5 - 1;
+                // The tree leaves split_width pixels for its splitter and 1 for the gap.
+                int treeWidth = _widthTabLeft - split_width - 1;
                 _hTabIndex.ClientRectangle = new Rectangle(Left, Top, _widthTabLeft, isMax ? 0 : _tabButton);
-                _hSplit.ClientRectangle = new Rectangle(Left, _hTabIndex.Bottom + 1 + indexTreeHeight + 2, treeWidth, isMax ? 0 : 5);
-                _vSplit.ClientRectangle = new Rectangle(Left + _widthTabLeft - 5, _hTabIndex.Bottom + 1, 5, isMax ? 0 : Height - _hTabIndex.Height);
+                _hSplit.ClientRectangle = new Rectangle(Left, _hTabIndex.Bottom + 1 + indexTreeHeight + 2, treeWidth, isMax ? 0 : split_width);
+                _vSplit.ClientRectangle = new Rectangle(Left + _widthTabLeft - split_width, _hTabIndex.Bottom + 1, split_width, isMax ? 0 : Height - _hTabIndex.Height);
                 _mainIndexTree.ClientRectangle = new Rectangle(Left, _hTabIndex.Bottom + 1, treeWidth, isMax ? 0 : indexTreeHeight - _heightSheet);
                 indSearchChart.ClientRectangle = new Rectangle(Left, _mainIndexTree.Bottom + 1, treeWidth - 1, isMax ? 0 : _heightSheet);
                 indSearchTextBox.Location = new Point(Left + 2, isMax ? 0 : _mainIndexTree.Bottom + 3);
                 indSearchTextBox.Width = treeWidth - 21;
                 comBlock.ClientRectangle = new Rectangle(Left, _hSplit.Bottom + 1, _hSplit.Width, Height > 0 && !isMax ? Bottom - _hSplit.Bottom - 1 : 0);
                 _hTabIndex1.ClientRectangle = new Rectangle(_vSplit.Right + 1, _hTabIndex.Top, _widthTabLeft1, _hTabIndex.Height);
-                int reportHeight = Height - tempTreeHeight - 5 - 1;
-                _customTree.ClientRectangle = new Rectangle(_hTabIndex1.Left, _hTabIndex.Bottom + 1, _widthTabLeft1 - 5 - 1, isMax ? 0 : tempTreeHeight);
-                _hSplit1.ClientRectangle = new Rectangle(_customTree.Left, _customTree.Bottom + 1, _customTree.Width, isMax ? 0 : 5);
+                int reportHeight = Height - tempTreeHeight - split_width - 1;
+                _customTree.ClientRectangle = new Rectangle(_hTabIndex1.Left, _hTabIndex.Bottom + 1, _widthTabLeft1 - split_width - 1, isMax ? 0 : tempTreeHeight);
+                _hSplit1.ClientRectangle = new Rectangle(_customTree.Left, _customTree.Bottom + 1, _customTree.Width, isMax ? 0 : split_width);
                 if (reportHeight < 0)
                     reportHeight = 0;
-                _vSplit1.ClientRectangle = new Rectangle(_customTree.Right + 1, _customTree.Top, 5, isMax ? 0 : Height - _hTabIndex.Height);
+                _vSplit1.ClientRectangle = new Rectangle(_customTree.Right + 1, _customTree.Top, split_width, isMax ? 0 : Height - _hTabIndex.Height);
                 reportDateUI.ClientRectangle = new Rectangle(_customTree.Left, _hSplit1.Bottom + 1, _customTree.Width, isMax ? 0 : reportHeight);
                 // The toolbar and table fill what the two columns leave, minus 2 pixels.
                 _hbuttons.ClientRectangle = new Rectangle(_vSplit1.Right + 1, Top, Width - _widthTabLeft1 - _widthTabLeft - 2, isMax ? 0 : _tabButton);
