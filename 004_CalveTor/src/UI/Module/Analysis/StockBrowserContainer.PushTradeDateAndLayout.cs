@@ -416,9 +416,9 @@ namespace CalveTor.UI.Module.Analysis
             _hTabIndex.ClientRectangle = new Rectangle(Left, Top, _widthTabLeft, isMax | o ? 0 : _tabButton);//上部Tab 高度 
             if (_vSplit != null)
             {
-                _vSplit.ClientRectangle = new Rectangle(Left + _widthTabLeft - 5, _hTabIndex.Bottom + 1, 5, isMax | o ? 0 : Height);
+                _vSplit.ClientRectangle = new Rectangle(Left + _widthTabLeft - split_width, _hTabIndex.Bottom + 1, split_width, isMax | o ? 0 : Height);
             }
-            int width = _widthTabLeft - 5 - 1;
+            int width = _widthTabLeft - split_width - 1;
             if (_mainIndexTree == null) return;
             // On the main indicator tab, the tree gives up _heightSheet for the search
             // configuration box below it.

@@ -436,7 +436,7 @@ namespace CalveTor.UI.Module.Analysis
             _dicTabTree.Add(StrMyIndex, _customTree);
             // The width leaves room for the 5-pixel splitter plus one pixel. For example, with
             // _widthTabLeft = 200 the tree is 194 wide. It sits one pixel below the tab strip.
-            int treeWidth = _widthTabLeft - 5 - 1;
+            int treeWidth = _widthTabLeft - split_width - 1;
             _customTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, treeWidth, this.indexTreeHeight);
             if (_customTree != null)
             {
@@ -502,7 +502,7 @@ namespace CalveTor.UI.Module.Analysis
             _templateTree.ParentControl = ParentControl;
             _templateTree.TreeChart.TreeChartFamily = treeCharts;
             _dicTabTree.Add(StrTemplateIndex, _templateTree);
-            int treeWidth = _widthTabLeft - 5 - 1;
+            int treeWidth = _widthTabLeft - split_width - 1;
             _templateTree.ClientRectangle = new System.Drawing.Rectangle(base.Left, _hTabIndex.Bottom + 1, treeWidth, this.indexTreeHeight);
             if (_templateTree != null)
             {
