@@ -1,4 +1,9 @@
+using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using WordVstoTest.Entity;
 using Xunit;
 
@@ -27,5 +32,56 @@ public class SignInTests
             Assert.Equal("开始写作\r\n", Host.Button("btnWLgoin").Label);
         }
         finally { if (!terminal.HasExited) terminal.Kill(); }
+    }
+
+    [Fact]
+    public void SignInWhosePermissionReplyIsNotJsonEndsAtNoPermission()
+    {
+        var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
+        free.Stop();
+        var listener = new HttpListener();
+        listener.Prefixes.Add(site);
+        listener.Start();
+        var asked = 0;
+        Task.Run(() =>
+        {
+            var page = Encoding.UTF8.GetBytes("<html><body>502 Bad Gateway</body></html>");
+            while (listener.IsListening)
+            {
+                var ctx = listener.GetContext();
+                asked++;
+                ctx.Response.ContentType = "text/html";
+                ctx.Response.OutputStream.Write(page, 0, page.Length);
+                ctx.Response.Close();
+            }
+        });
+        // The permission service's address is answered by the page above.
+        WebRequest.RegisterPrefix("https://authgw.example/", new To(site));
+        var addIn = Host.AddIn;
+        lock (Host.Messages) Host.Messages.Clear();
+        var terminal = Program.StartTerminal();
+        try
+        {
+            Assert.True(Host.WaitFor(() => Host.Button("btnWLgoin").Enabled));
+            Host.Button("btnWLgoin").PerformClick();
+            Assert.True(Host.WaitFor(() => Host.Messages.Any(m => m.Contains("没有研报编辑器权限")) && Host.Button("btnCLogin").Enabled));
+            Assert.True(asked > 0);
+            Assert.False(UserManager.Instance.IsReportEditorEnabled);
+        }
+        finally
+        {
+            listener.Stop();
+            if (!terminal.HasExited) terminal.Kill();
+            terminal.WaitForExit();
+        }
+    }
+
+    class To : IWebRequestCreate
+    {
+        readonly string _site;
+        public To(string site) { _site = site; }
+        public WebRequest Create(Uri uri) => WebRequest.CreateHttp(_site + uri.PathAndQuery.TrimStart('/'));
     }
 }

@@ -120,7 +120,14 @@ namespace WordVstoTest.Entity
                     .SetBody(json)
                     .Send();
                 var res = System.Text.Encoding.UTF8.GetString(rsp.HttpStatus.ResponseBytes);
-                var auth = JsonConvert.DeserializeObject<AuthInfo>(res);
+                AuthInfo auth = null;
+                try
+                {
+                    auth = JsonConvert.DeserializeObject<AuthInfo>(res);
+                }
+                catch (JsonException)
+                {
+                }
 
                 // On a missing or malformed reply the previous ReportEditorEnabled value is kept.
                 if (auth != null && auth.Data != null)
