@@ -87,7 +87,6 @@ namespace WordVstoTest.Unities
                         // and the back link are then written once, and later objects with the same
                         // content reuse that sheet.
                         var savedSheet = generateLinkSheeetHelper.CreateFormulaLinkDataSheet(info.SheetName, info.SheetContentHashCode, out var backsheetNameByDic);
-                        try
                         {
                             var hyperlinkCells = generateLinkSheeetHelper.CreateOrGetFormulaCells(new Tuple<string, int>(info.SheetName, info.SheetContentHashCode));
                             if (backsheetNameByDic)
@@ -108,12 +107,6 @@ namespace WordVstoTest.Unities
                             // Copied hyperlinks get their LinkData target renamed to the saved
                             // sheet, so they point into the report workbook.
                             CopyFormula(cacheSheet, worksheet, info, savedSheet.Name, beginRow, out savedRow);
-                        }
-                        finally
-                        {
-                            // Disposed in the finally block so the sheet handle is released even
-                            // if copying throws.
-                            savedSheet?.Dispose();
                         }
                         return;
                     }
