@@ -289,6 +289,8 @@ namespace WordVstoTest
         {
             try
             {
+                // Window handles of the instances quit below; the sweep kills only their processes.
+                var quitHwnds = new List<int>();
                 if (_excelApp != null)
                 {
                     try
@@ -298,6 +300,7 @@ namespace WordVstoTest
                         _excelApp.Visible = false;
                         var hwd = _excelApp.Hwnd;
                         _excelApp.Quit();
+                        quitHwnds.Add(hwd);
                         int ReleaseResult = Marshal.FinalReleaseComObject(_excelApp);
                         LogHelper.Info($"ExcelApp DisposeCount:{ReleaseResult}");
                         _excelApp = null;
@@ -317,6 +320,7 @@ namespace WordVstoTest
                         if (_localExcelApp.Workbooks == null || _localExcelApp.Workbooks.Count == 0)
                         {
                             _localExcelApp.Visible = false;
+                            quitHwnds.Add(_localExcelApp.Hwnd);
                             _localExcelApp.Quit();
                             int ReleaseResult = Marshal.FinalReleaseComObject(_localExcelApp);
                             LogHelper.Info($"_localExcelApp DisposeCount:{ReleaseResult}");
@@ -331,7 +335,7 @@ namespace WordVstoTest
                 // Collection runs after FinalReleaseComObject so leftover runtime wrappers let the
                 // process exit before the sweep below.
                 System.GC.Collect();
-                KillUnUseExcels();
+                KillUnUseExcels(quitHwnds);
                 LogHelper.Info($"ExportExcelDraftOfficePageNo Dispose");
             }
             catch (Exception ex)
@@ -361,17 +365,25 @@ namespace WordVstoTest
         /// <summary>
         /// 删除未使用的Excel进程（excel、et）
         /// </summary>
-        private static void KillUnUseExcels()
+        private static void KillUnUseExcels(List<int> quitHwnds)
         {
             try
             {
+                var pIds = new List<uint>();
+                foreach (var hwnd in quitHwnds)
+                {
+                    uint pId;
+                    WindowsAPI.GetWindowThreadProcessId(new IntPtr(hwnd), out pId);
+                    pIds.Add(pId);
+                }
                 Process[] processes = Process.GetProcesses();
                 foreach (Process process in processes)
                 {
-                    // Matches both Excel and WPS spreadsheet process names. Any such process with
-                    // no main window or no title is killed, including ones this add-in did not
-                    // start.
-                    bool condition = (process.ProcessName.ToLower() == "excel" || process.ProcessName.ToLower() == "et");
+                    // Matches both Excel and WPS spreadsheet process names. Only the processes of
+                    // the instances quit in CloseExcelApp are killed, and only when they have no
+                    // main window or no title; spreadsheet programs this add-in did not start are
+                    // left running.
+                    bool condition = pIds.Contains((uint)process.Id) && (process.ProcessName.ToLower() == "excel" || process.ProcessName.ToLower() == "et");
                     if (condition && (process.MainWindowHandle == IntPtr.Zero || process.MainWindowTitle == ""))
                     {
                         LogHelper.Info($"KillProcess 僵尸的excel 进程{process.Id}");

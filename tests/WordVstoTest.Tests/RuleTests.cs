@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using WordVstoTest.Entity;
@@ -70,5 +71,21 @@ public class RuleTests
         Assert.True(split.ReadPackage(ref rest));
         Assert.Equal(package.Body, split.Body);
         Assert.Equal(bytes, rest);
+    }
+
+    [Fact]
+    public void ClosingExcelLeavesASpreadsheetProgramTheAddInDidNotStart()
+    {
+        // A hidden spreadsheet program of the user's own, named as Excel's process is.
+        var excel = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString(), "excel");
+        Directory.CreateDirectory(Path.GetDirectoryName(excel));
+        File.Copy("/bin/sleep", excel);
+        var other = Process.Start(excel, "60");
+        try
+        {
+            WordVstoTest.GenerateDraftToExcel.CloseExcelApp();
+            Assert.False(other.WaitForExit(500));
+        }
+        finally { if (!other.HasExited) other.Kill(); }
     }
 }
