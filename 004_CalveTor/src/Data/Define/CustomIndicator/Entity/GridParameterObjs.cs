@@ -47,9 +47,9 @@ namespace CalveTor.Data.Define.CustomIndicator.Entity
         public List<ParamterObject> GetBaseObjectList()
         {
             List<ParamterObject> objects = new List<ParamterObject>();
-            foreach (ParamterObject o in List)
+            foreach (GridParameterObj o in List)
             {
-                objects.Add(o);
+                objects.Add(o.SqlParameter);
             }
             return objects;
         }
