@@ -42,6 +42,19 @@ public class IndicatorManagerSaveTests
     }
 
     [Fact]
+    public void ParameterGridDropsACancelledNewRowAndListsEachRowsParameter()
+    {
+        var rows = new GridParameterObjs();
+        var kept = new GridParameterObj { SqlParameter = new ParamterObject { Name = "N" } };
+        rows.Add(kept);
+        // The grid's new row is cancelled before it was ever committed.
+        ((GridParameterObj)rows.AddNew()).CancelEdit();
+        Assert.Same(kept, rows[0]);
+        Assert.Equal(1, rows.Count);
+        Assert.Same(kept.SqlParameter, Assert.Single(rows.GetBaseObjectList()));
+    }
+
+    [Fact]
     public void OpeningTheTemplateCopyDialogKeepsTheFilesInItsSavedFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "copy" + Guid.NewGuid().ToString("N").Substring(0, 6));

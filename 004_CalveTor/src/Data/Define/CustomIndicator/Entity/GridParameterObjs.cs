@@ -221,9 +221,10 @@ namespace CalveTor.Data.Define.CustomIndicator.Entity
         /// <returns>GridParameterObj对象</returns>
         public object AddNew()
         {
-            // The grid calls this for its new row. The record is given no No and is not linked to
-            // this collection. Adding it still raises ItemAdded through OnInsertComplete.
-            GridParameterObj v = new GridParameterObj();
+            // The grid calls this for its new row. The record is given no No and is linked to this
+            // collection, so a cancelled new row leaves it. Adding it raises ItemAdded through
+            // OnInsertComplete.
+            GridParameterObj v = new GridParameterObj(this);
             List.Add(v);
             return v;
         }
