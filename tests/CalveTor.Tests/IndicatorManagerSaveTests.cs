@@ -55,6 +55,31 @@ public class IndicatorManagerSaveTests
     }
 
     [Fact]
+    public void DeletingAnOldBlockTemplateTakesItOutOfTheBlockListOnDisk()
+    {
+        string path = PathUtility.OldBlockTemplatePath;
+        Directory.CreateDirectory(PathUtility.OldBlockTemplateDirectory);
+        string old = File.Exists(path) ? File.ReadAllText(path) : null;
+        File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\" ?>\r\n<AnalysisModules>\r\n<BlockModules>\r\n"
+            + "<Module name=\"甲\" isnew=\"False\" id=\"a\" path=\"a.dat\" data=\"a.code\"/>\r\n"
+            + "<Module name=\"乙\" isnew=\"False\" id=\"b\" path=\"b.dat\" data=\"b.code\"/>\r\n</BlockModules>\r\n</AnalysisModules>");
+        UserTemplate.Instance.Dispose();
+        try
+        {
+            UserTemplate.Instance.BatchDeleteTemplate(BrowserType.Block, new List<string> { "甲" });
+            UserTemplate.Instance.Dispose();
+            Template left = Assert.Single(UserTemplate.Instance.GetOldTemplates(true)[BrowserType.Block]);
+            Assert.Equal("乙", left.Name);
+            Assert.Equal("b.code", left.OldCodeFile);
+        }
+        finally
+        {
+            if (old == null) File.Delete(path); else File.WriteAllText(path, old);
+            UserTemplate.Instance.Dispose();
+        }
+    }
+
+    [Fact]
     public void OpeningTheTemplateCopyDialogKeepsTheFilesInItsSavedFolder()
     {
         string folder = Path.Combine(Path.GetTempPath(), "copy" + Guid.NewGuid().ToString("N").Substring(0, 6));

@@ -667,8 +667,7 @@ namespace CalveTor.Global
                 isRename = true;
                 break;
             }
-            // SaveXml does nothing for Block, so a Block rename changes only the cached list and
-            // is lost after Dispose.
+            // Block templates are written to the block file, the others to the main list.
             if (isRename) SaveXml(browserType == BrowserType.Block);
         }
 
@@ -704,8 +703,7 @@ namespace CalveTor.Global
                     list.RemoveAt(i);
                     i--;
                 }
-                // The list is written only if something was removed. For Block the removal stays
-                // in memory only, as SaveXml returns early.
+                // The list is written only if something was removed.
                 if (isDele) SaveXml(browserType == BrowserType.Block);
             }
             catch (Exception ex)
@@ -753,9 +751,18 @@ namespace CalveTor.Global
         /// <param name="isBlock"></param>
         private void SaveXml(bool isBlock)
         {
-            // Block lists are never written by this method, and no change event is raised for
-            // them.
-            if (isBlock) return;
+            // The Block list goes to the block file alone, in its BlockModules section, and no
+            // change event is raised for it.
+            if (isBlock)
+            {
+                StringBuilder blockSb = new StringBuilder();
+                blockSb.Append("<?xml version=\"1.0\" encoding=\"utf-8\" ?>\r\n");
+                blockSb.Append("<AnalysisModules>\r\n<BlockModules>\r\n");
+                WriterTemplate(dicModule[BrowserType.Block], ref blockSb);
+                blockSb.Append("</BlockModules>\r\n</AnalysisModules>");
+                File.WriteAllText(PathUtility.OldBlockTemplatePath, blockSb.ToString());
+                return;
+            }
             StringBuilder sb = new StringBuilder();
             // All six sections are always written, empty ones included, in this fixed order.
             // The BLOCKSEQUENCE list is what goes into BlockModules.
@@ -861,13 +868,14 @@ namespace CalveTor.Global
 
         /// <summary>
         /// Writes one Module element per template. Reading Id creates a new GUID for templates that
-        /// had none, so such templates get an id the next time they are saved.
+        /// had none, so such templates get an id the next time they are saved. Block templates
+        /// also keep their code file in the data attribute.
         /// </summary>
         private void WriterTemplate(List<Template> moduleList, ref StringBuilder sb)
         {
             for (int i = 0; i < moduleList.Count; i++)
             {
-                sb.Append("<Module name=\"" + System.Security.SecurityElement.Escape(moduleList[i].Name) + "\" isnew=\"" + moduleList[i].IsNew.ToString() + "\" id=\"" + System.Security.SecurityElement.Escape(moduleList[i].Id) + "\" path=\"" + System.Security.SecurityElement.Escape(moduleList[i].DataFile) + "\"/>\r\n");
+                sb.Append("<Module name=\"" + System.Security.SecurityElement.Escape(moduleList[i].Name) + "\" isnew=\"" + moduleList[i].IsNew.ToString() + "\" id=\"" + System.Security.SecurityElement.Escape(moduleList[i].Id) + "\" path=\"" + System.Security.SecurityElement.Escape(moduleList[i].DataFile) + "\"" + (moduleList[i].MType == BrowserType.Block ? " data=\"" + System.Security.SecurityElement.Escape(moduleList[i].OldCodeFile) + "\"" : "") + "/>\r\n");
             }
         }
 
