@@ -90,6 +90,23 @@ public class ParameterEditorTests
         Assert.Equal("a1", param.DefaultValue);
     }
 
+    [Fact]
+    public void CalendarPopupLeavesTheCallersControlOnItsFormWhenDisposed()
+    {
+        using (var form = new Form())
+        {
+            var anchor = new TextBox();
+            form.Controls.Add(anchor);
+            form.Show();
+            var calendar = new UCMonthCalendar();
+            calendar.Show(anchor, 0, anchor.Height);
+            Application.DoEvents();
+            calendar.Dispose();
+            Assert.False(anchor.IsDisposed);
+            Assert.Same(form, anchor.Parent);
+        }
+    }
+
     [Theory]
     [InlineData("CalveTor.TimeParameter.GetLastYear()", true)]
     [InlineData("CalveTor.TimeParameter.NoSuchPreset", false)]

@@ -80,8 +80,8 @@ namespace CalveTor.ParameterForm
         public void Show(Control control, int x, int y)
         {
 
-            // The control is kept so that Dispose can dispose it too; it is the caller's anchor
-            // control.
+            // The caller's anchor control is kept only as a reference; the caller owns it, so
+            // Dispose lets go of it without disposing it.
             this.control = control;
 
             _PopupInfoTipHost.Show(control, x, y);
@@ -107,7 +107,6 @@ namespace CalveTor.ParameterForm
                 }
                 if (control != null)
                 {
-                    control.Dispose();
                     control = null;
                 }
                 // This field points to the same calendar as _MonthCalendar, so it is disposed a
