@@ -21,6 +21,30 @@ public class DialogControlTests
         return parent.Controls.OfType<ButtonControlEx>().Single();
     }
 
+    static System.Drawing.Bitmap PaintPart(Control c, System.Drawing.Rectangle clip)
+    {
+        var bitmap = new System.Drawing.Bitmap(c.Width, c.Height);
+        using (var g = System.Drawing.Graphics.FromImage(bitmap))
+        {
+            g.Clip = new System.Drawing.Region(clip);
+            Page.Call(c, "OnPaint", new PaintEventArgs(g, clip));
+        }
+        return bitmap;
+    }
+
+    [Fact]
+    public void ButtonRepaintsAnUncoveredPartAsThatPartOfTheWholeButton()
+    {
+        using (var button = new CalveTor.ParameterForm.UCButton { Text = "确定", Width = 80, Height = 24 })
+        {
+            var whole = PaintPart(button, button.ClientRectangle);
+            var right = PaintPart(button, new System.Drawing.Rectangle(40, 0, 40, 24));
+            for (int x = 40; x < 80; x++)
+                for (int y = 0; y < 24; y++)
+                    Assert.Equal(whole.GetPixel(x, y), right.GetPixel(x, y));
+        }
+    }
+
     [Fact]
     public void MessageBoxAnswersWithTheButtonPressed()
     {

@@ -162,9 +162,10 @@ namespace CalveTor.ParameterForm
             }
             //开始绘制图片，按照不同的按钮状态放置按钮图片
             Graphics g = pevent.Graphics;
-            // The image and the text are both laid into this paint's clip rectangle.
-            g.DrawImage(image, pevent.ClipRectangle);
-            g.DrawString(Text, Font, BrushManager.Brush_0_0_0, pevent.ClipRectangle, StringFormatManager.StringFormat_VCenter_HCenter);
+            // The image and the text are both laid into the whole client area; the clip keeps a
+            // partial repaint to its own part.
+            g.DrawImage(image, this.ClientRectangle);
+            g.DrawString(Text, Font, BrushManager.Brush_0_0_0, this.ClientRectangle, StringFormatManager.StringFormat_VCenter_HCenter);
         } // OnPaint
 
         //如果窗体移动，就触发按键重新绘制的方法
