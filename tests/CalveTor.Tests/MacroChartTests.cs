@@ -83,4 +83,12 @@ public partial class BrowserJobTests
             Assert.Contains(down.GraphObjList, o => (o as ZedGraph.TextObj)?.Text == "文本");
         });
     }
+
+    [Fact]
+    public void SeasonComboOfAChartWithNoSeriesIsLeftEmpty()
+    {
+        var set = new CalveTor.UI.ChartModel.MacroIndicatorSet(new System.Windows.Forms.Control());
+        set.SetSeasonComBox(new List<EmChart.ChartControl.SeriesInfo>());
+        Assert.Empty(set.SeasonCombox.ItemList);
+    }
 }

@@ -50,12 +50,13 @@ namespace CalveTor.UI.ChartModel
             season_combox.ItemList = items;
 
             // Caps the visible rows at 10; for example, 14 items give 10 * ItemHeight + 3.
-            // ItemList[0] below needs at least one item, so an empty series list reaches it with
-            // nothing to index.
+            // ItemList[0] below needs at least one item, so an empty series list keeps the
+            // menu height as it was.
             int rowCount = items.Count > 10 ? 10 : items.Count;
 
 
-            season_combox.MenuItemHeight = rowCount * season_combox.ItemList[0].ItemHeight + 3;
+            if (rowCount > 0)
+                season_combox.MenuItemHeight = rowCount * season_combox.ItemList[0].ItemHeight + 3;
 
           
 
