@@ -178,4 +178,23 @@ public class DialogControlTests
             Assert.Equal(new[] { "元", "" }, rows.Take(2).Select(r => r.CellList[4].CellValue));
         }
     }
+
+    /// <summary>A strip of 50 pixel labels, two to a row, holding the given number of labels.</summary>
+    static CalveTor.UI.Controls.BC.TabTextControlChart LabelStrip(int count)
+    {
+        var strip = new CalveTor.UI.Controls.BC.TabTextControlChart(new Control()) { ContextHeight = 25, IsFixWidth = true, FixWidth = 50 };
+        strip.ClientRectangle = new System.Drawing.Rectangle(0, 0, 200, 400);
+        strip.ContextList = Enumerable.Range(0, count).Select(i => new CalveTor.UI.Controls.BC.TabText { Text = "标签" + i }).ToList();
+        return strip;
+    }
+
+    [Fact]
+    public void LabelStripLaysANewListOutFromTheTopAfterScrolling()
+    {
+        var strip = LabelStrip(40);
+        strip.OnMouseWheel(null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, -120));
+        Assert.Equal(3 - 25, strip.ContextList[0].ClientRect.Top);
+        strip.ContextList = new List<CalveTor.UI.Controls.BC.TabText> { new CalveTor.UI.Controls.BC.TabText { Text = "全部" } };
+        Assert.Equal(3, strip.ContextList[0].ClientRect.Top);
+    }
 }

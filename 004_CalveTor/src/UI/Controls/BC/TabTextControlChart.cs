@@ -56,6 +56,9 @@ namespace CalveTor.UI.Controls.BC
                         }
                     }
                 }
+                // The offset is reset before LayOut, so a list set while scrolled is laid out from
+                // the top.
+                curMovingHeight = 0;
                 LayOut();
                 // LayOut has just decided scroll bar visibility, so the scroll data is only reset
                 // when the new list overflows.
@@ -69,9 +72,6 @@ namespace CalveTor.UI.Controls.BC
                     vScrollBar.SetScrollData(count, all);
                     vScrollBar.SetPostion(0);
                 }
-                // Resetting the offset after LayOut means a list set while scrolled keeps the old
-                // offset for this one layout pass until the next layout.
-                curMovingHeight = 0;
                 InvalidateRegion(this);
             }
         }
