@@ -197,4 +197,21 @@ public class DialogControlTests
         strip.ContextList = new List<CalveTor.UI.Controls.BC.TabText> { new CalveTor.UI.Controls.BC.TabText { Text = "全部" } };
         Assert.Equal(3, strip.ContextList[0].ClientRect.Top);
     }
+
+    [Fact]
+    public void LabelStripStillTellsItsListenersOfAPressAfterAnotherStripIsDisposed()
+    {
+        CalveTor.UI.Controls.BC.TabText pressed = null;
+        CalveTor.UI.Controls.BC.TabTextControlChart.SelectedItemChangedHandler listener = t => pressed = t;
+        CalveTor.UI.Controls.BC.TabTextControlChart.SelectedItemChanged += listener;
+        try
+        {
+            LabelStrip(2).Dispose();
+            var strip = LabelStrip(2);
+            var label = strip.ContextList[1];
+            strip.OnMouseDown(null, new MouseEventArgs(MouseButtons.Left, 1, label.ClientRect.Left + 5, label.ClientRect.Top + 5, 0));
+            Assert.Same(label, pressed);
+        }
+        finally { CalveTor.UI.Controls.BC.TabTextControlChart.SelectedItemChanged -= listener; }
+    }
 }

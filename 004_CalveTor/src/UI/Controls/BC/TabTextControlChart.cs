@@ -736,7 +736,6 @@ namespace CalveTor.UI.Controls.BC
             FillSolidBrush = null;
             TabHeightChanged = null;
             MouseDownClick = null;
-            SelectedItemChanged = null;
             MouseWheel = null;
             base.Dispose();
         }
