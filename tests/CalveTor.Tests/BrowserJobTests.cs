@@ -440,4 +440,20 @@ public partial class BrowserJobTests
                     double.Parse(row.CellList[1].CellValue, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture), 0.001);
         });
     }
+
+    static NodeData Catalog(string id, string parent, bool isCatalog = true)
+    {
+        return new NodeData { Id = id, ParentId = parent, Name = id, IsCatalog = isCatalog };
+    }
+
+    [Fact]
+    public void CatalogUnderAnEntryThatIsNoCatalogIsLeftOutAndTheRestBuilt()
+    {
+        var tree = new CalveTorTreeChart();
+        var build = System.Threading.Tasks.Task.Run(() => tree.SetCatalogDataSource(new List<NodeData>
+            { Catalog("A", "0"), Catalog("L", "A", false), Catalog("X", "L"), Catalog("B", "A") }));
+        Assert.True(build.Wait(5000), "catalog tree built");
+        Assert.NotNull(tree.FindNodeById("B"));
+        Assert.Null(tree.FindNodeById("X"));
+    }
 }

@@ -1127,7 +1127,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
             {
                 // Only catalog entries are built here, and each id is added at most once, tracked
                 // through nodeAddRecord. A missing parent is built first by recursion, and an
-                // entry whose parent cannot be found anywhere is skipped.
+                // entry whose parent cannot be found anywhere, or cannot be built, is skipped.
                 if (!nodeData.IsCatalog) return;
                 if (nodeAddRecord.Contains(nodeData.Id)) return;
                 if (nodeData.ParentId == "0")
@@ -1147,6 +1147,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
                             return;
                         }
                         AddCatalogNode(find, nodeDatas, nodeAddRecord);
+                        if (!nodeAddRecord.Contains(nodeData.ParentId)) return;
                     }
 
                     TreeNode treeNode = _rootNodes.FindNodeById(nodeData.ParentId);
