@@ -456,4 +456,15 @@ public partial class BrowserJobTests
         Assert.NotNull(tree.FindNodeById("B"));
         Assert.Null(tree.FindNodeById("X"));
     }
+
+    [Fact]
+    public void DroppedCatalogsGoToTheHostWithoutTheOnesNestedInAnotherDraggedOne()
+    {
+        var tree = new CalveTorTreeChart();
+        tree.SetCatalogDataSource(new List<NodeData> { Catalog("A", "0"), Catalog("B", "A"), Catalog("C", "B"), Catalog("D", "0"), Catalog("T", "0") });
+        IEnumerable<string> moved = null;
+        tree.OnNodeListMoveEvent += (catalogs, leaves, target) => { moved = catalogs.Select(n => n.Id).ToList(); return true; };
+        tree.MultiMoveTo(new[] { "C", "A", "B", "D" }.Select(tree.FindNodeById).ToList(), "T");
+        Assert.Equal(new[] { "A", "D" }, moved.OrderBy(id => id));
+    }
 }

@@ -2346,20 +2346,22 @@ namespace CalveTor.UI.Module.Analysis.Tree
 
                 bool isCylc = false;
                 //筛选节点
-                if (keyList.Count < 2)
+                // A catalog is dropped when a dragged catalog of a smaller depth is its ancestor.
+                if (keyList.Count > 1)
                 {
                     for (int j = 0; j < newDic.Count; j++)
                     {
                         List<TreeNode> list = newDic[keyList[j]];
                         for (int i = 0; i < list.Count; i++)
                         {
-                            for (int k = j + 1; k < keyList.Count; k++)
+                            isCylc = false;
+                            for (int k = 0; k < j; k++)
                             {
                                 if (!(k < keyList.Count))
                                 {
                                     break;
                                 }
-                                List<TreeNode> childList = newDic[keyList[j+1]];
+                                List<TreeNode> childList = newDic[keyList[k]];
                                 foreach (TreeNode catalog in childList)
                                 {
                                     if (list[i].CheckIsParent(catalog.Id))
@@ -2404,9 +2406,12 @@ namespace CalveTor.UI.Module.Analysis.Tree
                     }
                 }
                 #endregion
-                // The host receives the catalog list as collected above and the filtered leaf
-                // list. The return value is not used.
-                bool result = this.OnNodeListMoveEvent(catalogList, leafList, targetNodeId);
+                // The host receives the filtered catalog and leaf lists. The return value is not
+                // used.
+                if (this.OnNodeListMoveEvent != null)
+                {
+                    bool result = this.OnNodeListMoveEvent(newCatalogList, leafList, targetNodeId);
+                }
             }
             catch (System.Exception ex)
             {
