@@ -233,4 +233,38 @@ public class OptionCalculatorTests
             Assert.Equal(leg.Price, legs.Values.Single(l => !l.IsSum).Price);
         }
     }
+
+    static Dictionary<string, OptionInfo> Contracts(params string[] months)
+    {
+        var dict = new Dictionary<string, OptionInfo>();
+        foreach (string month in months)
+            foreach (GouGu kind in new[] { GouGu.Gou, GouGu.Gu })
+            {
+                var info = new OptionInfo { Date = DateTime.Parse(month + "-25"), Price = 2.6, GouGuType = kind, ExerType = Exer.European, Unit = 10000 };
+                dict[info.GouGuType + "" + info.ExerType + info.Price + info.Date.ToString("yyyy-MM-dd") + info.Unit] = info;
+            }
+        return dict;
+    }
+
+    [Fact]
+    public void ContractPickerShowsOnlyTheMonthsOfTheLastContractSetGiven()
+    {
+        using (var form = new SelectOptionForm())
+        {
+            form.Show();
+            UserSelectedChart chart = form.SelectedOption.SelectedChart;
+            chart.SetContract(Contracts("2024-01", "2024-02"), new List<OptionInfo>());
+            var march = Contracts("2024-03");
+            var leg = new OptionInfo();
+            leg.Copy(march.Values.First(c => c.GouGuType == GouGu.Gou));
+            leg.ShouCount = 2;
+            chart.SetContract(march, new List<OptionInfo> { leg });
+            var table = (CalveTor.UI.Module.Analysis.TableNew.TableChart)Page.Get(chart, "table");
+            Assert.Equal(new[] { "2024-03", "行权价", "2024-03" }, table.ColumnList.Skip(2).Select(c => c.Header));
+            Assert.Equal(3, (int)Page.Get(chart, "excePriceColIndex"));
+            // The 2.6 row: 2 lots bought of the call, left of the strike.
+            var row = ((List<CalveTor.UI.Module.Analysis.Table.GarmeRia>)Page.Get(chart, "rowList")).First();
+            Assert.Equal(new[] { "2", "2.600", "" }, row.CellList.Skip(2).Take(3).Select(c => c.CellValue));
+        }
+    }
 }

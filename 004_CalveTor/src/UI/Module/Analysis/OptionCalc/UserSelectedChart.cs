@@ -500,10 +500,12 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
         {
             try
             {
-                // A new contract set resets all selections. colNameList is kept and only extended
-                // with new months.
+                // A new contract set resets all selections and the month and strike columns built
+                // for the previous set.
                 itemList.Clear();
                 itemList.TrimExcess();
+                colNameList.Clear();
+                table.DeleteColumn(table.ColumnList.GetRange(2, table.ColumnList.Count - 2), null);
                 List<double> priceList = new List<double>();
                 selectedDataDict = new Dictionary<string, OptionInfo>();
                 allDataDict = new Dictionary<string, OptionInfo>();
