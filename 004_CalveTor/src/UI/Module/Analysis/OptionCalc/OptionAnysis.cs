@@ -219,9 +219,8 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
                     chart.CheckBoxCheckedChanged += Chart_CheckBoxCheckedChanged;
 
                     var isAdded = false;
-                    // If the panel already holds a box with this id, it is checked again instead
-                    // of being added a second time. The new chart is still stored in
-                    // checkBoxIdDict, but it is not placed.
+                    // If the panel already holds a box with this id, it is checked again and kept
+                    // in checkBoxIdDict instead of a second box being added.
                     foreach (var childChart in this.panel.Charts)
                     {
                         if (childChart is CheckBoxExChart)
@@ -232,6 +231,7 @@ namespace CalveTor.UI.Module.Analysis.OptionCalc
 
                             if (!tmpChart.IsChecked)
                                 tmpChart.IsChecked = true;
+                            chart = tmpChart;
                             isAdded = true;
                             break;
                         }
