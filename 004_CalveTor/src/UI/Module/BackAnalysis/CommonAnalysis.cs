@@ -696,12 +696,9 @@ namespace CalveTor.UI.Module.BackAnalysis
             // indDict and add their own filters after the column filters.
             CreateCustomerIndicator();
             // SaveTemplate ends by calling OperateCommand, which can start the next queued command
-            // and rerun IniData before control returns here.
+            // and rerun IniData before control returns here, and which releases this instance once
+            // the queue is drained.
             SaveTemplate(filterId, paramInfo);
-            // Dispose runs only once the queue is drained; a non-empty queue means another command
-            // is already in progress.
-            if (filterDict == null || filterDict.Count == 0)
-                Dispose();
         }
         /// <summary>
         /// Builds one custom indicator per non-ind column expression. Each one bundles the "{key}"
