@@ -399,6 +399,7 @@ namespace CalveTor.UI.Module.BackAnalysis
                 {
                     str = str.Replace(id, noidDict[id]);
                 }
+                stockFilterHelper.ValidExpress = str;
             }
             // When no indicator code was parsed, this method neither saves a template nor moves on
             // to the next queued command.
