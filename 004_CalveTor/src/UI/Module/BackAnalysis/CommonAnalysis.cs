@@ -1110,6 +1110,12 @@ namespace CalveTor.UI.Module.BackAnalysis
             {
                 s1 = OperateExp(s1, s2);
             }
+            // The negated form goes first, since its text also holds CONTAINANY.
+            s2 = "not CONTAINANY";
+            while (s1.Contains(s2))
+            {
+                s1 = OperateExp(s1, s2);
+            }
             s2 = "CONTAINANY";
             while (s1.Contains(s2))
             {
@@ -1121,11 +1127,6 @@ namespace CalveTor.UI.Module.BackAnalysis
                 s1 = OperateExp(s1, s2);
             }
             s2 = "CONTAINALL";
-            while (s1.Contains(s2))
-            {
-                s1 = OperateExp(s1, s2);
-            }
-            s2 = "not CONTAINANY";
             while (s1.Contains(s2))
             {
                 s1 = OperateExp(s1, s2);
