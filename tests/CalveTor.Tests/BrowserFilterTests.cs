@@ -40,3 +40,26 @@ public class BrowserFilterTests
         Assert.NotEqual(0, sb.Length);
     }
 }
+
+/// <summary>A back-test strategy sent back by the server, saved as a screen template while a page is open.</summary>
+public partial class BrowserJobTests
+{
+    [Fact]
+    public void ABackTestStrategyIsSavedWithItsNamedAndNegatedConditionsAndThePageKeepsItsConnection()
+    {
+        OnUi(() =>
+        {
+            Open("type=browser&modType=stock");
+            var connection = CalveTor.Data.ConnectManager.ConnectManager.CreateInstance();
+            var analysis = new CalveTor.UI.Module.BackAnalysis.CommonAnalysis();
+            var queue = (Dictionary<string, string>)Page.Get(analysis, "filterDict");
+            queue["s1"] = "$-filter\r\n$filterExpression=((close>=30) AND (not CONTAINANY([#3],'钢铁')))\r\n"
+                + "$##3=ind('" + Name + "')\r\n$#close=ind('" + Close + "@TradeDate@AdjustFlag','[N]','1')\r\n";
+            Page.Call(analysis, "OperateCommand");
+            System.Func<StockFilterHelper> helper = () => (StockFilterHelper)Page.Get(analysis, "stockFilterHelper");
+            Assert.True(Page.Pump(() => helper() == null || !string.IsNullOrEmpty(helper().Express)), "strategy saved");
+            Assert.Same(connection, CalveTor.Data.ConnectManager.ConnectManager.CreateInstance());
+            Assert.Equal("((#4>=30) AND (#3 NOTCONTAIN('钢铁')))", helper().Express);
+        });
+    }
+}
