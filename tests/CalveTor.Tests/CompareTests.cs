@@ -145,4 +145,29 @@ public class CompareTests
             Assert.Equal("合计", table.ColumnList[3].Header);
         }
     }
+
+    // Sync errors
+
+    [Fact]
+    public void AFailedTemplateUploadShowsAndClearsTheErrorIconOfMyIndicatorsAndTemplates()
+    {
+        Form form;
+        object compare = Page.Open("type=FinacialCompare", "FinacialCompare", out form);
+        using (form)
+        {
+            var item = (CalveTor.UI.CommonChart.HtabItem)Page.Get(compare, "myItem");
+            var uploads = CalveTor.DataInterface.UpDownFile.Intance.UpLoadErrorDict;
+            try
+            {
+                uploads[CalveTor.DataInterface.UpDownFile.DownFileType.Template] = false;
+                Assert.True(Page.Pump(() => item.IsShowErrorIcon), "no error icon after a failed upload");
+                uploads[CalveTor.DataInterface.UpDownFile.DownFileType.Template] = true;
+                Assert.True(Page.Pump(() => !item.IsShowErrorIcon), "the error icon stays after a good upload");
+            }
+            finally
+            {
+                uploads.Remove(CalveTor.DataInterface.UpDownFile.DownFileType.Template);
+            }
+        }
+    }
 }

@@ -192,7 +192,7 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
             myItem = new HtabItem() { Id = "cus", Caption = "我的指标和模板", ClientWidth = DPIHelper.Instance.GetDPIValue(110), Icon = ImageIconManager.Normal_error_image, Icon_Hover = ImageIconManager.Hover_error_image };
             _hTabIndex1 = new HtabInx(new List<HtabItem>() { myItem });
             Charts.Add(_hTabIndex1);
-            _hTabIndex.ShowErrorInfo += _hTabIndex_ShowErrorInfo;
+            _hTabIndex1.ShowErrorInfo += _hTabIndex_ShowErrorInfo;
 
             List<HtabItem> sheetItemList = new List<HtabItem>();
             _hTabSheet = new HTabSheet(sheetItemList, ParentControl, browser_type, HTabSheet.SheetStyleType.Common);
@@ -2074,15 +2074,15 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
         const string uploadTemplateMsg = "模板上传失败,是否重新上传";
         const string downTemplateMsg = "模板下载失败,请重新下载.";
         /// <summary>
-        /// Keeps the error icons on the tree tabs in line with the sync state: item 2 for
-        /// templates, item 1 for my indicators. Only a real change triggers RefreshError. A missing
-        /// dictionary entry counts as success, and any exception is ignored.
+        /// Keeps the error icon on the one tab of my indicators and templates in line with the
+        /// sync state of both. Only a real change triggers RefreshError. A missing dictionary
+        /// entry counts as success, and any exception is ignored.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
             try
             {
-                if (_hTabIndex._itemList == null || _hTabIndex._itemList.Count != 3) return;
+                if (_hTabIndex1._itemList == null || _hTabIndex1._itemList.Count != 1) return;
 
                 bool isOK = false;
                 bool b1 = true, b2 = true, b3 = true, b4 = true;
@@ -2099,22 +2099,8 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 if (UpDownFile.Intance.UpLoadErrorDict.ContainsKey(UpDownFile.DownFileType.New3BroadTemplate))
                     b4 = UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.New3BroadTemplate];
 
-                if (!b1 || b1 == false || b2 == false || !b3 || !b4)
-                {
-                    if (!_hTabIndex._itemList[2].IsShowErrorIcon)
-                    {
-                        _hTabIndex._itemList[2].IsShowErrorIcon = true;
-                        isOK = true;
-                    }
-                }
-                else
-                {
-                    if (_hTabIndex._itemList[2].IsShowErrorIcon)
-                    {
-                        isOK = true;
-                        _hTabIndex._itemList[2].IsShowErrorIcon = false;
-                    }
-                }
+                // Templates share the tab with my indicators, so their failure joins the check below.
+                bool isTemplateError = !b1 || b1 == false || b2 == false || !b3 || !b4;
 
                 b1 = true; b2 = true; b3 = true; b4 = true;
 
@@ -2130,23 +2116,23 @@ namespace CalveTor.UI.Module.Analysis.FinancialCompare
                 if (UpDownFile.Intance.UpLoadErrorDict.ContainsKey(UpDownFile.DownFileType.CustomerInd))
                     b4 = UpDownFile.Intance.UpLoadErrorDict[UpDownFile.DownFileType.CustomerInd];
 
-                if (!b1 || b1 == false || !b3 || b2 == false || b4 == false || !b2 || !b4)
+                if (isTemplateError || !b1 || b1 == false || !b3 || b2 == false || b4 == false || !b2 || !b4)
                 {
-                    if (!_hTabIndex._itemList[1].IsShowErrorIcon)
+                    if (!_hTabIndex1._itemList[0].IsShowErrorIcon)
                     {
                         isOK = true;
-                        _hTabIndex._itemList[1].IsShowErrorIcon = true;
+                        _hTabIndex1._itemList[0].IsShowErrorIcon = true;
                     }
                 }
                 else
                 {
-                    if (_hTabIndex._itemList[1].IsShowErrorIcon)
+                    if (_hTabIndex1._itemList[0].IsShowErrorIcon)
                     {
                         isOK = true;
-                        _hTabIndex._itemList[1].IsShowErrorIcon = false;
+                        _hTabIndex1._itemList[0].IsShowErrorIcon = false;
                     }
                 }
-                if (isOK) _hTabIndex.RefreshError();
+                if (isOK) _hTabIndex1.RefreshError();
             }
             catch
             {
