@@ -582,17 +582,17 @@ namespace CalveTor.UI.Module.Analysis
                     }
                     else
                     {
-                        // For a single-indicator update, every visible column is collected for
-                        // statistics, not only the matching one. Only the matching column is
-                        // filled.
+                        // For a single-indicator update, every visible indicator column is
+                        // collected for statistics, not only the matching one. Only the matching
+                        // column is filled.
                         if (indicatorList.Count == 1)
                         {
+                            if (!this.indicatorColNoDict.ContainsKey(column.ColumnNumber)) continue;
+
                             indIdList.Add(column.IndicatorId);
                             dataTypeList.Add(column.DataType);
                             colIndexList.Add(i);
                             formatList.Add(column.FormatString);
-
-                            if (!this.indicatorColNoDict.ContainsKey(column.ColumnNumber)) continue;
 
                             indList.Add(this.indicatorColNoDict[column.ColumnNumber]); 
 
