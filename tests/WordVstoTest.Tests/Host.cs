@@ -88,4 +88,29 @@ static class Host
         package.SetText(text);
         Windows.ApplicationModel.DataTransfer.Clipboard.SetContent(package);
     }
+
+    /// <summary>A page on this machine that answers every request with the given html, counting the requests; site is its address.</summary>
+    public static System.Net.HttpListener Serve(string html, string contentType, out string site, Action asked = null)
+    {
+        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        site = $"http://127.0.0.1:{((System.Net.IPEndPoint)free.LocalEndpoint).Port}/";
+        free.Stop();
+        var listener = new System.Net.HttpListener();
+        listener.Prefixes.Add(site);
+        listener.Start();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            var page = System.Text.Encoding.UTF8.GetBytes(html);
+            while (listener.IsListening)
+            {
+                var ctx = listener.GetContext();
+                asked?.Invoke();
+                ctx.Response.ContentType = contentType;
+                ctx.Response.OutputStream.Write(page, 0, page.Length);
+                ctx.Response.Close();
+            }
+        });
+        return listener;
+    }
 }

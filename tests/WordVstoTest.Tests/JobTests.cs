@@ -1,10 +1,7 @@
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using WordVstoTest.TaskPanelControl.WPFControls;
 using WordVstoTest.Unities;
 using WordVstoTest.WordVsto;
@@ -185,24 +182,7 @@ public class JobTests
         var file = Host.Associate(doc, 0, 4).AllAssociationViewModel.AllAssociation.Single().AssoicateFileCollection.Single();
         file.MarkInfoList.Single().AddMarkInfoCommand.Execute(null);
         var note = file.MarkInfoList[1];
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
-        free.Stop();
-        var listener = new HttpListener();
-        listener.Prefixes.Add(site);
-        listener.Start();
-        Task.Run(() =>
-        {
-            var page = Encoding.UTF8.GetBytes("<html><head><title>研报来源</title></head><body><p>营业收入 12.5 亿元</p></body></html>");
-            while (listener.IsListening)
-            {
-                var ctx = listener.GetContext();
-                ctx.Response.ContentType = "text/html; charset=utf-8";
-                ctx.Response.OutputStream.Write(page, 0, page.Length);
-                ctx.Response.Close();
-            }
-        });
+        var listener = Host.Serve("<html><head><title>研报来源</title></head><body><p>营业收入 12.5 亿元</p></body></html>", "text/html; charset=utf-8", out var site);
         note.DescStr = "来源 " + site + "page.html";
         note.DownLoadCommand.Execute(null);
         Assert.True(Host.WaitFor(() => note.IsDownLoad));

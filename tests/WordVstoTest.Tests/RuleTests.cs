@@ -86,6 +86,11 @@ public class RuleTests
             WordVstoTest.GenerateDraftToExcel.CloseExcelApp();
             Assert.False(other.WaitForExit(500));
         }
-        finally { if (!other.HasExited) other.Kill(); }
+        finally
+        {
+            if (!other.HasExited) other.Kill();
+            other.WaitForExit();
+            Directory.Delete(Path.GetDirectoryName(excel), true);
+        }
     }
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using WordVstoTest.Entity;
 using Xunit;
 
@@ -37,26 +34,8 @@ public class SignInTests
     [Fact]
     public void SignInWhosePermissionReplyIsNotJsonEndsAtNoPermission()
     {
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        var site = $"http://127.0.0.1:{((IPEndPoint)free.LocalEndpoint).Port}/";
-        free.Stop();
-        var listener = new HttpListener();
-        listener.Prefixes.Add(site);
-        listener.Start();
         var asked = 0;
-        Task.Run(() =>
-        {
-            var page = Encoding.UTF8.GetBytes("<html><body>502 Bad Gateway</body></html>");
-            while (listener.IsListening)
-            {
-                var ctx = listener.GetContext();
-                asked++;
-                ctx.Response.ContentType = "text/html";
-                ctx.Response.OutputStream.Write(page, 0, page.Length);
-                ctx.Response.Close();
-            }
-        });
+        var listener = Host.Serve("<html><body>502 Bad Gateway</body></html>", "text/html", out var site, () => asked++);
         // The permission service's address is answered by the page above.
         WebRequest.RegisterPrefix("https://authgw.example/", new To(site));
         var addIn = Host.AddIn;
