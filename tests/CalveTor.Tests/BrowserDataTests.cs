@@ -192,7 +192,7 @@ public partial class BrowserJobTests
                 Assert.True(Page.Pump(() => chart.RowList.Select(r => r.CellList[2].CellValue + r.CellList[3].CellValue + r.CellList[5].CellValue).SequenceEqual(new[] { "12稳健组合稳健组合", "13成长组合成长组合" })
                     && chart.RowList.All(r => double.TryParse(r.CellList[6].CellValue, out _)), 20), "portfolio rows");
                 var tree = (CalveTorTreeChart)Page.Get(Page.Get(browser, "_mainBlockTree"), "_blockTree");
-                Assert.Equal(new[] { "10" }, tree.GetChildNodes("1").Select(n => n.Id));
+                Assert.Equal(new[] { "10", "12", "13" }, tree.GetChildNodes("1").Select(n => n.Id));
             });
         }
         finally { File.Delete(list); }

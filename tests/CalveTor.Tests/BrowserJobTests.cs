@@ -467,4 +467,12 @@ public partial class BrowserJobTests
         tree.MultiMoveTo(new[] { "C", "A", "B", "D" }.Select(tree.FindNodeById).ToList(), "T");
         Assert.Equal(new[] { "A", "D" }, moved.OrderBy(id => id));
     }
+
+    [Fact]
+    public void ChildNodesOfACatalogTakeInTheCatalogsDeeperDown()
+    {
+        var tree = new CalveTorTreeChart();
+        tree.SetCatalogDataSource(new List<NodeData> { Catalog("A", "0"), Catalog("B", "A"), Catalog("C", "B") });
+        Assert.Equal(new[] { "B", "C" }, tree.GetChildNodes("A").Select(n => n.Id));
+    }
 }

@@ -95,7 +95,7 @@ namespace CalveTor.UI.Module.Analysis
                             if (_tableContainer != null)
                             {
                                 // Rows are limited to entries whose parent is one of the root's
-                                // children that existed before the update.
+                                // descendants that existed before the update.
                                 holdStocks = comInfo.FindAll(t => idStringList.Contains(t.ParentId));
                                 _tableContainer.UpdateRow(holdStocks, bknodes);
                             }

@@ -688,7 +688,7 @@ namespace CalveTor.UI.Module.Analysis.Tree
             {
                 result.Add(node);
                 if (node.HasChildNodes())
-                    GetChildNodes(node);
+                    result.AddRange(GetChildNodes(node));
             }
             return result;
         }
