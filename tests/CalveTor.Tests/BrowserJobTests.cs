@@ -475,4 +475,21 @@ public partial class BrowserJobTests
         tree.SetCatalogDataSource(new List<NodeData> { Catalog("A", "0"), Catalog("B", "A"), Catalog("C", "B") });
         Assert.Equal(new[] { "B", "C" }, tree.GetChildNodes("A").Select(n => n.Id));
     }
+
+    [Fact]
+    public void PressJustBeforeTheCheckBoxOfACatalogExpandsIt()
+    {
+        var tree = new CalveTorTreeChart { ShowCheckBox = true };
+        tree.StyleInfo.ExpandCollapseImageSize = new System.Drawing.Size(20, 20);
+        tree.StyleInfo.CheckBoxImageSize = new System.Drawing.Size(19, 19);
+        tree.SetCatalogDataSource(new List<NodeData> { Catalog("A", "0"), Catalog("B", "A") });
+        tree.Size = new System.Drawing.Size(300, 300);
+        var a = tree.FindNodeById("A");
+        bool expanded = a.IsExpanded;
+        // The expand button's zone ends 4 + indent + 20 + 2 - 4 px in when a checkbox follows.
+        int x = 4 + tree.StyleInfo.Indent * a.Depth + 17;
+        tree.OnMouseDown(tree, new MouseEventArgs(MouseButtons.Left, 1, x, tree.StyleInfo.PaddingTop + 5, 0));
+        Assert.NotEqual(expanded, a.IsExpanded);
+        Assert.Equal(ECheckType.UnChecked, a.CheckType);
+    }
 }

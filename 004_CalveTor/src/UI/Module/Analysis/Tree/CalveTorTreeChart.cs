@@ -2530,12 +2530,12 @@ namespace CalveTor.UI.Module.Analysis.Tree
 
         public Size CallBackGetCheckBoxImageSize()
         {
-            return _treeStyleInfo.ExpandCollapseImageSize;
+            return _treeStyleInfo.CheckBoxImageSize;
         }
 
         public Size CallBackGetExpandCollapseImageSize()
         {
-            return _treeStyleInfo.CheckBoxImageSize;
+            return _treeStyleInfo.ExpandCollapseImageSize;
         }
 
         public Size CallBackGetExtraButtonImageSize()
