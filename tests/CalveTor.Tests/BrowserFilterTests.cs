@@ -54,12 +54,17 @@ public partial class BrowserJobTests
             var analysis = new CalveTor.UI.Module.BackAnalysis.CommonAnalysis();
             var queue = (Dictionary<string, string>)Page.Get(analysis, "filterDict");
             queue["s1"] = "$-filter\r\n$filterExpression=((close>=30) AND (not CONTAINANY([#3],'钢铁')))\r\n"
-                + "$##3=ind('" + Name + "')\r\n$#close=ind('" + Close + "@TradeDate@AdjustFlag','[N]','1')\r\n";
+                + "$##3=ind('" + Name + "')\r\n$##2=ind('" + Open_ + "')\r\n$#close=ind('" + Close + "@TradeDate@AdjustFlag','[N]','1')\r\n"
+                + "$orderby=RA([#2])=>RD([#3])\r\n";
             Page.Call(analysis, "OperateCommand");
             System.Func<StockFilterHelper> helper = () => (StockFilterHelper)Page.Get(analysis, "stockFilterHelper");
             Assert.True(Page.Pump(() => helper() == null || !string.IsNullOrEmpty(helper().Express)), "strategy saved");
             Assert.Same(connection, CalveTor.Data.ConnectManager.ConnectManager.CreateInstance());
             Assert.Equal("((#4>=30) AND (#3 NOTCONTAIN('钢铁')))", helper().Express);
+            var rules = ((RankFilter)Page.Get(analysis, "rankFilter")).RaRdList;
+            Assert.Equal(new[] { "RA(#2)", "RD(#3)" }, rules.Select(r => r.ColumnNoExpress));
+            Assert.Equal(new[] { "RA(#2)", "RD(#3)" }, rules.Select(r => r.Header));
+            Assert.Equal(new[] { 2, 3 }, rules[0].ColNoIndDict.Keys.OrderBy(k => k));
         });
     }
 }

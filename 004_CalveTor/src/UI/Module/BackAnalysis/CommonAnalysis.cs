@@ -1044,7 +1044,7 @@ namespace CalveTor.UI.Module.BackAnalysis
             // Without an '=' followed by text, the rank filter is reset to an empty rule list.
             if (rorArr.Length > 1)
             {
-                string data = orderBy.Replace("[", "").Replace("]", "");
+                string data = orderBy.Substring(orderBy.IndexOf('=') + 1).Replace("[", "").Replace("]", "");
                 string[] dataArr = data.Split(new string[] { "=>" }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string raRd in dataArr)
                 {
@@ -1058,7 +1058,7 @@ namespace CalveTor.UI.Module.BackAnalysis
                         val = raRd.Replace("RD(", "").Replace(")", "");
                     }
                     int colNo;
-                    if (Int32.TryParse(val, out colNo))
+                    if (Int32.TryParse(val.Replace("#", ""), out colNo))
                     {
                         // The column map holds only keys here; the null values are placeholders
                         // for entities.
