@@ -53,6 +53,7 @@ public partial class BrowserJobTests
             var connection = CalveTor.Data.ConnectManager.ConnectManager.CreateInstance();
             var analysis = new CalveTor.UI.Module.BackAnalysis.CommonAnalysis();
             var queue = (Dictionary<string, string>)Page.Get(analysis, "filterDict");
+            queue["s0"] = "$-filter\r\n$##5=\r\n";
             queue["s1"] = "$-filter\r\n$filterExpression=((close>=30) AND (not CONTAINANY([#3],'钢铁')))\r\n"
                 + "$##3=ind('" + Name + "')\r\n$##2=ind('" + Open_ + "')\r\n$#close=ind('" + Close + "@TradeDate@AdjustFlag','[N]','1')\r\n"
                 + "$orderby=RA([#2])=>RD([#3])\r\n";

@@ -124,9 +124,9 @@ namespace CalveTor.UI.Module.BackAnalysis
                     // command is logged, so the token value never reaches the log.
                     LogUtility.LogTableMessage(exStr + "命令：" + Regex.Replace(exp ?? "", @"(?<=\$UToken=)[^\r\n]*", "***"));
                     GetCommand(filterId, exp, paramInfo);
-                    // Only one command is handled per call. The next one starts when SaveTemplate
-                    // calls OperateCommand again, so commands run one after another through that
-                    // chain.
+                    // Only one command is handled per call. The next one starts when SaveTemplate,
+                    // or GetCommand after a command fails, calls OperateCommand again, so commands
+                    // run one after another through that chain.
                     break;
                 }
                 
@@ -149,6 +149,7 @@ namespace CalveTor.UI.Module.BackAnalysis
             catch (Exception ex)
             {
                 LogUtility.LogTableMessage("解析回测命令：" + ex.Message + ex.StackTrace);
+                OperateCommand();
             }
         }
         public void AnalysisCommon()
