@@ -58,4 +58,16 @@ public class IndicatorFormulaTests
         Assert.False(CalculateIndicatorManager.Instance.CheckSyntax(custom, out sb, true));
         Assert.Equal("表达式中缺少指标", sb.ToString());
     }
+
+    [Fact]
+    public void EditingAFormulaToOneNamingNoIndicatorKeepsTheNewNameAndFormula()
+    {
+        CalculateIndicatorManager.Instance.LoadCurrentIndicators(new List<IndicatorEntity> { new IndicatorEntity { CategoryName = "收盘价", IndicatorCode = "C1", IndDataType = DataType.DT_Double } });
+        var indicator = new IndicatorEntity { CategoryName = "旧公式", CustomIndicator = new CustomIndicatorEntity { IndicatorName = "旧公式", SimpleExp = "#1*2", DataType = DataType.DT_Double } };
+        CalculateIndicatorManager.Instance.EditCustomIndicator(indicator, "常数", "1+2");
+        Assert.Equal("常数", indicator.CustomIndicator.IndicatorName);
+        Assert.Equal("1+2", indicator.CustomIndicator.SimpleExp);
+        Assert.Equal("1+2", indicator.CustomIndicator.DefaultValue);
+        Assert.Equal(DataType.DT_Double, indicator.CustomIndicator.DataType);
+    }
 }

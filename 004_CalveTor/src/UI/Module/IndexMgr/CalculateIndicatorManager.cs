@@ -280,9 +280,10 @@ namespace CalveTor.UI.Module.IndexMgr
             indicator.CategoryName = name;
             entity.SimpleExp = GetNoSpace(inputExp);  //公式保存的为真实的名称;
             entity.IndicatorList = GetIndicatorList(entity.SimpleExp, true);
-            // The result type is taken from the first referenced indicator; an empty list throws
-            // here.
-            entity.DataType = entity.IndicatorList[0].IndDataType;
+            // The result type is taken from the first referenced indicator; a formula naming none
+            // keeps its previous type.
+            if (entity.IndicatorList != null && entity.IndicatorList.Count > 0)
+                entity.DataType = entity.IndicatorList[0].IndDataType;
             AnalysisExpress(entity);
             entity.IndicatorPara = CreateCustomerIndicatorParam(entity);
         }
