@@ -1,6 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using CalveTor.Data.Define;
+using CalveTor.Data.Define.CustomIndicator.Entity;
+using CalveTor.DataInterface;
+using CalveTor.Global;
 using CalveTor.UI.Module.FilterManager;
 using Xunit;
 
@@ -38,6 +44,30 @@ public class BrowserFilterTests
         var sb = new StringBuilder();
         Assert.False(new StockFilterHelper().FileterValidate(express, sb));
         Assert.NotEqual(0, sb.Length);
+    }
+
+    [Theory]
+    [InlineData(null)]
+    [InlineData("")]
+    public void ADynamicBlockSendsTheTypeOfAnIntervalIndicatorsNamelessFirstParameter(string name)
+    {
+        var indicator = new IndicatorEntity { IndicatorCode = "100000000000301", FilterKey = 1, Parameters = EmCore.JSONHelper.SerializeObject(new List<ParamterObject> {
+            new ParamterObject { Name = name, Type = "279", DefaultValue = "D2" },
+            new ParamterObject { Name = "StartDate", Type = "121", DefaultValue = "2020-01-06" } }) };
+        var template = new Template { Id = Guid.NewGuid().ToString(), Name = "区间", IsNew = true, DataFile = Guid.NewGuid() + PathUtility.TemplateSuffix_IM };
+        SerializeFormatHelper.SaveUserModuleData(new List<IndicatorEntity> { indicator }, template.DataFile, null, null, null, new StockFilterHelper { ValidExpress = "#1>0" },
+            null, BrowserType.STOCK, null, new Dictionary<int, int>(), null, null, null, null, null, null, "", false, null);
+        try
+        {
+            FilterExpress.Intance.UpdateTemplate(BrowserType.STOCK, template);
+            string blocks = File.ReadAllText(Path.Combine(EmAppBase.Authentication.UserInfoDir, "conditionstocks.json"));
+            Assert.Contains("$##1=ind('100000000000301@type@StartDate','2','2020-01-06')", blocks);
+        }
+        finally
+        {
+            FilterExpress.Intance.DeleteTemplate(BrowserType.STOCK, template);
+            File.Delete(PathUtility.UserModulesDataPath(template.DataFile));
+        }
     }
 }
 

@@ -1394,8 +1394,8 @@ namespace CalveTor.DataInterface
                 else
                 {
                     // An empty name marks a field-style parameter; the field name comes from the
-                    // default value. For type 279 the Trim call below runs on a null or empty
-                    // name, so Equals("type") is never true there.
+                    // default value. Type 279 is the first parameter of an interval indicator and
+                    // sends its type instead.
                     if (string.IsNullOrEmpty(pm.Name))
                     {
                         //xml中FormularyFunc = FormulaNonFinance(FinFunc = 0) + FormulaFinance(FinFunc = 1) 通过name为空进行标识
@@ -1410,7 +1410,7 @@ namespace CalveTor.DataInterface
                         {
                             listKV.Add(string.Format("FieldName={0}", pm.DefaultValue));
                         }
-                        else if (pm.Name.Trim().Equals("type"))//Type一般取DefaultValue最后一个字段
+                        else//Type一般取DefaultValue最后一个字段
                         {
                             //某些类型的DefaultValue是{'YYQ','RDQ'}，目前来说，最后是取后一个
                             string tempTypeW = pm.DefaultValue.ToString();

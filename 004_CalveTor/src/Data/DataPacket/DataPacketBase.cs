@@ -213,9 +213,9 @@ namespace CalveTor.Data.DataPacket
 
         /// <summary>
         /// The parameters as "name=value": the unit (261) as divisor=unit when not 1 or 0, a
-        /// parameter without a name as FieldName (type 279 sends nothing), "type" (but for types
-        /// 115 and 219) as its period; any other named one with the value given by valueOf, or its
-        /// own when that gives null.
+        /// parameter without a name as FieldName (type 279 as type, the last character of its
+        /// value), "type" (but for types 115 and 219) as its period; any other named one with the
+        /// value given by valueOf, or its own when that gives null.
         /// </summary>
         private List<string> ParamsKV(IndicatorEntity indicator, Func<ParamterObject, string> valueOf)
         {
@@ -236,6 +236,8 @@ namespace CalveTor.Data.DataPacket
                 {
                     if (pm.Type != "279")
                         listKV.Add(string.Format("FieldName={0}", pm.DefaultValue));
+                    else
+                        listKV.Add(string.Format("type={0}", pm.DefaultValue.ToString().Substring(pm.DefaultValue.ToString().Length - 1, 1)));
                 }
                 else if (pm.Name.Trim().Equals("type") && pm.Type != "115" && pm.Type != "219")
                     listKV.Add(string.Format("type={0}", GetTypeValue(pm.DefaultValue.ToString())));

@@ -371,7 +371,7 @@ namespace CalveTor.Data.DataPacket
                     //兼容日期对应的type，goods_Underlying_Day_Value{type}
                     if (item.Type != "279")
                         indKV.Add(string.Format("FieldName={0}", item.DefaultValue)); //简单指标参数名为空(区间指标除外，区间指标参数名为空且类型为279，区间指标第一个参数需要特殊处理)
-                    else if (item.Name.Trim().Equals("type"))
+                    else
                     {
                         string type = item.DefaultValue.ToString();
                         indKV.Add(string.Format("type={0}", type.Substring(type.Length - 1, 1)));

@@ -1021,15 +1021,15 @@ namespace CalveTor.UI.Module.BackAnalysis
                 }
                 else
                 {
-                    // In this branch Name is null or empty, so the type-279 check below calls Trim
-                    // on it and throws. In practice only the FieldName line is produced here.
+                    // In this branch Name is null or empty: type 279 (the first parameter of an
+                    // interval indicator) sends its type, any other type a FieldName line.
                     if (string.IsNullOrEmpty(param.Name))
                     {
                         if (param.Type != "279") //财报格式
                         {
                             indicatorParam.Add(string.Format("FieldName={0}", param.DefaultValue));
                         }
-                        else if (param.Name.Trim().Equals("type"))
+                        else
                         {
                             string value = param.DefaultValue.ToString();
                             indicatorParam.Add(string.Format("type={0}", value.Substring(value.Length - 1, 1)));
