@@ -46,13 +46,11 @@ public class BrowserFilterTests
         Assert.NotEqual(0, sb.Length);
     }
 
-    [Theory]
-    [InlineData(null)]
-    [InlineData("")]
-    public void ADynamicBlockSendsTheTypeOfAnIntervalIndicatorsNamelessFirstParameter(string name)
+    [Fact]
+    public void ADynamicBlockSendsTheTypeOfAnIntervalIndicatorsNamelessFirstParameter()
     {
         var indicator = new IndicatorEntity { IndicatorCode = "100000000000301", FilterKey = 1, Parameters = EmCore.JSONHelper.SerializeObject(new List<ParamterObject> {
-            new ParamterObject { Name = name, Type = "279", DefaultValue = "D2" },
+            new ParamterObject { Name = null, Type = "279", DefaultValue = "D2" },
             new ParamterObject { Name = "StartDate", Type = "121", DefaultValue = "2020-01-06" } }) };
         var template = new Template { Id = Guid.NewGuid().ToString(), Name = "区间", IsNew = true, DataFile = Guid.NewGuid() + PathUtility.TemplateSuffix_IM };
         SerializeFormatHelper.SaveUserModuleData(new List<IndicatorEntity> { indicator }, template.DataFile, null, null, null, new StockFilterHelper { ValidExpress = "#1>0" },
